@@ -1,0 +1,10 @@
+namespace Com.Google.Android.Gms.Common.Api
+{
+	/// <summary>
+	/// R must implement Result, so onResult can always read getStatus().
+	/// </summary>
+	public interface ResultCallback<R> where R :Result
+	{
+		void onResult(R arg_Result_1);
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+using Core;
+
+namespace Game.Lib
+{
+	public class GameObjectUtils : MonoBehaviour
+	{
+
+	}
+
+}

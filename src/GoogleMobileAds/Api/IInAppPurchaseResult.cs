@@ -1,0 +1,7 @@
+namespace GoogleMobileAds.Api
+{
+	public interface IInAppPurchaseResult  {
+		void FinishPurchase();
+		string ProductId {get;}
+	}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+// シェーダー再アタッチ
+public class ReAttachParticleShader : MonoBehaviour
+{
+}
