@@ -3,7 +3,6 @@ using Game.Common;
 using UnityEngine;
 using UnityEngine.UI;
 using Core;
-using CollaborationMinigame1;
 
 public class AchieveTargetWindow : BasePopup
 {

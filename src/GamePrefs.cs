@@ -49,7 +49,7 @@ public static class GamePrefs
     /// データを取得する
     /// </summary>
     /// <param name="key">Key.</param>
-    public static int GetInt(string key, int defaultValue)
+    public static int GetInt(string key, int defaultValue = 0)
     {
         return GetIntValue(key, defaultValue);
     }

@@ -7,7 +7,7 @@ using UnityEngine.Networking;
 
 namespace Core
 {
-    public class UnityUtils
+    public static class UnityUtils
     {
         public delegate void Callback();
 
@@ -139,6 +139,20 @@ namespace Core
             }
 
             return target.GetComponent<T>();
+        }
+
+        /// <summary>
+        /// Like GetComponent, and with isAssert a missing component (on an existing object) is
+        /// written to the log.
+        /// </summary>
+        public static T GetComponent<T>(GameObject target, bool isAssert) where T : class
+        {
+            T component = GetComponent<T>(target);
+            if (component == null && isAssert && target != null)
+            {
+                UnityEngine.Debug.Log("Assert: " + target.name + " has no " + typeof(T).Name);
+            }
+            return component;
         }
 
         public static T GetComponent<T>(MonoBehaviour target) where T : class
@@ -372,7 +386,7 @@ namespace Core
             SetAlphaImages(target, alpha);
         }
 
-        public static void SetColorSpriteRenderers(GameObject target, Color color)
+        public static void SetColorSpriteRenderers(this GameObject target, Color color)
         {
             if (target == null)
             {
@@ -547,7 +561,7 @@ namespace Core
         /// Returns renderer so calls can be chained. When either argument is null, renderer comes
         /// back unchanged.
         /// </summary>
-        public static SpriteRenderer CloneSpriteRenderer(SpriteRenderer original, SpriteRenderer renderer)
+        public static SpriteRenderer CloneSpriteRenderer(this SpriteRenderer original, SpriteRenderer renderer)
         {
             if (original == null || renderer == null)
             {
@@ -565,7 +579,7 @@ namespace Core
         /// <summary>
         /// A Renderer takes precedence; a Canvas is changed only when the object has no Renderer.
         /// </summary>
-        public static void ChangeOrderInLayer(GameObject go, int layer)
+        public static void ChangeOrderInLayer(this GameObject go, int layer)
         {
             Renderer renderer = GetComponent<Renderer>(go);
             if (renderer != null)
@@ -585,7 +599,7 @@ namespace Core
         /// <summary>
         /// Every Renderer and Canvas in the hierarchy, including the root, gets the same order.
         /// </summary>
-        public static void ChangeOrderInLayers(GameObject go, int layer)
+        public static void ChangeOrderInLayers(this GameObject go, int layer)
         {
             if (go == null)
             {
@@ -657,7 +671,7 @@ namespace Core
             }
         }
 
-        public static int GetOrderInLayer(GameObject go)
+        public static int GetOrderInLayer(this GameObject go)
         {
             Renderer renderer = go.GetComponent<Renderer>();
             if (renderer != null)
@@ -721,7 +735,7 @@ namespace Core
             }
         }
 
-        public static void ChangeSortingLayers(GameObject target, string sortName, bool includeInactive = false)
+        public static void ChangeSortingLayers(this GameObject target, string sortName, bool includeInactive = false)
         {
             if (target == null)
             {
@@ -999,7 +1013,7 @@ namespace Core
         /// Destroy is deferred to the end of the frame, so the child list does not change while it
         /// is being iterated here.
         /// </summary>
-        public static void RemoveAllChildren(Transform transform)
+        public static void RemoveAllChildren(this Transform transform)
         {
             if (transform == null)
             {
@@ -1012,7 +1026,7 @@ namespace Core
             }
         }
 
-        public static void RemoveAllChildrenSetExclusion(Transform transform, GameObject exclusionGameObject)
+        public static void RemoveAllChildrenSetExclusion(this Transform transform, GameObject exclusionGameObject)
         {
             RemoveAllChildrenSetExclusions(transform, new GameObject[] { exclusionGameObject });
         }

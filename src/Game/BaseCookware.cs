@@ -6,7 +6,6 @@ using Core;
 using Game.Lib;
 using Game.Common;
 using Game.View.Common;
-using Game.Lib.Common;
 
 namespace Game {
 namespace View {
@@ -18,15 +17,15 @@ namespace CookingParts {
 	/// </summary>
 	public class BaseCookware : BaseTouch {
     [SerializeField]
-    protected SoundManager.Se m_onTouch = SoundManager.Se.NONE;
+    protected SoundManager.Se m_onTouch = SoundManager.Se.None;
     [SerializeField]
-    protected SoundManager.Se m_onPickup = SoundManager.Se.NONE;
+    protected SoundManager.Se m_onPickup = SoundManager.Se.None;
     [SerializeField]
-    protected SoundManager.Se m_onDrop = SoundManager.Se.NONE;
+    protected SoundManager.Se m_onDrop = SoundManager.Se.None;
     [SerializeField]
-    protected SoundManager.Se m_onProcessing = SoundManager.Se.NONE;
+    protected SoundManager.Se m_onProcessing = SoundManager.Se.None;
     [SerializeField]
-    protected SoundManager.Se m_onProcessFinish = SoundManager.Se.NONE;  
+    protected SoundManager.Se m_onProcessFinish = SoundManager.Se.None;  
 		[SerializeField]
 		private int m_cookwareType = -1;
 		[SerializeField]

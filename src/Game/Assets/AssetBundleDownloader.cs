@@ -15,7 +15,7 @@ namespace Game.Assets
 	{
 		private Param m_param;
 		private Coroutine m_download;
-		private AssetBundleDownloadHandler m_handler;
+		private AssetDownloadHandler m_handler;
 		/// <summary>
 		/// This stays false from StartDownload until shortly after success. Timeout, error and
 		/// offline leave it false, so the owner decides whether to Retry or Dispose.
@@ -234,7 +234,7 @@ namespace Game.Assets
 				// A 512 KB (524288 byte) buffer is handed to the handler for streaming the body to
 				// localPath.
 				byte[] buffer = new byte[524288];
-				m_handler = new AssetBundleDownloadHandler(localPath, buffer);
+				m_handler = new AssetDownloadHandler(localPath, buffer);
 				webRequest.downloadHandler = m_handler;
 				webRequest.Send();
                 
@@ -252,9 +252,9 @@ namespace Game.Assets
 
 					timeout -= Time.deltaTime;
 
-					if(downloadedCounter < m_handler.GetOffset())
+					if(downloadedCounter < m_handler.GetLoadedDataSize())
 					{
-						downloadedCounter = m_handler.GetOffset();
+						downloadedCounter = (int)m_handler.GetLoadedDataSize();
 						timeout = 10f;
 					}
 
@@ -329,7 +329,7 @@ namespace Game.Assets
 
 					// The result is reported only after the handler has finished writing the file,
 					// so a caller never reads a partial bundle.
-					while(!m_handler.Saved())
+					while(!m_handler.IsLoaded())
 					{
 						yield return null;
 					}

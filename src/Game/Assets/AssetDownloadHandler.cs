@@ -37,6 +37,11 @@ public class AssetDownloadHandler : DownloadHandlerScript
 	
 	protected override bool ReceiveData(byte[] data, int dataLength)
 	{
+		// A closed file (ForceCloseFileSteram) takes no more data, and the transfer stops.
+		if (m_fs == null)
+		{
+			return false;
+		}
 		m_fs.Write(data, 0, dataLength);
 		m_downloadedByteLength += dataLength;
 		return true;
@@ -44,6 +49,10 @@ public class AssetDownloadHandler : DownloadHandlerScript
 	
 	protected override void CompleteContent()
 	{
+		if (m_fs == null)
+		{
+			return;
+		}
 		m_fs.Flush();
 
 		// Reads the file back so GetDownloadData returns the bytes written, which is the file
@@ -76,6 +85,27 @@ public class AssetDownloadHandler : DownloadHandlerScript
 	public byte[] GetDownloadData()
 	{
 		return m_downloadedBytes;
+	}
+
+	/// <summary>
+	/// Closes the file of a transfer given up on; what was written stays as it is.
+	/// </summary>
+	public void ForceCloseFileSteram()
+	{
+		if (m_fs != null)
+		{
+			m_fs.Close();
+			m_fs = null;
+		}
+	}
+
+	/// <summary>
+	/// Lets the handler go: the file is closed and the bytes read back are dropped.
+	/// </summary>
+	public void Destroy()
+	{
+		ForceCloseFileSteram();
+		m_downloadedBytes = null;
 	}
 
 	/// <summary>

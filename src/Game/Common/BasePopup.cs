@@ -27,7 +27,7 @@ namespace Game.Common
 			public bool isAnimation;
 			public bool isHeaderActive;
 
-			public Param(bool modal, bool animation, bool header)
+			public Param(bool modal, bool animation = true, bool header = false)
 			{
 				isModal = modal;
 				isAnimation = animation;

@@ -963,8 +963,8 @@ namespace Game.Model
             byte[] byteKey = new byte[0];
             byte[] byteIV = new byte[0];
 
-            byteKey = Convert.FromBase64String(prmKey);
-            byteIV = Convert.FromBase64String(prmIV);
+            byteKey = System.Convert.FromBase64String(prmKey);
+            byteIV = System.Convert.FromBase64String(prmIV);
 
             // 復号化
             ICryptoTransform transform = rijndaelManaged.CreateDecryptor(byteKey, byteIV);

@@ -1,10 +1,8 @@
 using System.Collections;
 using System.Collections.Generic;
-using FlatBuffers;
 using Game;
 using Game.VO;
-using Game.VO.ResponseDataElements;
-using Schema.ErrorCode;
+using static Game.VO.ResponseDataElements;
 
 namespace Game.Model
 {

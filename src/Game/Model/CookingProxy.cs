@@ -3,11 +3,10 @@ using UnityEngine.Networking;
 using System.Collections;
 using System.Collections.Generic;
 using Game.VO;
-using Game.VO.ResponseDataElements;
+using static Game.VO.ResponseDataElements;
 using Game.Common;
 using Game.Lib;
 using LitJson;
-using UnityEngine.SocialPlatforms.Impl;
 using Core;
 
 namespace Game.Model

@@ -1,6 +1,6 @@
 using Facebook.Unity;
-using Game.Common.Definitions;
-using Game.VO.FacebookResponseDataElements;
+using static Game.Common.Definitions;
+using static Game.VO.FacebookResponseDataElements;
 using LitJson;
 using System.Collections.Generic;
 using UnityEngine;

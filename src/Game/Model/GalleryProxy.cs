@@ -5,7 +5,7 @@ using System.Linq;
 using Core;
 using Game.Common;
 using Game.VO;
-using Game.VO.ResponseDataElements;
+using static Game.VO.ResponseDataElements;
 using UnityEngine;
 using EventData = Game.VO.MedalVO.Selected;
 

@@ -238,7 +238,7 @@ namespace Game.Model
 		/// <summary>
 		/// Types not in DATA_TYPES are ignored without an error.
 		/// </summary>
-		public void SaveData<T>(T data, bool insertOnly)
+		public void SaveData<T>(T data, bool insertOnly = false)
 		{
 			System.Type type;
 			type = typeof(T);
@@ -272,7 +272,7 @@ namespace Game.Model
 			CreateRecord(data, tableName, insertOnly);
 		}
 		
-		public void SaveDatas<T>(T[] datas, bool insertOnly)
+		public void SaveDatas<T>(T[] datas, bool insertOnly = false)
 		{
 			if(datas == null || datas.Length <= 0)
 			{
@@ -291,7 +291,7 @@ namespace Game.Model
 			SaveDatas<T>(datas, tableName, insertOnly);
 		}
 		
-		public void SaveDatas<T>(T[] datas, string tableName, bool insertOnly)
+		public void SaveDatas<T>(T[] datas, string tableName, bool insertOnly = false)
 		{		
 			if(datas == null || datas.Length <= 0)
 			{

@@ -3,12 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Core;
-using Echo;
 using Game.Common;
-using Game.Common.Definitions;
+using static Game.Common.Definitions;
 using Game.Model;
 using Game.VO;
-using Game.VO.ResponseDataElements;
+using static Game.VO.ResponseDataElements;
 using UnityEngine;
 using UnityEngine.Networking;
 
@@ -2202,7 +2201,7 @@ namespace Game.Model
                     ExtractionOwnLocalizations(GetOwnLanguage()
                                                 , datas.ToArray());
                 }
-                ,compleat: false
+                ,isComma: false
             ));
         }
 

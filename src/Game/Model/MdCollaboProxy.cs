@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Game.Common.Definitions;
+using static Game.Common.Definitions;
 using Game.VO;
 using UnityEngine;
 using UnityEngine.Networking;
@@ -119,7 +119,7 @@ namespace Game.Model
                         if (this.ExistMdCollabo())
                         {
                             this.m_mdCollabo.SetParticipatingIn(true);
-                            this.SafePerform(complete, new object[0]);
+                            this.SafePerform(complete);
                         }
                     }
                 };
@@ -217,7 +217,7 @@ namespace Game.Model
         {
             if (!this.ExistMdCollabo())
             {
-                this.SafePerform(error, new object[0]);
+                this.SafePerform(error);
                 return;
             }
             Hashtable param = new Hashtable
@@ -244,12 +244,12 @@ namespace Game.Model
                 else
                 {
                     this.m_mdCollabo.SetUnlocked(false);
-                    this.SafePerform(error, new object[0]);
+                    this.SafePerform(error);
                 }
             };
             BaseProxy.onError onError = delegate (UnityWebRequest www)
             {
-                this.SafePerform(error, new object[0]);
+                this.SafePerform(error);
             };
             string url = "/api/collabos/unlock_stage";
             base.Load(url, param, complete2, onError, 0L);
@@ -287,6 +287,7 @@ namespace Game.Model
                                                                     select l;
                     level = ((source.Count<MdCollaboStageStatusLevel>() == 0) ? 0 : source.OrderByDescending((MdCollaboStageStatusLevel l) => l.level).First<MdCollaboStageStatusLevel>().level);
                 }
+                this.m_mdCollabo.SetStampCount(mdCollaboStageStatus.stamp_count);
                 if (complete != null)
                 {
                     complete(mdCollaboStageStatus.stamp_updated, mdCollaboStageStatus.stamp_count, level);
@@ -308,7 +309,7 @@ namespace Game.Model
         {
             if (!this.ExistMdCollabo())
             {
-                this.SafePerform(error, new object[0]);
+                this.SafePerform(error);
                 return;
             }
             Hashtable param;
@@ -338,7 +339,7 @@ namespace Game.Model
             };
             BaseProxy.onError onError = delegate (UnityWebRequest www)
             {
-                this.SafePerform(error, new object[0]);
+                this.SafePerform(error);
             };
             string url = "/api/collabos/check_reward";
             base.Load(url, param, complete2, onError, 0L);

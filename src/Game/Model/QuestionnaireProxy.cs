@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Game.Common.Definitions;
+using static Game.Common.Definitions;
 using Game.VO;
 using Game.Common;
 using UnityEngine;

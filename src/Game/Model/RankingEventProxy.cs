@@ -1,6 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using Game.Common.Definitions;
+using static Game.Common.Definitions;
 using Game.VO;
 
 namespace Game.Model

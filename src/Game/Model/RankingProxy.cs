@@ -1,7 +1,7 @@
 using Game.Common;
 using Game.Lib;
 using Game.VO;
-using Game.VO.ResponseDataElements;
+using static Game.VO.ResponseDataElements;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -369,7 +369,7 @@ namespace Game.Model
                     int medalCode = medal.medal_code;
                     // Medals resolve through the trophy master under the MEDAL type. The master
                     // list keeps the order of the selected medals.
-                    masters.Add(GetMasterProxy().GetTrophyMaster((int)Definitions.TrophyType.MEDAL, medalCode));
+                    masters.Add((MedalMasterVO)GetMasterProxy().GetTrophyMaster((int)TrophyVO.ETrophyType.MEDAL, medalCode));
                 }
             }
 

@@ -3,7 +3,6 @@ namespace Game.Model
     using System.Collections.Generic;
     using System.Linq;
     using UnityEngine;
-    using Definitions;
     using VO;
 
     /// <summary>

@@ -3,9 +3,8 @@ namespace Game.Model
     using System.Collections;
     using System.Collections.Generic;
     using UnityEngine;
-    using Common.Definitions;
+    using static Common.Definitions;
     using VO;
-    using VO.Definitions;
 
     /// <summary>
     /// Tracks cleared stage and general tutorials, keeps them in GamePrefs with a dirty flag, and

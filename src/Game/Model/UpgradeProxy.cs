@@ -4,11 +4,9 @@ namespace Game.Model
     using System.Collections.Generic;
     using UnityEngine;
     using Core;
-    using Faraway;
-    using Common.Definitions;
+    using static Common.Definitions;
     using VO;
-    using VO.Definitions;
-    using VO.ResponseDataElements;
+    using static VO.ResponseDataElements;
 
     /// <summary>
     /// Builds upgrade lists for interiors, foods and cookware of a shop and starts, finishes or

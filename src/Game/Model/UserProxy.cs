@@ -4,11 +4,11 @@ using System.Collections;
 using System.Collections.Generic;
 using Core;
 using Game.VO;
-using Game.VO.ResponseDataElements;
-using Game.VO.FacebookResponseDataElements;
+using static Game.VO.ResponseDataElements;
+using static Game.VO.FacebookResponseDataElements;
 using UnityEngine.Networking;
 using LitJson;
-using Game.Common.Definitions;
+using static Game.Common.Definitions;
 using Game.Lib;
 using Facebook.Unity;
 
@@ -1700,7 +1700,7 @@ namespace Game.Model
 
         #region User Parameter
 
-        public void AddGemNum(int freeGem, int paidGem) {
+        public void AddGemNum(int freeGem, int paidGem = 0) {
             m_user.AddGem(freeGem, paidGem);
             UpdateGemNum(m_user.GetFreeGem(), m_user.GetPaidGem());
         }

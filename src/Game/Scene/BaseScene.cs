@@ -8,7 +8,6 @@ using Game.Assets;
 using Game.Model;
 using Game.VO;
 using Game.Lib;
-using Game.Data;
 using Game.View.Common;
 using Game.View.TutorialParts;
 using Core;
@@ -845,7 +844,7 @@ public class BaseScene : BaseView
 		return null;
 	}
 
-	protected bool OpenTutorialWindow(TutorialMasterVO.TutorialScene scene, MyMonoBehaviour.Callback callback){
+	protected bool OpenTutorialWindow(TutorialMasterVO.TutorialScene scene, MyMonoBehaviour.Callback callback = null){
 		TutorialMasterVO tutorial = GetMatchedTutorial (scene);
 		if (tutorial == null) {
 			return false;

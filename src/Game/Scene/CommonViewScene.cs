@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Game.Common;
-using Game.Common.Definitions;
+using static Game.Common.Definitions;
 using Game.Model;
 using Game.Scene;
 using Game.View.Common;

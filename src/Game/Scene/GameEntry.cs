@@ -7,7 +7,7 @@ using UnityEngine;
 using Game.Common;
 using Game.Model;
 using Game.VO;
-using Game.Common.Definitions;
+using static Game.Common.Definitions;
 using Game.Assets;
 
 

@@ -1,14 +1,12 @@
 using Core;
 using Game.Common;
-using Game.Common.Definitions;
-using Game.Live2D;
+using static Game.Common.Definitions;
 using Game.Model;
 using Game.VO;
-using Game.VO.FacebookResponseDataElements;
+using static Game.VO.FacebookResponseDataElements;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using UI.Common;
 using UnityEngine;
 
 namespace Game.Scene {

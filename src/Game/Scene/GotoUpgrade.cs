@@ -1,7 +1,6 @@
 using Core;
 using Game.Model;
 using Game.VO;
-using Core.Const;
 using Game.Common;
 using Game.Assets;
 using UnityEngine;

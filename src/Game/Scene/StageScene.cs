@@ -14,14 +14,14 @@ using Game.View.HomeParts;
 using Game.View.SelectLevel;
 using Game.View.UpgradeParts;
 using Game.View.Common;
-using Game.VO.ResponseDataElements;
+using static Game.VO.ResponseDataElements;
 using Game.Model;
 using Game.View.GemShop;
 using Game.Assets;
 using Game.View.TutorialParts;
 using Game.View.EventParts;
 using Game.View.RankingParts;
-using Game.Common.Definitions;
+using static Game.Common.Definitions;
 using Game.View.Collaboration;
 using Game.View.MdCollabo;
 
@@ -110,14 +110,14 @@ namespace Game.Scene
 			{
 				(callback) =>
 				{
-					m_rankingEventProxy.LoadRankingEventMissionProgresses(new Callback(() =>
+					m_rankingEventProxy.LoadRankingEventMissionProgresses(new Game.Common.Definitions.Callback(() =>
 					{
 						SafePerform(callback);
 					}));
 				},
 				(callback) =>
 				{
-					m_rankingEventProxy.LoadRankingEventInfo(new Callback(()=>{
+					m_rankingEventProxy.LoadRankingEventInfo(new Game.Common.Definitions.Callback(()=>{
 						SafePerform (callback);
 					}));
 				}
@@ -189,7 +189,7 @@ namespace Game.Scene
 			);
 			
 			if (GetRankingProxy().GetRankingInfo () == null) {
-				GetRankingProxy().RequestRankingInfo(new Callback(() => {
+				GetRankingProxy().RequestRankingInfo(new Game.Common.Definitions.Callback(() => {
 					SafePerform (callback);
 				}));
 			}

@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Core;
 using Game.Common;
-using Game.Common.Definitions;
+using static Game.Common.Definitions;
 using Game.Lib;
 using Game.Model;
 using Game.VO;
@@ -785,7 +785,7 @@ namespace Game.Scene
             switch (code)
             {
                 case ErrorCode.User_InvalidNameError:
-                    AlertBox.Create(AlertBox.ALERTBOX_TYPE.OK, Core.Utils.GetLocalizationString("ERROR_35_NYURYOKUSARETANAMAEHASHIYOSURUKOTOGADEKIMASENBETSUNONAMAEONYURYOKUSHITEKUDASAI"), null);
+                    AlertBox.Create(AlertBox.ALERTBOX_TYPE.OK, Core.Utils.GetLocalizationString("ERROR_35_NYURYOKUSARETANAMAEHASHIYOSURUKOTOGADEKIMASENBETSUNONAMAEONYURYOKUSHITEKUDASAI"));
                     break;
                 default:
                     ShowCommonErrorWindow();

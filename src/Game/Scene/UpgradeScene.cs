@@ -3,9 +3,7 @@ using System.Collections;
 
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Analytics;
 
-using DG.Tweening;
 
 using Core;
 using Game;
@@ -14,14 +12,11 @@ using Game.View;
 using Game.Common;
 using Game.Lib;
 using Game.Model;
-using Game.DB;
 using Game.Assets;
-using Game.Scene.Title;
 using Game.View.CookingParts;
 using Game.View.UpgradeParts;
 using Game.View.RankingParts;
 using Game.View.HomeParts;
-using Game.View.TutorialObject.TutorialFrame;
 using Game.View.Common;
 using Game.Scene;
 
@@ -446,7 +441,7 @@ namespace Game.Scene
 
 
         /// <summary>
-        /// Applies images for every kitchen entry except type NONE, waiting 0.05 seconds after each
+        /// Applies images for every kitchen entry except type code 0 (none), waiting 0.05 seconds after each
         /// one. For example, 10 entries take about 0.5 seconds, plus a 0.5-second delay before
         /// m_isInitKitchen becomes true and the callback runs.
         /// </summary>
@@ -470,7 +465,7 @@ namespace Game.Scene
                     continue;
                 }
 
-                if (kitchenVo.GetKitchenType() == KitchenVO.KITCHEN_TYPE.NONE)
+                if (kitchenVo.GetTypeCode() == 0)
                 {
                     continue;
                 }

@@ -137,8 +137,8 @@ namespace Game.VO
 
     public override int GetTrophyType()
     {
-      // Every cat reports the Personal trophy type whatever its data holds.
-      return (int)(CatMasterVO.TrophyType.Personal);
+      // Every cat reports the CAT trophy type whatever its data holds.
+      return (int)(TrophyVO.ETrophyType.CAT);
     }
     
     public int GetShopCode()

@@ -106,6 +106,21 @@ namespace Game.VO
       return (CollaboRewardMasterVO.RewardType)m_data.reward_type;
     }
 
+    public bool IsRewardTypeLotteryTicket()
+    {
+      return GetRewardType() == CollaboRewardMasterVO.RewardType.LotteryTicket;
+    }
+
+    public bool IsRewardTypeCoin()
+    {
+      return GetRewardType() == CollaboRewardMasterVO.RewardType.Coin;
+    }
+
+    public bool IsRewardTypeGem()
+    {
+      return GetRewardType() == CollaboRewardMasterVO.RewardType.FreeGem;
+    }
+
     // 報酬マスターコード
     public int GetRewardCode()
     {

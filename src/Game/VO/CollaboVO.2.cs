@@ -25,6 +25,7 @@ namespace Game.VO
         private bool m_participatingIn;
         private bool m_unlocked;
         private bool m_stampable;
+        private int m_stampCount;
 
 		public MdCollaboVO()
 		{
@@ -126,6 +127,28 @@ namespace Game.VO
         }
         public List<CollaboRewardMasterVO> GetCollaboRewardMasters(){
             return m_collaboRewardMasters;
+        }
+
+        /// <summary>
+        /// The stamp-card rewards (use type Stamp) in level order; null before the rewards are set.
+        /// </summary>
+        public List<CollaboRewardMasterVO> GetCollaboRewardMastersTypeStamp(){
+            if(m_collaboRewardMasters == null){
+                return null;
+            }
+            List<CollaboRewardMasterVO> rewards = m_collaboRewardMasters.FindAll(r => r.GetUseType() == CollaboRewardMasterVO.UseType.Stamp);
+            rewards.Sort((a, b) => a.GetLevel().CompareTo(b.GetLevel()));
+            return rewards;
+        }
+
+        /// <summary>
+        /// Stamps pressed on the card so far.
+        /// </summary>
+        public void SetStampCount(int value){
+            m_stampCount = value;
+        }
+        public int GetStampCount(){
+            return m_stampCount;
         }
 
         public void SetFoodstuffMasters(List<FoodstuffMasterVO> foodstuffMaster){

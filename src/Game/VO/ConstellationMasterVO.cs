@@ -84,7 +84,7 @@ namespace Game.VO
 
     public override int GetProfileType()
     {
-      return (int)(UserProfileIconMasterVO.ProfileType.Constellation);
+      return (int)(ProfileMasterVO.EProfileType.CONSTELLATION);
     }
 
     // 設定プレハブパス

@@ -4,7 +4,6 @@
 /// 
 using System;
 using System.Collections.Generic;
-using App;
 using Core;
 using UnityEngine;
 
@@ -283,6 +282,10 @@ namespace Game.VO
 		/// </summary>
 		public int GetCoin() { return m_profit - m_totalRepairCost;}
 		public int GetProfit() { return m_profit; }
+		/// <summary>
+		/// The stage's sales: the profit before repair spending, as sent for a collaboration stage.
+		/// </summary>
+		public int GetSales() { return GetProfit(); }
 
 		/// <summary>
 		/// The profit is clamped at 0, so a disposal penalty never takes the profit below zero. The

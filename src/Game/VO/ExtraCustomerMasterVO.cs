@@ -1,4 +1,3 @@
-using MessagePack;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using MessagePack;
 using System.Collections.Generic;
 using UnityEngine;
 using Core;

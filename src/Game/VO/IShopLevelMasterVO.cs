@@ -1,4 +1,3 @@
-using MessagePack;
 using UnityEngine;
 using Core;
 

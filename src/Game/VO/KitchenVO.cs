@@ -273,7 +273,7 @@ namespace Game.VO
             return m_data.cook_count;
         }
 
-        public void AddCookCount(int value)
+        public void AddCookCount(int value = 1)
         {
             m_data.cook_count += value;
         }

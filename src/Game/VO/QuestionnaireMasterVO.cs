@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Core;
-using Game.Data;
 
 namespace Game.VO
 {

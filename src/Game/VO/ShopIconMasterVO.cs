@@ -73,7 +73,7 @@ namespace Game.VO
         
         public override int GetTrophyType()
         {
-            return (int)ETrophyType.SHOP_ICON;
+            return (int)TrophyVO.ETrophyType.SHOP_ICON;
         }
 
         /// <summary>

@@ -1,5 +1,3 @@
-using Core.MasterData;
-using Core.Session;
 using UnityEngine;
 
 namespace Game.VO

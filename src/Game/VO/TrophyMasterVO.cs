@@ -144,9 +144,9 @@ namespace Game.VO
         /// <returns>猫ならTrue</returns>
         public bool IsCat()
         {
-            // The type ids are compared against TrophyVO.TROPHY_TYPE, so the values returned by
+            // The type ids are compared against TrophyVO.ETrophyType, so the values returned by
             // subclasses must match that enum.
-            return GetTrophyType() == (int)TrophyVO.TROPHY_TYPE.CAT;
+            return GetTrophyType() == (int)TrophyVO.ETrophyType.CAT;
         }
 
         /// <summary>
@@ -155,7 +155,7 @@ namespace Game.VO
         /// <returns>ショップアイコンならTrue</returns>
         public bool IsShopIcon()
         {
-            return GetTrophyType() == (int)TrophyVO.TROPHY_TYPE.SHOP_ICON;
+            return GetTrophyType() == (int)TrophyVO.ETrophyType.SHOP_ICON;
         }
 
         /// <summary>
@@ -164,7 +164,7 @@ namespace Game.VO
         /// <returns>メダルならTrue</returns>
         public bool IsMedal()
         {
-            return GetTrophyType() == (int)TrophyVO.TROPHY_TYPE.MEDAL;
+            return GetTrophyType() == (int)TrophyVO.ETrophyType.MEDAL;
         }
 
         #endregion ダウンキャスト専用メゾット
@@ -225,6 +225,58 @@ namespace Game.VO
                 return 0;
             }
             return m_achievementMaster.GetRewardFreeGem();
+        }
+
+        /// <summary>
+        /// ショップ解除有り（紐付いてるAchievementMasterVOから、無ければfalse）
+        /// </summary>
+        public virtual bool IsShopIncluded()
+        {
+            if (m_achievementMaster == null)
+            {
+                return false;
+            }
+            return m_achievementMaster.IsShopIncluded();
+        }
+
+        /// <summary>
+        /// 獲得星（紐付いてるAchievementMasterVOから、無ければ0）
+        /// </summary>
+        public virtual int GetEarningsStars()
+        {
+            if (m_achievementMaster == null)
+            {
+                return 0;
+            }
+            return m_achievementMaster.GetEarningsStars();
+        }
+
+        /// <summary>
+        /// 解除店舗のコード（紐付いてるAchievementMasterVOから、無ければ0）
+        /// </summary>
+        public virtual int GetShopCode()
+        {
+            if (m_achievementMaster == null)
+            {
+                return 0;
+            }
+            return m_achievementMaster.GetShopCode();
+        }
+
+        /// <summary>
+        /// 選択画面　プレハブファイル名（選択画面に出ない種別は空）
+        /// </summary>
+        public virtual string GetSelectLevelPrefabPath()
+        {
+            return string.Empty;
+        }
+
+        /// <summary>
+        /// 選択画面　アセットバンドルファイル名（選択画面に出ない種別は空）
+        /// </summary>
+        public virtual string GetSelectLevelAssetBundleName()
+        {
+            return string.Empty;
         }
 
         /// <summary>

@@ -1,4 +1,3 @@
-using Core.MasterData;
 
 namespace Game.VO
 {

@@ -4,7 +4,6 @@ using Core;
 using Game.Common;
 using Game.Lib;
 using Game.VO;
-using Game.LocalData;
 
 namespace Game.View.BingoParts
 {

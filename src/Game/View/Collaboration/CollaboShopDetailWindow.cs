@@ -1,11 +1,11 @@
 namespace Game.View.Collaboration
 {
+	using Core;
 	using Game.Assets;
 	using Game.Common;
 	using Game.VO;
 	using UnityEngine;
 	using UnityEngine.UI;
-	using Game.Resource;
 	
 	public class CollaboShopDetailWindow : BasePopup
 	{

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using Core;
 using Game.Lib;
 using Game.Common;
-using Game.UI;
 
 namespace Game.View.Collaboration
 {

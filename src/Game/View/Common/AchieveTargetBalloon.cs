@@ -7,8 +7,6 @@ namespace Game.View.Common
 	using UnityEngine;
 
 	using Core;
-	using CollaborationMinigame1;
-	using Game.Resource;
 
 	/// <summary>
 	/// Balloon text showing the goal for one shop level; it is reformatted on every language

@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Game.VO.ResourceElements;
+using static Game.VO.ResourceElements;
 
 namespace Game.View.Common {
   public class AcquireResourcePanel : Game.Common.MyMonoBehaviour {

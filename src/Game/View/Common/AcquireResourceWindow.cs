@@ -1,7 +1,8 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using Game.VO.ResourceElements;
+using Game.Common;
+using static Game.VO.ResourceElements;
 
 namespace Game.View.Common {
   public class AcquireResourceWindow : Game.Common.BasePopup {

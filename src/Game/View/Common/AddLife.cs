@@ -3,14 +3,11 @@ namespace Game.View.Common
 	using Game.Common;
 	using Game.VO;
 	using Game.Assets;
-	using Game.Service;
-	using Game.Model.Specification;
 
 	using UnityEngine;
 	using UnityEngine.UI;
 
 	using Core;
-	using Game.Resource;
 	public class AddLife : BasePopup
 	{
 		private Callback	m_addLife;

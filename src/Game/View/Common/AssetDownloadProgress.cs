@@ -5,7 +5,6 @@ namespace Game.View.Common
 
 	using Core;
 	using UnityEngine;
-    using Game.Resource;
 
 	public class AssetDownloadProgress : MyMonoBehaviour
 	{

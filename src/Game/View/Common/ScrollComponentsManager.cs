@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Core;
-using Game.State;
 
 namespace Game.View.Common
 {

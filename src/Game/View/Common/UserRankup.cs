@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using Game.Common;
 using Game.VO;
 using Core;
-using Game.Share;
 using Game.Assets;
 
 

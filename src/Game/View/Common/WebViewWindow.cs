@@ -1,4 +1,5 @@
 using UnityEngine;
+using Core;
 using Game.Common;
 using Game.Lib;
 

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using Core;
 using Game.Lib;
+using Game.Common;
 using Game.VO;
 
 

@@ -2,7 +2,8 @@ using UnityEngine;
 using System.Collections.Generic;
 using Core;
 using Game.Lib;
-using Game.Share;
+using Game.Assets;
+using Game.Common;
 using Game.VO;
 using Button = UnityEngine.UI.Button;
 

@@ -4,7 +4,6 @@ using Game.Common;
 using Game.Lib;
 using Game.Scene;
 using Game.View.Common;
-using Game.View.CookingScene;
 using Game.VO;
 using UnityEngine;
 using UnityEngine.UI;

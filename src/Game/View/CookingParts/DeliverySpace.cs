@@ -9,7 +9,6 @@ namespace Game.View.CookingParts
     using Game.View.Common;
     using Game.Common;
     using Game.VO;
-    using Game.Audio;
     using Game.Assets;
 
     /// <summary>
@@ -538,7 +537,7 @@ namespace Game.View.CookingParts
         {
             if (null == m_notMatchIcon)
             {
-                m_notMatchIcon = AssetBundlesStorehouse.GetInstance.GetGameObject(assetName: "Prefab/Stage/Common/NotMatchIcon");
+                m_notMatchIcon = AssetBundlesStorehouse.GetInstance.GetGameObject("Prefab/Stage/Common/NotMatchIcon");
             }
 
             return m_notMatchIcon;

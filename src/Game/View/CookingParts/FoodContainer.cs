@@ -9,7 +9,6 @@ namespace Game.View.CookingParts
     using Game.Common;
     using Game.View.Common;
     using Game.VO;
-    using Game.Audio;
 
     /// <summary>
     /// 食材
@@ -26,7 +25,7 @@ namespace Game.View.CookingParts
         private int m_foodType = 0;
 
         [SerializeField]
-        private CommodityVO.EState m_foodState = CommodityVO.EState.Normal;
+        private CommodityVO.EState m_foodState = CommodityVO.EState.NORMAL;
 
         [SerializeField]
         private TouchEffectType m_effectType = TouchEffectType.None;

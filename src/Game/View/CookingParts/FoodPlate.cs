@@ -8,7 +8,6 @@ namespace Game.View.CookingParts
     using Game.View.Common;
     using Game.Common;
     using Game.VO;
-    using Game.Audio;
 
     /// <summary>
     /// Tap target: tapping a plate sends its food to the first cookware in m_addTargets that
@@ -20,7 +19,7 @@ namespace Game.View.CookingParts
         private int m_foodType = 0;
 
         [SerializeField]
-        private CommodityVO.EState m_foodState = CommodityVO.EState.Normal;
+        private CommodityVO.EState m_foodState = CommodityVO.EState.NORMAL;
 
         protected CommodityVO m_food;
         private GameObject m_foodContainer;

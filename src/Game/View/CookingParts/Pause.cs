@@ -32,7 +32,7 @@ namespace Game.View.CookingParts
 		{  
             // The popup does not darken the screen and does not pause all sounds on open.
             return BasePopup.Build("Prefab/Common/Window/Pause",
-                new Param(isSe: true, isDarken: false, pauseAllSe: false));
+                new Param(modal: false, animation: false, header: false));
 		}
 
         protected override void OnSetListeners()

@@ -1,6 +1,5 @@
 using Core;
 using Game;
-using Game.Extension;
 using Game.Model;
 using Game.Common;
 using Game.VO;

@@ -7,20 +7,20 @@ namespace Game.View.HomeParts
     /// Popup that shows how much profit was collected; call SetProfitNum after Build so the text is
     /// filled in.
     /// </summary>
-    public class AcceptedProfit : Common.BasePopup
+    public class AcceptedProfit : Game.Common.BasePopup
     {
         [SerializeField] private Text m_num;
 
         private int m_profitNum;
 
-        private Common.MyMonoBehaviour.Callback m_onClose;
+        private Game.Common.MyMonoBehaviour.Callback m_onClose;
 
         public static GameObject Build()
         {
             return Build("Prefab/Home/AcceptedProfit");
         }
 
-        public void SetOnClose(Common.MyMonoBehaviour.Callback v)
+        public void SetOnClose(Game.Common.MyMonoBehaviour.Callback v)
         {
             this.m_onClose = v;
         }

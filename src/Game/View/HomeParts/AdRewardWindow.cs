@@ -6,7 +6,7 @@ namespace Game.View.HomeParts
     /// <summary>
     /// Popup that reports the gems granted by an ad reward.
     /// </summary>
-    public class AdRewardWindow : Common.BasePopup
+    public class AdRewardWindow : Game.Common.BasePopup
     {
         [SerializeField] private Text m_gemText;
         [SerializeField] private Button m_okButton;

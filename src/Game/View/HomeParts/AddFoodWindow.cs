@@ -6,7 +6,7 @@ using Game.VO;
 
 namespace Game.View.HomeParts
 {
-    public class AddFoodWindow : Common.BasePopup
+    public class AddFoodWindow : Game.Common.BasePopup
     {
         [SerializeField] private LocalizeText m_nameText;
 

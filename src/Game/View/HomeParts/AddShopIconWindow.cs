@@ -6,7 +6,7 @@ using Game.VO;
 
 namespace Game.View.HomeParts
 {
-	public class AddShopIconWindow : Common.BasePopup
+	public class AddShopIconWindow : Game.Common.BasePopup
 	{
 		[SerializeField] private LocalizeText m_titleText;
 		[SerializeField] private LocalizeText m_conditionText;

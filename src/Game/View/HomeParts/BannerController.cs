@@ -14,7 +14,7 @@ namespace Game.View.HomeParts
 	/// Carousel made of three reused BannerItems (previous, current, next). Sliding swaps their
 	/// roles and moves the item that left to the far side, so any number of banners loops around.
 	/// </summary>
-	public class BannerController : Common.MyMonoBehaviour, IPointerUpHandler, IPointerDownHandler
+	public class BannerController : Game.Common.MyMonoBehaviour, IPointerUpHandler, IPointerDownHandler
 	{
 		private enum Direction
 		{
@@ -43,7 +43,7 @@ namespace Game.View.HomeParts
 		private GameObject[] m_bannerCounterList;
 
 		private Action<BannerMasterVO> m_onClickBanner;
-		private Action<string, Common.MyMonoBehaviour.Callback, Common.MyMonoBehaviour.Callback> m_onClickBannerDirectWebView;
+		private Action<string, Game.Common.MyMonoBehaviour.Callback, Game.Common.MyMonoBehaviour.Callback> m_onClickBannerDirectWebView;
 
 		private BannerMasterVO[] m_bannerMasters;
 
@@ -89,7 +89,7 @@ namespace Game.View.HomeParts
 			m_onClickBanner = callback;
 		}
 
-		public void SetOnclickBannerDirectWebView(Action<string, Common.MyMonoBehaviour.Callback, Common.MyMonoBehaviour.Callback> callback)
+		public void SetOnclickBannerDirectWebView(Action<string, Game.Common.MyMonoBehaviour.Callback, Game.Common.MyMonoBehaviour.Callback> callback)
 		{
 			m_onClickBannerDirectWebView = callback;
 		}
@@ -112,7 +112,7 @@ namespace Game.View.HomeParts
 			}
 		}
 
-		private void OnClickBannerDirectWebView(string url, Common.MyMonoBehaviour.Callback success, Common.MyMonoBehaviour.Callback error)
+		private void OnClickBannerDirectWebView(string url, Game.Common.MyMonoBehaviour.Callback success, Game.Common.MyMonoBehaviour.Callback error)
 		{
 			if (m_swipeListener != null)
 			{

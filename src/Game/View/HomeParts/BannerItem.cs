@@ -8,15 +8,15 @@ namespace Game.View.HomeParts
 	/// One slot of the banner carousel. It holds the banner's image, its master data and its index
 	/// into the controller's banner array.
 	/// </summary>
-	public class BannerItem : Common.MyMonoBehaviour
+	public class BannerItem : Game.Common.MyMonoBehaviour
 	{
 		[SerializeField] private WWWImage m_wwwImage;
 		[SerializeField] private LocalizeText m_date;
 
-		private Common.MyMonoBehaviour.Callback m_onClose;
+		private Game.Common.MyMonoBehaviour.Callback m_onClose;
 
 		private System.Action<BannerMasterVO> m_onClickBanner;
-		private System.Action<string, Common.MyMonoBehaviour.Callback, Common.MyMonoBehaviour.Callback> m_onClickBannerDirectWebView;
+		private System.Action<string, Game.Common.MyMonoBehaviour.Callback, Game.Common.MyMonoBehaviour.Callback> m_onClickBannerDirectWebView;
 
 		private BannerMasterVO m_bannerVO;
 
@@ -45,7 +45,7 @@ namespace Game.View.HomeParts
 
 		}
 
-		public void SetOnClickBannerDirectWebView(System.Action<string, Common.MyMonoBehaviour.Callback, Common.MyMonoBehaviour.Callback> callback)
+		public void SetOnClickBannerDirectWebView(System.Action<string, Game.Common.MyMonoBehaviour.Callback, Game.Common.MyMonoBehaviour.Callback> callback)
 		{
 			m_onClickBannerDirectWebView = callback;
 		}
@@ -75,7 +75,7 @@ namespace Game.View.HomeParts
 			this.SetText(m_date, dateText);
 		}
 
-		public void SetOnClose(Common.MyMonoBehaviour.Callback callback)
+		public void SetOnClose(Game.Common.MyMonoBehaviour.Callback callback)
 		{
 			m_onClose = callback;
 		}

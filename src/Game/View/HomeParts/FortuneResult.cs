@@ -3,16 +3,11 @@ using System.Collections.Generic;
 using UnityEngine;
 using Common = Game.Common;
 using Core;
-using Core.Collections;
-using Core.Scene;
-using Game.Accessor;
 using Game.Assets;
 using Game.Common;
-using Game.Data;
 using Game.Lib;
 using Game.Model;
 using Game.View.HomeParts;
-using SceneController = Core.SceneController;
 using UnityEngine.UI;
 
 namespace Game.View.HomeParts

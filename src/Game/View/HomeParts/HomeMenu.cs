@@ -1,6 +1,7 @@
 using Core;
 using Game.Common;
 using Game.Lib;
+using Game.VO;
 using System;
 using UnityEngine;
 using UnityEngine.UI;

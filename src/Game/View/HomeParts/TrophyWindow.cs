@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Core;
-using Core.Extensions;
-using Core.Json;
 using Game.Assets;
 using Game.Common;
 using Game.VO;
@@ -127,7 +125,7 @@ namespace Game.View.HomeParts
 		/// </summary>
 		private void OnClose()
 		{
-			Close(GetListener(TrophyWindow.CLOSE_HANDLE), isSePlayback:true, isAnimation:true);
+			Close(GetListener(TrophyWindow.CLOSE_HANDLE));
 		}
 
 		//------------------------------------------------------------

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Game.Common;
-using Game.Common.Definitions;
+using static Game.Common.Definitions;
 using Game.View.Common;
 using Game.Scene;
 using Game.Lib;
@@ -10,9 +10,6 @@ using Game.Model;
 using Core;
 using Game.VO;
 using Game.View.HomeParts;
-using Core.Json;
-using Core.Extensions;
-using Core.UI;
 
 namespace Game.View.MdCollabo
 {

@@ -29,9 +29,9 @@ namespace Game.View.MdCollabo
 		public static GameObject Build()
 		{
 			GameObject prefab = Build("Prefab/EvdeVia'sUI/AddFoodWindow", new BasePopup.Param(
-				useWindowPad  : true,
-				useIndirectly : false,
-				callAddedMethod : false
+				modal  : true,
+				animation : false,
+				header : false
 			));
 
 			return prefab;

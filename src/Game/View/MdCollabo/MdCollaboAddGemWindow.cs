@@ -24,9 +24,9 @@ namespace Game.View.MdCollabo
 		public static GameObject Build()
 		{
 			GameObject prefab = Build("Prefab/EvdeVia'sUI/AddGemWindow", new BasePopup.Param(
-				useWindowPad  : true,
-				useIndirectly : false,
-				callAddedMethod : false
+				modal  : true,
+				animation : false,
+				header : false
 			));
 
 			return prefab;

@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Core;
-using Core.Extensions;
-using Core.UI;
 using Game.Common;
 using Game.Assets;
 using Game.VO;
@@ -32,9 +30,9 @@ namespace Game.View.MdCollabo
 		public static GameObject Build()
 		{
 			GameObject prefab = BasePopup.Build("Prefab/EvdeVia'sUI/Dish_01", new BasePopup.Param(
-				useWindowPad    : false,
-				useIndirectly   : false,
-				callAddedMethod : false
+				modal    : false,
+				animation   : false,
+				header : false
 			));
 
 			return prefab;

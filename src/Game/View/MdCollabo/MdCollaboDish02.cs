@@ -1,7 +1,7 @@
 namespace Game.View.MdCollabo
 {
     using Assets;
-    using Common;
+    using Game.Common;
     using Core;
     using UnityEngine;
     using UnityEngine.UI;

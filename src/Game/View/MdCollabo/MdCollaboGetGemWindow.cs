@@ -1,6 +1,6 @@
 namespace Game.View.MdCollabo
 {
-    using Common;
+    using Game.Common;
     using Core;
 
     using UnityEngine;

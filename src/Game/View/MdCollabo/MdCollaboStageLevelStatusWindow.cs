@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using Game.Common;
 using Game.VO;
 
 namespace Game.View.MdCollabo {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Core;
 using Game.Common;
-using Game.Parts;
 using Game.Scene;
 using Game.VO;
 using Game.Model;

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Core;
 using Game.Common;
-using Game.Parts;
 using Game.Scene;
 using Game.VO;
 using Game.Model;

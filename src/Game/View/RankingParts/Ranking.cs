@@ -5,7 +5,6 @@ using Core;
 using Game.Common;
 using Game.VO;
 using Game.Model;
-using Game.Parts;
 using System;
 using System.Collections.Generic;
 using LitJson;

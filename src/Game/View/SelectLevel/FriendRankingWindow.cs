@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using UnityEngine.Experimental.Director;
 using Game.Lib;
 using Game.VO;
 using Game.View.RankingParts;

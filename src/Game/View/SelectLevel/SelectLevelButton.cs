@@ -1,6 +1,5 @@
 using UnityEngine;
 using Core;
-using Game.Database;
 using Game.VO;
 using Game.Common;
 using System.Collections.Generic;

@@ -1,9 +1,6 @@
 using Game.Common;
 using UnityEngine;
-using Game.Net;
-using Game.UI;
 using Game.VO;
-using Net;
 using UnityEngine.UI;
 
 namespace Game.View.TitleParts

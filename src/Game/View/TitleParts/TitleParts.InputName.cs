@@ -1,14 +1,11 @@
 using Game.Assets;
 using Game.Common;
 using Game.Model;
-using Game.Request;
 using Game.VO;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Core;
-using Core.Analytics;
-using Game.VO.Const;
 
 namespace Game.View.TitleParts
 {

@@ -1,13 +1,9 @@
-using Game.Request;
 using Game.Common;
 using Game.Model;
 using UnityEngine;
 using UnityEngine.UI;
 using Game.Assets;
-using Core.Analytics;
-using Game.Menu;
 using Core;
-using Game.VO.Const;
 
 namespace Game.View.TitleParts
 {

@@ -1,6 +1,5 @@
 using Core;
 using Game.Common;
-using Game.UI;
 using Game.VO;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,0 +1,111 @@
+// Stand-in for the Unity engine: AudioSource. Nothing is heard here; a source remembers what it was
+// told (clip, volume, pitch, loop, mute, priority, pan) and keeps the play state a real one would: it
+// plays from Play until Stop, or until its clip's length has passed (scaled by pitch) when it does not
+// loop. A blank clip (length 0) that does not loop ends after the frame it started in. Pause holds
+// the position; UnPause goes on from it. Audio time follows the real clock, not Time.timeScale.
+// (AudioClip is in Assets.cs.)
+namespace UnityEngine
+{
+	public class AudioSource : Behaviour
+	{
+		bool m_playing;
+		bool m_paused;
+		float m_startTime;      // unscaled time at which position 0 was (or would have been) played
+		float m_pausedAt;
+		int m_playFrame;
+		float m_oneShotUntil = -1f;
+		int m_oneShotFrame = -1;
+
+		public AudioClip clip { get; set; }
+		public float volume { get; set; } = 1f;
+		public float pitch { get; set; } = 1f;
+		public bool loop { get; set; }
+		public bool mute { get; set; }
+		public bool playOnAwake { get; set; } = true;
+		public int priority { get; set; } = 128;
+		public float panStereo { get; set; }
+		/// <summary>The last clip given to PlayOneShot, and how many one-shots this source has played.</summary>
+		public AudioClip lastOneShot { get; private set; }
+		public int oneShotCount { get; private set; }
+
+		static float Now { get { return Time.realtimeSinceStartup; } }
+		float Length { get { return clip == null ? 0f : clip.length / Mathf.Max(Mathf.Abs(pitch), 0.01f); } }
+
+		public bool isPlaying
+		{
+			get
+			{
+				bool oneShot = m_oneShotFrame >= 0 && (Now < m_oneShotUntil || Time.frameCount <= m_oneShotFrame);
+				if (!m_playing || m_paused || clip == null) return oneShot;
+				if (loop) return true;
+				float length = Length;
+				bool playing = length > 0f ? Now - m_startTime < length : Time.frameCount <= m_playFrame;
+				if (!playing) m_playing = false;
+				return playing || oneShot;
+			}
+		}
+
+		/// <summary>The playback position in seconds.</summary>
+		public float time
+		{
+			get
+			{
+				if (!m_playing || clip == null) return 0f;
+				float t = (m_paused ? m_pausedAt : Now - m_startTime) * Mathf.Abs(pitch);
+				if (clip.length <= 0f) return 0f;
+				return loop ? t % clip.length : Mathf.Min(t, clip.length);
+			}
+			set
+			{
+				float at = value / Mathf.Max(Mathf.Abs(pitch), 0.01f);
+				if (m_paused) m_pausedAt = at;
+				else m_startTime = Now - at;
+			}
+		}
+
+		/// <summary>The playback position in samples (the clip's rate taken as 44.1 kHz).</summary>
+		public int timeSamples
+		{
+			get { return (int)(time * SampleRate); }
+			set { time = value / (float)SampleRate; }
+		}
+		const int SampleRate = 44100;
+
+		public void Play()
+		{
+			if (clip == null) return;
+			m_playing = true;
+			m_paused = false;
+			m_startTime = Now;
+			m_playFrame = Time.frameCount;
+		}
+		public void Play(ulong delay) { Play(); }
+		public void Stop()
+		{
+			m_playing = false;
+			m_paused = false;
+			m_oneShotFrame = -1;
+		}
+		public void Pause()
+		{
+			if (!m_playing || m_paused) return;
+			m_paused = true;
+			m_pausedAt = Now - m_startTime;
+		}
+		public void UnPause()
+		{
+			if (!m_paused) return;
+			m_paused = false;
+			m_startTime = Now - m_pausedAt;
+		}
+		public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
+		public void PlayOneShot(AudioClip clip, float volumeScale)
+		{
+			if (clip == null) return;
+			lastOneShot = clip;
+			oneShotCount++;
+			m_oneShotFrame = Time.frameCount;
+			m_oneShotUntil = Mathf.Max(m_oneShotUntil, Now + clip.length);
+		}
+	}
+}
