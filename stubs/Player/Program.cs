@@ -1,0 +1,187 @@
+// The host's part (stands in for the Unity player on the phone): sets the settings, starts the server
+// stand-in, holds the table that stands for the scene files, runs frames and reads the user's typed
+// commands (see README: wait, send, type, tap, dump, quit).
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.Networking;
+using UnityEngine.SceneManagement;
+
+namespace Player
+{
+	public static class Program
+	{
+		public static int Main(string[] args)
+		{
+			PlayerSettings settings = PlayerSettings.Parse(args);
+			if (settings == null) return 2;
+			using (Host host = new Host(settings))
+			{
+				host.Start();
+				TextReader input = settings.scriptFile != null ? new StreamReader(settings.scriptFile) : Console.In;
+				return host.Run(input);
+			}
+		}
+	}
+
+	public sealed class PlayerSettings
+	{
+		public string dataPath = Path.Combine(Directory.GetCurrentDirectory(), ".player-data");
+		public string streamingAssetsPath;
+		public string version = "1.0.0";
+		public SystemLanguage language = SystemLanguage.Japanese;
+		public string server;
+		public int port;
+		public string scriptFile;
+		public int framesPerSecond = 30;
+
+		const string USAGE = "usage: Player [--data DIR] [--assets DIR] [--server HOST:PORT | --port N] [--language English|Japanese|...] [--version V] [--fps N] [--script FILE]\n" +
+			"  commands (stdin or --script): wait SECONDS | send OBJECT METHOD [ARG] | type OBJECT TEXT | tap OBJECT | dump | quit";
+
+		public static PlayerSettings Parse(string[] args)
+		{
+			PlayerSettings s = new PlayerSettings();
+			for (int i = 0; i < args.Length; i++)
+			{
+				string value = i + 1 < args.Length ? args[i + 1] : null;
+				switch (args[i])
+				{
+					case "--data": s.dataPath = Path.GetFullPath(value); i++; break;
+					case "--assets": s.streamingAssetsPath = Path.GetFullPath(value); i++; break;
+					case "--server": s.server = value; i++; break;
+					case "--port": s.port = int.Parse(value); i++; break;
+					case "--language": s.language = (SystemLanguage)Enum.Parse(typeof(SystemLanguage), value, true); i++; break;
+					case "--version": s.version = value; i++; break;
+					case "--fps": s.framesPerSecond = int.Parse(value); i++; break;
+					case "--script": s.scriptFile = value; i++; break;
+					default: Console.Error.WriteLine(USAGE); return null;
+				}
+			}
+			return s;
+		}
+	}
+
+	/// <summary>The running game: settings, the server stand-in, the scene table and the frame loop.</summary>
+	public sealed class Host : IDisposable
+	{
+		readonly PlayerSettings m_settings;
+		Server.StandInServer m_server;
+		readonly HashSet<int> m_seenPopups = new HashSet<int>();
+		readonly ConcurrentQueue<string> m_commands = new ConcurrentQueue<string>();
+		float m_waitUntil;
+		bool m_inputEnded, m_quit;
+
+		public Host(PlayerSettings settings) { m_settings = settings; }
+		public Server.StandInServer Server { get { return m_server; } }
+
+		/// <summary>Settings, server and host map, then the first scene, "Start".</summary>
+		public void Start()
+		{
+			CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
+			CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+			Directory.CreateDirectory(m_settings.dataPath);
+			Application.Configure(m_settings.dataPath, m_settings.streamingAssetsPath, m_settings.version, m_settings.language);
+			Application.targetFrameRate = m_settings.framesPerSecond;
+			string target = m_settings.server;
+			if (target == null)
+			{
+				m_server = new Server.StandInServer(m_settings.port);
+				m_server.Start();
+				target = "127.0.0.1:" + m_server.Port;
+			}
+			foreach (string host in new[] { Game.Model.RootProxy.DEFAULT_SERVER_HOST, Game.Model.RootProxy.DEFAULT_CDN_HOST })
+				HostMap.Set(host, target);
+			Engine.Log("[Player] data " + m_settings.dataPath + ", server " + target);
+			SceneManager.sceneBuilder = SceneTable.Build;
+			SceneManager.LoadSceneAsync("Start");
+		}
+
+		/// <summary>Runs frames until quit, reading commands from the input on the side.</summary>
+		public int Run(TextReader input)
+		{
+			Thread reader = new Thread(() =>
+			{
+				string line;
+				while ((line = input.ReadLine()) != null) m_commands.Enqueue(line);
+				m_inputEnded = true;
+			}) { IsBackground = true };
+			reader.Start();
+			int frameMs = 1000 / Math.Max(1, m_settings.framesPerSecond);
+			while (!m_quit && !Application.isQuitRequested)
+			{
+				Frame();
+				if (Time.realtimeSinceStartup >= m_waitUntil)
+				{
+					if (m_commands.TryDequeue(out string command)) Execute(command);
+					else if (m_inputEnded) break;
+				}
+				Thread.Sleep(frameMs);
+			}
+			Engine.Log("[Player] quit");
+			return 0;
+		}
+
+		/// <summary>One frame, then a log line for each popup that appeared.</summary>
+		public void Frame()
+		{
+			Engine.Tick();
+			foreach (Game.Common.BasePopup popup in UnityEngine.Object.FindObjectsOfType<Game.Common.BasePopup>())
+				if (m_seenPopups.Add(popup.GetInstanceID())) Engine.Log("[Popup] " + popup.GetType().Name + " (" + popup.name + ")");
+		}
+
+		/// <summary>A typed command: the user's hand.</summary>
+		public void Execute(string line)
+		{
+			string[] parts = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+			if (parts.Length == 0 || parts[0].StartsWith("#")) return;
+			Engine.Log("> " + line.Trim());
+			GameObject target = parts.Length > 1 ? Screen.Find(parts[1]) : null;
+			switch (parts[0])
+			{
+				case "wait":
+					m_waitUntil = Time.realtimeSinceStartup + float.Parse(parts[1], CultureInfo.InvariantCulture);
+					return;
+				case "dump":
+					Screen.Dump(Engine.Log);
+					return;
+				case "quit":
+					m_quit = true;
+					return;
+				case "send":
+				case "type":
+				case "tap":
+					break;
+				default:
+					Engine.LogError("unknown command: " + parts[0]);
+					return;
+			}
+			if (target == null) { Engine.LogError("no active object named " + (parts.Length > 1 ? parts[1] : "")); return; }
+			if (parts[0] == "send")
+			{
+				string[] rest = parts.Length > 2 ? parts[2].Split(new[] { ' ' }, 2) : new string[0];
+				if (rest.Length == 0) { Engine.LogError("send OBJECT METHOD [ARG]"); return; }
+				target.SendMessage(rest[0], rest.Length > 1 ? rest[1] : null);
+			}
+			else if (parts[0] == "type")
+			{
+				UnityEngine.UI.InputField field = target.GetComponentInChildren<UnityEngine.UI.InputField>();
+				if (field == null || !field.SimulateTyping(parts.Length > 2 ? parts[2] : "")) Engine.LogError("no input field to type into: " + parts[1]);
+			}
+			else
+			{
+				UnityEngine.UI.Button button = target.GetComponent<UnityEngine.UI.Button>();
+				if (button == null || !button.Press()) Engine.LogError("nothing to tap: " + parts[1]);
+			}
+		}
+
+		public void Dispose()
+		{
+			m_server?.Dispose();
+		}
+	}
+}

@@ -1,0 +1,348 @@
+// Stand-in for the game's server: its state, in memory. Users (id, uuid, tag, profile, wallet, rank),
+// their shop progress and stage results, login days, tutorials and uploaded play logs; the server-wide
+// settings (hosts it hands out, asset version, maintenance). One lock (Sync) guards all of it: each
+// API call runs under it. Rules that are data (initial wallet, login bonus days, NG words) are in
+// Data/rules.txt and Data/ng_words.txt; the masters (ranks, shops, ...) come from MasterData.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using Game.Model;
+
+namespace Server
+{
+	public sealed class ServerState
+	{
+		public readonly object Sync = new object();
+
+		/// <summary>The hosts /api/registration/environments hands out; RootProxy's tables must know them.</summary>
+		public string ApServer = RootProxy.DEFAULT_SERVER_HOST;
+		public string CdnServer = RootProxy.DEFAULT_CDN_HOST;
+
+		public int AssetVersion;
+		public int ResourceVersion;
+
+		/// <summary>While set and in the future, every API call answers "maintenance" until then (unix seconds).</summary>
+		public long MaintenanceUntil;
+		/// <summary>Client versions below this (compared part by part) must update; null lets every version in.</summary>
+		public string MinimumClientVersion;
+		/// <summary>The application is closed for good: every API call says so.</summary>
+		public bool Closed;
+
+		public readonly Dictionary<int, UserRecord> Users = new Dictionary<int, UserRecord>();
+		readonly Dictionary<string, int> m_idByUuid = new Dictionary<string, int>(StringComparer.Ordinal);
+		readonly HashSet<string> m_tags = new HashSet<string>(StringComparer.Ordinal);
+		int m_nextId = 100001;
+		readonly Random m_random = new Random();
+
+		public readonly Rules Rules;
+		public readonly Bundles Bundles;
+		public readonly MasterData Masters;
+		/// <summary>News shown on the title's information page (newest first).</summary>
+		public readonly List<string> Informations = new List<string>();
+
+		public ServerState()
+		{
+			Rules = new Rules(Resource.Text("rules.txt"), Resource.Text("ng_words.txt"));
+			Masters = new MasterData();
+			Bundles = new Bundles(Resource.Text("bundles.txt"), Masters);
+			AssetVersion = Rules.Int("asset_version", 1);
+			ResourceVersion = Rules.Int("resource_version", 1);
+			Informations.AddRange(Rules.All("information"));
+		}
+
+		public static long Now()
+		{
+			return DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		}
+
+		public Random Random { get { return m_random; } }
+
+		public UserRecord FindByUuid(string uuid)
+		{
+			int id;
+			if (uuid == null || !m_idByUuid.TryGetValue(uuid, out id)) return null;
+			return Users[id];
+		}
+
+		/// <summary>A new user with a fresh id and tag, the rules' starting wallet and every default-open shop.</summary>
+		public UserRecord CreateUser(string uuid, long now)
+		{
+			UserRecord user = new UserRecord();
+			user.Id = m_nextId++;
+			user.Uuid = uuid;
+			user.TagName = NewTag();
+			user.Coin = Rules.Int("initial_coin", 0);
+			user.FreeGem = Rules.Int("initial_free_gem", 0);
+			user.Rank = 1;
+			user.CreatedAt = now;
+			user.LastAccessAt = now;
+			foreach (Game.VO.ShopMasterVO.Data shop in Masters.Shops)
+				if (shop.require_player_level == 0) user.Shop(shop.code).Open = true;
+			Users[user.Id] = user;
+			m_idByUuid[uuid] = user.Id;
+			return user;
+		}
+
+		/// <summary>A tag of 9 letters and digits, unique among users (what the title shows as "ID : tag").</summary>
+		string NewTag()
+		{
+			const string letters = "ABCDEFGHJKLMNPQRSTUVWXYZ23456789";
+			while (true)
+			{
+				StringBuilder b = new StringBuilder(9);
+				for (int i = 0; i < 9; i++) b.Append(letters[m_random.Next(letters.Length)]);
+				string tag = b.ToString();
+				if (m_tags.Add(tag)) return tag;
+			}
+		}
+
+		/// <summary>The answer every API call gets instead of its own while the server says so, or null.</summary>
+		public Reply Notice(Call call)
+		{
+			if (Closed) return Reply.Fail(400, (ErrorCode)ApiStatus.EApplicationStatus.CLOSED_APPLICATION);
+			if (MaintenanceUntil > call.Now)
+			{
+				Reply r = Reply.Fail(503, ErrorCode.Request_ForceMaintenanceMode);
+				r.Headers["X-App-Force-Maintenance"] = MaintenanceUntil.ToString();
+				return r;
+			}
+			if (MinimumClientVersion != null && CompareVersions(call.ClientVersion, MinimumClientVersion) < 0)
+				return Reply.Fail(400, ErrorCode.Request_ForbiddenClientError);
+			return null;
+		}
+
+		/// <summary>Compares dotted versions part by part (numbers as numbers); a part that is no number counts as 0.</summary>
+		public static int CompareVersions(string a, string b)
+		{
+			string[] x = (a ?? "").Split('.'), y = (b ?? "").Split('.');
+			for (int i = 0; i < Math.Max(x.Length, y.Length); i++)
+			{
+				long p, q;
+				long.TryParse(i < x.Length ? x[i] : "0", out p);
+				long.TryParse(i < y.Length ? y[i] : "0", out q);
+				if (p != q) return p < q ? -1 : 1;
+			}
+			return 0;
+		}
+
+		/// <summary>
+		/// Adds exp and ranks up as the client does (UserProxy.AddExpAndCheckLevelUp): exp counts within
+		/// the rank; while it reaches the next rank's "exp" the rank goes up, that exp is used up and the
+		/// new rank's bonus coin and gem are paid; at the last rank exp stays 0. Without rank masters
+		/// exp only grows.
+		/// </summary>
+		public Game.VO.ResponseDataElements.Exp GainExp(UserRecord user, int gain)
+		{
+			Game.VO.ResponseDataElements.Exp e = new Game.VO.ResponseDataElements.Exp();
+			e.gain = gain;
+			Dictionary<int, Game.VO.RankupMasterVO.Data> ranks = new Dictionary<int, Game.VO.RankupMasterVO.Data>();
+			foreach (Game.VO.RankupMasterVO.Data r in Masters.Rankups)
+				if (!ranks.ContainsKey(r.rank)) ranks[r.rank] = r;
+			user.Exp += Math.Max(0, gain);
+			while (ranks.ContainsKey(user.Rank))
+			{
+				Game.VO.RankupMasterVO.Data next;
+				if (!ranks.TryGetValue(user.Rank + 1, out next)) { user.Exp = 0; break; }
+				if (user.Exp < next.exp) break;
+				user.Rank++;
+				user.Exp -= next.exp;
+				user.Coin += next.bonus_coin;
+				user.FreeGem += next.bonus_gem;
+				e.rankup = true;
+				e.bonus_coin += next.bonus_coin;
+				e.bonus_gem += next.bonus_gem;
+			}
+			e.rank = user.Rank;
+			e.exp = user.Exp;
+			return e;
+		}
+	}
+
+	public sealed class UserRecord
+	{
+		public int Id;
+		public string Uuid;
+		public string TagName;
+		public string Name = string.Empty;
+		public int Country;
+		public int Constellation;
+		public int BloodType;
+		public int Language;
+		public int FavoriteAnimal;
+		public int FavoriteFood;
+		public string DeviceType;
+		public string PushToken;
+
+		public int Coin;
+		public int FreeGem;
+		public int PaidGem;
+		public int Rank = 1;
+		/// <summary>Exp within the current rank (as the client keeps it).</summary>
+		public long Exp;
+
+		public string FacebookId = string.Empty;
+		public string FacebookImage = string.Empty;
+
+		public long CreatedAt;
+		public long LastAccessAt;
+
+		/// <summary>Days on which the user logged in (yyyyMMdd, server's UTC day), for the login bonus.</summary>
+		public readonly List<int> LoginDates = new List<int>();
+		/// <summary>Consecutive login days counted for the login bonus table.</summary>
+		public int LoginStreak;
+
+		public bool Reviewed;
+		public readonly HashSet<int> ClearedTutorials = new HashSet<int>();
+		public readonly HashSet<int> ClearedStageTutorials = new HashSet<int>();
+		public readonly Dictionary<int, ShopRecord> Shops = new Dictionary<int, ShopRecord>();
+		/// <summary>Play logs taken in, by their key (shop, level, play start, log index): an upload seen twice counts once.</summary>
+		public readonly HashSet<string> PlayLogKeys = new HashSet<string>();
+		public readonly List<MailRecord> Mails = new List<MailRecord>();
+		/// <summary>Ranking events taken part in (event code -> best score) and those whose reward was handed out.</summary>
+		public readonly Dictionary<int, long> EventScores = new Dictionary<int, long>();
+		public readonly HashSet<int> EventsRewarded = new HashSet<int>();
+		/// <summary>Achievements whose reward was received (codes).</summary>
+		public readonly HashSet<int> AchievementsReceived = new HashSet<int>();
+		/// <summary>Coins earned in stages over the user's life.</summary>
+		public long CoinEarned;
+		/// <summary>The advertisement offered last (0 once paid), when each was offered, and how many paid today.</summary>
+		public readonly Dictionary<int, long> AdvertisementOffered = new Dictionary<int, long>();
+		public int AdvertisementCode;
+		public int AdvertisementDate;
+		public int AdvertisementsRewardedToday;
+
+		/// <summary>The user's seats of each bingo (by bingo code), in the master's seat order.</summary>
+		public readonly Dictionary<int, List<BingoSeatState>> Bingos = new Dictionary<int, List<BingoSeatState>>();
+
+		public List<BingoSeatState> BingoSeats(int bingoCode, List<int> seatCodes)
+		{
+			List<BingoSeatState> seats;
+			if (!Bingos.TryGetValue(bingoCode, out seats))
+				Bingos[bingoCode] = seats = seatCodes.Select(c => new BingoSeatState { SeatCode = c }).ToList();
+			return seats;
+		}
+
+		public ShopRecord Shop(int code)
+		{
+			ShopRecord shop;
+			if (!Shops.TryGetValue(code, out shop)) Shops[code] = shop = new ShopRecord { Code = code };
+			return shop;
+		}
+	}
+
+	public sealed class ShopRecord
+	{
+		public int Code;
+		public bool Open;
+		/// <summary>Since when idle profit builds up (unix seconds; 0 until a level is cleared).</summary>
+		public long ProfitSince;
+		public readonly Dictionary<int, LevelRecord> Levels = new Dictionary<int, LevelRecord>();
+
+		public LevelRecord Level(int level)
+		{
+			LevelRecord l;
+			if (!Levels.TryGetValue(level, out l)) Levels[level] = l = new LevelRecord { Level = level };
+			return l;
+		}
+
+		/// <summary>The highest level cleared (0 when none).</summary>
+		public int HighestCleared
+		{
+			get { return Levels.Values.Where(l => l.Cleared).Select(l => l.Level).DefaultIfEmpty(0).Max(); }
+		}
+	}
+
+	public sealed class LevelRecord
+	{
+		public int Level;
+		public bool Cleared;
+		public int PlayCount;
+		public int Score;
+		public int MaxEarnings;
+		public int Stars;
+		public int Combo;
+		public int Perfect;
+		public string MovieUrl = string.Empty;
+		public long ScoreUpdatedAt;
+	}
+
+	public sealed class MailRecord
+	{
+		public int Id;
+		public string Title = string.Empty;
+		public string Message = string.Empty;
+		public int AttachType;
+		public int AttachNum;
+		public long CreatedAt;
+		public bool Received;
+	}
+
+	/// <summary>The server's rules that are data: "key value..." lines of Data/rules.txt, and the NG words.</summary>
+	public sealed class Rules
+	{
+		readonly List<KeyValuePair<string, string>> m_lines = new List<KeyValuePair<string, string>>();
+		public readonly List<string> NgWords = new List<string>();
+
+		public Rules(string rules, string ngWords)
+		{
+			foreach (string raw in rules.Split('\n'))
+			{
+				string line = raw.Trim();
+				if (line.Length == 0 || line.StartsWith("#")) continue;
+				int space = line.IndexOfAny(new[] { ' ', '\t' });
+				if (space < 0) m_lines.Add(new KeyValuePair<string, string>(line, string.Empty));
+				else m_lines.Add(new KeyValuePair<string, string>(line.Substring(0, space), line.Substring(space + 1).Trim()));
+			}
+			foreach (string raw in ngWords.Split('\n'))
+			{
+				string word = raw.Trim();
+				if (word.Length > 0 && !word.StartsWith("#")) NgWords.Add(NormalizeName(word));
+			}
+		}
+
+		public string Get(string key)
+		{
+			foreach (KeyValuePair<string, string> p in m_lines)
+				if (p.Key == key) return p.Value;
+			return null;
+		}
+
+		public int Int(string key, int fallback)
+		{
+			int v;
+			return int.TryParse(Get(key), NumberStyles.Integer, CultureInfo.InvariantCulture, out v) ? v : fallback;
+		}
+
+		/// <summary>Every value given for the key, in file order.</summary>
+		public IEnumerable<string> All(string key)
+		{
+			return m_lines.Where(p => p.Key == key).Select(p => p.Value);
+		}
+
+		/// <summary>Lower case, width-folded (NFKC), without spaces and marks: what the NG check compares.</summary>
+		public static string NormalizeName(string name)
+		{
+			StringBuilder b = new StringBuilder();
+			foreach (char c in name.Normalize(NormalizationForm.FormKC).ToLowerInvariant())
+				if (char.IsLetterOrDigit(c)) b.Append(c);
+			return b.ToString();
+		}
+	}
+
+	/// <summary>The server's data files, built into the assembly (Data/*.txt).</summary>
+	static class Resource
+	{
+		public static string Text(string name)
+		{
+			using (Stream s = typeof(Resource).Assembly.GetManifestResourceStream("Server.Data." + name))
+			{
+				if (s == null) throw new FileNotFoundException("server data file missing: Data/" + name);
+				using (StreamReader r = new StreamReader(s, Encoding.UTF8)) return r.ReadToEnd();
+			}
+		}
+	}
+}

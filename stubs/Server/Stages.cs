@@ -1,0 +1,260 @@
+// Stand-in for the game's server: the stages area (shop progress kept per user and shop level).
+// - /api/stages/cleared_logs and /api/stages/extra/cleared_logs (UserProxy.SendPlayLogs, GotoHome's
+//   upload of results played offline; body "data" = MessagePack of CookingRecordVO.Results[] or
+//   ExtraResults[]; response ResponseDataElements.PlayLogs): each log is checked (known and open shop,
+//   a level that exists and is reachable, no negative counts) and taken in once (a log sent again is
+//   "accepted" without counting twice): the stage's best score, earnings, stars (shop level master's
+//   earnings_star1-3), combo and perfects are kept, the coins and exp are added to the user's account.
+//   The client counted those coins and rank-up bonuses itself when it played, so "coin" and the exp
+//   bonuses of the answer are what it did not count (0), while exp.rank/exp.exp are the server's rank;
+//   adjust_stage_datas gives the server's record of each stage played where it differs from the log.
+// - /api/stages/friends (UserProxy.LoadFriendProgresses; body shop_code, friends = Facebook ids):
+//   for each friend who plays here, the highest level cleared in that shop and the last login.
+// - /api/stages/profits (the home's idle profit; response ProfitAccepted): the profit of each open
+//   shop, from its highest cleared level's master (profits coins every profits_cycle days, at most
+//   profit_max_periods of them), paid out.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Game.Model;
+using Game.VO;
+
+namespace Server
+{
+	static class Stages
+	{
+		public const int NORMAL_LEVELS = 40;
+
+		public static void Register(Router router)
+		{
+			router.Add("/api/stages/cleared_logs", Access.User, ClearedLogs);
+			router.Add("/api/stages/extra/cleared_logs", Access.User, ExtraClearedLogs);
+			router.Add("/api/stages/friends", Access.User, Friends);
+			router.Add("/api/stages/profits", Access.User, Profits);
+		}
+
+		public static ShopLevelMasterVO.Data? LevelMaster(ServerState s, int shop, int level)
+		{
+			foreach (ShopLevelMasterVO.Data l in s.Masters.ShopLevels)
+				if (l.shop_code == shop && l.level == level) return l;
+			return null;
+		}
+
+		/// <summary>Stars for a score on a level: one for each of earnings_star1-3 reached (without a master: 1 when cleared).</summary>
+		public static int StarsOf(ServerState s, int shop, int level, int score, bool cleared)
+		{
+			ShopLevelMasterVO.Data? m = LevelMaster(s, shop, level);
+			if (m == null) return cleared ? 1 : 0;
+			int stars = 0;
+			if (score >= m.Value.earnings_star1) stars++;
+			if (score >= m.Value.earnings_star2) stars++;
+			if (score >= m.Value.earnings_star3) stars++;
+			return stars;
+		}
+
+		/// <summary>Why a stage result cannot be taken in, or null when it can.</summary>
+		static string Refusal(ServerState s, UserRecord u, int shopCode, int level, int[] counts)
+		{
+			if (s.Masters.Shops.Length > 0 && !s.Masters.HasShop(shopCode)) return "unknown shop";
+			ShopRecord shop;
+			if (!u.Shops.TryGetValue(shopCode, out shop) || !shop.Open) return "shop locked";
+			if (level < 1 || level > NORMAL_LEVELS) return "no such level";
+			if (s.Masters.ShopLevels.Length > 0 && LevelMaster(s, shopCode, level) == null) return "no such level";
+			if (level > shop.HighestCleared + 1) return "level locked";
+			if (counts.Any(c => c < 0)) return "negative count";
+			return null;
+		}
+
+		static object ClearedLogs(Call call)
+		{
+			ServerState s = call.State;
+			UserRecord u = call.User;
+			CookingRecordVO.Results[] logs = call.Packed<CookingRecordVO.Results[]>("data") ?? new CookingRecordVO.Results[0];
+			ResponseDataElements.PlayLogs response = NewPlayLogs();
+			List<int> success = new List<int>(), accepted = new List<int>(), error = new List<int>();
+			List<ResponseDataElements.AdjustStageData> adjust = new List<ResponseDataElements.AdjustStageData>();
+			int gainedExp = 0;
+			// Logs are taken in the order they were played.
+			foreach (CookingRecordVO.Results r in logs.OrderBy(r => r.log_index).ThenBy(r => r.play_start))
+			{
+				string key = "n|" + r.shop_code + "|" + r.level + "|" + r.play_start + "|" + r.log_index + "|" + r.score;
+				if (u.PlayLogKeys.Contains(key)) { accepted.Add(r.log_index); continue; }
+				string refusal = Refusal(s, u, r.shop_code, r.level, new[] { r.score, r.coin, r.exp, r.used_bonus, r.customer_count, r.perfect_count, r.combo_count });
+				if (refusal != null) { error.Add(r.log_index); continue; }
+				u.PlayLogKeys.Add(key);
+				success.Add(r.log_index);
+
+				ShopRecord shop = u.Shop(r.shop_code);
+				LevelRecord level = shop.Level(r.level);
+				int stars = StarsOf(s, r.shop_code, r.level, r.score, r.cleared);
+				level.PlayCount++;
+				if (stars > 0 || r.cleared)
+				{
+					if (!level.Cleared && shop.ProfitSince == 0) shop.ProfitSince = call.Now;
+					level.Cleared = true;
+				}
+				if (r.score > level.Score) { level.Score = r.score; level.ScoreUpdatedAt = call.Now; level.MovieUrl = r.movie_url ?? string.Empty; }
+				level.MaxEarnings = Math.Max(level.MaxEarnings, r.coin);
+				level.Stars = Math.Max(level.Stars, stars);
+				level.Combo = Math.Max(level.Combo, r.combo_count);
+				level.Perfect = Math.Max(level.Perfect, r.perfect_count);
+				u.Coin += r.coin;
+				u.CoinEarned += r.coin;
+				gainedExp += r.exp;
+				adjust.RemoveAll(a => a.code == UniqueId(r.shop_code, r.level));
+				if (level.Score != r.score || level.MaxEarnings != r.coin || level.Stars != stars || level.Combo != r.combo_count)
+					adjust.Add(AdjustOf(r.shop_code, level));
+			}
+			response.success = success.ToArray();
+			response.accepted = accepted.ToArray();
+			response.error = error.ToArray();
+			response.adjust_stage_datas = adjust.ToArray();
+			response.exp = ExpAnswer(s.GainExp(u, gainedExp));
+			return response;
+		}
+
+		static object ExtraClearedLogs(Call call)
+		{
+			ServerState s = call.State;
+			UserRecord u = call.User;
+			CookingRecordVO.ExtraResults[] logs = call.Packed<CookingRecordVO.ExtraResults[]>("data") ?? new CookingRecordVO.ExtraResults[0];
+			ResponseDataElements.PlayLogs response = NewPlayLogs();
+			List<int> success = new List<int>(), accepted = new List<int>(), error = new List<int>();
+			foreach (CookingRecordVO.ExtraResults r in logs.OrderBy(r => r.log_index).ThenBy(r => r.play_start))
+			{
+				string key = "e|" + r.shop_code + "|" + r.level + "|" + r.play_start + "|" + r.log_index + "|" + r.score;
+				if (u.PlayLogKeys.Contains(key)) { accepted.Add(r.log_index); continue; }
+				ShopRecord shop;
+				bool known = s.Masters.Shops.Length == 0 || s.Masters.HasShop(r.shop_code);
+				// The endless (extra) stage opens once every normal level of the shop is cleared.
+				if (!known || !u.Shops.TryGetValue(r.shop_code, out shop) || !shop.Open || shop.HighestCleared < NORMAL_LEVELS
+					|| r.score < 0 || r.customer_count < 0 || r.combo_count < 0)
+				{
+					error.Add(r.log_index);
+					continue;
+				}
+				u.PlayLogKeys.Add(key);
+				success.Add(r.log_index);
+				LevelRecord level = shop.Level(NORMAL_LEVELS + 1);
+				level.PlayCount++;
+				level.Cleared = true;
+				if (r.score > level.Score) { level.Score = r.score; level.ScoreUpdatedAt = call.Now; level.MovieUrl = r.movie_url ?? string.Empty; }
+				level.Combo = Math.Max(level.Combo, r.combo_count);
+				level.Perfect = Math.Max(level.Perfect, r.perfect_count);
+			}
+			response.success = success.ToArray();
+			response.accepted = accepted.ToArray();
+			response.error = error.ToArray();
+			response.exp = ExpAnswer(s.GainExp(u, 0));
+			return response;
+		}
+
+		static ResponseDataElements.PlayLogs NewPlayLogs()
+		{
+			ResponseDataElements.PlayLogs p = new ResponseDataElements.PlayLogs();
+			p.success = new int[0];
+			p.accepted = new int[0];
+			p.error = new int[0];
+			p.adjust_stage_datas = new ResponseDataElements.AdjustStageData[0];
+			p.coin = 0;
+			p.clear_reward = new ResponseDataElements.ClearReward();
+			return p;
+		}
+
+		/// <summary>The client paid itself the rank-up bonuses when it played; the answer carries the rank, not the bonuses again.</summary>
+		static ResponseDataElements.Exp ExpAnswer(ResponseDataElements.Exp e)
+		{
+			e.bonus_coin = 0;
+			e.bonus_gem = 0;
+			e.additional_bonus_gem = 0;
+			return e;
+		}
+
+		public static string UniqueId(int shop, int level)
+		{
+			return Core.Utils.ZeroPadding(shop, 2) + Core.Utils.ZeroPadding(level, 2);
+		}
+
+		static ResponseDataElements.AdjustStageData AdjustOf(int shop, LevelRecord level)
+		{
+			return new ResponseDataElements.AdjustStageData
+			{
+				code = UniqueId(shop, level.Level),
+				score = level.Score,
+				earnings_stars = level.Stars,
+				combo_count = level.Combo,
+				max_earnings = level.MaxEarnings,
+			};
+		}
+
+		static object Friends(Call call)
+		{
+			ServerState s = call.State;
+			int shopCode = call.NeedInt("shop_code");
+			string list = call.Str("friends", string.Empty);
+			List<FriendVO.ShopProgressData> friends = new List<FriendVO.ShopProgressData>();
+			foreach (string raw in list.Split(','))
+			{
+				string fbId = raw.Trim();
+				if (fbId.Length == 0) continue;
+				UserRecord friend = s.Users.Values.FirstOrDefault(x => x.FacebookId == fbId);
+				if (friend == null || friend == call.User) continue;
+				ShopRecord shop;
+				friend.Shops.TryGetValue(shopCode, out shop);
+				friends.Add(new FriendVO.ShopProgressData
+				{
+					facebook_id = fbId,
+					level = shop == null ? 0 : shop.HighestCleared,
+					last_login = (int)friend.LastAccessAt,
+				});
+			}
+			return new ResponseDataElements.FriendShopProgressDatas { friends = friends.ToArray() };
+		}
+
+		public struct ReadyProfit
+		{
+			public int Shop;
+			public int Coin;
+			public int Periods;
+			public bool Max;
+		}
+
+		/// <summary>The idle profit waiting in each open shop that has a cleared level.</summary>
+		public static List<ReadyProfit> ReadyProfits(ServerState s, UserRecord u, long now)
+		{
+			List<ReadyProfit> ready = new List<ReadyProfit>();
+			int cap = s.Rules.Int("profit_max_periods", 3);
+			foreach (ShopRecord shop in u.Shops.Values.OrderBy(x => x.Code))
+			{
+				int level = shop.HighestCleared;
+				if (!shop.Open || level == 0 || shop.ProfitSince == 0) continue;
+				ShopLevelMasterVO.Data? m = LevelMaster(s, shop.Code, level);
+				if (m == null || m.Value.profits <= 0 || m.Value.profits_cycle <= 0) continue;
+				long periods = (now - shop.ProfitSince) / (m.Value.profits_cycle * 86400L);
+				if (periods <= 0) continue;
+				int n = (int)Math.Min(periods, cap);
+				ready.Add(new ReadyProfit { Shop = shop.Code, Coin = n * m.Value.profits, Periods = n, Max = n >= cap });
+			}
+			return ready;
+		}
+
+		static object Profits(Call call)
+		{
+			ServerState s = call.State;
+			UserRecord u = call.User;
+			List<ResponseDataElements.ProfitAcceptedDetail> details = new List<ResponseDataElements.ProfitAcceptedDetail>();
+			int total = 0;
+			foreach (ReadyProfit p in ReadyProfits(s, u, call.Now))
+			{
+				ShopRecord shop = u.Shop(p.Shop);
+				ShopLevelMasterVO.Data m = LevelMaster(s, p.Shop, shop.HighestCleared).Value;
+				// Time past the cap is lost; otherwise the part of a period not yet full carries over.
+				shop.ProfitSince = p.Max ? call.Now : shop.ProfitSince + p.Periods * m.profits_cycle * 86400L;
+				u.Coin += p.Coin;
+				total += p.Coin;
+				details.Add(new ResponseDataElements.ProfitAcceptedDetail { shop_code = p.Shop, coin = p.Coin });
+			}
+			return new ResponseDataElements.ProfitAccepted { total_coin = total, profits = details.ToArray() };
+		}
+	}
+}
