@@ -281,7 +281,7 @@ INSERT INTO shop_icon_masters (code, name, shop_code, group_type, x_coordinate, 
 
 CREATE TABLE medal_masters (code INTEGER, name TEXT, x_coordinate INTEGER, y_coordinate INTEGER, note TEXT, shop_code INTEGER, displayed_order INTEGER);
 INSERT INTO medal_masters (code, name, x_coordinate, y_coordinate, note, shop_code, displayed_order) VALUES
-(1, 'Medal 1', 0, 0, '', 2, 1);
+(1, 'Medal 1', 0, 0, '', 3, 1);
 
 CREATE TABLE stage_tutorial_masters (shop_code INTEGER, code INTEGER, next_code INTEGER, description TEXT, cookware_type INTEGER, foodstuff_type INTEGER, touchable_cookware_type INTEGER, touchable_foodstuff_type INTEGER, action_type INTEGER, finish_action_type INTEGER, x_coordinate INTEGER, y_coordinate INTEGER, touchable INTEGER, finger_navigator INTEGER, finger_navigator_start_x_coordinate INTEGER, finger_navigator_start_y_coordinate INTEGER, finger_navigator_end_x_coordinate INTEGER, finger_navigator_end_y_coordinate INTEGER, finger_navigator_rotation INTEGER, finger_navigator_moving_time INTEGER, circle_navigator INTEGER, circle_navigator_x_coordinate INTEGER, circle_navigator_y_coordinate INTEGER, circle_navigator_rotation INTEGER, circle_navigator_x_axis_scale INTEGER, circle_navigator_y_axis_scale INTEGER, speed_up_cookware_type INTEGER, speed_up_cookware_time INTEGER, stop_game_time INTEGER, operation_disable INTEGER, level INTEGER, note TEXT, group_type INTEGER);
 INSERT INTO stage_tutorial_masters (shop_code, code, next_code, description, cookware_type, foodstuff_type, touchable_cookware_type, touchable_foodstuff_type, action_type, finish_action_type, x_coordinate, y_coordinate, touchable, finger_navigator, finger_navigator_start_x_coordinate, finger_navigator_start_y_coordinate, finger_navigator_end_x_coordinate, finger_navigator_end_y_coordinate, finger_navigator_rotation, finger_navigator_moving_time, circle_navigator, circle_navigator_x_coordinate, circle_navigator_y_coordinate, circle_navigator_rotation, circle_navigator_x_axis_scale, circle_navigator_y_axis_scale, speed_up_cookware_type, speed_up_cookware_time, stop_game_time, operation_disable, level, note, group_type) VALUES
@@ -317,11 +317,11 @@ INSERT INTO campaign_store_masters (code, campaign_code, store_code, client_type
 
 CREATE TABLE event_masters (code INTEGER, event_name TEXT, description TEXT, event_type INTEGER, shop_code INTEGER, price_coin INTEGER, price_gem INTEGER, country INTEGER, available INTEGER, start_utime INTEGER, end_utime INTEGER, announcement_start_utime INTEGER, ranking_reward_receipt_utime_limit INTEGER, collect_reward_receipt_utime_limit INTEGER, url TEXT, note TEXT, participation_reward_gem INTEGER, participation_reward_coin INTEGER, past_ranking_display_utime_limit INTEGER);
 INSERT INTO event_masters (code, event_name, description, event_type, shop_code, price_coin, price_gem, country, available, start_utime, end_utime, announcement_start_utime, ranking_reward_receipt_utime_limit, collect_reward_receipt_utime_limit, url, note, participation_reward_gem, participation_reward_coin, past_ranking_display_utime_limit) VALUES
-(1, 'Ranking Event', '', 3, 2, 0, 0, 1, 1, 0, 2147483647, 0, 2147483647, 2147483647, '', '', 1, 10, 2147483647);
+(1, 'Ranking Event', '', 3, 3, 0, 0, 1, 1, 0, 2100000000, 2100000000, 2147483647, 2147483647, '', '', 1, 10, 2147483647);
 
 CREATE TABLE collect_item_masters (code INTEGER, event_code INTEGER, item_type INTEGER, item_codes TEXT, name TEXT);
 INSERT INTO collect_item_masters (code, event_code, item_type, item_codes, name) VALUES
-(1, 1, 1, '2002', 'Tuna Sushi');
+(1, 1, 1, '3002', 'Egg Ramen');
 
 CREATE TABLE collect_reward_masters (code INTEGER, event_code INTEGER, collect_item_code INTEGER, collect_item_count INTEGER, grade INTEGER, grade_name TEXT, reward_index INTEGER, reward_type INTEGER, reward_code INTEGER, reward_quantity INTEGER);
 INSERT INTO collect_reward_masters (code, event_code, collect_item_code, collect_item_count, grade, grade_name, reward_index, reward_type, reward_code, reward_quantity) VALUES
@@ -349,7 +349,7 @@ INSERT INTO ranking_masters (code, event_code, group_type, group_code, grade, up
 
 CREATE TABLE bingo_masters (code INTEGER, month INTEGER, client_type INTEGER, seat_codes TEXT);
 INSERT INTO bingo_masters (code, month, client_type, seat_codes) VALUES
-(1, 1, 1, '1,2');
+(1, 0, 1, '1,2');
 
 CREATE TABLE bingo_seat_masters (code INTEGER, food_codes TEXT, price_coin INTEGER, prize_gem INTEGER, modified_bingo_rate INTEGER);
 INSERT INTO bingo_seat_masters (code, food_codes, price_coin, prize_gem, modified_bingo_rate) VALUES

@@ -20,12 +20,16 @@ namespace Player
 		{
 			PlayerSettings settings = PlayerSettings.Parse(args);
 			if (settings == null) return 2;
+			int code;
 			using (Host host = new Host(settings))
 			{
 				host.Start();
 				TextReader input = settings.scriptFile != null ? new StreamReader(settings.scriptFile) : Console.In;
-				return host.Run(input);
+				code = host.Run(input);
 			}
+			// The app is gone: its worker threads end with it, as on the phone.
+			Environment.Exit(code);
+			return code;
 		}
 	}
 
