@@ -102,17 +102,17 @@ namespace Server
 		/// </summary>
 		public static void CheckName(ServerState s, string name)
 		{
-			if (string.IsNullOrWhiteSpace(name)) throw new ApiException(ErrorCode.User_InvalidNameError);
+			if (string.IsNullOrWhiteSpace(name)) throw new ApiException(ErrorCode.User_InvalidNameError, 400, "blank name");
 			int length = 0;
 			foreach (char c in name)
 			{
-				if (char.IsControl(c) || char.IsSurrogate(c)) throw new ApiException(ErrorCode.User_InvalidNameError);
+				if (char.IsControl(c) || char.IsSurrogate(c)) throw new ApiException(ErrorCode.User_InvalidNameError, 400, "control or surrogate character");
 				length += c > 8192 ? 2 : 1;
 			}
-			if (length > s.Rules.Int("name_max_length", 20)) throw new ApiException(ErrorCode.User_InvalidNameError);
+			if (length > s.Rules.Int("name_max_length", 20)) throw new ApiException(ErrorCode.User_InvalidNameError, 400, "name too long");
 			string normalized = Rules.NormalizeName(name);
 			foreach (string word in s.Rules.NgWords)
-				if (word.Length > 0 && normalized.Contains(word)) throw new ApiException(ErrorCode.User_InvalidNameError);
+				if (word.Length > 0 && normalized.Contains(word)) throw new ApiException(ErrorCode.User_InvalidNameError, 400, "NG word \"" + word + "\" in \"" + name + "\"");
 		}
 	}
 }

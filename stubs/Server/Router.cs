@@ -51,7 +51,7 @@ namespace Server
 		public readonly int Status;
 		public readonly ErrorCode Code;
 
-		public ApiException(ErrorCode code, int status = 400) : base(code.ToString())
+		public ApiException(ErrorCode code, int status = 400, string detail = null) : base(detail == null ? code.ToString() : code + ": " + detail)
 		{
 			Code = code;
 			Status = status;

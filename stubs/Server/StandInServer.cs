@@ -70,8 +70,8 @@ namespace Server
 
 		public ServerState State { get; private set; }
 
-		/// <summary>Where each exchange is reported ("[Server] POST /api/... -> 200"); none by default.</summary>
-		public Action<string> Log { get; set; }
+		/// <summary>Where each exchange is reported ("[Server] POST /api/... -> 200"); standard error when STANDIN_SERVER_LOG is set, else none.</summary>
+		public Action<string> Log { get; set; } = string.IsNullOrEmpty(Environment.GetEnvironmentVariable("STANDIN_SERVER_LOG")) ? null : (Action<string>)Console.Error.WriteLine;
 
 		public void Start()
 		{
@@ -189,7 +189,9 @@ namespace Server
 				}
 				catch (ApiException e)
 				{
-					return Reply.Fail(e.Status, e.Code);
+					Reply r = Reply.Fail(e.Status, e.Code);
+					r.Error = e.Message;
+					return r;
 				}
 			}
 		}

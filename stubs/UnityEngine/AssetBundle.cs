@@ -9,6 +9,9 @@
 // GameObject from Engine.CreatePrefab whose root gains the components the code asks for with
 // GetComponent; a picture is a Texture2D (or a Sprite), a sound an AudioClip, a font a Font. The same
 // name and type give the same object each time. The CRC passed to LoadFromFileAsync is not checked.
+// A listing line may name, after the path, the scripts the prefab's root holds that the code never
+// asks for with GetComponent (e.g. "Assets/Prefab/Common/Loading/Loading.prefab Loading"): the blank
+// prefab carries them, as the real one would.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -21,6 +24,7 @@ namespace UnityEngine
 	{
 		static readonly HashSet<string> s_loaded = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 		readonly List<string> m_listing = new List<string>();
+		readonly Dictionary<string, string[]> m_scripts = new Dictionary<string, string[]>(StringComparer.OrdinalIgnoreCase);
 		readonly Dictionary<string, Object> m_cache = new Dictionary<string, Object>();
 		string m_key;
 
@@ -53,7 +57,12 @@ namespace UnityEngine
 				{
 					string line = raw.Trim().TrimStart('\uFEFF');
 					if (line.StartsWith("#name:")) bundle.name = line.Substring(6).Trim();
-					else if (line.Length > 0 && !line.StartsWith("#")) bundle.m_listing.Add(line);
+					else if (line.Length > 0 && !line.StartsWith("#"))
+					{
+						string[] words = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+						bundle.m_listing.Add(words[0]);
+						if (words.Length > 1) bundle.m_scripts[words[0]] = words.Skip(1).ToArray();
+					}
 				}
 			lock (s_loaded)
 			{
@@ -65,6 +74,16 @@ namespace UnityEngine
 			}
 			bundle.m_key = bundle.name;
 			return bundle;
+		}
+
+		static Type ScriptType(string name)
+		{
+			foreach (System.Reflection.Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+			{
+				Type t = a.GetType(name) ?? a.GetTypes().FirstOrDefault(x => x.Name == name && typeof(Component).IsAssignableFrom(x));
+				if (t != null) return t;
+			}
+			throw new ArgumentException("no script named " + name);
 		}
 
 		/// <summary>The listed asset paths, lower-case as Unity gives them.</summary>
@@ -92,7 +111,13 @@ namespace UnityEngine
 			if (!m_cache.TryGetValue(key, out asset) || asset == null)
 			{
 				string assetName = Path.GetFileNameWithoutExtension(path);
-				if (made == typeof(GameObject)) asset = Engine.CreatePrefab(assetName);
+				if (made == typeof(GameObject))
+				{
+					GameObject prefab = Engine.CreatePrefab(assetName);
+					if (m_scripts.TryGetValue(path, out string[] scripts))
+						foreach (string script in scripts) Engine.FillInspectorFields(prefab.AddComponent(ScriptType(script)));
+					asset = prefab;
+				}
 				else if (made == typeof(Texture2D)) asset = new Texture2D(4, 4);
 				else asset = (Object)Activator.CreateInstance(made, true);
 				asset.name = assetName;

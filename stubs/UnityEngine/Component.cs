@@ -9,6 +9,7 @@ namespace UnityEngine
 	public class Component : Object
 	{
 		internal GameObject m_gameObject;
+		internal bool m_placeholderAdded;
 
 		public GameObject gameObject { get { return m_gameObject; } }
 		public Transform transform { get { return m_gameObject?.transform; } }

@@ -339,6 +339,23 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>Puts a component of a derived type in the place of a blank one, with the blank's field values.</summary>
+		internal static Component Replace(Component old, Type type)
+		{
+			GameObject go = old.gameObject;
+			Component c = (Component)Activator.CreateInstance(type, true);
+			for (Type t = old.GetType(); t != null && t != typeof(Object); t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if (!f.IsLiteral) f.SetValue(c, f.GetValue(old));
+			if (c is MonoBehaviour b) { b.m_awoken = false; b.m_started = false; }
+			go.m_components[go.m_components.IndexOf(old)] = c;
+			s_components[s_components.IndexOf(old)] = c;
+			old.m_destroyed = true;
+			FillInspectorFields(c);
+			Added(c);
+			return c;
+		}
+
 		// ---- Instantiate ----
 		static readonly string[] s_bookkeeping = { "m_gameObject", "m_parent", "m_children", "m_coroutines", "m_awoken", "m_started", "m_destroyed", "m_id", "m_components", "m_isAsset", "m_dontDestroyOnLoad" };
 

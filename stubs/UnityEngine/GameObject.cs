@@ -81,7 +81,12 @@ namespace UnityEngine
 				if (!c.m_destroyed && type.IsInstanceOfType(c)) return c;
 			if (isPlaceholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)
 			{
+				// A blank added earlier for a base type (say BasePopup) stood for the script the
+				// prefab held: it becomes the asked type, keeping what was set on it.
+				Component stand = m_components.FirstOrDefault(b => b.m_placeholderAdded && !b.m_destroyed && b.GetType().IsAssignableFrom(type));
+				if (stand != null) return Engine.Replace(stand, type);
 				Component c = AddComponent(type);
+				c.m_placeholderAdded = true;
 				Engine.FillInspectorFields(c);
 				return c;
 			}
