@@ -1,0 +1,46 @@
+using System.Linq;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>Jobs 1 and 2: start-up to the title screen, and sign-up.</summary>
+	public class StartTests
+	{
+		[Fact]
+		public void StartUpReachesTheTitleWithTheMastersAndTheServersEnvironment()
+		{
+			using (PlayerRun run = new PlayerRun().Play("wait 8", "dump"))
+			{
+				Assert.True(run.Has("[Scene] Title"));
+				Assert.True(run.Has("/api/registration/environments.mpac (via 127.0.0.1"));
+				Assert.True(run.Has("TitleScene/version \"Version : 1.0.0\""));
+				Assert.True(run.Has("<popup InputName>"));
+				run.NoExceptions();
+			}
+		}
+
+		static readonly string[] ToTheNameInput =
+		{
+			"wait 8", "send TitleScene OnGameStart", "wait 1",
+			"send LanguageChangeWindow OnSelectedButton", "send LanguageChangeWindow FinishedCloseAnimation", "wait 1",
+			"send EndUserLicense Agree", "send EndUserLicense FinishedCloseAnimation", "wait 1",
+		};
+
+		[Fact]
+		public void ARefusedNameIsToldAndAnotherSignsUpAndGoesHomeWithItsTag()
+		{
+			using (PlayerRun run = new PlayerRun())
+			{
+				run.Play(ToTheNameInput.Concat(new[] {
+					"send Profile OnNameValueChanged Site Admin", "send Profile OnPushOkButton", "wait 2", "dump",
+					"send Alertbox OnOk", "send Profile OnNameValueChanged Alice", "send Profile OnPushOkButton", "wait 8" }).ToArray());
+				Assert.Equal(2, run.Count("/api/registration.mpac"));
+				Assert.True(run.Has("<popup AlertBox>"));
+				Assert.True(run.Has("[Scene] GotoHome"));
+
+				run.Play("wait 8", "dump");
+				Assert.Matches("TitleScene/uuid \"ID : [0-9A-Z]+\"", string.Join("\n", run.Log));
+			}
+		}
+	}
+}
