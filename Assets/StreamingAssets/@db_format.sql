@@ -7,8 +7,12 @@
 -- a double stored in an INTEGER column keeps its fraction). Strings are read back through
 -- WWW.UnEscapeURL, so they hold no '+' or '%'.
 -- The local tables (user, shop_progresses, trophies, ...) are not here: LocalDataBuilder creates them.
--- language_masters and tips_masters stay empty: the texts and tips come from localize_masters.csv
--- and tips_masters.csv (a language_masters row would be read by its user-language column only).
+-- country_masters, language_masters and tips_masters stay empty: MasterProxy reads the countries,
+-- texts and tips from the CSV files next to this one (country_masters.csv, localize_masters.csv,
+-- tips_masters.csv); a language_masters row would be read by its user-language column only and
+-- would blank the texts of a user whose device language differs.
+-- "country" in banner, event and advertisement rows is a region: 1 all, 2 Japan, 3 overseas
+-- (BannerMasterVO.Country, RankingEventMasterVO.ECountry).
 -- Rows: the fewest that let the game run (see the comments per table).
 
 
@@ -137,48 +141,48 @@ INSERT INTO customer_masters (code, shop_level_code, person_code, appear_order, 
 -- code = shop*1000 + level; shop 2 has 40 levels (the extra stage opens after 40), shop 3 has 2
 CREATE TABLE shop_level_masters (code INTEGER, shop_code INTEGER, level INTEGER, customer_count INTEGER, time_limit INTEGER, earnings_star1 INTEGER, earnings_star2 INTEGER, earnings_star3 INTEGER, eval_excellent_ratio INTEGER, eval_great_ratio INTEGER, eval_good_ratio INTEGER, profits INTEGER, profits_cycle INTEGER, clear_coin INTEGER);
 INSERT INTO shop_level_masters (code, shop_code, level, customer_count, time_limit, earnings_star1, earnings_star2, earnings_star3, eval_excellent_ratio, eval_great_ratio, eval_good_ratio, profits, profits_cycle, clear_coin) VALUES
-(2001, 2, 1, 2, 60, 40, 70, 100, 10, 20, 30, 10, 1, 10),
-(2002, 2, 2, 2, 60, 40, 70, 100, 10, 20, 30, 10, 1, 10),
-(2003, 2, 3, 2, 60, 40, 70, 100, 10, 20, 30, 10, 1, 10),
-(2004, 2, 4, 2, 60, 40, 70, 100, 10, 20, 30, 10, 1, 10),
-(2005, 2, 5, 2, 60, 40, 70, 100, 10, 20, 30, 10, 1, 10),
-(2006, 2, 6, 2, 60, 40, 70, 100, 10, 20, 30, 10, 1, 10),
-(2007, 2, 7, 2, 60, 40, 70, 100, 10, 20, 30, 10, 1, 10),
-(2008, 2, 8, 2, 60, 40, 70, 100, 10, 20, 30, 10, 1, 10),
-(2009, 2, 9, 2, 60, 40, 70, 100, 10, 20, 30, 10, 1, 10),
-(2010, 2, 10, 2, 60, 40, 70, 100, 10, 20, 30, 10, 1, 10),
-(2011, 2, 11, 2, 60, 40, 70, 100, 10, 20, 30, 10, 1, 10),
-(2012, 2, 12, 2, 60, 40, 70, 100, 10, 20, 30, 10, 1, 10),
-(2013, 2, 13, 2, 60, 40, 70, 100, 10, 20, 30, 10, 1, 10),
-(2014, 2, 14, 2, 60, 40, 70, 100, 10, 20, 30, 10, 1, 10),
-(2015, 2, 15, 2, 60, 40, 70, 100, 10, 20, 30, 10, 1, 10),
-(2016, 2, 16, 2, 60, 40, 70, 100, 10, 20, 30, 10, 1, 10),
-(2017, 2, 17, 2, 60, 40, 70, 100, 10, 20, 30, 10, 1, 10),
-(2018, 2, 18, 2, 60, 40, 70, 100, 10, 20, 30, 10, 1, 10),
-(2019, 2, 19, 2, 60, 40, 70, 100, 10, 20, 30, 10, 1, 10),
-(2020, 2, 20, 2, 60, 40, 70, 100, 10, 20, 30, 10, 1, 10),
-(2021, 2, 21, 2, 60, 40, 70, 100, 10, 20, 30, 10, 1, 10),
-(2022, 2, 22, 2, 60, 40, 70, 100, 10, 20, 30, 10, 1, 10),
-(2023, 2, 23, 2, 60, 40, 70, 100, 10, 20, 30, 10, 1, 10),
-(2024, 2, 24, 2, 60, 40, 70, 100, 10, 20, 30, 10, 1, 10),
-(2025, 2, 25, 2, 60, 40, 70, 100, 10, 20, 30, 10, 1, 10),
-(2026, 2, 26, 2, 60, 40, 70, 100, 10, 20, 30, 10, 1, 10),
-(2027, 2, 27, 2, 60, 40, 70, 100, 10, 20, 30, 10, 1, 10),
-(2028, 2, 28, 2, 60, 40, 70, 100, 10, 20, 30, 10, 1, 10),
-(2029, 2, 29, 2, 60, 40, 70, 100, 10, 20, 30, 10, 1, 10),
-(2030, 2, 30, 2, 60, 40, 70, 100, 10, 20, 30, 10, 1, 10),
-(2031, 2, 31, 2, 60, 40, 70, 100, 10, 20, 30, 10, 1, 10),
-(2032, 2, 32, 2, 60, 40, 70, 100, 10, 20, 30, 10, 1, 10),
-(2033, 2, 33, 2, 60, 40, 70, 100, 10, 20, 30, 10, 1, 10),
-(2034, 2, 34, 2, 60, 40, 70, 100, 10, 20, 30, 10, 1, 10),
-(2035, 2, 35, 2, 60, 40, 70, 100, 10, 20, 30, 10, 1, 10),
-(2036, 2, 36, 2, 60, 40, 70, 100, 10, 20, 30, 10, 1, 10),
-(2037, 2, 37, 2, 60, 40, 70, 100, 10, 20, 30, 10, 1, 10),
-(2038, 2, 38, 2, 60, 40, 70, 100, 10, 20, 30, 10, 1, 10),
-(2039, 2, 39, 2, 60, 40, 70, 100, 10, 20, 30, 10, 1, 10),
-(2040, 2, 40, 2, 60, 40, 70, 100, 10, 20, 30, 10, 1, 10),
-(3001, 3, 1, 2, 60, 40, 70, 100, 10, 20, 30, 10, 1, 10),
-(3002, 3, 2, 2, 60, 40, 70, 100, 10, 20, 30, 10, 1, 10);
+(2001, 2, 1, 2, 60, 18, 29, 40, 10, 20, 30, 10, 1, 10),
+(2002, 2, 2, 2, 60, 24, 39, 54, 10, 20, 30, 10, 1, 10),
+(2003, 2, 3, 2, 60, 24, 39, 54, 10, 20, 30, 10, 1, 10),
+(2004, 2, 4, 2, 60, 28, 46, 64, 10, 20, 30, 10, 1, 10),
+(2005, 2, 5, 2, 60, 28, 46, 64, 10, 20, 30, 10, 1, 10),
+(2006, 2, 6, 2, 60, 28, 46, 64, 10, 20, 30, 10, 1, 10),
+(2007, 2, 7, 2, 60, 28, 46, 64, 10, 20, 30, 10, 1, 10),
+(2008, 2, 8, 2, 60, 28, 46, 64, 10, 20, 30, 10, 1, 10),
+(2009, 2, 9, 2, 60, 28, 46, 64, 10, 20, 30, 10, 1, 10),
+(2010, 2, 10, 2, 60, 28, 46, 64, 10, 20, 30, 10, 1, 10),
+(2011, 2, 11, 2, 60, 28, 46, 64, 10, 20, 30, 10, 1, 10),
+(2012, 2, 12, 2, 60, 28, 46, 64, 10, 20, 30, 10, 1, 10),
+(2013, 2, 13, 2, 60, 28, 46, 64, 10, 20, 30, 10, 1, 10),
+(2014, 2, 14, 2, 60, 28, 46, 64, 10, 20, 30, 10, 1, 10),
+(2015, 2, 15, 2, 60, 28, 46, 64, 10, 20, 30, 10, 1, 10),
+(2016, 2, 16, 2, 60, 28, 46, 64, 10, 20, 30, 10, 1, 10),
+(2017, 2, 17, 2, 60, 28, 46, 64, 10, 20, 30, 10, 1, 10),
+(2018, 2, 18, 2, 60, 28, 46, 64, 10, 20, 30, 10, 1, 10),
+(2019, 2, 19, 2, 60, 28, 46, 64, 10, 20, 30, 10, 1, 10),
+(2020, 2, 20, 2, 60, 28, 46, 64, 10, 20, 30, 10, 1, 10),
+(2021, 2, 21, 2, 60, 28, 46, 64, 10, 20, 30, 10, 1, 10),
+(2022, 2, 22, 2, 60, 28, 46, 64, 10, 20, 30, 10, 1, 10),
+(2023, 2, 23, 2, 60, 28, 46, 64, 10, 20, 30, 10, 1, 10),
+(2024, 2, 24, 2, 60, 28, 46, 64, 10, 20, 30, 10, 1, 10),
+(2025, 2, 25, 2, 60, 28, 46, 64, 10, 20, 30, 10, 1, 10),
+(2026, 2, 26, 2, 60, 28, 46, 64, 10, 20, 30, 10, 1, 10),
+(2027, 2, 27, 2, 60, 28, 46, 64, 10, 20, 30, 10, 1, 10),
+(2028, 2, 28, 2, 60, 28, 46, 64, 10, 20, 30, 10, 1, 10),
+(2029, 2, 29, 2, 60, 28, 46, 64, 10, 20, 30, 10, 1, 10),
+(2030, 2, 30, 2, 60, 28, 46, 64, 10, 20, 30, 10, 1, 10),
+(2031, 2, 31, 2, 60, 28, 46, 64, 10, 20, 30, 10, 1, 10),
+(2032, 2, 32, 2, 60, 28, 46, 64, 10, 20, 30, 10, 1, 10),
+(2033, 2, 33, 2, 60, 28, 46, 64, 10, 20, 30, 10, 1, 10),
+(2034, 2, 34, 2, 60, 28, 46, 64, 10, 20, 30, 10, 1, 10),
+(2035, 2, 35, 2, 60, 28, 46, 64, 10, 20, 30, 10, 1, 10),
+(2036, 2, 36, 2, 60, 28, 46, 64, 10, 20, 30, 10, 1, 10),
+(2037, 2, 37, 2, 60, 28, 46, 64, 10, 20, 30, 10, 1, 10),
+(2038, 2, 38, 2, 60, 28, 46, 64, 10, 20, 30, 10, 1, 10),
+(2039, 2, 39, 2, 60, 28, 46, 64, 10, 20, 30, 10, 1, 10),
+(2040, 2, 40, 2, 60, 28, 46, 64, 10, 20, 30, 10, 1, 10),
+(3001, 3, 1, 2, 60, 22, 36, 50, 10, 20, 30, 10, 1, 10),
+(3002, 3, 2, 2, 60, 22, 36, 50, 10, 20, 30, 10, 1, 10);
 
 CREATE TABLE person_masters (code INTEGER, position01 INTEGER, position02 INTEGER, position03 INTEGER, position04 INTEGER, position05 INTEGER, voice INTEGER, voice_come INTEGER, voice_become_excellent INTEGER, voice_become_great INTEGER, voice_become_none INTEGER, voice_return INTEGER, voice_perfect INTEGER, voice_excellent INTEGER, voice_great INTEGER, voice_none INTEGER, voice_bonus_item INTEGER, voice_substitute INTEGER);
 INSERT INTO person_masters (code, position01, position02, position03, position04, position05, voice, voice_come, voice_become_excellent, voice_become_great, voice_become_none, voice_return, voice_perfect, voice_excellent, voice_great, voice_none, voice_bonus_item, voice_substitute) VALUES
@@ -242,15 +246,15 @@ CREATE TABLE language_masters (code TEXT, scene TEXT, font_size INTEGER, note TE
 CREATE TABLE rankup_masters (code INTEGER, rank INTEGER, exp INTEGER, total_exp INTEGER, bonus_coin INTEGER, bonus_gem INTEGER, additional_bonus_gem INTEGER, description TEXT);
 INSERT INTO rankup_masters (code, rank, exp, total_exp, bonus_coin, bonus_gem, additional_bonus_gem, description) VALUES
 (1, 1, 0, 0, 0, 0, 0, ''),
-(2, 2, 100, 100, 100, 1, 0, ''),
-(3, 3, 200, 300, 100, 1, 0, ''),
-(4, 4, 300, 600, 100, 1, 0, ''),
-(5, 5, 400, 1000, 100, 1, 5, ''),
-(6, 6, 500, 1500, 100, 1, 0, ''),
-(7, 7, 600, 2100, 100, 1, 0, ''),
-(8, 8, 700, 2800, 100, 1, 0, ''),
-(9, 9, 800, 3600, 100, 1, 0, ''),
-(10, 10, 900, 4500, 100, 1, 5, '');
+(2, 2, 10, 10, 100, 1, 0, ''),
+(3, 3, 20, 30, 100, 1, 0, ''),
+(4, 4, 30, 60, 100, 1, 0, ''),
+(5, 5, 40, 100, 100, 1, 5, ''),
+(6, 6, 50, 150, 100, 1, 0, ''),
+(7, 7, 60, 210, 100, 1, 0, ''),
+(8, 8, 70, 280, 100, 1, 0, ''),
+(9, 9, 80, 360, 100, 1, 0, ''),
+(10, 10, 90, 450, 100, 1, 5, '');
 
 -- trophy_type 1 cat, 2 shop icon, 3 medal; unused targets are -1
 CREATE TABLE achievement_masters (code INTEGER, name TEXT, description TEXT, trophy_type INTEGER, trophy_code INTEGER, reward_coin INTEGER, reward_exp INTEGER, reward_free_gem INTEGER, target_count INTEGER, area_code INTEGER, shop_code INTEGER, shop_level INTEGER, earnings_stars INTEGER, total_login_count INTEGER, total_coin INTEGER, total_score INTEGER, total_cats INTEGER, google_play_achievement_id TEXT, game_center_achievement_id TEXT, game_center_achievement_id_japan TEXT, google_play_achievement_id_japan TEXT, game_center_achievement_id_overseas TEXT, google_play_achievement_id_overseas TEXT, start_utime INTEGER, note TEXT);
@@ -354,7 +358,7 @@ INSERT INTO bingo_masters (code, month, client_type, seat_codes) VALUES
 CREATE TABLE bingo_seat_masters (code INTEGER, food_codes TEXT, price_coin INTEGER, prize_gem INTEGER, modified_bingo_rate INTEGER);
 INSERT INTO bingo_seat_masters (code, food_codes, price_coin, prize_gem, modified_bingo_rate) VALUES
 (1, '1,2,3,4,5,6,7,8,9', 100, 10, 1.0),
-(2, '9,8,7,6,5,4,3,2,1', 100, 20, 1.0);
+(2, '10,11,12,13,14,15,16,17,18', 100, 20, 1.0);
 
 CREATE TABLE food_masters (code INTEGER, name TEXT, image_url TEXT, url TEXT, hit_flag INTEGER, common_mail_code INTEGER);
 INSERT INTO food_masters (code, name, image_url, url, hit_flag, common_mail_code) VALUES
@@ -366,7 +370,16 @@ INSERT INTO food_masters (code, name, image_url, url, hit_flag, common_mail_code
 (6, 'Eel', '', '', 0, 0),
 (7, 'Octopus', '', '', 0, 0),
 (8, 'Sea Urchin', '', '', 0, 0),
-(9, 'Salmon Roe', '', '', 0, 0);
+(9, 'Salmon Roe', '', '', 0, 0),
+(10, 'Rice Ball', '', '', 0, 0),
+(11, 'Miso Soup', '', '', 0, 0),
+(12, 'Tempura', '', '', 0, 0),
+(13, 'Udon', '', '', 0, 0),
+(14, 'Soba', '', '', 0, 0),
+(15, 'Gyoza', '', '', 0, 0),
+(16, 'Curry', '', '', 0, 0),
+(17, 'Omelette', '', '', 0, 0),
+(18, 'Dumpling', '', '', 0, 0);
 
 CREATE TABLE banner_masters (code INTEGER, scene INTEGER, banner_type INTEGER, type_code INTEGER, country INTEGER, url TEXT, description_url TEXT, description TEXT, image_url TEXT, display_order INTEGER, start_display_utime INTEGER, end_display_utime INTEGER);
 INSERT INTO banner_masters (code, scene, banner_type, type_code, country, url, description_url, description, image_url, display_order, start_display_utime, end_display_utime) VALUES

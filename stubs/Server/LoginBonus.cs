@@ -198,9 +198,9 @@ namespace Server
 	public sealed class BingoSeatState
 	{
 		public int SeatCode;
-		public readonly List<int> Marked = new List<int>();
+		public List<int> Marked = new List<int>();
 		public int NewIndex;
 		public int LastIndex;
-		public readonly List<int> Lines = new List<int>();
+		public List<int> Lines = new List<int>();
 	}
 }

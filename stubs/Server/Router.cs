@@ -13,7 +13,7 @@ namespace Server
 	/// <summary>Who may call an endpoint.</summary>
 	public enum Access
 	{
-		/// <summary>Anyone; a user's headers, when sent, are still checked.</summary>
+		/// <summary>Anyone; a known user's headers, when sent, are still checked.</summary>
 		Anyone,
 		/// <summary>A device with a uuid (X-App-Register or a registered user), signed.</summary>
 		Device,
@@ -102,7 +102,12 @@ namespace Server
 			{
 				int id;
 				UserRecord user;
-				if (!int.TryParse(userId, out id) || !State.Users.TryGetValue(id, out user)) throw new ApiException(ErrorCode.Request_UserNotFound);
+				if (!int.TryParse(userId, out id) || !State.Users.TryGetValue(id, out user))
+				{
+					// An endpoint open to anyone answers a user it does not know as anyone else.
+					if (access == Access.Anyone) return;
+					throw new ApiException(ErrorCode.Request_UserNotFound);
+				}
 				CheckSignature(user.Uuid);
 				User = user;
 				Uuid = user.Uuid;

@@ -10,6 +10,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Text.Json;
 using Game.Model;
 
 namespace Server
@@ -52,6 +53,40 @@ namespace Server
 			AssetVersion = Rules.Int("asset_version", 1);
 			ResourceVersion = Rules.Int("resource_version", 1);
 			Informations.AddRange(Rules.All("information"));
+		}
+
+		/// <summary>What is saved of the state: the users and the next id.</summary>
+		sealed class Snapshot
+		{
+			public int NextId;
+			public List<UserRecord> Users = new List<UserRecord>();
+		}
+
+		static readonly JsonSerializerOptions JSON = new JsonSerializerOptions { IncludeFields = true, WriteIndented = true };
+
+		/// <summary>Writes the users to a JSON file (through a temporary file, so a reader never sees half of it).</summary>
+		public void Save(string path)
+		{
+			Snapshot snapshot = new Snapshot { NextId = m_nextId, Users = Users.Values.OrderBy(u => u.Id).ToList() };
+			string temp = path + ".tmp";
+			File.WriteAllText(temp, JsonSerializer.Serialize(snapshot, JSON));
+			File.Move(temp, path, true);
+		}
+
+		/// <summary>Takes the users from a file written by Save, in place of the ones held.</summary>
+		public void Load(string path)
+		{
+			Snapshot snapshot = JsonSerializer.Deserialize<Snapshot>(File.ReadAllText(path), JSON);
+			Users.Clear();
+			m_idByUuid.Clear();
+			m_tags.Clear();
+			foreach (UserRecord u in snapshot.Users)
+			{
+				Users[u.Id] = u;
+				m_idByUuid[u.Uuid] = u.Id;
+				m_tags.Add(u.TagName);
+			}
+			m_nextId = Math.Max(snapshot.NextId, Users.Keys.DefaultIfEmpty(100000).Max() + 1);
 		}
 
 		public static long Now()
@@ -191,32 +226,32 @@ namespace Server
 		public long LastAccessAt;
 
 		/// <summary>Days on which the user logged in (yyyyMMdd, server's UTC day), for the login bonus.</summary>
-		public readonly List<int> LoginDates = new List<int>();
+		public List<int> LoginDates = new List<int>();
 		/// <summary>Consecutive login days counted for the login bonus table.</summary>
 		public int LoginStreak;
 
 		public bool Reviewed;
-		public readonly HashSet<int> ClearedTutorials = new HashSet<int>();
-		public readonly HashSet<int> ClearedStageTutorials = new HashSet<int>();
-		public readonly Dictionary<int, ShopRecord> Shops = new Dictionary<int, ShopRecord>();
+		public HashSet<int> ClearedTutorials = new HashSet<int>();
+		public HashSet<int> ClearedStageTutorials = new HashSet<int>();
+		public Dictionary<int, ShopRecord> Shops = new Dictionary<int, ShopRecord>();
 		/// <summary>Play logs taken in, by their key (shop, level, play start, log index): an upload seen twice counts once.</summary>
-		public readonly HashSet<string> PlayLogKeys = new HashSet<string>();
-		public readonly List<MailRecord> Mails = new List<MailRecord>();
+		public HashSet<string> PlayLogKeys = new HashSet<string>();
+		public List<MailRecord> Mails = new List<MailRecord>();
 		/// <summary>Ranking events taken part in (event code -> best score) and those whose reward was handed out.</summary>
-		public readonly Dictionary<int, long> EventScores = new Dictionary<int, long>();
-		public readonly HashSet<int> EventsRewarded = new HashSet<int>();
+		public Dictionary<int, long> EventScores = new Dictionary<int, long>();
+		public HashSet<int> EventsRewarded = new HashSet<int>();
 		/// <summary>Achievements whose reward was received (codes).</summary>
-		public readonly HashSet<int> AchievementsReceived = new HashSet<int>();
+		public HashSet<int> AchievementsReceived = new HashSet<int>();
 		/// <summary>Coins earned in stages over the user's life.</summary>
 		public long CoinEarned;
 		/// <summary>The advertisement offered last (0 once paid), when each was offered, and how many paid today.</summary>
-		public readonly Dictionary<int, long> AdvertisementOffered = new Dictionary<int, long>();
+		public Dictionary<int, long> AdvertisementOffered = new Dictionary<int, long>();
 		public int AdvertisementCode;
 		public int AdvertisementDate;
 		public int AdvertisementsRewardedToday;
 
 		/// <summary>The user's seats of each bingo (by bingo code), in the master's seat order.</summary>
-		public readonly Dictionary<int, List<BingoSeatState>> Bingos = new Dictionary<int, List<BingoSeatState>>();
+		public Dictionary<int, List<BingoSeatState>> Bingos = new Dictionary<int, List<BingoSeatState>>();
 
 		public List<BingoSeatState> BingoSeats(int bingoCode, List<int> seatCodes)
 		{
@@ -240,7 +275,7 @@ namespace Server
 		public bool Open;
 		/// <summary>Since when idle profit builds up (unix seconds; 0 until a level is cleared).</summary>
 		public long ProfitSince;
-		public readonly Dictionary<int, LevelRecord> Levels = new Dictionary<int, LevelRecord>();
+		public Dictionary<int, LevelRecord> Levels = new Dictionary<int, LevelRecord>();
 
 		public LevelRecord Level(int level)
 		{

@@ -26,9 +26,16 @@
 // Data/bundles.txt; GET /informations/index.html gives the news page. There are no master downloads.
 //
 // Every answer is computed from the request and the state (ServerState: users, wallets, profiles,
-// shop progress, play logs, login days, tutorials, ...), kept in memory behind one lock.
-// Each area of endpoints has its own file: Registration.cs, Users.cs, LoginBonus.cs, Masters.cs (and Cdn.cs),
-// Stages.cs, Ranking.cs, Events.cs, Achievements.cs, Advertisements.cs, Tutorials.cs.
+// shop progress, play logs, login days, tutorials, ...), kept in memory behind one lock, and in a
+// JSON file between runs when StateFile is set. The masters it computes with are the ones the app
+// ships (MasterData: Assets/StreamingAssets); its own rules are data (Data/rules.txt, ng_words.txt).
+// Router.cs holds the router and a call's view of its request; each area of endpoints has its own
+// file: Registration.cs, Users.cs, LoginBonus.cs, Masters.cs (and Cdn.cs), Stages.cs, Ranking.cs,
+// Events.cs, Achievements.cs, Advertisements.cs, Tutorials.cs.
+//
+// Settings outside the code: STANDIN_STREAMING_ASSETS (where the app's masters are, when they are not
+// found from the working folder), STANDIN_SERVER_STATE (a default StateFile), STANDIN_SERVER_LOG (log
+// each exchange to standard error).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -70,12 +77,20 @@ namespace Server
 
 		public ServerState State { get; private set; }
 
+		/// <summary>
+		/// A file that keeps the users between runs (JSON; STANDIN_SERVER_STATE by default, else none):
+		/// read by Start when it exists, written after every API call that succeeded.
+		/// </summary>
+		public string StateFile { get; set; } = Environment.GetEnvironmentVariable("STANDIN_SERVER_STATE");
+
 		/// <summary>Where each exchange is reported ("[Server] POST /api/... -> 200"); standard error when STANDIN_SERVER_LOG is set, else none.</summary>
 		public Action<string> Log { get; set; } = string.IsNullOrEmpty(Environment.GetEnvironmentVariable("STANDIN_SERVER_LOG")) ? null : (Action<string>)Console.Error.WriteLine;
 
 		public void Start()
 		{
 			if (m_listener != null) return;
+			if (!string.IsNullOrEmpty(StateFile) && File.Exists(StateFile))
+				lock (State.Sync) State.Load(StateFile);
 			for (int attempt = 0; ; attempt++)
 			{
 				int port = m_askedPort != 0 ? m_askedPort : FreePort();
@@ -185,6 +200,7 @@ namespace Server
 				{
 					call.Authorize(route.Access);
 					object result = route.Handler(call);
+					if (!string.IsNullOrEmpty(StateFile)) State.Save(StateFile);
 					return Reply.Pack(result, State.AssetVersion);
 				}
 				catch (ApiException e)

@@ -623,7 +623,7 @@ namespace Game.Scene {
         private List<CatVO> m_getUiCat = new List<CatVO>();
 
         private void CreateHeader() {
-            m_header = AssetBundlesStorehouse.GetInstance.GetGameObject("Prefab/Common/Header/CommonHeader", null);
+            m_header = AssetBundlesStorehouse.GetInstance.GetGameObject("Prefab/Common/Header/CommonHeader");
             m_header.transform.SetParent(m_headerParent);
             m_header.transform.localPosition = Vector3.zero;
             m_headerSource = m_header.GetComponent<HomeHeader>();
