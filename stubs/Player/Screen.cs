@@ -34,7 +34,7 @@ namespace Player
 			int index = -1;
 			int hash = name.LastIndexOf('#');
 			if (hash > 0 && int.TryParse(name.Substring(hash + 1), out int n)) { index = n; name = name.Substring(0, hash); }
-			List<GameObject> found = Active().Where(g => name.Contains("/") ? PathOf(g.transform).EndsWith(name) : NameMatches(g, name)).ToList();
+			List<GameObject> found = Active().Where(g => name.Contains("/") ? ("/" + PathOf(g.transform).Replace("(Clone)", "")).EndsWith("/" + name.Replace("(Clone)", "")) : NameMatches(g, name)).ToList();
 			if (found.Count == 0) return null;
 			return index >= 0 ? (index < found.Count ? found[index] : null) : found[found.Count - 1];
 		}

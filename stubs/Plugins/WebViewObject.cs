@@ -22,6 +22,7 @@ public class WebViewObject : MonoBehaviour
 	public void LoadURL(string url)
 	{
 		Url = url;
+		UnityEngine.Engine.Log("[WebView] " + url);
 		if (m_callback != null)
 		{
 			m_callback(url);

@@ -120,7 +120,7 @@ namespace Server
 						while (reader.Read())
 						{
 							string v = reader.IsDBNull(0) ? null : System.Convert.ToString(reader.GetValue(0), CultureInfo.InvariantCulture);
-							if (!string.IsNullOrEmpty(v) && !values.Contains(v)) values.Add(v);
+							if (v != null && !values.Contains(v)) values.Add(v);
 						}
 				}
 				catch (SqliteException) { }

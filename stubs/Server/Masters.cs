@@ -110,7 +110,11 @@ namespace Server
 					yield return rest;
 		}
 
-		/// <summary>The values a placeholder stands for: "A..B" numbers, "table.column" of a master table, "file.csv:column" of a CSV master.</summary>
+		/// <summary>
+		/// The values a placeholder stands for: "A..B" numbers, "table.column" of a master table,
+		/// "file.csv:column" of a CSV master. An empty value counts: the code loads "flag_" + iso code
+		/// for the secret country, whose iso code is empty.
+		/// </summary>
 		static List<string> Values(MasterData masters, string source)
 		{
 			int dots = source.IndexOf("..", StringComparison.Ordinal);
@@ -127,7 +131,7 @@ namespace Server
 				foreach (Dictionary<string, string> row in masters.Csv(source.Substring(0, colon)))
 				{
 					string v;
-					if (row.TryGetValue(column, out v) && v.Length > 0 && !values.Contains(v)) values.Add(v);
+					if (row.TryGetValue(column, out v) && !values.Contains(v)) values.Add(v);
 				}
 				return values;
 			}

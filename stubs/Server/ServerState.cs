@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text;
 using System.Text.Json;
 using Game.Model;
@@ -40,7 +39,7 @@ namespace Server
 		readonly Random m_random = new Random();
 
 		public readonly Rules Rules;
-		public readonly Bundles Bundles;
+		public Bundles Bundles { get; private set; }
 		public readonly MasterData Masters;
 		/// <summary>News shown on the title's information page (newest first).</summary>
 		public readonly List<string> Informations = new List<string>();
@@ -53,6 +52,13 @@ namespace Server
 			AssetVersion = Rules.Int("asset_version", 1);
 			ResourceVersion = Rules.Int("resource_version", 1);
 			Informations.AddRange(Rules.All("information"));
+		}
+
+		/// <summary>Reads the masters from the app's StreamingAssets folder (the one the client uses) and remakes the bundle list from them.</summary>
+		public void LoadMasters(string streamingAssetsPath)
+		{
+			Masters.Load(streamingAssetsPath);
+			Bundles = new Bundles(Resource.Text("bundles.txt"), Masters);
 		}
 
 		/// <summary>What is saved of the state: the users and the next id.</summary>

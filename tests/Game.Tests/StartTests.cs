@@ -33,7 +33,7 @@ namespace Game.Tests
 			{
 				run.Play(ToTheNameInput.Concat(new[] {
 					"send Profile OnNameValueChanged Site Admin", "send Profile OnPushOkButton", "wait 2", "dump",
-					"send Alertbox OnOk", "send Profile OnNameValueChanged Alice", "send Profile OnPushOkButton", "wait 8" }).ToArray());
+					"tap Alertbox/okButton", "send Profile OnNameValueChanged Alice", "send Profile OnPushOkButton", "wait 8" }).ToArray());
 				Assert.Equal(2, run.Count("/api/registration.mpac"));
 				Assert.True(run.Has("<popup AlertBox>"));
 				Assert.True(run.Has("[Scene] GotoHome"));
