@@ -48,7 +48,8 @@ INSERT INTO recipe_masters (code, shop_code, base_type, stuff_types, prefab_name
 CREATE TABLE shop_masters (code INTEGER, name TEXT, shop_type TEXT, description TEXT, note TEXT, stage_type INTEGER, area_code INTEGER, require_player_level INTEGER, price_coin INTEGER, price_gem INTEGER, cashback_gem INTEGER, recharge_food_type INTEGER, recharge_amount INTEGER, recharge_price INTEGER, bonus_unlock_level INTEGER, force_unlock_price INTEGER, assets_file_size INTEGER, bgm_code INTEGER, start_utime INTEGER);
 INSERT INTO shop_masters (code, name, shop_type, description, note, stage_type, area_code, require_player_level, price_coin, price_gem, cashback_gem, recharge_food_type, recharge_amount, recharge_price, bonus_unlock_level, force_unlock_price, assets_file_size, bgm_code, start_utime) VALUES
 (2, 'Sushi Restaurant', 'MY_002', '', '', 1, 1, 0, 0, 0, 0, 4, 3, 10, 3, 50, 6, 2, 0),
-(3, 'Ramen Restaurant', 'MY_003', '', '', 1, 1, 2, 0, 0, 0, 4, 3, 10, 3, 50, 6, 4, 0);
+(3, 'Ramen Restaurant', 'MY_003', '', '', 1, 1, 2, 0, 0, 0, 4, 3, 10, 3, 50, 6, 4, 0),
+(4, 'Curry House', 'MY_004', '', '', 1, 1, 1, 1500, 0, 0, 4, 3, 10, 3, 50, 6, 2, 0);
 
 -- two per level; code = level code*10 + n; orders are recipe codes of foods open at that level
 CREATE TABLE customer_masters (code INTEGER, shop_level_code INTEGER, person_code INTEGER, appear_order INTEGER, appear_time INTEGER, position INTEGER, wait_time INTEGER, normal_time INTEGER, anger_time INTEGER, perfect_tip INTEGER, max_tip INTEGER, normal_tip INTEGER, recipe_codes TEXT, recover_time INTEGER, shop_code INTEGER);
@@ -281,7 +282,8 @@ INSERT INTO shop_icon_masters (code, name, shop_code, group_type, x_coordinate, 
 (203, 'Sushi Restaurant 3', 2, 2, 0, 0, 3, ''),
 (204, 'Sushi Restaurant 4', 2, 2, 0, 0, 4, ''),
 (205, 'Sushi Restaurant 5', 2, 2, 0, 0, 5, ''),
-(301, 'Ramen Restaurant 1', 3, 3, 0, 0, 1, '');
+(301, 'Ramen Restaurant 1', 3, 3, 0, 0, 1, ''),
+(401, 'Curry House 1', 4, 4, 0, 0, 1, '');
 
 CREATE TABLE medal_masters (code INTEGER, name TEXT, x_coordinate INTEGER, y_coordinate INTEGER, note TEXT, shop_code INTEGER, displayed_order INTEGER);
 INSERT INTO medal_masters (code, name, x_coordinate, y_coordinate, note, shop_code, displayed_order) VALUES

@@ -45,7 +45,7 @@ namespace Player
 		public int framesPerSecond = 30;
 
 		const string USAGE = "usage: Player [--data DIR] [--assets DIR] [--server HOST:PORT | --port N] [--language English|Japanese|...] [--version V] [--fps N] [--script FILE]\n" +
-			"  commands (stdin or --script): wait SECONDS | send OBJECT METHOD [ARG] | type OBJECT TEXT | tap OBJECT | dump | quit";
+			"  commands (stdin or --script): wait SECONDS | send OBJECT METHOD [ARG] | type OBJECT TEXT | tap OBJECT | dump | days N | quit";
 
 		public static PlayerSettings Parse(string[] args)
 		{
@@ -94,7 +94,9 @@ namespace Player
 			string target = m_settings.server;
 			if (target == null)
 			{
-				m_server = new Server.StandInServer(m_settings.port);
+				// The server keeps its users beside the phone's data, so the next run finds them again.
+				m_server = new Server.StandInServer(m_settings.port) { StateFile = Path.Combine(m_settings.dataPath, "server-state.json") };
+				m_server.State.LoadMasters(Application.streamingAssetsPath);
 				m_server.Start();
 				target = "127.0.0.1:" + m_server.Port;
 			}
@@ -155,6 +157,11 @@ namespace Player
 					return;
 				case "quit":
 					m_quit = true;
+					return;
+				case "days":
+					// Days pass for the server stand-in (its clock moves on); the phone's clock stays.
+					if (m_server == null) { Engine.LogError("days: no server stand-in in this run"); return; }
+					lock (m_server.State.Sync) m_server.State.ClockOffset += (long)(float.Parse(parts[1], CultureInfo.InvariantCulture) * 86400);
 					return;
 				case "send":
 				case "type":

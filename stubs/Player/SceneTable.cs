@@ -36,14 +36,35 @@ namespace Player
 				Engine.LogError("scene not in the table: " + sceneName);
 				return;
 			}
+			GameObject last = null;
 			foreach (Type script in scripts)
 			{
-				GameObject root = new GameObject(script.Name);
+				GameObject root = last = new GameObject(script.Name);
+				// A scene's own parents that BaseScene finds by name (GetPopupParent, GetCacheParent, GetEffectParent, GetDebugParent).
+				if (typeof(Game.Scene.BaseScene).IsAssignableFrom(script))
+					foreach (string part in new[] { "Popup", "Cache", "Effect", "Debug" }) new GameObject(part).transform.SetParent(root.transform, false);
 				root.AddComponent(script);
 			}
+			if (sceneName == "Home") AddShopIcons(last.transform);
+			// The stage's header place, which StageScene.CreateHeader finds by name.
+			if (sceneName == "Stage") new GameObject("Header").transform.SetParent(last.transform, false);
 			if (sceneName == "Start")
 				new GameObject("SplashAnimationEvent").AddComponent<AnimationEventSender>().Send(
 					typeof(Game.Scene.GameEntry).Name, "FinishedJalrirenFadeAnimation", SplashSeconds);
+		}
+
+		/// <summary>The home's map, a scene object: one ShopIcon per shop, each with the shop code the scene sets on it.</summary>
+		static void AddShopIcons(Transform home)
+		{
+			GameObject map = new GameObject("shopIcons");
+			map.transform.SetParent(home, false);
+			System.Reflection.FieldInfo code = typeof(Game.View.HomeParts.ShopIcon).GetField("m_shopCode", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+			foreach (Game.VO.ShopMasterVO shop in Game.Model.RootProxy.GetInstance.GetMasterProxy().GetShopMasters() ?? new List<Game.VO.ShopMasterVO>())
+			{
+				GameObject icon = new GameObject("ShopIcon_" + shop.GetCode().ToString("00"));
+				icon.transform.SetParent(map.transform, false);
+				code.SetValue(icon.AddComponent<Game.View.HomeParts.ShopIcon>(), shop.GetCode());
+			}
 		}
 	}
 

@@ -1,5 +1,5 @@
 // Stand-in for the game's server: the masters area. /api/masters/assets_masters is the asset bundle list
-// (DownloadProxy.TargetAssetBundleInfos): every bundle of Data/bundles.txt that the CDN serves, with its
+// (DownloadProxy.TargetAssetBundleInfos): every bundle of Data/bundles.txt (the CDN's), with its
 // version, and the asset and resource versions (the CDN folder "/Assets/Android/<asset version>/").
 // The bundle list itself (Bundles) is read from Data/bundles.txt (see the top of that file), whose
 // placeholders expand over the masters the app ships (MasterData), e.g. one shop icon bundle per shop.
@@ -26,7 +26,7 @@ namespace Server
 			DownloadProxy.TargetAssetBundleInfos infos = new DownloadProxy.TargetAssetBundleInfos();
 			infos.assets_version = s.AssetVersion;
 			infos.resource_version = s.ResourceVersion;
-			infos.assets_masters = s.Bundles.All.Where(b => !b.Streaming)
+			infos.assets_masters = s.Bundles.All
 				.Select(b => new DownloadProxy.TargetAssetBundleInfo(b.Name, b.Version, "0", string.Join(",", b.Children)))
 				.ToArray();
 			return infos;
@@ -40,8 +40,6 @@ namespace Server
 		{
 			public string Name;
 			public int Version = 1;
-			/// <summary>Shipped with the app in StreamingAssets/Assets/Android/, not in the CDN's list.</summary>
-			public bool Streaming;
 			public readonly List<string> Children = new List<string>();
 			public readonly List<string> Assets = new List<string>();
 		}
@@ -67,8 +65,7 @@ namespace Server
 					current = new Bundle { Name = parts[1] };
 					foreach (string flag in parts.Skip(2))
 					{
-						if (flag == "streaming") current.Streaming = true;
-						else if (flag.StartsWith("version=")) current.Version = int.Parse(flag.Substring(8));
+						if (flag.StartsWith("version=")) current.Version = int.Parse(flag.Substring(8));
 						else if (flag.StartsWith("children=")) current.Children.AddRange(flag.Substring(9).Split(','));
 						else throw new FormatException("bundles.txt line " + lineNumber + ": unknown flag " + flag);
 					}
@@ -89,7 +86,6 @@ namespace Server
 					{
 						Name = (value == null ? block.Key.Name : block.Key.Name.Substring(0, m.Index) + formatted + block.Key.Name.Substring(m.Index + m.Length)).ToLowerInvariant(),
 						Version = block.Key.Version,
-						Streaming = block.Key.Streaming,
 					};
 					b.Children.AddRange(block.Key.Children);
 					foreach (string asset in block.Value)
@@ -161,20 +157,6 @@ namespace Server
 			b.Append("# placeholder asset bundle, version ").Append(bundle.Version).Append('\n');
 			foreach (string asset in bundle.Assets) b.Append(asset).Append('\n');
 			return Encoding.UTF8.GetBytes(b.ToString());
-		}
-
-		/// <summary>
-		/// Writes the bundles the app ships (flag "streaming") as placeholder files under
-		/// streamingAssetsPath/Assets/Android/, where DownloadProxy loads them from (isStreaming).
-		/// </summary>
-		public void WriteStreaming(string streamingAssetsPath)
-		{
-			foreach (Bundle bundle in All.Where(b => b.Streaming))
-			{
-				string path = Path.Combine(streamingAssetsPath, "Assets", "Android", bundle.Name);
-				Directory.CreateDirectory(Path.GetDirectoryName(path));
-				File.WriteAllBytes(path, FileOf(bundle));
-			}
 		}
 	}
 }

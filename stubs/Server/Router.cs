@@ -82,7 +82,7 @@ namespace Server
 			Path = path;
 			m_headers = headers;
 			m_bodyText = Encoding.UTF8.GetString(body ?? new byte[0]);
-			Now = ServerState.Now();
+			Now = state.Clock();
 		}
 
 		public string Header(string name)

@@ -100,6 +100,15 @@ namespace Server
 			return DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 		}
 
+		/// <summary>Seconds the server's clock runs ahead of the real one: tests and the Player's "days" command let days pass with it.</summary>
+		public long ClockOffset;
+
+		/// <summary>The server's time (unix seconds): the real clock moved on by ClockOffset.</summary>
+		public long Clock()
+		{
+			return Now() + ClockOffset;
+		}
+
 		public Random Random { get { return m_random; } }
 
 		public UserRecord FindByUuid(string uuid)
@@ -123,6 +132,7 @@ namespace Server
 			user.LastAccessAt = now;
 			foreach (Game.VO.ShopMasterVO.Data shop in Masters.Shops)
 				if (shop.require_player_level == 0) user.Shop(shop.code).Open = true;
+			Mails.Welcome(this, user, now);
 			Users[user.Id] = user;
 			m_idByUuid[uuid] = user.Id;
 			return user;
@@ -235,6 +245,9 @@ namespace Server
 		public List<int> LoginDates = new List<int>();
 		/// <summary>Consecutive login days counted for the login bonus table.</summary>
 		public int LoginStreak;
+		/// <summary>The comeback (special) login bonus running (its master code, 0 when none) and its days received ('1' each).</summary>
+		public int SpecialBonusCode;
+		public string SpecialBonusDays = string.Empty;
 
 		public bool Reviewed;
 		public HashSet<int> ClearedTutorials = new HashSet<int>();
@@ -320,6 +333,10 @@ namespace Server
 		public int AttachNum;
 		public long CreatedAt;
 		public bool Received;
+		/// <summary>MailVO.CategoryType and MailVO.MailType; when it leaves the box unreceived (unix seconds, 0 never).</summary>
+		public int Category;
+		public int MailType;
+		public long ExpireAt;
 	}
 
 	/// <summary>The server's rules that are data: "key value..." lines of Data/rules.txt, and the NG words.</summary>

@@ -13,6 +13,10 @@
 // - /api/stages/profits (the home's idle profit; response ProfitAccepted): the profit of each open
 //   shop, from its highest cleared level's master (profits coins every profits_cycle days, at most
 //   profit_max_periods of them), paid out.
+// - /api/stages/unlock (UserProxy.RequestUnlockShop, the home's shop lock window; body shop_code,
+//   event_code; response UnlockShop): opens a known shop the user's rank allows (require_player_level)
+//   for its price_coin and price_gem (a running ranking event's prices for the event's shop; free gems
+//   first, then paid), or says which is short.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -31,6 +35,7 @@ namespace Server
 			router.Add("/api/stages/extra/cleared_logs", Access.User, ExtraClearedLogs);
 			router.Add("/api/stages/friends", Access.User, Friends);
 			router.Add("/api/stages/profits", Access.User, Profits);
+			router.Add("/api/stages/unlock", Access.User, Unlock);
 		}
 
 		public static ShopLevelMasterVO.Data? LevelMaster(ServerState s, int shop, int level)
@@ -209,6 +214,35 @@ namespace Server
 				});
 			}
 			return new ResponseDataElements.FriendShopProgressDatas { friends = friends.ToArray() };
+		}
+
+		static object Unlock(Call call)
+		{
+			ServerState s = call.State;
+			UserRecord u = call.User;
+			int code = call.NeedInt("shop_code");
+			ShopMasterVO.Data? master = s.Masters.Shops.Where(x => x.code == code).Cast<ShopMasterVO.Data?>().FirstOrDefault();
+			if (master == null) throw new ApiException(ErrorCode.Play_UnknownMasterError);
+			ShopRecord shop = u.Shop(code);
+			if (shop.Open) throw new ApiException(ErrorCode.Play_StageUnlockFailedError, 400, "already open");
+			if (u.Rank < master.Value.require_player_level) throw new ApiException(ErrorCode.Play_StageLockedError);
+			int coin = master.Value.price_coin, gem = master.Value.price_gem;
+			// A ranking event running on the shop sells its entry at the event's prices.
+			int eventCode = call.Int("event_code", 0);
+			foreach (RankingEventMasterVO.Data e in s.Masters.Get<RankingEventMasterVO.Data>())
+				if (eventCode != 0 && e.code == eventCode && e.shop_code == code && e.available != 0 && e.start_utime <= call.Now && call.Now < e.end_utime)
+				{
+					coin = e.price_coin;
+					gem = e.price_gem;
+				}
+			if (u.Coin < coin) throw new ApiException(ErrorCode.User_NotEnoughCoinError);
+			if (u.FreeGem + u.PaidGem < gem) throw new ApiException(ErrorCode.User_NotEnoughGemError);
+			int free = Math.Min(u.FreeGem, gem);
+			u.Coin -= coin;
+			u.FreeGem -= free;
+			u.PaidGem -= gem - free;
+			shop.Open = true;
+			return new ResponseDataElements.UnlockShop { coin = coin, free_gem = free, paid_gem = gem - free };
 		}
 
 		public struct ReadyProfit

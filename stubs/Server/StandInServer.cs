@@ -31,7 +31,7 @@
 // ships (MasterData: Assets/StreamingAssets); its own rules are data (Data/rules.txt, ng_words.txt).
 // Router.cs holds the router and a call's view of its request; each area of endpoints has its own
 // file: Registration.cs, Users.cs, LoginBonus.cs, Masters.cs (and Cdn.cs), Stages.cs, Ranking.cs,
-// Events.cs, Achievements.cs, Advertisements.cs, Tutorials.cs.
+// Events.cs, Achievements.cs, Advertisements.cs, Tutorials.cs, Mails.cs, FriendRanking.cs, Fortune.cs.
 //
 // Settings outside the code: STANDIN_STREAMING_ASSETS (where the app's masters are, when they are not
 // found from the working folder), STANDIN_SERVER_STATE (a default StateFile), STANDIN_SERVER_LOG (log
@@ -65,11 +65,15 @@ namespace Server
 			LoginBonus.Register(m_router);
 			Masters.Register(m_router);
 			Stages.Register(m_router);
+			StageResults.Register(m_router);
 			Ranking.Register(m_router);
 			Events.Register(m_router);
 			Achievements.Register(m_router);
 			Advertisements.Register(m_router);
 			Tutorials.Register(m_router);
+			Mails.Register(m_router);
+			FriendRanking.Register(m_router);
+			Fortune.Register(m_router);
 		}
 
 		/// <summary>The port it listens on (known after Start).</summary>
@@ -166,7 +170,7 @@ namespace Server
 			try
 			{
 				response.StatusCode = reply.Status;
-				response.Headers["X-App-Time"] = ServerState.Now().ToString();
+				response.Headers["X-App-Time"] = State.Clock().ToString();
 				foreach (KeyValuePair<string, string> h in reply.Headers) response.Headers[h.Key] = h.Value;
 				response.ContentType = reply.ContentType;
 				response.ContentLength64 = reply.Body.Length;

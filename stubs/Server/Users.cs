@@ -6,7 +6,7 @@
 //   idle profits ready in the user's shops, achievements reached, events and banners in their time,
 //   review and share flags.
 // - /api/users/check_profile, update_profile, display_gem, bridge_user_native_tag_name (the option
-//   window's profile and purchase pages).
+//   window's profile and purchase pages), update_push_token (the push token, from the home).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -26,6 +26,7 @@ namespace Server
 			router.Add("/api/users/update_profile", Access.User, UpdateProfile);
 			router.Add("/api/users/display_gem", Access.User, DisplayGem);
 			router.Add("/api/users/bridge_user_native_tag_name", Access.User, BridgeTagName);
+			router.Add("/api/users/update_push_token", Access.User, UpdatePushToken);
 		}
 
 		static object Check(Call call)
@@ -132,6 +133,15 @@ namespace Server
 		static object DisplayGem(Call call)
 		{
 			return new UserInfoVO.DisplayGem { free_gem = call.User.FreeGem, paid_gem = call.User.PaidGem };
+		}
+
+		/// <summary>The device's push token (MessagingManager), kept for notices; the client reads nothing back.</summary>
+		static object UpdatePushToken(Call call)
+		{
+			string token = call.Str("push_token");
+			if (string.IsNullOrEmpty(token) || token.Length > 4096) throw new ApiException(ErrorCode.Request_InvalidParamsError);
+			call.User.PushToken = token;
+			return new Dictionary<string, object>();
 		}
 
 		static object BridgeTagName(Call call)

@@ -75,10 +75,17 @@ namespace UnityEngine
 		}
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
-		public Component GetComponent(Type type)
+		Component FindComponent(Type type)
 		{
 			foreach (Component c in m_components)
 				if (!c.m_destroyed && type.IsInstanceOfType(c)) return c;
+			return null;
+		}
+
+		public Component GetComponent(Type type)
+		{
+			Component found = FindComponent(type);
+			if (found != null) return found;
 			if (isPlaceholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)
 			{
 				// A blank added earlier for a base type (say BasePopup) stood for the script the
@@ -107,11 +114,17 @@ namespace UnityEngine
 		public Component GetComponentInChildren(Type type, bool includeInactive)
 		{
 			if (!includeInactive && !activeInHierarchy) return null;
-			Component c = GetComponent(type);
+			// Only the blank root asked gains the component, once none is found below it.
+			return FindInChildren(type, includeInactive) ?? GetComponent(type);
+		}
+		Component FindInChildren(Type type, bool includeInactive)
+		{
+			if (!includeInactive && !activeInHierarchy) return null;
+			Component c = FindComponent(type);
 			if (c != null) return c;
 			foreach (Transform child in transform)
 			{
-				c = child.gameObject.GetComponentInChildren(type, includeInactive);
+				c = child.gameObject.FindInChildren(type, includeInactive);
 				if (c != null) return c;
 			}
 			return null;
@@ -139,10 +152,10 @@ namespace UnityEngine
 		{
 			for (Transform t = transform; t != null; t = t.parent)
 			{
-				Component c = t.gameObject.GetComponent(type);
+				Component c = t.gameObject.FindComponent(type);
 				if (c != null) return c;
 			}
-			return null;
+			return GetComponent(type);
 		}
 		public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
 		public T[] GetComponentsInParent<T>(bool includeInactive = false)

@@ -1,0 +1,77 @@
+// Stand-in for the game's server: a stage played online (CookingProxy.SendResult; body "data" =
+// MessagePack of CookingRecordVO.Results; response ResponseDataElements.ClearResponse).
+// - The result is checked as the play logs are (Stages: a known, open shop; a level that exists and is
+//   reached; no negative counts) and refused with Request_InvalidParamsError otherwise.
+// - It is kept with the stage: play count, best score, earnings, stars (from the shop level master's
+//   earnings_star1-3 and the score), combo and perfects; the level counts as cleared with a star.
+// - The coins earned go to the user's account and the exp to the rank (rankup_masters): "exp" is the
+//   server's rank after it. The client paid itself the coins and the rank-up bonuses when it played
+//   (UserRankup), so "coin" and the exp bonuses of the answer are 0, as for the play logs.
+// - clear_reward.free_gem: the shop level reward (shop_level_reward_masters) of a level cleared for the
+//   first time; it is added to the user's free gems (the client adds it to its own count).
+using System;
+using System.Linq;
+using Game.Model;
+using Game.VO;
+
+namespace Server
+{
+	static class StageResults
+	{
+		public static void Register(Router router)
+		{
+			router.Add("/api/stages/cleared", Access.User, Cleared);
+		}
+
+		static object Cleared(Call call)
+		{
+			ServerState s = call.State;
+			UserRecord u = call.User;
+			CookingRecordVO.Results r = call.Packed<CookingRecordVO.Results>("data");
+			int[] counts = { r.score, r.coin, r.exp, r.used_bonus, r.customer_count, r.perfect_count, r.combo_count, r.disposed_count, r.miss_count };
+			ShopRecord shop;
+			bool known = s.Masters.Shops.Length == 0 || s.Masters.HasShop(r.shop_code);
+			if (!known || !u.Shops.TryGetValue(r.shop_code, out shop) || !shop.Open || r.level < 1 || r.level > Stages.NORMAL_LEVELS
+				|| (s.Masters.ShopLevels.Length > 0 && Stages.LevelMaster(s, r.shop_code, r.level) == null)
+				|| r.level > shop.HighestCleared + 1 || counts.Any(c => c < 0))
+				throw new ApiException(ErrorCode.Request_InvalidParamsError);
+
+			LevelRecord level = shop.Level(r.level);
+			int stars = Stages.StarsOf(s, r.shop_code, r.level, r.score, r.cleared);
+			bool firstClear = !level.Cleared && stars > 0;
+			level.PlayCount++;
+			if (stars > 0)
+			{
+				if (!level.Cleared && shop.ProfitSince == 0) shop.ProfitSince = call.Now;
+				level.Cleared = true;
+			}
+			if (r.score > level.Score) { level.Score = r.score; level.ScoreUpdatedAt = call.Now; level.MovieUrl = r.movie_url ?? string.Empty; }
+			level.MaxEarnings = Math.Max(level.MaxEarnings, r.coin);
+			level.Stars = Math.Max(level.Stars, stars);
+			level.Combo = Math.Max(level.Combo, r.combo_count);
+			level.Perfect = Math.Max(level.Perfect, r.perfect_count);
+			u.Coin += r.coin;
+			u.CoinEarned += r.coin;
+
+			int rewardGem = 0;
+			if (firstClear)
+				foreach (ShopLevelRewardMasterVO.Data m in s.Masters.Get<ShopLevelRewardMasterVO.Data>())
+					if (m.shop_code == r.shop_code && m.level == r.level) rewardGem += m.reward_free_gem;
+			u.FreeGem += rewardGem;
+
+			ResponseDataElements.Exp exp = s.GainExp(u, r.exp);
+			exp.bonus_coin = 0;
+			exp.bonus_gem = 0;
+			exp.additional_bonus_gem = 0;
+			return new ResponseDataElements.ClearResponse
+			{
+				coin = 0,
+				exp = exp,
+				event_code = r.event_code,
+				collect_item = new ResponseDataElements.CollectItem[0],
+				event_status = 1,
+				clear_reward = new ResponseDataElements.ClearReward { free_gem = rewardGem },
+			};
+		}
+	}
+}

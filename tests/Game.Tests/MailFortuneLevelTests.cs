@@ -1,0 +1,96 @@
+using System.Linq;
+using Game.VO;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>Jobs 6 (mail box and presents), 7 (fortune) and 8 (level select and friend ranking), from sign-up through the home.</summary>
+	public class MailFortuneLevelTests
+	{
+		/// <summary>Sign up, then close the start-up popups (bingo, today's login bonus) so the home finishes its intro.</summary>
+		static readonly string[] ToTheHome =
+		{
+			"wait 8", "send TitleScene OnGameStart", "wait 1",
+			"send LanguageChangeWindow OnSelectedButton", "send LanguageChangeWindow FinishedCloseAnimation", "wait 1",
+			"send EndUserLicense Agree", "send EndUserLicense FinishedCloseAnimation", "wait 1",
+			"send Profile OnNameValueChanged Alice", "send Profile OnValueChangedCountry 1", "send Profile OnPushOkButton", "wait 10",
+			"send BingoWindow OnClose", "send BingoWindow FinishedCloseAnimation", "wait 1",
+			"send TodayLoginBonus OnClose", "send TodayLoginBonus FinishedCloseAnimation", "wait 4",
+		};
+
+		static PlayerRun Play(PlayerRun run, params string[] commands)
+		{
+			return run.Play(ToTheHome.Concat(commands).ToArray());
+		}
+
+		[Fact]
+		public void TheWelcomePresentsAreReceivedOneThenAllIntoTheWalletAndAnEmptyBoxIsTold()
+		{
+			using (PlayerRun run = new PlayerRun())
+			{
+				Play(run, "tap mailboxButton", "wait 3", "dump",
+					"send NewMailItem#0 OnClickReceiveButton", "wait 2", "send ReceivedMailWindow OnClose", "send ReceivedMailWindow FinishedCloseAnimation", "wait 2",
+					"send NewMailbox OnClickReceiveAllButton", "wait 2", "send ReceivedMailWindow OnClose", "send ReceivedMailWindow FinishedCloseAnimation", "wait 2",
+					"send NewMailbox OnClickReceiveAllButton", "wait 1", "dump");
+				Assert.True(run.Has("NewMailItem(Clone)/title \"Welcome present\""));
+				Assert.True(run.Has("NewMailItem(Clone)/coinNum \"500\""));
+				Assert.Equal(1, run.Log.Count(l => l.Contains("/api/mails/receive.mpac") && l.EndsWith("-> 200")));
+				Assert.Equal(1, run.Count("/api/mails/receive_all.mpac"));
+				// 1000 + 300 (day 1 login bonus) + 500, and 10 + 5 gems; the box is then empty, which the code tells.
+				Assert.True(run.Has("CommonHeader(Clone)/coinText \"1800\""));
+				Assert.True(run.Has("CommonHeader(Clone)/gemText \"15\""));
+				Assert.True(run.Has("Alertbox(Clone)/messageText \"MAIL_9_UKETORUKOTOGADEKIMASENDESHITA\""));
+				run.NoExceptions();
+			}
+		}
+
+		/// <summary>Rule the mail box rests on: a mail's contents are summed by attach type, and what was received picks the window's layout.</summary>
+		[Fact]
+		public void MailContentsAreSummedByTypeAndPickTheReceivedLayout()
+		{
+			MailVO mail = new MailVO(new MailVO.Data { attachments = new[] {
+				new BonusVO.Data { attach_type = 1, attach_num = 500 }, new BonusVO.Data { attach_type = 2, attach_num = 5 },
+				new BonusVO.Data { attach_type = 3, attach_num = 2 }, new BonusVO.Data { attach_type = 1, attach_num = 100 } } });
+			Assert.Equal(600, mail.GetCoin());
+			Assert.Equal(7, mail.GetGem());
+			Assert.False(mail.ExistBonus());
+			Assert.True(new MailVO(new MailVO.Data { attachments = new BonusVO.Data[0] }).ExistBonus());
+			Assert.Equal(MailReceivedVO.MailReceivedContentsType.MONEY, new MailReceivedVO(new MailReceivedVO.Data { coin = 500 }).GetMailReceivedContents());
+			Assert.Equal(MailReceivedVO.MailReceivedContentsType.MONEY_AND_GEM, new MailReceivedVO(new MailReceivedVO.Data { coin = 1, paid_gem = 1 }).GetMailReceivedContents());
+			Assert.Equal(MailReceivedVO.MailReceivedContentsType.GEM, new MailReceivedVO(new MailReceivedVO.Data { free_gem = 5 }).GetMailReceivedContents());
+		}
+
+		[Fact]
+		public void TheMenusFortuneButtonOpensTheBingoAndNoFortuneIsAsked()
+		{
+			using (PlayerRun run = new PlayerRun())
+			{
+				Play(run, "tap fortuneButton", "wait 2", "dump");
+				// HomeMenu wires its fortune buttons to OnBingoButton; nothing loads /api/users/fortune or builds FortuneTop.
+				Assert.Equal(2, run.Count("[Popup] BingoWindow"));
+				Assert.False(run.Has("/api/users/fortune"));
+				Assert.False(run.Has("<popup Fortune"));
+				run.NoExceptions();
+			}
+		}
+
+		[Fact]
+		public void ALockedLevelDoesNothingAndTheFirstOpensItsFriendRanking()
+		{
+			using (PlayerRun run = new PlayerRun())
+			{
+				Play(run, "tap Shop_02_01", "wait 2", "send SelectLevelWindow FinishedOpenAnimation", "wait 4",
+					"tap levelButtonPrefab(Clone)/button#1", "wait 1", "dump",
+					"tap levelButtonPrefab(Clone)/button#0", "wait 1", "send NewFriendRanking FinishedOpenAnimation", "wait 3", "dump");
+				Assert.True(run.Has("/api/stages/friends.mpac (via 127.0.0.1"));
+				Assert.True(run.Has("SelectLevelWindow(Clone)/title \"Sushi Restaurant\""));
+				// Level 2 is locked: its button has no handler, so only level 1 opens the friend ranking.
+				Assert.Equal(1, run.Count("[Popup] FriendRankingWindow"));
+				Assert.Equal(1, run.Log.Count(l => l.Contains("/api/ranking/friends/level.mpac") && l.EndsWith("-> 200")));
+				Assert.True(run.Has("NewFriendRanking(Clone)/stageLevelText \"01\""));
+				Assert.True(run.Has("NewRankingItem(Clone)/name \"Alice\""));
+				run.NoExceptions();
+			}
+		}
+	}
+}
