@@ -1,6 +1,6 @@
 // Stand-in for the game's server: the daily fortune (/api/users/fortune, UserProxy.LoadFortune through
 // HomeProxy.LoadFortune; response FortuneVO.Data). No code of the client calls HomeProxy.LoadFortune and
-// the home menu's fortune buttons open the bingo (HomeMenu), so nothing reaches it from the home; the
+// the home menu's fortune buttons open the bingo (HomeMenu.OnSetListeners), so nothing reaches it from the home; the
 // answer is there for the loader the code has. A user's fortune holds for the server day (UTC): the
 // same day gives the same answer, drawn from the user id and the day. fortune_rank is 1..fortune_ranks
 // (FortuneResult fills that many rank icons, Fortune_Icon_NN); love, money and health are

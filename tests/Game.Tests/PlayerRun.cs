@@ -13,6 +13,8 @@ namespace Game.Tests
 	{
 		public readonly string DataPath = Path.Combine(Path.GetTempPath(), "game-player-" + Guid.NewGuid().ToString("N"));
 		public List<string> Log = new List<string>();
+		/// <summary>How long one Play may run (a stage plays its whole time limit).</summary>
+		public int TimeoutMs = 120000;
 
 		/// <summary>Runs the Player on this run's data folder with the commands; "quit" ends it.</summary>
 		public PlayerRun Play(params string[] commands)
@@ -29,7 +31,7 @@ namespace Game.Tests
 			using (Process p = Process.Start(start))
 			{
 				Log = p.StandardOutput.ReadToEnd().Split('\n').Select(l => l.TrimEnd('\r')).ToList();
-				Assert.True(p.WaitForExit(120000));
+				Assert.True(p.WaitForExit(TimeoutMs));
 			}
 			File.Delete(script);
 			return this;

@@ -604,7 +604,6 @@ namespace Game.Scene
 		private void ShowNormalResult ()
 		{
 			var result = CookingResult.Build ();
-			Debug.Log("DBG result " + (result == null ? "null" : result.name) + " prefab " + (AssetBundlesStorehouse.GetInstance.GetPrefab("Prefab/Result/Result") == null));
 			m_result = result.GetComponent<Game.View.ResultParts.CookingResult> (false);
 			
 			if (m_result != null) {
