@@ -37,21 +37,9 @@ namespace Server
 				throw new ApiException(ErrorCode.Request_InvalidParamsError);
 
 			LevelRecord level = shop.Level(r.level);
-			int stars = Stages.StarsOf(s, r.shop_code, r.level, r.score, r.cleared);
-			bool firstClear = !level.Cleared && stars > 0;
-			level.PlayCount++;
-			if (stars > 0)
-			{
-				if (!level.Cleared && shop.ProfitSince == 0) shop.ProfitSince = call.Now;
-				level.Cleared = true;
-			}
-			if (r.score > level.Score) { level.Score = r.score; level.ScoreUpdatedAt = call.Now; level.MovieUrl = r.movie_url ?? string.Empty; }
-			level.MaxEarnings = Math.Max(level.MaxEarnings, r.coin);
-			level.Stars = Math.Max(level.Stars, stars);
-			level.Combo = Math.Max(level.Combo, r.combo_count);
-			level.Perfect = Math.Max(level.Perfect, r.perfect_count);
-			u.Coin += r.coin;
-			u.CoinEarned += r.coin;
+			bool wasCleared = level.Cleared;
+			int stars = Stages.RecordPlay(s, u, shop, level, r, call.Now, false);
+			bool firstClear = !wasCleared && stars > 0;
 
 			int rewardGem = 0;
 			if (firstClear)

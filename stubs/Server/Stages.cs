@@ -45,6 +45,28 @@ namespace Server
 			return null;
 		}
 
+
+		/// <summary>Stores one played result of a level (plays, best score, earnings, stars, combo, perfects) and pays its
+		/// coins; gives its stars. The level counts as cleared from one star, or when clearedAnyway.</summary>
+		internal static int RecordPlay(ServerState s, UserRecord u, ShopRecord shop, LevelRecord level, CookingRecordVO.Results r, long now, bool clearedAnyway)
+		{
+			int stars = StarsOf(s, r.shop_code, r.level, r.score, r.cleared);
+			level.PlayCount++;
+			if (stars > 0 || clearedAnyway)
+			{
+				if (!level.Cleared && shop.ProfitSince == 0) shop.ProfitSince = now;
+				level.Cleared = true;
+			}
+			if (r.score > level.Score) { level.Score = r.score; level.ScoreUpdatedAt = now; level.MovieUrl = r.movie_url ?? string.Empty; }
+			level.MaxEarnings = Math.Max(level.MaxEarnings, r.coin);
+			level.Stars = Math.Max(level.Stars, stars);
+			level.Combo = Math.Max(level.Combo, r.combo_count);
+			level.Perfect = Math.Max(level.Perfect, r.perfect_count);
+			u.Coin += r.coin;
+			u.CoinEarned += r.coin;
+			return stars;
+		}
+
 		/// <summary>Stars for a score on a level: one for each of earnings_star1-3 reached (without a master: 1 when cleared).</summary>
 		public static int StarsOf(ServerState s, int shop, int level, int score, bool cleared)
 		{
@@ -91,20 +113,7 @@ namespace Server
 
 				ShopRecord shop = u.Shop(r.shop_code);
 				LevelRecord level = shop.Level(r.level);
-				int stars = StarsOf(s, r.shop_code, r.level, r.score, r.cleared);
-				level.PlayCount++;
-				if (stars > 0 || r.cleared)
-				{
-					if (!level.Cleared && shop.ProfitSince == 0) shop.ProfitSince = call.Now;
-					level.Cleared = true;
-				}
-				if (r.score > level.Score) { level.Score = r.score; level.ScoreUpdatedAt = call.Now; level.MovieUrl = r.movie_url ?? string.Empty; }
-				level.MaxEarnings = Math.Max(level.MaxEarnings, r.coin);
-				level.Stars = Math.Max(level.Stars, stars);
-				level.Combo = Math.Max(level.Combo, r.combo_count);
-				level.Perfect = Math.Max(level.Perfect, r.perfect_count);
-				u.Coin += r.coin;
-				u.CoinEarned += r.coin;
+				int stars = RecordPlay(s, u, shop, level, r, call.Now, r.cleared);
 				gainedExp += r.exp;
 				adjust.RemoveAll(a => a.code == UniqueId(r.shop_code, r.level));
 				if (level.Score != r.score || level.MaxEarnings != r.coin || level.Stars != stars || level.Combo != r.combo_count)
