@@ -29,13 +29,10 @@ namespace Server
 			UserRecord u = call.User;
 			CookingRecordVO.Results r = call.Packed<CookingRecordVO.Results>("data");
 			int[] counts = { r.score, r.coin, r.exp, r.used_bonus, r.customer_count, r.perfect_count, r.combo_count, r.disposed_count, r.miss_count };
-			ShopRecord shop;
-			bool known = s.Masters.Shops.Length == 0 || s.Masters.HasShop(r.shop_code);
-			if (!known || !u.Shops.TryGetValue(r.shop_code, out shop) || !shop.Open || r.level < 1 || r.level > Stages.NORMAL_LEVELS
-				|| (s.Masters.ShopLevels.Length > 0 && Stages.LevelMaster(s, r.shop_code, r.level) == null)
-				|| r.level > shop.HighestCleared + 1 || counts.Any(c => c < 0))
+			if (Stages.Refusal(s, u, r.shop_code, r.level, counts) != null)
 				throw new ApiException(ErrorCode.Request_InvalidParamsError);
 
+			ShopRecord shop = u.Shops[r.shop_code];
 			LevelRecord level = shop.Level(r.level);
 			bool wasCleared = level.Cleared;
 			int stars = Stages.RecordPlay(s, u, shop, level, r, call.Now, false);

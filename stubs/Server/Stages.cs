@@ -80,7 +80,7 @@ namespace Server
 		}
 
 		/// <summary>Why a stage result cannot be taken in, or null when it can.</summary>
-		static string Refusal(ServerState s, UserRecord u, int shopCode, int level, int[] counts)
+		internal static string Refusal(ServerState s, UserRecord u, int shopCode, int level, int[] counts)
 		{
 			if (s.Masters.Shops.Length > 0 && !s.Masters.HasShop(shopCode)) return "unknown shop";
 			ShopRecord shop;
