@@ -45,7 +45,7 @@ namespace Player
 		public int framesPerSecond = 30;
 
 		const string USAGE = "usage: Player [--data DIR] [--assets DIR] [--server HOST:PORT | --port N] [--language English|Japanese|...] [--version V] [--fps N] [--script FILE]\n" +
-			"  commands (stdin or --script): wait SECONDS | send OBJECT METHOD [ARG] | type OBJECT TEXT | tap OBJECT | dump | days N | quit";
+			"  commands (stdin or --script): wait SECONDS | send OBJECT METHOD [ARG] | type OBJECT TEXT | tap OBJECT | dump | days N | server off|on | quit";
 
 		public static PlayerSettings Parse(string[] args)
 		{
@@ -162,6 +162,11 @@ namespace Player
 					// Days pass for the server stand-in (its clock moves on); the phone's clock stays.
 					if (m_server == null) { Engine.LogError("days: no server stand-in in this run"); return; }
 					lock (m_server.State.Sync) m_server.State.ClockOffset += (long)(float.Parse(parts[1], CultureInfo.InvariantCulture) * 86400);
+					return;
+				case "server":
+					// The server stand-in goes down ("off": connections refused) or comes back ("on").
+					if (m_server == null) { Engine.LogError("server: no server stand-in in this run"); return; }
+					if (parts.Length > 1 && parts[1] == "off") m_server.Stop(); else m_server.Start();
 					return;
 				case "send":
 				case "type":

@@ -93,11 +93,13 @@ namespace Server
 		public void Start()
 		{
 			if (m_listener != null) return;
+			m_stopping = false;
 			if (!string.IsNullOrEmpty(StateFile) && File.Exists(StateFile))
 				lock (State.Sync) State.Load(StateFile);
 			for (int attempt = 0; ; attempt++)
 			{
-				int port = m_askedPort != 0 ? m_askedPort : FreePort();
+				// Started again after Stop, it keeps its port, as a server that comes back does.
+				int port = m_askedPort != 0 ? m_askedPort : Port != 0 && attempt == 0 ? Port : FreePort();
 				HttpListener listener = new HttpListener();
 				listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
 				try
@@ -113,7 +115,8 @@ namespace Server
 				Port = port;
 				break;
 			}
-			m_thread = new Thread(Accept) { IsBackground = true, Name = "StandInServer" };
+			HttpListener accepting = m_listener;
+			m_thread = new Thread(() => Accept(accepting)) { IsBackground = true, Name = "StandInServer" };
 			m_thread.Start();
 		}
 
@@ -126,14 +129,14 @@ namespace Server
 			return port;
 		}
 
-		void Accept()
+		void Accept(HttpListener listener)
 		{
 			while (!m_stopping)
 			{
 				HttpListenerContext context;
 				try
 				{
-					context = m_listener.GetContext();
+					context = listener.GetContext();
 				}
 				catch (Exception) when (m_stopping)
 				{
@@ -216,7 +219,8 @@ namespace Server
 			}
 		}
 
-		public void Dispose()
+		/// <summary>Stops answering (the server is down: connections are refused) until Start.</summary>
+		public void Stop()
 		{
 			m_stopping = true;
 			if (m_listener != null)
@@ -225,6 +229,8 @@ namespace Server
 				m_listener = null;
 			}
 		}
+
+		public void Dispose() { Stop(); }
 	}
 
 	/// <summary>What goes back: status, extra headers, body.</summary>

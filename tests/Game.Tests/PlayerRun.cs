@@ -43,4 +43,27 @@ namespace Game.Tests
 
 		public void Dispose() { try { Directory.Delete(DataPath, true); } catch (Exception) { } }
 	}
+
+	/// <summary>Commands that many jobs start with: the README's sign-up, then home to shop 2's level 1.</summary>
+	public static class Scripts
+	{
+		public static readonly string[] SignUp =
+		{
+			"wait 8", "send TitleScene OnGameStart", "wait 1",
+			"send LanguageChangeWindow OnSelectedButton", "send LanguageChangeWindow FinishedCloseAnimation", "wait 1",
+			"send EndUserLicense Agree", "send EndUserLicense FinishedCloseAnimation", "wait 1",
+			"send Profile OnNameValueChanged Alice", "send Profile OnValueChangedCountry 1", "send Profile OnPushOkButton", "wait 15",
+		};
+
+		// The home's first popups, its tutorial, shop 2's level select, level 1 and its ranking's play button.
+		public static readonly string[] ToTheStage =
+		{
+			"tap BingoWindow/closeButton", "wait 1", "send BingoWindow FinishedCloseAnimation", "wait 2",
+			"send TodayLoginBonus OnClose", "wait 1", "send TodayLoginBonus FinishedCloseAnimation", "wait 3",
+			"tap CommonTutorialWindow/dummyButton", "wait 2", "tap CommonTutorialWindow/dummyButton", "wait 2",
+			"tap Shop_02_01", "wait 3", "send SelectLevelWindow FinishedOpenAnimation", "wait 1",
+			"send levelButtonPrefab#0 OnSelected", "wait 2",
+			"send NewFriendRanking FinishedOpenAnimation", "send NewFriendRanking OnPlay", "wait 0.5", "dump", "wait 12",
+		};
+	}
 }

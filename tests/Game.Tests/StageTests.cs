@@ -6,25 +6,6 @@ namespace Game.Tests
 	/// <summary>Jobs 9, 10, 19 and 29: a stage of shop 2 from the home, played until its time runs out, and its result.</summary>
 	public class StageTests
 	{
-		static readonly string[] SignUp =
-		{
-			"wait 8", "send TitleScene OnGameStart", "wait 1",
-			"send LanguageChangeWindow OnSelectedButton", "send LanguageChangeWindow FinishedCloseAnimation", "wait 1",
-			"send EndUserLicense Agree", "send EndUserLicense FinishedCloseAnimation", "wait 1",
-			"send Profile OnNameValueChanged Alice", "send Profile OnValueChangedCountry 1", "send Profile OnPushOkButton", "wait 15",
-		};
-
-		// The home's first popups, its tutorial, shop 2's level select, level 1 and its ranking's play button.
-		static readonly string[] ToTheStage =
-		{
-			"tap BingoWindow/closeButton", "wait 1", "send BingoWindow FinishedCloseAnimation", "wait 2",
-			"send TodayLoginBonus OnClose", "wait 1", "send TodayLoginBonus FinishedCloseAnimation", "wait 3",
-			"tap CommonTutorialWindow/dummyButton", "wait 2", "tap CommonTutorialWindow/dummyButton", "wait 2",
-			"tap Shop_02_01", "wait 3", "send SelectLevelWindow FinishedOpenAnimation", "wait 1",
-			"send levelButtonPrefab#0 OnSelected", "wait 2",
-			"send NewFriendRanking FinishedOpenAnimation", "send NewFriendRanking OnPlay", "wait 0.5", "dump", "wait 12",
-		};
-
 		[Fact]
 		public void StarsFollowTheLevelsEarningsThresholdsAndOneStarClears()
 		{
@@ -42,7 +23,7 @@ namespace Game.Tests
 		{
 			using (PlayerRun run = new PlayerRun { TimeoutMs = 200000 })
 			{
-				run.Play(SignUp.Concat(ToTheStage).Concat(new[] {
+				run.Play(Scripts.SignUp.Concat(Scripts.ToTheStage).Concat(new[] {
 					"dump", "send Stagestart FinishedOpenAnimation", "send Stagestart FinishedCloseAnimation", "wait 2", "dump",
 					"wait 62", "send Timeup OnFinished", "wait 1", "send Failed OnFinished", "wait 3", "dump" }).ToArray());
 				Assert.True(run.Has("[Scene] Stage"));
