@@ -88,7 +88,7 @@ namespace Server
 			ServerState s = call.State;
 			UserRecord u = call.User;
 			UserInfoVO.Data d = new UserInfoVO.Data();
-			d.mail_count = u.Mails.Count(m => !m.Received);
+			d.mail_count = Mails.InBox(u, call.Now).Count();
 			d.profits = Stages.ReadyProfits(s, u, call.Now).Select(p => new ShopProgressVO.Profit { shop_code = p.Shop, max = p.Max }).ToArray();
 			d.trophies = new TrophyVO.Data[0];
 			d.achievement_count = Achievements.Reached(s, u).Count();
