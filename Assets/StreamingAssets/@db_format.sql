@@ -195,6 +195,7 @@ CREATE TABLE cookware_masters (code INTEGER, shop_code INTEGER, name TEXT, note 
 INSERT INTO cookware_masters (code, shop_code, name, note, cookware_type, level, cookware_category, durability, cook_time, amount, burnt_time, repair_cost) VALUES
 (2510, 2, 'Pot', '', 1, 0, 2, -1, 3.0, 2, 6.0, 0),
 (2511, 2, 'Pot Lv2', '', 1, 1, 3, -1, 2.5, 3, 6.0, 0),
+(2512, 2, 'Pot Lv3', '', 1, 2, 3, -1, 2.0, 4, 6.0, 0),
 (2520, 2, 'Tea Server', '', 2, 0, 1, -1, 3.0, 2, 6.0, 0),
 (2521, 2, 'Tea Server Lv2', '', 2, 1, 1, -1, 2.5, 3, 6.0, 0),
 (3510, 3, 'Pot', '', 1, 0, 2, -1, 3.0, 2, 6.0, 0),
@@ -219,6 +220,7 @@ INSERT INTO upgrade_masters (code, shop_code, upgrade_type, type_code, price_coi
 (3040, 3, 1, 3040, 0, 0, 0, 0, 0, 5, 3040, 0, 3, 0),
 (2510, 2, 2, 2510, 0, 0, 0, 0, 0, 10, 2510, 0, 0, 0),
 (2511, 2, 2, 2511, 100, 0, 60, 2, 10, 11, 2510, 1, 1, 0),
+(2512, 2, 2, 2512, 5000, 0, 0, 0, 10, 11, 2510, 2, 1, 0),
 (2520, 2, 2, 2520, 0, 0, 0, 0, 0, 12, 2520, 0, 0, 0),
 (2521, 2, 2, 2521, 100, 0, 60, 2, 10, 13, 2520, 1, 1, 0),
 (3510, 3, 2, 3510, 0, 0, 0, 0, 0, 6, 3510, 0, 0, 0),

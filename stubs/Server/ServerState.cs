@@ -280,6 +280,16 @@ namespace Server
 			return seats;
 		}
 
+		/// <summary>Upgrades by upgrade_masters article code.</summary>
+		public Dictionary<int, UpgradeRecord> Upgrades = new Dictionary<int, UpgradeRecord>();
+
+		public UpgradeRecord Upgrade(int article)
+		{
+			UpgradeRecord record;
+			if (!Upgrades.TryGetValue(article, out record)) Upgrades[article] = record = new UpgradeRecord();
+			return record;
+		}
+
 		public ShopRecord Shop(int code)
 		{
 			ShopRecord shop;
@@ -292,6 +302,8 @@ namespace Server
 	{
 		public int Code;
 		public bool Open;
+		/// <summary>The bonus items were opened with gems before bonus_unlock_level was cleared.</summary>
+		public bool BonusUnlocked;
 		/// <summary>Since when idle profit builds up (unix seconds; 0 until a level is cleared).</summary>
 		public long ProfitSince;
 		public Dictionary<int, LevelRecord> Levels = new Dictionary<int, LevelRecord>();
@@ -308,6 +320,13 @@ namespace Server
 		{
 			get { return Levels.Values.Where(l => l.Cleared).Select(l => l.Level).DefaultIfEmpty(0).Max(); }
 		}
+	}
+
+	/// <summary>An upgrade article's grade (0 = not upgraded) and when that grade is done (unix seconds).</summary>
+	public sealed class UpgradeRecord
+	{
+		public int Grade;
+		public long CompleteAt;
 	}
 
 	public sealed class LevelRecord

@@ -244,14 +244,21 @@ namespace Server
 					coin = e.price_coin;
 					gem = e.price_gem;
 				}
+			int[] gems = Pay(u, coin, gem);
+			shop.Open = true;
+			return new ResponseDataElements.UnlockShop { coin = coin, free_gem = gems[0], paid_gem = gems[1] };
+		}
+
+		/// <summary>Takes a price from the wallet, free gems before paid ones, or says which is short; gives the free and paid gems taken.</summary>
+		public static int[] Pay(UserRecord u, int coin, int gem)
+		{
 			if (u.Coin < coin) throw new ApiException(ErrorCode.User_NotEnoughCoinError);
 			if (u.FreeGem + u.PaidGem < gem) throw new ApiException(ErrorCode.User_NotEnoughGemError);
 			int free = Math.Min(u.FreeGem, gem);
 			u.Coin -= coin;
 			u.FreeGem -= free;
 			u.PaidGem -= gem - free;
-			shop.Open = true;
-			return new ResponseDataElements.UnlockShop { coin = coin, free_gem = free, paid_gem = gem - free };
+			return new[] { free, gem - free };
 		}
 
 		public struct ReadyProfit

@@ -31,7 +31,8 @@
 // ships (MasterData: Assets/StreamingAssets); its own rules are data (Data/rules.txt, ng_words.txt).
 // Router.cs holds the router and a call's view of its request; each area of endpoints has its own
 // file: Registration.cs, Users.cs, LoginBonus.cs, Masters.cs (and Cdn.cs), Stages.cs, Ranking.cs,
-// Events.cs, Achievements.cs, Advertisements.cs, Tutorials.cs, Mails.cs, FriendRanking.cs, Fortune.cs.
+// Events.cs, Achievements.cs, Advertisements.cs, Tutorials.cs, Mails.cs, FriendRanking.cs, Fortune.cs,
+// Upgrades.cs.
 //
 // Settings outside the code: STANDIN_STREAMING_ASSETS (where the app's masters are, when they are not
 // found from the working folder), STANDIN_SERVER_STATE (a default StateFile), STANDIN_SERVER_LOG (log
@@ -74,6 +75,7 @@ namespace Server
 			Mails.Register(m_router);
 			FriendRanking.Register(m_router);
 			Fortune.Register(m_router);
+			Upgrades.Register(m_router);
 		}
 
 		/// <summary>The port it listens on (known after Start).</summary>

@@ -452,7 +452,7 @@ namespace Game.Scene
             // Always false here, so the initial pass sets images without upgrade state.
             var isUpgradeNow = false;
 
-            list = m_upgradeProxy.GetKitchens( m_cookingProxy.GetHighestShopProgressMaster() );
+            list = new List<UpgradeVO>( m_upgradeProxy.GetKitchens( m_cookingProxy.GetHighestShopProgressMaster() ) );
 
             foreach ( UpgradeVO vo in list)
             {
