@@ -49,7 +49,7 @@ namespace Server
 				country = u.Country,
 				movie_url = string.Empty,
 				name = u.Name,
-				medals = new MedalVO.Selected[0],
+				medals = u.ShownMedals,
 			};
 		}
 

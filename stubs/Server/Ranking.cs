@@ -3,7 +3,12 @@
 // shop the user has a score in, the user's place in each ranking category (RankingVO.CATEGORY: the
 // world, the user's country, constellation, favourite animal and food) for the normal levels (sum of
 // the best scores) and the extra level (its best score); a place counts as "rank in" within the top
-// ranking_top of Data/rules.txt, and only those are listed. Events have no ranking while none is held.
+// ranking_top of Data/rules.txt, and only those are listed; the same for the ranking events the user played.
+// - /api/ranking (RankingProxy.RequestRanking, the home menu's ranking; body shop_code (0: all shops),
+//   shop_level_type, ranking_type, target; response RankingVO.Response) and /api/event_ranking (body
+//   event_code, ranking_type, target): the users of the caller's group who played there, best score
+//   first (ties share a place, then by user id): target 1 the top ranking_top, target 2 the
+//   ranking_around places either side of the caller; "myrank" is the caller's place (0 when unplaced).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -17,6 +22,8 @@ namespace Server
 		public static void Register(Router router)
 		{
 			router.Add("/api/ranking/info", Access.User, Info);
+			router.Add("/api/ranking", Access.User, List);
+			router.Add("/api/event_ranking", Access.User, List);
 		}
 
 		/// <summary>The ranking period: the ISO week of the server time, e.g. "2025-W14".</summary>
@@ -62,6 +69,55 @@ namespace Server
 			return 1 + s.Users.Values.Count(o => o != u && SameGroup(u, o, category) && ScoreOf(o, shopCode, type) > mine);
 		}
 
+		/// <summary>The user's score in a shop (0: all shops) or an event, or null when the user has not played there.</summary>
+		public static long? Entry(UserRecord u, int shopCode, RankingParamVO.ShopLevelType type, int eventCode)
+		{
+			long score;
+			if (eventCode != 0) return u.EventScores.TryGetValue(eventCode, out score) ? score : (long?)null;
+			bool extra = type == RankingParamVO.ShopLevelType.Extra;
+			IEnumerable<ShopRecord> shops = u.Shops.Values.Where(x => shopCode == 0 || x.Code == shopCode);
+			if (!shops.SelectMany(x => x.Levels.Values).Any(l => l.PlayCount > 0 && (l.Level > Stages.NORMAL_LEVELS) == extra)) return null;
+			return shops.Sum(x => ScoreOf(u, x.Code, type));
+		}
+
+		/// <summary>The ranking of the caller's group: (user, score, place), best first; ties share a place and go by user id.</summary>
+		public static List<Tuple<UserRecord, long, int>> Order(ServerState s, UserRecord me, int shopCode, RankingParamVO.ShopLevelType type, int eventCode, RankingVO.CATEGORY category)
+		{
+			List<Tuple<UserRecord, long, int>> list = new List<Tuple<UserRecord, long, int>>();
+			foreach (UserRecord o in s.Users.Values.Where(o => SameGroup(me, o, category)).OrderBy(o => o.Id))
+			{
+				long? score = Entry(o, shopCode, type, eventCode);
+				if (score != null) list.Add(Tuple.Create(o, score.Value, 0));
+			}
+			list = list.OrderByDescending(e => e.Item2).ThenBy(e => e.Item1.Id).ToList();
+			for (int i = 0; i < list.Count; i++)
+				list[i] = Tuple.Create(list[i].Item1, list[i].Item2, i > 0 && list[i - 1].Item2 == list[i].Item2 ? list[i - 1].Item3 : i + 1);
+			return list;
+		}
+
+		static object List(Call call)
+		{
+			ServerState s = call.State;
+			int eventCode = call.Path == "/api/event_ranking" ? call.NeedInt("event_code") : 0;
+			RankingVO.CATEGORY category = (RankingVO.CATEGORY)call.Int("ranking_type", (int)RankingVO.CATEGORY.WORLD);
+			RankingParamVO.ShopLevelType type = (RankingParamVO.ShopLevelType)call.Int("shop_level_type", (int)RankingParamVO.ShopLevelType.Normal);
+			if (!CATEGORIES.Contains(category) || !Enum.IsDefined(typeof(RankingParamVO.ShopLevelType), type)) throw new ApiException(Game.Model.ErrorCode.Request_InvalidParamsError);
+			List<Tuple<UserRecord, long, int>> order = Order(s, call.User, eventCode != 0 ? 0 : call.Int("shop_code", 0), type, eventCode, category);
+			int mine = order.FindIndex(e => e.Item1 == call.User);
+			int around = s.Rules.Int("ranking_around", 10);
+			IEnumerable<Tuple<UserRecord, long, int>> shown = call.Int("target", (int)RankingParamVO.Target.Ranker) == (int)RankingParamVO.Target.Self && mine >= 0
+				? order.Skip(Math.Max(0, mine - around)).Take(2 * around + 1) : order.Take(s.Rules.Int("ranking_top", 100));
+			return new RankingVO.Response
+			{
+				myrank = mine < 0 ? 0 : order[mine].Item3,
+				ranking = shown.Select(e => new RankingVO.Data
+				{
+					rank = e.Item3, score = (int)Math.Min(e.Item2, int.MaxValue), user_id = e.Item1.Id, name = e.Item1.Name, country = e.Item1.Country,
+					facebook_id = e.Item1.FacebookId, user_image = e.Item1.FacebookImage, movie_url = string.Empty, medals = e.Item1.ShownMedals,
+				}).ToArray(),
+			};
+		}
+
 		static readonly RankingVO.CATEGORY[] CATEGORIES =
 		{
 			RankingVO.CATEGORY.WORLD, RankingVO.CATEGORY.COUNTRY, RankingVO.CATEGORY.CONSTELLATION,
@@ -82,11 +138,18 @@ namespace Server
 						if (place > 0 && place <= top)
 							shops.Add(new RankingInfoShopVO.Data { shop_code = shopCode, ranking_type = (int)category, rank = place, shop_level_type = (int)type });
 					}
+			List<RankingInfoEventVO.Data> events = new List<RankingInfoEventVO.Data>();
+			foreach (int eventCode in u.EventScores.Keys.OrderBy(c => c))
+				foreach (RankingVO.CATEGORY category in CATEGORIES)
+				{
+					int place = Events.Place(s, u, eventCode, category);
+					if (place > 0 && place <= top) events.Add(new RankingInfoEventVO.Data { event_code = eventCode, ranking_type = (int)category, rank = place });
+				}
 			RankingInfoVO.Data data = new RankingInfoVO.Data();
-			data.rank_in = shops.Count > 0;
+			data.rank_in = shops.Count + events.Count > 0;
 			data.ranking_version = Version(call.Now);
 			data.shops = shops.ToArray();
-			data.events = new RankingInfoEventVO.Data[0];
+			data.events = events.ToArray();
 			return data;
 		}
 	}

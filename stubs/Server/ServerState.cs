@@ -261,6 +261,12 @@ namespace Server
 		public HashSet<int> EventsRewarded = new HashSet<int>();
 		/// <summary>Achievements whose reward was received (codes).</summary>
 		public HashSet<int> AchievementsReceived = new HashSet<int>();
+		/// <summary>Trophies the user has ("type:code" -> when got), those the client has taken, the medals shown in rankings.</summary>
+		public Dictionary<string, long> Trophies = new Dictionary<string, long>();
+		public HashSet<string> TrophiesTaken = new HashSet<string>();
+		public Game.VO.MedalVO.Selected[] ShownMedals = new Game.VO.MedalVO.Selected[0];
+		/// <summary>Event items collected in event stages (event code -> item code -> count).</summary>
+		public Dictionary<int, Dictionary<int, int>> EventItems = new Dictionary<int, Dictionary<int, int>>();
 		/// <summary>Coins earned in stages over the user's life.</summary>
 		public long CoinEarned;
 		/// <summary>The advertisement offered last (0 once paid), when each was offered, and how many paid today.</summary>

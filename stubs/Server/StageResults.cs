@@ -53,7 +53,7 @@ namespace Server
 				coin = 0,
 				exp = exp,
 				event_code = r.event_code,
-				collect_item = new ResponseDataElements.CollectItem[0],
+				collect_item = Events.TakeResult(s, u, r, call.Now),
 				event_status = 1,
 				clear_reward = new ResponseDataElements.ClearReward { free_gem = rewardGem },
 			};

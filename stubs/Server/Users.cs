@@ -90,7 +90,7 @@ namespace Server
 			UserInfoVO.Data d = new UserInfoVO.Data();
 			d.mail_count = u.Mails.Count(m => !m.Received);
 			d.profits = Stages.ReadyProfits(s, u, call.Now).Select(p => new ShopProgressVO.Profit { shop_code = p.Shop, max = p.Max }).ToArray();
-			d.trophies = new TrophyVO.Data[0];
+			d.trophies = Achievements.NewTrophies(s, u, call.Now);
 			d.achievement_count = Achievements.Reached(s, u).Count();
 			d.ranking_reward_codes = new int[0];
 			d.event_info = Events.InfoOf(s, u, call.Now);
