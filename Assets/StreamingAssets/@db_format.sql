@@ -32,7 +32,11 @@ INSERT INTO foodstuff_masters (code, shop_code, foodstuff_type, level, name, pre
 (3011, 3, 1, 1, 'Noodles Lv2', 'Food_01_01', '', 1, 0, 0, 12, 0, 0, 0, 0, 1.0, 1, 2, '', ''),
 (3020, 3, 2, 0, 'Egg', 'Food_02_00', '', 3, 1, 1, 5, 0, 0, 2, 1, 1.0, 2, 2, '', ''),
 (3021, 3, 2, 1, 'Egg Lv2', 'Food_02_01', '', 3, 1, 1, 7, 0, 0, 2, 1, 1.0, 2, 2, '', ''),
-(3040, 3, 4, 0, 'Special Bowl', 'Food_04_00', '', 3, 0, 0, 20, 0, 0, 0, 0, 1.0, 4, 2, '', '');
+(3040, 3, 4, 0, 'Special Bowl', 'Food_04_00', '', 3, 0, 0, 20, 0, 0, 0, 0, 1.0, 4, 2, '', ''),
+(16010, 16, 1, 0, 'Pancake', 'Food_01_00', '', 1, 0, 0, 10, 0, 0, 0, 0, 1.0, 1, 2, '', ''),
+(16020, 16, 2, 0, 'Berry', 'Food_02_00', '', 3, 1, 1, 5, 0, 0, 2, 1, 1.0, 2, 2, '', ''),
+(18010, 18, 1, 0, 'Bun', 'Food_01_00', '', 1, 0, 0, 10, 0, 0, 0, 0, 1.0, 1, 2, '', ''),
+(18020, 18, 2, 0, 'Patty', 'Food_02_00', '', 3, 1, 1, 5, 0, 0, 2, 1, 1.0, 2, 2, '', '');
 
 -- code = shop*1000 + n; stuff_types = topping foodstuff types
 CREATE TABLE recipe_masters (code INTEGER, shop_code INTEGER, base_type INTEGER, stuff_types TEXT, prefab_name TEXT, recipe_type INTEGER);
@@ -42,14 +46,19 @@ INSERT INTO recipe_masters (code, shop_code, base_type, stuff_types, prefab_name
 (2003, 2, 3, '', 'Recipe_03', 1),
 (2004, 2, 1, '2,5', 'Recipe_04', 1),
 (3001, 3, 1, '', 'Recipe_01', 1),
-(3002, 3, 1, '2', 'Recipe_02', 1);
+(3002, 3, 1, '2', 'Recipe_02', 1),
+(16001, 16, 1, '2', 'Recipe_01', 1),
+(18001, 18, 1, '2', 'Recipe_01', 1);
 
--- shop 2 opens at start (the code's first shop), shop 3 at player rank 2
+-- shop 2 opens at start (the code's first shop), shop 3 at player rank 2; 16 and 18 are the collaboration
+-- shops (stage_type 2), open at start: 16 of collabo 1, 18 of the MD collaboration 2
 CREATE TABLE shop_masters (code INTEGER, name TEXT, shop_type TEXT, description TEXT, note TEXT, stage_type INTEGER, area_code INTEGER, require_player_level INTEGER, price_coin INTEGER, price_gem INTEGER, cashback_gem INTEGER, recharge_food_type INTEGER, recharge_amount INTEGER, recharge_price INTEGER, bonus_unlock_level INTEGER, force_unlock_price INTEGER, assets_file_size INTEGER, bgm_code INTEGER, start_utime INTEGER);
 INSERT INTO shop_masters (code, name, shop_type, description, note, stage_type, area_code, require_player_level, price_coin, price_gem, cashback_gem, recharge_food_type, recharge_amount, recharge_price, bonus_unlock_level, force_unlock_price, assets_file_size, bgm_code, start_utime) VALUES
 (2, 'Sushi Restaurant', 'MY_002', '', '', 1, 1, 0, 0, 0, 0, 4, 3, 10, 3, 50, 6, 2, 0),
 (3, 'Ramen Restaurant', 'MY_003', '', '', 1, 1, 2, 0, 0, 0, 4, 3, 10, 3, 50, 6, 4, 0),
-(4, 'Curry House', 'MY_004', '', '', 1, 1, 1, 1500, 0, 0, 4, 3, 10, 3, 50, 6, 2, 0);
+(4, 'Curry House', 'MY_004', '', '', 1, 1, 1, 1500, 0, 0, 4, 3, 10, 3, 50, 6, 2, 0),
+(16, 'Collabo Cafe', 'MY_016', '', '', 2, 1, 0, 0, 0, 0, 4, 3, 10, 3, 50, 6, 2, 0),
+(18, 'Partner Burger', 'MY_018', '', '', 2, 1, 0, 0, 0, 0, 4, 3, 10, 3, 50, 6, 2, 0);
 
 -- two per level; code = level code*10 + n; orders are recipe codes of foods open at that level
 CREATE TABLE customer_masters (code INTEGER, shop_level_code INTEGER, person_code INTEGER, appear_order INTEGER, appear_time INTEGER, position INTEGER, wait_time INTEGER, normal_time INTEGER, anger_time INTEGER, perfect_tip INTEGER, max_tip INTEGER, normal_tip INTEGER, recipe_codes TEXT, recover_time INTEGER, shop_code INTEGER);
@@ -137,9 +146,13 @@ INSERT INTO customer_masters (code, shop_level_code, person_code, appear_order, 
 (30011, 3001, 1, 1, 2, 1, 30, 60, 30, 15, 10, 5, '3001', 30, 3),
 (30012, 3001, 2, 2, 10, 2, 30, 60, 30, 15, 10, 5, '3002', 30, 3),
 (30021, 3002, 1, 1, 2, 1, 30, 60, 30, 15, 10, 5, '3001', 30, 3),
-(30022, 3002, 2, 2, 10, 2, 30, 60, 30, 15, 10, 5, '3002', 30, 3);
+(30022, 3002, 2, 2, 10, 2, 30, 60, 30, 15, 10, 5, '3002', 30, 3),
+(160011, 16001, 1, 1, 2, 1, 30, 60, 30, 15, 10, 5, '16001', 30, 16),
+(160021, 16002, 1, 1, 2, 1, 30, 60, 30, 15, 10, 5, '16001', 30, 16),
+(180011, 18001, 1, 1, 2, 1, 30, 60, 30, 15, 10, 5, '18001', 30, 18),
+(180021, 18002, 1, 1, 2, 1, 30, 60, 30, 15, 10, 5, '18001', 30, 18);
 
--- code = shop*1000 + level; shop 2 has 40 levels (the extra stage opens after 40), shop 3 has 2
+-- code = shop*1000 + level; shop 2 has 40 levels (the extra stage opens after 40), shops 3, 16 and 18 have 2
 CREATE TABLE shop_level_masters (code INTEGER, shop_code INTEGER, level INTEGER, customer_count INTEGER, time_limit INTEGER, earnings_star1 INTEGER, earnings_star2 INTEGER, earnings_star3 INTEGER, eval_excellent_ratio INTEGER, eval_great_ratio INTEGER, eval_good_ratio INTEGER, profits INTEGER, profits_cycle INTEGER, clear_coin INTEGER);
 INSERT INTO shop_level_masters (code, shop_code, level, customer_count, time_limit, earnings_star1, earnings_star2, earnings_star3, eval_excellent_ratio, eval_great_ratio, eval_good_ratio, profits, profits_cycle, clear_coin) VALUES
 (2001, 2, 1, 2, 60, 18, 29, 40, 10, 20, 30, 10, 1, 10),
@@ -183,7 +196,11 @@ INSERT INTO shop_level_masters (code, shop_code, level, customer_count, time_lim
 (2039, 2, 39, 2, 60, 28, 46, 64, 10, 20, 30, 10, 1, 10),
 (2040, 2, 40, 2, 60, 28, 46, 64, 10, 20, 30, 10, 1, 10),
 (3001, 3, 1, 2, 60, 22, 36, 50, 10, 20, 30, 10, 1, 10),
-(3002, 3, 2, 2, 60, 22, 36, 50, 10, 20, 30, 10, 1, 10);
+(3002, 3, 2, 2, 60, 22, 36, 50, 10, 20, 30, 10, 1, 10),
+(16001, 16, 1, 2, 60, 22, 36, 50, 10, 20, 30, 10, 1, 10),
+(16002, 16, 2, 2, 60, 22, 36, 50, 10, 20, 30, 10, 1, 10),
+(18001, 18, 1, 2, 60, 22, 36, 50, 10, 20, 30, 10, 1, 10),
+(18002, 18, 2, 2, 60, 22, 36, 50, 10, 20, 30, 10, 1, 10);
 
 CREATE TABLE person_masters (code INTEGER, position01 INTEGER, position02 INTEGER, position03 INTEGER, position04 INTEGER, position05 INTEGER, voice INTEGER, voice_come INTEGER, voice_become_excellent INTEGER, voice_become_great INTEGER, voice_become_none INTEGER, voice_return INTEGER, voice_perfect INTEGER, voice_excellent INTEGER, voice_great INTEGER, voice_none INTEGER, voice_bonus_item INTEGER, voice_substitute INTEGER);
 INSERT INTO person_masters (code, position01, position02, position03, position04, position05, voice, voice_come, voice_become_excellent, voice_become_great, voice_become_none, voice_return, voice_perfect, voice_excellent, voice_great, voice_none, voice_bonus_item, voice_substitute) VALUES
@@ -198,7 +215,9 @@ INSERT INTO cookware_masters (code, shop_code, name, note, cookware_type, level,
 (2520, 2, 'Tea Server', '', 2, 0, 1, -1, 3.0, 2, 6.0, 0),
 (2521, 2, 'Tea Server Lv2', '', 2, 1, 1, -1, 2.5, 3, 6.0, 0),
 (3510, 3, 'Pot', '', 1, 0, 2, -1, 3.0, 2, 6.0, 0),
-(3511, 3, 'Pot Lv2', '', 1, 1, 3, -1, 2.5, 3, 6.0, 0);
+(3511, 3, 'Pot Lv2', '', 1, 1, 3, -1, 2.5, 3, 6.0, 0),
+(16510, 16, 'Griddle', '', 1, 0, 2, -1, 3.0, 2, 6.0, 0),
+(18510, 18, 'Grill', '', 1, 0, 2, -1, 3.0, 2, 6.0, 0);
 
 -- one per kitchen item (type_code = item code, code = item code); article_code = the item's level-0 code; grade = level
 CREATE TABLE upgrade_masters (code INTEGER, shop_code INTEGER, upgrade_type INTEGER, type_code INTEGER, price_coin INTEGER, price_gem INTEGER, req_time INTEGER, no_time_upgrade_gem INTEGER, gain_exp INTEGER, upgrade_order INTEGER, article_code INTEGER, grade INTEGER, require_clear_level INTEGER, require_type_code INTEGER);
@@ -217,12 +236,18 @@ INSERT INTO upgrade_masters (code, shop_code, upgrade_type, type_code, price_coi
 (3020, 3, 1, 3020, 0, 0, 0, 0, 0, 3, 3020, 0, 0, 0),
 (3021, 3, 1, 3021, 100, 0, 0, 0, 10, 4, 3020, 1, 1, 0),
 (3040, 3, 1, 3040, 0, 0, 0, 0, 0, 5, 3040, 0, 3, 0),
+(16010, 16, 1, 16010, 0, 0, 0, 0, 0, 1, 16010, 0, 0, 0),
+(16020, 16, 1, 16020, 0, 0, 0, 0, 0, 2, 16020, 0, 0, 0),
+(18010, 18, 1, 18010, 0, 0, 0, 0, 0, 1, 18010, 0, 0, 0),
+(18020, 18, 1, 18020, 0, 0, 0, 0, 0, 2, 18020, 0, 0, 0),
 (2510, 2, 2, 2510, 0, 0, 0, 0, 0, 10, 2510, 0, 0, 0),
 (2511, 2, 2, 2511, 100, 0, 60, 2, 10, 11, 2510, 1, 1, 0),
 (2520, 2, 2, 2520, 0, 0, 0, 0, 0, 12, 2520, 0, 0, 0),
 (2521, 2, 2, 2521, 100, 0, 60, 2, 10, 13, 2520, 1, 1, 0),
 (3510, 3, 2, 3510, 0, 0, 0, 0, 0, 6, 3510, 0, 0, 0),
 (3511, 3, 2, 3511, 100, 0, 60, 2, 10, 7, 3510, 1, 1, 0),
+(16510, 16, 2, 16510, 0, 0, 0, 0, 0, 3, 16510, 0, 0, 0),
+(18510, 18, 2, 18510, 0, 0, 0, 0, 0, 3, 18510, 0, 0, 0),
 (2810, 2, 3, 2810, 0, 0, 0, 0, 0, 14, 2810, 0, 0, 0),
 (2811, 2, 3, 2811, 100, 0, 60, 2, 10, 15, 2810, 1, 1, 0),
 (2820, 2, 3, 2820, 0, 0, 0, 0, 0, 16, 2820, 0, 0, 0),
@@ -389,9 +414,21 @@ INSERT INTO banner_masters (code, scene, banner_type, type_code, country, url, d
 (2, 1, 3, 0, 1, '', '', 'Information', '', 2, 0, 2147483647),
 (3, 1, 1, 1, 1, '', '', 'Ranking event', '', 3, 0, 2147483647);
 
+-- collabo_type 1: a collaboration stage (event icon), 2: the MD collaboration (stamps at partner shops);
+-- country is a region as above. participation_reward_*: paid when the MD collaboration's stage is unlocked.
 CREATE TABLE collabo_masters (code INTEGER, collabo_name TEXT, shop_code INTEGER, balloon_text TEXT, signboard_url TEXT, collabo_banner_url TEXT, description_url TEXT, description_url_2 TEXT, description TEXT, collabo_type INTEGER, country INTEGER, start_utime INTEGER, end_utime INTEGER, participation_reward_gem INTEGER, participation_reward_coin INTEGER, available INTEGER);
+INSERT INTO collabo_masters (code, collabo_name, shop_code, balloon_text, signboard_url, collabo_banner_url, description_url, description_url_2, description, collabo_type, country, start_utime, end_utime, participation_reward_gem, participation_reward_coin, available) VALUES
+(1, 'Collabo Cafe Fair', 16, 'Collabo!', '', '', '', '', '', 1, 3, 0, 2100000000, 0, 0, 1),
+(2, 'Partner Burger Stamp Rally', 18, 'Stamps!', '', '', '', '', '', 2, 2, 0, 2100000000, 5, 500, 1);
 
+-- use_type 1: for clearing the stage level, 2: for the stamp count "level"; reward_type 0 a (meal) ticket, 1 coin, 2 free gem
 CREATE TABLE collabo_reward_masters (code INTEGER, collabo_code INTEGER, use_type INTEGER, level INTEGER, reward_index INTEGER, reward_type INTEGER, reward_code INTEGER, reward_quantity INTEGER, image_url TEXT);
+INSERT INTO collabo_reward_masters (code, collabo_code, use_type, level, reward_index, reward_type, reward_code, reward_quantity, image_url) VALUES
+(101, 1, 1, 1, 1, 1, 0, 300, ''),
+(102, 1, 1, 2, 1, 2, 0, 5, ''),
+(201, 2, 1, 1, 1, 0, 1, 1, ''),
+(202, 2, 2, 3, 1, 1, 0, 200, ''),
+(203, 2, 2, 20, 1, 2, 0, 10, '');
 
 CREATE TABLE special_login_bonus_masters (code INTEGER, bonus_type INTEGER, no_login_count INTEGER, description TEXT);
 INSERT INTO special_login_bonus_masters (code, bonus_type, no_login_count, description) VALUES

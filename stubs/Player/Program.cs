@@ -45,7 +45,7 @@ namespace Player
 		public int framesPerSecond = 30;
 
 		const string USAGE = "usage: Player [--data DIR] [--assets DIR] [--server HOST:PORT | --port N] [--language English|Japanese|...] [--version V] [--fps N] [--script FILE]\n" +
-			"  commands (stdin or --script): wait SECONDS | send OBJECT METHOD [ARG] | type OBJECT TEXT | tap OBJECT | dump | days N | server off|on | quit";
+			"  commands (stdin or --script): wait SECONDS | send OBJECT METHOD [ARG] | type OBJECT TEXT | tap OBJECT | dump | days N | server off|on | beacon SHOPID | bluetooth on|off | quit";
 
 		public static PlayerSettings Parse(string[] args)
 		{
@@ -167,6 +167,14 @@ namespace Player
 					// The server stand-in goes down ("off": connections refused) or comes back ("on").
 					if (m_server == null) { Engine.LogError("server: no server stand-in in this run"); return; }
 					if (parts.Length > 1 && parts[1] == "off") m_server.Stop(); else m_server.Start();
+					return;
+				case "beacon":
+					// A partner shop's beacon (its shop id) comes in range of the phone: the Beacapp stand-in reports it during a scan.
+					if (!Beacapp.Detect(parts.Length > 1 ? parts[1] : "")) Engine.LogError("beacon: the game is not scanning");
+					return;
+				case "bluetooth":
+					// The phone's Bluetooth is switched on or off (the Android stand-in's BluetoothAdapter).
+					AndroidDevice.bluetoothOn = parts.Length > 1 && parts[1] == "on";
 					return;
 				case "send":
 				case "type":

@@ -53,7 +53,7 @@ namespace Player
 					typeof(Game.Scene.GameEntry).Name, "FinishedJalrirenFadeAnimation", SplashSeconds);
 		}
 
-		/// <summary>The home's map, a scene object: one ShopIcon per shop, each with the shop code the scene sets on it.</summary>
+		/// <summary>The home's map, a scene object: one ShopIcon per shop, each with the shop code the scene sets on it, and the event icon.</summary>
 		static void AddShopIcons(Transform home)
 		{
 			GameObject map = new GameObject("shopIcons");
@@ -65,6 +65,7 @@ namespace Player
 				icon.transform.SetParent(map.transform, false);
 				code.SetValue(icon.AddComponent<Game.View.HomeParts.ShopIcon>(), shop.GetCode());
 			}
+			new GameObject("EventIcon").AddComponent<Game.View.HomeParts.EventIcon>().transform.SetParent(map.transform, false);
 		}
 	}
 

@@ -269,6 +269,16 @@ namespace Server
 		public int AdvertisementDate;
 		public int AdvertisementsRewardedToday;
 
+		/// <summary>Collaborations taken part in (collabo code -> stamps, unlock, rewards handed out).</summary>
+		public Dictionary<int, CollaboRecord> Collabos = new Dictionary<int, CollaboRecord>();
+
+		public CollaboRecord Collabo(int code)
+		{
+			CollaboRecord c;
+			if (!Collabos.TryGetValue(code, out c)) Collabos[code] = c = new CollaboRecord();
+			return c;
+		}
+
 		/// <summary>The user's seats of each bingo (by bingo code), in the master's seat order.</summary>
 		public Dictionary<int, List<BingoSeatState>> Bingos = new Dictionary<int, List<BingoSeatState>>();
 

@@ -176,7 +176,7 @@ namespace Server
 		}
 
 		/// <summary>The client paid itself the rank-up bonuses when it played; the answer carries the rank, not the bonuses again.</summary>
-		static ResponseDataElements.Exp ExpAnswer(ResponseDataElements.Exp e)
+		internal static ResponseDataElements.Exp ExpAnswer(ResponseDataElements.Exp e)
 		{
 			e.bonus_coin = 0;
 			e.bonus_gem = 0;

@@ -74,6 +74,7 @@ namespace Server
 			Mails.Register(m_router);
 			FriendRanking.Register(m_router);
 			Fortune.Register(m_router);
+			Collabos.Register(m_router);
 		}
 
 		/// <summary>The port it listens on (known after Start).</summary>
