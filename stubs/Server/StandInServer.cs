@@ -76,6 +76,7 @@ namespace Server
 			FriendRanking.Register(m_router);
 			Fortune.Register(m_router);
 			Upgrades.Register(m_router);
+			Collabos.Register(m_router);
 		}
 
 		/// <summary>The port it listens on (known after Start).</summary>
