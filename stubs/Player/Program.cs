@@ -1,6 +1,6 @@
 // The host's part (stands in for the Unity player on the phone): sets the settings, starts the server
 // stand-in, holds the table that stands for the scene files, runs frames and reads the user's typed
-// commands (see README: wait, send, type, tap, dump, quit).
+// commands (see README: wait, send, type, tap, slide, dump, quit).
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -45,7 +45,7 @@ namespace Player
 		public int framesPerSecond = 30;
 
 		const string USAGE = "usage: Player [--data DIR] [--assets DIR] [--server HOST:PORT | --port N] [--language English|Japanese|...] [--version V] [--fps N] [--script FILE]\n" +
-			"  commands (stdin or --script): wait SECONDS | send OBJECT METHOD [ARG] | type OBJECT TEXT | tap OBJECT | dump | days N | server off|on | quit";
+			"  commands (stdin or --script): wait SECONDS | send OBJECT METHOD [ARG] | type OBJECT TEXT | tap OBJECT | slide OBJECT VALUE | dump | days N | server off|on | quit";
 
 		public static PlayerSettings Parse(string[] args)
 		{
@@ -171,6 +171,7 @@ namespace Player
 				case "send":
 				case "type":
 				case "tap":
+				case "slide":
 					break;
 				default:
 					Engine.LogError("unknown command: " + parts[0]);
@@ -187,6 +188,13 @@ namespace Player
 			{
 				UnityEngine.UI.InputField field = target.GetComponentInChildren<UnityEngine.UI.InputField>();
 				if (field == null || !field.SimulateTyping(parts.Length > 2 ? parts[2] : "")) Engine.LogError("no input field to type into: " + parts[1]);
+			}
+			else if (parts[0] == "slide")
+			{
+				// A drag of the slider to VALUE (its onValueChanged fires; what the prefab wires to it is sent with "send").
+				UnityEngine.UI.Slider slider = target.GetComponents<UnityEngine.UI.Slider>().FirstOrDefault();
+				if (slider == null || parts.Length < 3) { Engine.LogError("no slider to move: " + parts[1]); return; }
+				slider.value = float.Parse(parts[2], CultureInfo.InvariantCulture);
 			}
 			else
 			{

@@ -1,4 +1,4 @@
-// The host's part: finds the object a typed command names, and prints the screen as text.
+// The host's part: finds the object a typed command names, and prints the screen as text (and the sounds playing).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -55,11 +55,16 @@ namespace Player
 				if (button != null) parts.Add(button.interactable ? "[button]" : "[button, off]");
 				Dropdown dropdown = go.GetComponents<Dropdown>().FirstOrDefault();
 				if (dropdown != null) parts.Add("[dropdown " + dropdown.value + "/" + dropdown.options.Count + "]");
+				Slider slider = go.GetComponents<Slider>().FirstOrDefault();
+				if (slider != null) parts.Add("[slider " + slider.value.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) + "]");
 				foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
 					if (mb.GetType().Assembly.GetName().Name == "Game" && !(mb is Game.Common.BasePopup) && mb.GetType().Name.EndsWith("Scene")) parts.Add("<" + mb.GetType().Name + ">");
 				foreach (Game.Common.BasePopup popup in go.GetComponents<Game.Common.BasePopup>()) parts.Add("<popup " + popup.GetType().Name + ">");
 				if (parts.Count > 0) write("  " + PathOf(go.transform) + " " + string.Join(" ", parts));
 			}
+			// What is heard now: each source playing its clip (music after its fades).
+			foreach (AudioSource source in UnityEngine.Object.FindObjectsOfType<AudioSource>())
+				if (source.clip != null && source.isPlaying) write("  [Sound] playing " + source.clip.name + " volume " + (source.mute ? 0f : source.volume).ToString("0.00", System.Globalization.CultureInfo.InvariantCulture));
 		}
 	}
 }

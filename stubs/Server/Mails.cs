@@ -35,27 +35,30 @@ namespace Server
 		/// <summary>Puts the rules' welcome mails ("welcome_mail present|news ATTACH AMOUNT DAYS Title|Body") into a new user's box.</summary>
 		public static void Welcome(ServerState s, UserRecord u, long now)
 		{
-			foreach (string line in s.Rules.All("welcome_mail"))
+			foreach (string line in s.Rules.All("welcome_mail")) Send(s, u, line, now);
+		}
+
+		/// <summary>Puts one mail made from a rules line ("present|news ATTACH AMOUNT DAYS Title|Body") into the user's box.</summary>
+		public static void Send(ServerState s, UserRecord u, string line, long now)
+		{
+			string[] p = line.Split(new[] { ' ' }, 5, StringSplitOptions.RemoveEmptyEntries);
+			if (p.Length < 5) throw new FormatException("rules.txt: mail " + line);
+			string[] text = p[4].Split(new[] { '|' }, 2);
+			int attach = Array.IndexOf(ATTACH_NAMES, p[1]);
+			if (attach < 0) throw new FormatException("rules.txt: mail attach " + p[1]);
+			bool present = p[0] == "present";
+			u.Mails.Add(new MailRecord
 			{
-				string[] p = line.Split(new[] { ' ' }, 5, StringSplitOptions.RemoveEmptyEntries);
-				if (p.Length < 5) throw new FormatException("rules.txt: welcome_mail " + line);
-				string[] text = p[4].Split(new[] { '|' }, 2);
-				int attach = Array.IndexOf(ATTACH_NAMES, p[1]);
-				if (attach < 0) throw new FormatException("rules.txt: welcome_mail attach " + p[1]);
-				bool present = p[0] == "present";
-				u.Mails.Add(new MailRecord
-				{
-					Id = u.Mails.Count == 0 ? 1 : u.Mails.Max(m => m.Id) + 1,
-					Category = (int)(present ? MailVO.CategoryType.Present : MailVO.CategoryType.News),
-					MailType = (int)(present ? MailVO.MailType.ItemReceive : MailVO.MailType.Text),
-					AttachType = attach,
-					AttachNum = int.Parse(p[2]),
-					Title = text[0],
-					Message = text.Length > 1 ? text[1] : string.Empty,
-					CreatedAt = now,
-					ExpireAt = now + long.Parse(p[3]) * 86400L,
-				});
-			}
+				Id = u.Mails.Count == 0 ? 1 : u.Mails.Max(m => m.Id) + 1,
+				Category = (int)(present ? MailVO.CategoryType.Present : MailVO.CategoryType.News),
+				MailType = (int)(present ? MailVO.MailType.ItemReceive : MailVO.MailType.Text),
+				AttachType = attach,
+				AttachNum = int.Parse(p[2]),
+				Title = text[0],
+				Message = text.Length > 1 ? text[1] : string.Empty,
+				CreatedAt = now,
+				ExpireAt = now + long.Parse(p[3]) * 86400L,
+			});
 		}
 
 		/// <summary>Mails still in the box: not received and not expired.</summary>

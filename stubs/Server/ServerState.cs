@@ -250,6 +250,8 @@ namespace Server
 		public string SpecialBonusDays = string.Empty;
 
 		public bool Reviewed;
+		/// <summary>The day (yyyyMMdd) of the last shared post that gave its present, by network (GameUtils.SNSType).</summary>
+		public Dictionary<int, int> SnsPostedDays = new Dictionary<int, int>();
 		public HashSet<int> ClearedTutorials = new HashSet<int>();
 		public HashSet<int> ClearedStageTutorials = new HashSet<int>();
 		public Dictionary<int, ShopRecord> Shops = new Dictionary<int, ShopRecord>();

@@ -7,9 +7,15 @@
 //   review and share flags.
 // - /api/users/check_profile, update_profile, display_gem, bridge_user_native_tag_name (the option
 //   window's profile and purchase pages), update_push_token (the push token, from the home).
+// - /api/users/link_facebook (body facebook_id, facebook_profile_image), unlink_facebook (the option
+//   window's sign-in button; response UserVO.ResponseUser): the user's Facebook account, one user each.
+// - /api/users/sns_posted_present (body sns_type, GameUtils.SNSType): a shared post's present, a mail
+//   made from the rules' "sns_post_present" line, once a day for each network; users/info tells which
+//   networks still give it today.
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Game.Lib;
 using Game.Model;
 using Game.VO;
 
@@ -27,6 +33,9 @@ namespace Server
 			router.Add("/api/users/display_gem", Access.User, DisplayGem);
 			router.Add("/api/users/bridge_user_native_tag_name", Access.User, BridgeTagName);
 			router.Add("/api/users/update_push_token", Access.User, UpdatePushToken);
+			router.Add("/api/users/link_facebook", Access.User, LinkFacebook);
+			router.Add("/api/users/unlink_facebook", Access.User, UnlinkFacebook);
+			router.Add("/api/users/sns_posted_present", Access.User, SnsPostedPresent);
 		}
 
 		static object Check(Call call)
@@ -100,7 +109,11 @@ namespace Server
 				.Where(b => b.start_display_utime <= call.Now && call.Now < b.end_display_utime && (b.country == 0 || b.country == u.Country))
 				.OrderBy(b => b.display_order).Select(b => b.code).ToArray();
 			d.review_present = new UserInfoVO.ReviewPresent { one_or_more_times_reviewed = u.Reviewed, available = ReviewAvailable(s, u) };
-			d.sns_post_present = new UserInfoVO.SnsPostPresent();
+			d.sns_post_present.available = new UserInfoVO.SnsPostPresentAvailable
+			{
+				everyplay = SnsPresentAvailable(u, GameUtils.SNSType.EVERY_PLAY, call.Now), facebook = SnsPresentAvailable(u, GameUtils.SNSType.FACEBOOK, call.Now),
+				twitter = SnsPresentAvailable(u, GameUtils.SNSType.TWITTER, call.Now), line = SnsPresentAvailable(u, GameUtils.SNSType.LINE, call.Now),
+			};
 			return d;
 		}
 
@@ -141,6 +154,40 @@ namespace Server
 			string token = call.Str("push_token");
 			if (string.IsNullOrEmpty(token) || token.Length > 4096) throw new ApiException(ErrorCode.Request_InvalidParamsError);
 			call.User.PushToken = token;
+			return new Dictionary<string, object>();
+		}
+
+		static object LinkFacebook(Call call)
+		{
+			string id = call.Str("facebook_id");
+			if (string.IsNullOrEmpty(id)) throw new ApiException(ErrorCode.Request_InvalidParamsError);
+			if (call.State.Users.Values.Any(o => o != call.User && o.FacebookId == id)) throw new ApiException(ErrorCode.Request_InvalidParamsError, 400, "facebook account linked to another user");
+			call.User.FacebookId = id;
+			call.User.FacebookImage = call.Str("facebook_profile_image", string.Empty);
+			return ResponseUserOf(call.State, call.User);
+		}
+
+		static object UnlinkFacebook(Call call)
+		{
+			call.User.FacebookId = call.User.FacebookImage = string.Empty;
+			return ResponseUserOf(call.State, call.User);
+		}
+
+		static bool SnsPresentAvailable(UserRecord u, GameUtils.SNSType type, long now)
+		{
+			int day;
+			return !u.SnsPostedDays.TryGetValue((int)type, out day) || day != LoginBonus.DayOf(now);
+		}
+
+		static object SnsPostedPresent(Call call)
+		{
+			GameUtils.SNSType type = (GameUtils.SNSType)call.NeedInt("sns_type");
+			if (!Enum.IsDefined(typeof(GameUtils.SNSType), type)) throw new ApiException(ErrorCode.Request_InvalidParamsError);
+			if (SnsPresentAvailable(call.User, type, call.Now))
+			{
+				call.User.SnsPostedDays[(int)type] = LoginBonus.DayOf(call.Now);
+				foreach (string line in call.State.Rules.All("sns_post_present")) Mails.Send(call.State, call.User, line, call.Now);
+			}
 			return new Dictionary<string, object>();
 		}
 

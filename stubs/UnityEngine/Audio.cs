@@ -3,6 +3,9 @@
 // plays from Play until Stop, or until its clip's length has passed (scaled by pitch) when it does not
 // loop. A blank clip (length 0) that does not loop ends after the frame it started in. Pause holds
 // the position; UnPause goes on from it. Audio time follows the real clock, not Time.timeScale.
+// What would be heard is logged: "[Sound] play CLIP [loop] volume V" (V as that frame left it; a fade-in
+// starts low), "[Sound] stop CLIP" (of a source that was playing), "[Sound] se CLIP volume V" (a one-shot;
+// V is the volume heard, 0 when muted).
 // (AudioClip is in Assets.cs.)
 namespace UnityEngine
 {
@@ -74,14 +77,19 @@ namespace UnityEngine
 		public void Play()
 		{
 			if (clip == null) return;
+			// Logged as the frame ends, at the volume the frame left it (the caller sets it after Play).
+			AudioClip played = clip;
+			Engine.Post(() => Engine.Log("[Sound] play " + played.name + (loop ? " loop" : "") + " volume " + Heard(1f)));
 			m_playing = true;
 			m_paused = false;
 			m_startTime = Now;
 			m_playFrame = Time.frameCount;
 		}
 		public void Play(ulong delay) { Play(); }
+		string Heard(float scale) { return (mute ? 0f : volume * scale).ToString("0.00", System.Globalization.CultureInfo.InvariantCulture); }
 		public void Stop()
 		{
+			if (isPlaying && clip != null) Engine.Log("[Sound] stop " + clip.name);
 			m_playing = false;
 			m_paused = false;
 			m_oneShotFrame = -1;
@@ -102,6 +110,7 @@ namespace UnityEngine
 		public void PlayOneShot(AudioClip clip, float volumeScale)
 		{
 			if (clip == null) return;
+			Engine.Log("[Sound] se " + clip.name + " volume " + Heard(volumeScale));
 			lastOneShot = clip;
 			oneShotCount++;
 			m_oneShotFrame = Time.frameCount;
