@@ -1,6 +1,6 @@
 // The host's part (stands in for the Unity player on the phone): sets the settings, starts the server
 // stand-in, holds the table that stands for the scene files, runs frames and reads the user's typed
-// commands (see README: wait, send, type, tap, slide, dump, quit).
+// commands (see README: wait, send, type, tap, slide, web, dump, quit).
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -45,7 +45,7 @@ namespace Player
 		public int framesPerSecond = 30;
 
 		const string USAGE = "usage: Player [--data DIR] [--assets DIR] [--server HOST:PORT | --port N] [--language English|Japanese|...] [--version V] [--fps N] [--script FILE]\n" +
-			"  commands (stdin or --script): wait SECONDS | send OBJECT METHOD [ARG] | type OBJECT TEXT | tap OBJECT | slide OBJECT VALUE | dump | days N | server off|on | quit";
+			"  commands (stdin or --script): wait SECONDS | send OBJECT METHOD [ARG] | type OBJECT TEXT | tap OBJECT | slide OBJECT VALUE | web NAME=VALUE... | dump | days N | server off|on | quit";
 
 		public static PlayerSettings Parse(string[] args)
 		{
@@ -100,7 +100,7 @@ namespace Player
 				m_server.Start();
 				target = "127.0.0.1:" + m_server.Port;
 			}
-			foreach (string host in new[] { Game.Model.RootProxy.DEFAULT_SERVER_HOST, Game.Model.RootProxy.DEFAULT_CDN_HOST })
+			foreach (string host in new[] { Game.Model.RootProxy.DEFAULT_SERVER_HOST, Game.Model.RootProxy.DEFAULT_CDN_HOST, new Uri(GameUrls.BRIDGE_URL).Host })
 				HostMap.Set(host, target);
 			Engine.Log("[Player] data " + m_settings.dataPath + ", server " + target);
 			SceneManager.sceneBuilder = SceneTable.Build;
@@ -167,6 +167,12 @@ namespace Player
 					// The server stand-in goes down ("off": connections refused) or comes back ("on").
 					if (m_server == null) { Engine.LogError("server: no server stand-in in this run"); return; }
 					if (parts.Length > 1 && parts[1] == "off") m_server.Stop(); else m_server.Start();
+					return;
+				case "web":
+					// The user fills in the form of the web page on top and sends it.
+					WebViewObject page = UnityEngine.Object.FindObjectsOfType<WebViewObject>().LastOrDefault();
+					if (page == null) { Engine.LogError("web: no web page open"); return; }
+					page.Submit(line.Trim().Split(' ').Skip(1).Select(f => f.Split(new[] { '=' }, 2)).ToDictionary(f => f[0], f => f.Length > 1 ? f[1] : string.Empty));
 					return;
 				case "send":
 				case "type":

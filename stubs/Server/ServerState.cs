@@ -141,14 +141,33 @@ namespace Server
 		/// <summary>A tag of 9 letters and digits, unique among users (what the title shows as "ID : tag").</summary>
 		string NewTag()
 		{
-			const string letters = "ABCDEFGHJKLMNPQRSTUVWXYZ23456789";
 			while (true)
 			{
-				StringBuilder b = new StringBuilder(9);
-				for (int i = 0; i < 9; i++) b.Append(letters[m_random.Next(letters.Length)]);
-				string tag = b.ToString();
+				string tag = NewCode(9);
 				if (m_tags.Add(tag)) return tag;
 			}
+		}
+
+		/// <summary>Letters and digits that cannot be mistaken for each other.</summary>
+		public string NewCode(int length)
+		{
+			const string letters = "ABCDEFGHJKLMNPQRSTUVWXYZ23456789";
+			StringBuilder b = new StringBuilder(length);
+			for (int i = 0; i < length; i++) b.Append(letters[m_random.Next(letters.Length)]);
+			return b.ToString();
+		}
+
+		public UserRecord FindByTransferCode(string code)
+		{
+			return Users.Values.FirstOrDefault(u => u.TransferCode == code);
+		}
+
+		/// <summary>The user now belongs to another device's uuid (a device change); the old uuid finds nobody.</summary>
+		public void MoveUser(UserRecord user, string uuid)
+		{
+			m_idByUuid.Remove(user.Uuid);
+			user.Uuid = uuid;
+			m_idByUuid[uuid] = user.Id;
 		}
 
 		/// <summary>The answer every API call gets instead of its own while the server says so, or null.</summary>
@@ -227,6 +246,8 @@ namespace Server
 		public int FavoriteFood;
 		public string DeviceType;
 		public string PushToken;
+		/// <summary>The code that moves this user to another device (Bridge), while one is issued.</summary>
+		public string TransferCode;
 
 		public int Coin;
 		public int FreeGem;

@@ -24,6 +24,7 @@
 // CDN: GET /Assets/Android/<asset version>/<bundle name> gives a placeholder bundle (the format of
 // stubs/UnityEngine/AssetBundle.cs: "#name: <bundle>" and one asset path a line), made from
 // Data/bundles.txt; GET /informations/index.html gives the news page. There are no master downloads.
+// It also plays the publisher's account-transfer site (Bridge.cs), reached from the title's web view.
 //
 // Every answer is computed from the request and the state (ServerState: users, wallets, profiles,
 // shop progress, play logs, login days, tutorials, ...), kept in memory behind one lock, and in a
@@ -31,7 +32,8 @@
 // ships (MasterData: Assets/StreamingAssets); its own rules are data (Data/rules.txt, ng_words.txt).
 // Router.cs holds the router and a call's view of its request; each area of endpoints has its own
 // file: Registration.cs, Users.cs, LoginBonus.cs, Masters.cs (and Cdn.cs), Stages.cs, Ranking.cs,
-// Events.cs, Achievements.cs, Advertisements.cs, Tutorials.cs, Mails.cs, FriendRanking.cs, Fortune.cs.
+// Events.cs, Achievements.cs, Advertisements.cs, Tutorials.cs, Mails.cs, FriendRanking.cs, Fortune.cs,
+// Repairs.cs.
 //
 // Settings outside the code: STANDIN_STREAMING_ASSETS (where the app's masters are, when they are not
 // found from the working folder), STANDIN_SERVER_STATE (a default StateFile), STANDIN_SERVER_LOG (log
@@ -74,6 +76,7 @@ namespace Server
 			Mails.Register(m_router);
 			FriendRanking.Register(m_router);
 			Fortune.Register(m_router);
+			Repairs.Register(m_router);
 		}
 
 		/// <summary>The port it listens on (known after Start).</summary>
@@ -189,6 +192,13 @@ namespace Server
 		{
 			if (method == "GET" || method == "HEAD") return Cdn.Get(State, path, query);
 			if (method != "POST") return Reply.Fail(405, ErrorCode.Request_InvalidRequestError);
+			if (Bridge.Handles(path))
+				lock (State.Sync)
+				{
+					Reply page = Bridge.Post(State, path, body);
+					if (!string.IsNullOrEmpty(StateFile)) State.Save(StateFile);
+					return page;
+				}
 			if (path.EndsWith(".cmpac"))
 			{
 				// The encrypted form needs the client's AES key, a placeholder; no caller asks for it.
