@@ -1,7 +1,8 @@
 // Stand-in for the Firebase Unity SDK (Firebase, Firebase.Messaging): push messaging.
 // The dependencies are always Available. There is no push service: no message ever arrives, and the
-// registration token is a Guid made once per process, raised to each TokenReceived handler as soon as
-// it is attached (inside the `+=`), as the SDK reports the token once it has one.
+// registration token is the app install's: a Guid made on the first start and kept in the data folder
+// (firebase_token), raised to each TokenReceived handler as soon as it is attached (inside the `+=`),
+// as the SDK reports the token once it has one.
 using System;
 using System.Collections.Generic;
 
@@ -58,7 +59,19 @@ namespace Firebase.Messaging
 
 	public static class FirebaseMessaging
 	{
-		static readonly string s_token = Guid.NewGuid().ToString("N");
+		static string s_token;
+
+		static string Token()
+		{
+			string path = System.IO.Path.Combine(UnityEngine.Application.persistentDataPath, "firebase_token");
+			if (s_token == null && System.IO.File.Exists(path)) s_token = System.IO.File.ReadAllText(path).Trim();
+			if (string.IsNullOrEmpty(s_token))
+			{
+				s_token = Guid.NewGuid().ToString("N");
+				System.IO.File.WriteAllText(path, s_token);
+			}
+			return s_token;
+		}
 
 		public static event EventHandler<MessageReceivedEventArgs> MessageReceived;
 
@@ -71,7 +84,7 @@ namespace Firebase.Messaging
 				s_tokenReceived += value;
 				if (value != null)
 				{
-					value(null, new TokenReceivedEventArgs(s_token));
+					value(null, new TokenReceivedEventArgs(Token()));
 				}
 			}
 			remove
