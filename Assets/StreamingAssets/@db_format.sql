@@ -413,6 +413,8 @@ CREATE TABLE shop_level_reward_masters (code INTEGER, shop_code INTEGER, level I
 INSERT INTO shop_level_reward_masters (code, shop_code, level, target_description, cleared_description, reward_free_gem) VALUES
 (1, 2, 5, 'Clear level 5', 'Level 5 cleared', 5);
 
+-- Advertisement 1: a reward video for Japan, offered at most once an hour; 2: an interstitial otherwise.
 CREATE TABLE advertisement_masters (code INTEGER, country INTEGER, scene INTEGER, result_count INTEGER, user_rank INTEGER, total_login_count INTEGER, shop_code INTEGER, shop_level INTEGER, disable_interval INTEGER, ad_type INTEGER, reward_free_gem_list TEXT);
 INSERT INTO advertisement_masters (code, country, scene, result_count, user_rank, total_login_count, shop_code, shop_level, disable_interval, ad_type, reward_free_gem_list) VALUES
-(1, 1, 1, 0, 0, 0, 0, 0, 0, 2, '1,2,3');
+(1, 2, 1, 0, 0, 0, 0, 0, 3600, 2, '1,2,3'),
+(2, 1, 1, 0, 0, 0, 0, 0, 0, 1, '');

@@ -1,8 +1,8 @@
 // Stand-in for the game's server: advertisements offered on the home screen.
 // - /api/advertisements/check (UserProxy.CheckAdvertisement, GotoHome): the first advertisement master
-//   whose conditions the user meets (country, rank, login days, a cleared shop level) and whose
-//   disable_interval (seconds) since it was last offered has passed; code 0 when none. Its free_gem is
-//   what watching a reward video would pay now.
+//   whose conditions the user meets (region: 1 all, 2 Japan, 3 overseas; rank, login days, a cleared
+//   shop level) and whose disable_interval (seconds) since it was last offered has passed; code 0 when
+//   none. Its free_gem is what watching a reward video would pay now.
 // - /api/advertisements/responded (body advertisement_code): pays that reward once per offer, up to
 //   advertisement_daily_limit a day; the n-th of the day pays the n-th of reward_free_gem_list (its
 //   last entry after that, or advertisement_free_gem of Data/rules.txt without a list).
@@ -39,7 +39,9 @@ namespace Server
 
 		static bool Meets(UserRecord u, AdvertisementMasterVO.Data a)
 		{
-			if (a.country != 0 && a.country != u.Country) return false;
+			// "country" is a region (BannerMasterVO.Country); Japan is country 1 of country_masters.csv.
+			bool japan = u.Country == 1;
+			if (a.country == (int)BannerMasterVO.Country.Japan ? !japan : a.country == (int)BannerMasterVO.Country.OverSeas && japan) return false;
 			if (u.Rank < a.user_rank) return false;
 			if (u.LoginDates.Count < a.total_login_count) return false;
 			if (a.shop_code != 0)
