@@ -77,6 +77,8 @@ namespace Player
 		Server.StandInServer m_server;
 		readonly HashSet<int> m_seenPopups = new HashSet<int>();
 		readonly ConcurrentQueue<string> m_commands = new ConcurrentQueue<string>();
+		/// <summary>The hand's fingers on the screen, one set a frame (touch commands).</summary>
+		readonly Queue<Vector2[]> m_fingers = new Queue<Vector2[]>();
 		float m_waitUntil;
 		bool m_inputEnded, m_quit;
 
@@ -121,7 +123,7 @@ namespace Player
 			while (!m_quit && !Application.isQuitRequested)
 			{
 				Frame();
-				if (Time.realtimeSinceStartup >= m_waitUntil)
+				if (Time.realtimeSinceStartup >= m_waitUntil && m_fingers.Count == 0)
 				{
 					if (m_commands.TryDequeue(out string command)) Execute(command);
 					else if (m_inputEnded) break;
@@ -135,6 +137,7 @@ namespace Player
 		/// <summary>One frame, then a log line for each popup that appeared.</summary>
 		public void Frame()
 		{
+			if (m_fingers.TryDequeue(out Vector2[] fingers)) Input.SetTouches(fingers);
 			Engine.Tick();
 			foreach (Game.Common.BasePopup popup in UnityEngine.Object.FindObjectsOfType<Game.Common.BasePopup>())
 				if (m_seenPopups.Add(popup.GetInstanceID())) Engine.Log("[Popup] " + popup.GetType().Name + " (" + popup.name + ")");
@@ -167,6 +170,15 @@ namespace Player
 					// The server stand-in goes down ("off": connections refused) or comes back ("on").
 					if (m_server == null) { Engine.LogError("server: no server stand-in in this run"); return; }
 					if (parts.Length > 1 && parts[1] == "off") m_server.Stop(); else m_server.Start();
+					return;
+				case "drag":
+				case "touch":
+					// A finger goes down on the first object's place on the screen, moves to the second's (drag) and lifts.
+					GameObject to = parts[0] == "drag" && parts.Length > 2 ? Screen.Find(parts[2]) : target;
+					if (target == null || to == null) { Engine.LogError("no active object named " + (target == null ? parts.ElementAtOrDefault(1) : parts[2])); return; }
+					Vector3 a = Camera.main.WorldToScreenPoint(target.transform.position), b = Camera.main.WorldToScreenPoint(to.transform.position);
+					foreach (float t in new[] { 0f, 0f, 0.25f, 0.5f, 0.75f, 1f, 1f }) m_fingers.Enqueue(new[] { (Vector2)Vector3.Lerp(a, b, t) });
+					m_fingers.Enqueue(new Vector2[0]);
 					return;
 				case "send":
 				case "type":

@@ -3,7 +3,8 @@
 // asset paths it holds, one a line (e.g. "assets/ui/button.prefab", "assets/se/tap.ogg"); lines
 // starting with '#' are comments, except "#name: sound/se", which gives the bundle's name (else the
 // file's path is its name). A file with no listing (or binary data) is a bundle whose listing is
-// empty and which gives any asset asked for. An empty or missing file loads as null, as a broken
+// empty and which gives any asset asked for; so does one that lists "*" (its other lines are then the
+// names that GetAllAssetNames gives). An empty or missing file loads as null, as a broken
 // bundle does in Unity, and so does a bundle whose name is already loaded and not yet unloaded.
 // LoadAsset gives a blank asset of the asked type, named after the file: a prefab is a blank
 // GameObject from Engine.CreatePrefab whose root gains the components the code asks for with
@@ -11,7 +12,13 @@
 // name and type give the same object each time. The CRC passed to LoadFromFileAsync is not checked.
 // A listing line may name, after the path, the scripts the prefab's root holds that the code never
 // asks for with GetComponent (e.g. "Assets/Prefab/Common/Loading/Loading.prefab Loading"): the blank
-// prefab carries them, as the real one would.
+// prefab carries them, as the real one would. A line whose path goes on past ".prefab/" describes a
+// child object of that prefab, as the deserializer would rebuild it from the prefab file (e.g.
+// "Assets/K.prefab/Stops/Stop1 CustomerStop BoxCollider2D m_order=1 position=-300,200 size=120,120"):
+// the objects on the path are made, the named scripts put on the last one, and each NAME=VALUE sets
+// a field or property of its scripts (numbers, enum names, true/false, "x,y" vectors, comma lists,
+// and other children's paths for object fields), "position" its local position, "active" whether it
+// is active. Such a child holds only what is listed (it is not a blank that gains components).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -25,6 +32,7 @@ namespace UnityEngine
 		static readonly HashSet<string> s_loaded = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 		readonly List<string> m_listing = new List<string>();
 		readonly Dictionary<string, string[]> m_scripts = new Dictionary<string, string[]>(StringComparer.OrdinalIgnoreCase);
+		readonly Dictionary<string, List<string[]>> m_children = new Dictionary<string, List<string[]>>(StringComparer.OrdinalIgnoreCase);
 		readonly Dictionary<string, Object> m_cache = new Dictionary<string, Object>();
 		string m_key;
 
@@ -60,6 +68,14 @@ namespace UnityEngine
 					else if (line.Length > 0 && !line.StartsWith("#"))
 					{
 						string[] words = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+						int child = words[0].IndexOf(".prefab/", StringComparison.OrdinalIgnoreCase);
+						if (child > 0)
+						{
+							string prefab = words[0].Substring(0, child + 7);
+							if (!bundle.m_children.ContainsKey(prefab)) bundle.m_children[prefab] = new List<string[]>();
+							bundle.m_children[prefab].Add(words);
+							continue;
+						}
 						bundle.m_listing.Add(words[0]);
 						if (words.Length > 1) bundle.m_scripts[words[0]] = words.Skip(1).ToArray();
 					}
@@ -87,7 +103,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>The listed asset paths, lower-case as Unity gives them.</summary>
-		public string[] GetAllAssetNames() { return m_listing.Select(n => n.ToLowerInvariant()).ToArray(); }
+		public string[] GetAllAssetNames() { return m_listing.Where(n => n != "*").Select(n => n.ToLowerInvariant()).ToArray(); }
 
 		public Object LoadAsset(string name) { return LoadAsset(name, typeof(Object)); }
 		public T LoadAsset<T>(string name) where T : Object { return (T)LoadAsset(name, typeof(T)); }
@@ -114,8 +130,9 @@ namespace UnityEngine
 				if (made == typeof(GameObject))
 				{
 					GameObject prefab = Engine.CreatePrefab(assetName);
-					if (m_scripts.TryGetValue(path, out string[] scripts))
-						foreach (string script in scripts) Engine.FillInspectorFields(prefab.AddComponent(ScriptType(script)));
+					m_scripts.TryGetValue(path, out string[] scripts);
+					m_children.TryGetValue(path, out List<string[]> children);
+					PrefabListing.Build(prefab, scripts ?? new string[0], children ?? new List<string[]>(), ScriptType);
 					asset = prefab;
 				}
 				else if (made == typeof(Texture2D)) asset = new Texture2D(4, 4);
@@ -146,10 +163,10 @@ namespace UnityEngine
 			DestroyImmediate(this);
 		}
 
-		/// <summary>The listed path that the name means (full path, file name, or file name without extension); any name when nothing is listed.</summary>
+		/// <summary>The listed path that the name means (full path, file name, or file name without extension); any name when nothing or "*" is listed.</summary>
 		string Find(string name)
 		{
-			if (m_listing.Count == 0) return name;
+			if (m_listing.Count == 0 || m_listing.Contains("*")) return name;
 			foreach (string path in m_listing)
 				if (string.Equals(path, name, StringComparison.OrdinalIgnoreCase)) return path;
 			foreach (string path in m_listing)

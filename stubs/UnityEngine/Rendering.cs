@@ -1,7 +1,10 @@
-// Stand-in for the Unity engine: renderers, particle systems and 2D physics. Nothing is drawn and
-// nothing collides here: renderers hold what they are told (sorting, sprite, color, material), a
-// particle system keeps its play state, and a physics query finds no collider (placeholder colliders
-// have no shape), so Physics2D.OverlapPoint gives null and Raycast a hit whose collider is null.
+// Stand-in for the Unity engine: renderers, particle systems and 2D physics. Nothing is drawn here:
+// renderers hold what they are told (sorting, sprite, color, material), a particle system keeps its
+// play state. Physics2D queries the active, enabled colliders of the scene: a BoxCollider2D is its
+// size (times the scale) around its position plus offset; a blank Collider2D has no shape and is
+// never hit. Where several are hit, the one nearest along the ray wins, then the one made last.
+using System.Linq;
+
 namespace UnityEngine
 {
 	public class Renderer : Component
@@ -43,6 +46,31 @@ namespace UnityEngine
 
 	public class Collider2D : Behaviour
 	{
+		/// <summary>How far along the ray from origin the shape begins (0 inside it), or null when the ray misses it.</summary>
+		internal virtual float? Enter(Vector2 origin, Vector2 direction) { return null; }
+	}
+
+	public class BoxCollider2D : Collider2D
+	{
+		public Vector2 size { get; set; } = new Vector2(1f, 1f);
+		public Vector2 offset { get; set; }
+
+		internal override float? Enter(Vector2 origin, Vector2 direction)
+		{
+			Vector3 p = transform.position, k = transform.lossyScale;
+			Vector2 half = new Vector2(size.x * System.Math.Abs(k.x) * 0.5f, size.y * System.Math.Abs(k.y) * 0.5f);
+			Vector2 c = new Vector2(p.x + offset.x * k.x, p.y + offset.y * k.y);
+			float near = 0f, far = float.MaxValue;
+			float[] o = { origin.x - c.x, origin.y - c.y }, d = { direction.x, direction.y }, h = { half.x, half.y };
+			for (int i = 0; i < 2; i++)
+			{
+				if (d[i] == 0f) { if (System.Math.Abs(o[i]) > h[i]) return null; continue; }
+				float a = (-h[i] - o[i]) / d[i], b = (h[i] - o[i]) / d[i];
+				near = System.Math.Max(near, System.Math.Min(a, b));
+				far = System.Math.Min(far, System.Math.Max(a, b));
+			}
+			return near <= far ? near : (float?)null;
+		}
 	}
 
 	public struct RaycastHit2D
@@ -53,7 +81,14 @@ namespace UnityEngine
 
 	public static class Physics2D
 	{
-		public static Collider2D OverlapPoint(Vector2 point) { return null; }
-		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) { return new RaycastHit2D(); }
+		public static Collider2D OverlapPoint(Vector2 point) { return First(point, Vector2.zero); }
+		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) { return new RaycastHit2D { collider = First(origin, direction) }; }
+
+		static Collider2D First(Vector2 origin, Vector2 direction)
+		{
+			return Engine.AllComponents().OfType<Collider2D>().Where(c => c.isActiveAndEnabled)
+				.Select((c, i) => new { c, i, at = c.Enter(origin, direction) }).Where(x => x.at.HasValue)
+				.OrderBy(x => x.at.Value).ThenByDescending(x => x.i).Select(x => x.c).FirstOrDefault();
+		}
 	}
 }

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine: static services (Debug, Screen, Input, Touch, Handheld, Caching, Resources)
 // and UnityException. A console has no screen, touch panel, movie player or asset cache: each of these
-// answers as an idle phone would (no touches, no keys down, a ready cache) and remembers what it was told.
+// answers as an idle phone would (no keys down, a ready cache) and remembers what it was told; the
+// touches are the ones the host's touch commands put on the screen.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -50,12 +51,18 @@ namespace UnityEngine
 
     public static class Input
     {
-        private static readonly Touch[] s_noTouches = new Touch[0];
+        private static Touch[] s_touches = new Touch[0];
 
-        /// <summary>No finger is ever on the screen here: the user's hand is the Player's commands.</summary>
-        public static int touchCount => 0;
+        /// <summary>The fingers on the screen: none, unless the host's touch commands (the user's hand) put them there.</summary>
+        public static int touchCount => s_touches.Length;
 
-        public static Touch[] touches => s_noTouches;
+        public static Touch[] touches => s_touches;
+
+        /// <summary>The host's hand: the fingers now on the screen, at these screen positions (none lifts them all).</summary>
+        public static void SetTouches(params Vector2[] positions)
+        {
+            s_touches = Array.ConvertAll(positions, p => new Touch { position = p });
+        }
 
         public static bool multiTouchEnabled { get; set; } = true;
 
