@@ -295,6 +295,8 @@ namespace Server
 		/// <summary>Since when idle profit builds up (unix seconds; 0 until a level is cleared).</summary>
 		public long ProfitSince;
 		public Dictionary<int, LevelRecord> Levels = new Dictionary<int, LevelRecord>();
+		/// <summary>Bonus items bought (/api/stages/charge_bonus) and used in stages (their results' used_bonus).</summary>
+		public int BonusCharged, BonusUsed;
 
 		public LevelRecord Level(int level)
 		{

@@ -9,6 +9,8 @@
 //   (UserRankup), so "coin" and the exp bonuses of the answer are 0, as for the play logs.
 // - clear_reward.free_gem: the shop level reward (shop_level_reward_masters) of a level cleared for the
 //   first time; it is added to the user's free gems (the client adds it to its own count).
+// - /api/users/reviewed_present (the review window after a result, ReviewWindow -> UserProxy.RequestReview):
+//   the review present, once (ReviewedPresent).
 using System;
 using System.Linq;
 using Game.Model;
@@ -21,6 +23,25 @@ namespace Server
 		public static void Register(Router router)
 		{
 			router.Add("/api/stages/cleared", Access.User, Cleared);
+			router.Add("/api/users/reviewed_present", Access.User, ReviewedPresent);
+		}
+
+		/// <summary>The present of the first review: the gems of the review master the user has reached (a shop cleared to
+		/// its level, or as many stages played), once.</summary>
+		static object ReviewedPresent(Call call)
+		{
+			UserRecord u = call.User;
+			if (!u.Reviewed)
+				foreach (ReviewMasterVO.Data m in call.State.Masters.Get<ReviewMasterVO.Data>())
+				{
+					int reached = m.flag_type == (int)ReviewMasterVO.EFlagType.SHOP_CLEAR_LEVEL
+						? u.Shop(m.shop_code).HighestCleared : u.Shops.Values.Sum(x => x.Levels.Values.Sum(l => l.PlayCount));
+					if (reached < m.value) continue;
+					u.FreeGem += m.gem;
+					u.Reviewed = true;
+					break;
+				}
+			return new UserInfoVO.ReviewPresent { one_or_more_times_reviewed = u.Reviewed, available = false };
 		}
 
 		static object Cleared(Call call)

@@ -17,6 +17,9 @@
 //   event_code; response UnlockShop): opens a known shop the user's rank allows (require_player_level)
 //   for its price_coin and price_gem (a running ranking event's prices for the event's shop; free gems
 //   first, then paid), or says which is short.
+// - /api/stages/charge_bonus (the stage's bonus item window; body shop_code, pack; response ChargeBonus):
+//   pack times the shop's recharge_price in gems (free first) buys pack times its recharge_amount of
+//   bonus items; charged_bonus is the shop's count after it (BonusItems).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -36,6 +39,7 @@ namespace Server
 			router.Add("/api/stages/friends", Access.User, Friends);
 			router.Add("/api/stages/profits", Access.User, Profits);
 			router.Add("/api/stages/unlock", Access.User, Unlock);
+			router.Add("/api/stages/charge_bonus", Access.User, ChargeBonus);
 		}
 
 		public static ShopLevelMasterVO.Data? LevelMaster(ServerState s, int shop, int level)
@@ -62,6 +66,7 @@ namespace Server
 			level.Stars = Math.Max(level.Stars, stars);
 			level.Combo = Math.Max(level.Combo, r.combo_count);
 			level.Perfect = Math.Max(level.Perfect, r.perfect_count);
+			shop.BonusUsed += r.used_bonus;
 			u.Coin += r.coin;
 			u.CoinEarned += r.coin;
 			return stars;
@@ -245,13 +250,47 @@ namespace Server
 					gem = e.price_gem;
 				}
 			if (u.Coin < coin) throw new ApiException(ErrorCode.User_NotEnoughCoinError);
-			if (u.FreeGem + u.PaidGem < gem) throw new ApiException(ErrorCode.User_NotEnoughGemError);
-			int free = Math.Min(u.FreeGem, gem);
+			int free = PayGem(u, gem);
 			u.Coin -= coin;
-			u.FreeGem -= free;
-			u.PaidGem -= gem - free;
 			shop.Open = true;
 			return new ResponseDataElements.UnlockShop { coin = coin, free_gem = free, paid_gem = gem - free };
+		}
+
+		/// <summary>Takes a price in gems, free gems first; gives the free part (refused when short).</summary>
+		internal static int PayGem(UserRecord u, int gem)
+		{
+			if (u.FreeGem + u.PaidGem < gem) throw new ApiException(ErrorCode.User_NotEnoughGemError);
+			int free = Math.Min(u.FreeGem, gem);
+			u.FreeGem -= free;
+			u.PaidGem -= gem - free;
+			return free;
+		}
+
+		static object ChargeBonus(Call call)
+		{
+			ServerState s = call.State;
+			UserRecord u = call.User;
+			int code = call.NeedInt("shop_code"), pack = call.NeedInt("pack");
+			ShopMasterVO.Data? master = s.Masters.Shops.Where(x => x.code == code).Cast<ShopMasterVO.Data?>().FirstOrDefault();
+			if (master == null) throw new ApiException(ErrorCode.Play_UnknownMasterError);
+			ShopRecord shop = u.Shop(code);
+			if (!shop.Open || pack <= 0) throw new ApiException(ErrorCode.Request_InvalidParamsError);
+			int gem = pack * master.Value.recharge_price;
+			int free = PayGem(u, gem);
+			shop.BonusCharged += pack * master.Value.recharge_amount;
+			return new ResponseDataElements.ChargeBonus { charged_bonus = BonusItems(s, shop, master.Value), free_gem = free, paid_gem = gem - free };
+		}
+
+		/// <summary>The shop's bonus items: its recharge amount once the bonus food opens (the level its upgrade master
+		/// requires is cleared), plus those bought, less those used.</summary>
+		static int BonusItems(ServerState s, ShopRecord shop, ShopMasterVO.Data master)
+		{
+			int opens = int.MaxValue;
+			foreach (FoodstuffMasterVO.Data f in s.Masters.Get<FoodstuffMasterVO.Data>())
+				if (f.shop_code == shop.Code && f.foodstuff_type == master.recharge_food_type && f.level == 0)
+					foreach (UpgradeMasterVO.Data m in s.Masters.Get<UpgradeMasterVO.Data>())
+						if (m.type_code == f.code) opens = m.require_clear_level;
+			return (shop.HighestCleared >= opens ? master.recharge_amount : 0) + shop.BonusCharged - shop.BonusUsed;
 		}
 
 		public struct ReadyProfit

@@ -1,41 +1,161 @@
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using Game.VO;
 using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Jobs 9, 10, 19 and 29: a stage of shop 2 from the home, played until its time runs out, and its result.</summary>
+	/// <summary>Jobs 9, 10, 19 and 29: stages of shop 2 cooked and served through the kitchen's objects, and their results.</summary>
 	public class StageTests
 	{
-		[Fact]
-		public void StarsFollowTheLevelsEarningsThresholdsAndOneStarClears()
+		// Level 1 (tutorial 1 on the first order, closed by putting rice in the pot; tutorial 2 closed by a tap): rice
+		// for the first customer, tea for the second, their money, the clear effect's end.
+		static readonly string[] LEVEL1 =
 		{
-			// Shop 2, level 1 of the shipped data: earnings_star1-3 = 18, 29, 40.
-			Game.VO.ShopLevelMasterVO master = new Game.VO.ShopLevelMasterVO(new Game.VO.ShopLevelMasterVO.Data { shop_code = 2, level = 1, earnings_star1 = 18, earnings_star2 = 29, earnings_star3 = 40 });
-			Assert.Equal(new[] { 0, 1, 1, 2, 3, 3 }, new[] { 17, 18, 28, 29, 40, 100 }.Select(master.CalculateStarNum).ToArray());
-			Game.VO.ShopLevelProgressVO progress = new Game.VO.ShopLevelProgressVO();
-			progress.SetMasterVO(master);
-			Assert.False(progress.IsClear(17));
-			Assert.True(progress.IsClear(18));
-		}
+			"send Stagestart FinishedOpenAnimation", "send Stagestart FinishedCloseAnimation", "wait 6", "dump",
+			"drag RiceBox Pot", "wait 1", "dump", "touch Stop1", "wait 3.5", "drag Pot Stop1/balloon", "wait 1", "touch Stop1/money", "wait 6",
+			"drag TeaBox Stop2/balloon", "wait 1", "touch Stop2/money", "wait 5", "send Clear OnFinished", "wait 2",
+		};
+
+		// The next start: home, shop 2's level select, level 2.
+		static readonly string[] TO_LEVEL2 =
+		{
+			"wait 8", "send TitleScene OnGameStart", "wait 12", "tap Shop_02_01", "wait 3", "send SelectLevelWindow FinishedOpenAnimation", "wait 1",
+			"send levelButtonPrefab#1 OnSelected", "wait 2", "send NewFriendRanking FinishedOpenAnimation", "send NewFriendRanking OnPlay", "wait 12",
+			"send Stagestart FinishedOpenAnimation", "send Stagestart FinishedCloseAnimation",
+		};
 
 		[Fact]
-		public void AStagePlaysUntilTimeUpAndItsResultIsSentAndShown()
+		public void CustomersAreServedTwoDishesFoodIsThrownAwayTheStagePausesAndTimesUp()
 		{
 			using (PlayerRun run = new PlayerRun { TimeoutMs = 200000 })
 			{
-				run.Play(Scripts.SignUp.Concat(Scripts.ToTheStage).Concat(new[] {
-					"dump", "send Stagestart FinishedOpenAnimation", "send Stagestart FinishedCloseAnimation", "wait 2", "dump",
-					"wait 62", "send Timeup OnFinished", "wait 1", "send Failed OnFinished", "wait 3", "dump" }).ToArray());
-				Assert.True(run.Has("[Scene] Stage"));
+				run.Play(Scripts.SignUp.Concat(Scripts.ToTheStage).Concat(LEVEL1).Concat(new[] { "dump" }).ToArray());
 				Assert.True(run.Has("Loading(Clone)/tips \""));
-				Assert.True(run.Has("Stagestart(Clone)/targetScoreText \"18\""));
-				Assert.True(run.Has("StageHeader(Clone)/customerCountText \"2\""));
+				Assert.True(run.Has("StageTutorialWindow(Clone)/message \"お客さんが注文しました。\""));
+				Assert.True(run.Has("StageScene/Header/StageHeader(Clone)/scoreText \"450\""));
+				Assert.Contains(run.Log, l => l.Contains("/api/tutorials/save_tutorial.mpac") && l.EndsWith("-> 200"));
 				Assert.Contains(run.Log, l => l.Contains("/api/tutorials/save_stage_tutorial.mpac") && l.EndsWith("-> 200"));
+				Assert.True(run.Has("[Popup] CookingResult"));
+				run.NoExceptions();
+
+				// Level 2: rice left in the pot burns and goes to the garbage can; tea offered to the first customer,
+				// who ordered rice with tuna, is refused (tutorial 3); the menu's pause and back; rice with tuna from
+				// the board; the second customer gets its tea late and is still waiting at time-up.
+				run.Play(TO_LEVEL2.Concat(new[] {
+					"wait 1", "drag RiceBox Pot", "wait 10", "drag Pot GarbageCan", "wait 1", "dump",
+					"drag TeaBox Stop1/balloon", "wait 1", "dump", "touch Stop1", "wait 1",
+					"send StageHeader OnMenu", "wait 1", "send Pause OnClose", "send Pause FinishedCloseAnimation", "wait 1",
+					"drag RiceBox Pot", "wait 3.5", "drag Pot Board", "drag TunaBox Board", "drag Board Stop1/balloon", "wait 1", "touch Stop1/money",
+					"wait 10", "drag TeaBox Stop2/balloon", "wait 1", "dump", "wait 30", "send Timeup OnFinished", "wait 1", "send Clear OnFinished",
+					"wait 2", "dump" }).ToArray());
+				Assert.True(run.Has("StageScene/Effect/Cost(Clone) \"5\""));
+				Assert.True(run.Has("StageTutorialWindow(Clone)/message \"それはこのお客さんの注文ではありません。\""));
+				Assert.True(run.Has("[Popup] Pause"));
+				Assert.False(run.Has("no active object named Timeup"));
 				Assert.Contains(run.Log, l => l.Contains("/api/stages/cleared.mpac") && l.EndsWith("-> 200"));
 				Assert.True(run.Has("[Popup] CookingResult"));
-				Assert.True(run.Has("Result(Clone)/scoreText/text \"0\""));
 				run.NoExceptions();
 			}
+		}
+
+		[Fact]
+		public void TheResultRanksUpAndAStagePlayedOfflineIsUploadedOnTheNextGoingHome()
+		{
+			using (PlayerRun run = new PlayerRun { TimeoutMs = 200000 })
+			{
+				run.Play(Scripts.SignUp.Concat(Scripts.ToTheStage).Concat(LEVEL1).Concat(new[] {
+					"send Result FinishedOpenAnimation", "wait 2", "send resultStar FinishedStarAnimation 3",
+					"send newRecordAnimation OnCall FinishedNewRecord", "wait 1", "send Result OnClickCloseButton", "wait 1",
+					"send Result FinishedOpenAnimation", "wait 2", "dump" }).ToArray());
+				Assert.Contains(run.Log, l => l.Contains("/api/stages/cleared.mpac") && l.EndsWith("-> 200"));
+				Assert.True(run.Has("Result(Clone)/scoreText/text \"450\""));
+				Assert.True(run.Has("[Popup] UserRankup"));
+				Assert.True(run.Has("RankupWindow(Clone)/rankNum \"10\""));
+				string state = File.ReadAllText(Path.Combine(run.DataPath, "server-state.json"));
+				Assert.Contains("\"Stars\":3", state.Replace(" ", ""));
+
+				// Level 2 with the server down: both customers served, the result kept as a play log.
+				run.Play(TO_LEVEL2.Concat(new[] {
+					"server off", "wait 1", "drag RiceBox Pot", "wait 3.5", "drag Pot Board", "drag TunaBox Board", "drag Board Stop1/balloon",
+					"wait 1", "touch Stop1/money", "drag RiceBox Pot", "wait 9", "drag Pot Stop2/balloon", "drag TeaBox Stop2/balloon", "wait 1",
+					"touch Stop2/money", "wait 5", "send Clear OnFinished", "wait 2", "server on", "wait 1" }).ToArray());
+				Assert.DoesNotContain(run.Log, l => l.Contains("/api/stages/cleared.mpac") && l.EndsWith("-> 200"));
+				Assert.True(run.Has("[Popup] CookingResult"));
+
+				run.Play("wait 8", "send TitleScene OnGameStart", "wait 12");
+				Assert.Contains(run.Log, l => l.Contains("/api/stages/cleared_logs.mpac") && l.EndsWith("-> 200"));
+				run.NoExceptions();
+			}
+		}
+
+		static FoodstuffMasterVO Foodstuff(int type, FoodstuffMasterVO.ProcessType process, FoodstuffMasterVO.Category category, int addOrder)
+		{
+			return new FoodstuffMasterVO(new FoodstuffMasterVO.Data { shop_code = 2, foodstuff_type = type, process_type = process, foodstuff_category = category, add_order = addOrder, cost = 10 });
+		}
+
+		static RecipeMasterVO Recipe(int code, int baseType, params FoodstuffMasterVO[] foods)
+		{
+			RecipeMasterVO recipe = new RecipeMasterVO(new RecipeMasterVO.Data { code = code, shop_code = 2, base_type = baseType });
+			recipe.SetFoodstuffs(foods.ToList());
+			return recipe;
+		}
+
+		static FoodVO Dish(RecipeMasterVO recipe, CommodityVO.EState state, params FoodstuffMasterVO[] foods)
+		{
+			FoodVO dish = new FoodVO();
+			foreach (FoodstuffMasterVO f in foods) dish.AddFoodMaster(f);
+			dish.SetRecipeMaster(recipe);
+			dish.SetState(state);
+			return dish;
+		}
+
+		[Fact]
+		public void DishesHeatFromRawServeWhenCookedNotWhenBurntAndMatchTheirRecipe()
+		{
+			FoodstuffMasterVO rice = Foodstuff(1, FoodstuffMasterVO.ProcessType.HEAT_BASE, FoodstuffMasterVO.Category.BASE_FOOD, 0);
+			FoodstuffMasterVO tuna = Foodstuff(2, FoodstuffMasterVO.ProcessType.NOT_HEAT, FoodstuffMasterVO.Category.TOPPING, 1);
+			RecipeMasterVO plain = Recipe(2001, 1, rice), topped = Recipe(2002, 1, rice, tuna);
+
+			FoodVO raw = Dish(plain, CommodityVO.EState.NORMAL, rice);
+			Assert.True(raw.CanHeat());
+			Assert.False(raw.CanDelivery());
+			Assert.False(Dish(topped, CommodityVO.EState.NORMAL, tuna).CanHeat());
+			Assert.False(Dish(plain, CommodityVO.EState.PROCESS_START, rice).CanDelivery());
+			Assert.True(Dish(plain, CommodityVO.EState.PROCESS_FINISH, rice).CanDelivery());
+			Assert.True(Dish(plain, CommodityVO.EState.PICK_OUT, rice).CanDelivery());
+			FoodVO burnt = Dish(plain, CommodityVO.EState.FAILURE, rice);
+			Assert.False(burnt.CanDelivery());
+			Assert.False(burnt.CanHeat());
+
+			Assert.True(Dish(topped, CommodityVO.EState.PICK_OUT, rice, tuna).IsMatchRecipe());
+			Assert.False(Dish(topped, CommodityVO.EState.PICK_OUT, rice).IsMatchRecipe());
+			Assert.True(raw.CheckAddOrder(tuna));
+		}
+
+		[Fact]
+		public void ACustomerTakesOnlyItsOrdersRecoversPatienceAndLeavesAtItsTotalWaitTime()
+		{
+			FoodstuffMasterVO rice = Foodstuff(1, FoodstuffMasterVO.ProcessType.HEAT_BASE, FoodstuffMasterVO.Category.BASE_FOOD, 0);
+			FoodstuffMasterVO tea = Foodstuff(3, FoodstuffMasterVO.ProcessType.NOT_HEAT, FoodstuffMasterVO.Category.DRINK, 0);
+			RecipeMasterVO plain = Recipe(2001, 1, rice), drink = Recipe(2003, 3, tea);
+			CustomerVO customer = new CustomerVO();
+			customer.SetMaster(new CustomerMasterVO(new CustomerMasterVO.Data { wait_time = 30, normal_time = 60, anger_time = 30, recover_time = 30, perfect_tip = 15, max_tip = 10, normal_tip = 5 }));
+			customer.SetOrders(new List<CommodityVO> { Dish(plain, CommodityVO.EState.PICK_OUT, rice), Dish(drink, CommodityVO.EState.PICK_OUT, tea) });
+
+			Assert.Equal(CustomerVO.Evaluation.PERFECT, customer.GetEvaluation());
+			Assert.False(customer.IsMatchCommodity(Dish(Recipe(2002, 1, rice), CommodityVO.EState.PICK_OUT, rice)));
+			customer.AddCurrentWaitTime(20f);
+			Assert.True(customer.AddCommodity(Dish(plain, CommodityVO.EState.PICK_OUT, rice)));
+			Assert.True(customer.GetCurrentWaitTime() < 20f);
+			Assert.False(customer.IsCompletedOrder());
+			Assert.False(customer.IsMatchCommodity(Dish(plain, CommodityVO.EState.PICK_OUT, rice)));
+
+			Assert.False(customer.IsTimeUp(customer.GetTotalWaitTime() - 0.1f));
+			Assert.True(customer.IsTimeUp(customer.GetTotalWaitTime()));
+			Assert.True(customer.AddCommodity(Dish(drink, CommodityVO.EState.PICK_OUT, tea)));
+			Assert.True(customer.IsCompletedOrder());
 		}
 	}
 }
