@@ -226,7 +226,7 @@ INSERT INTO upgrade_masters (code, shop_code, upgrade_type, type_code, price_coi
 (3510, 3, 2, 3510, 0, 0, 0, 0, 0, 6, 3510, 0, 0, 0),
 (3511, 3, 2, 3511, 100, 0, 60, 2, 10, 7, 3510, 1, 1, 0),
 (2810, 2, 3, 2810, 0, 0, 0, 0, 0, 14, 2810, 0, 0, 0),
-(2811, 2, 3, 2811, 100, 0, 60, 2, 10, 15, 2810, 1, 1, 0),
+(2811, 2, 3, 2811, 100, 0, 20, 2, 10, 15, 2810, 1, 1, 0),
 (2820, 2, 3, 2820, 0, 0, 0, 0, 0, 16, 2820, 0, 0, 0),
 (2821, 2, 3, 2821, 100, 0, 60, 2, 10, 17, 2820, 1, 1, 0),
 (3810, 3, 3, 3810, 0, 0, 0, 0, 0, 8, 3810, 0, 0, 0),
@@ -311,12 +311,13 @@ CREATE TABLE store_masters (code INTEGER, store_type INTEGER, client_type INTEGE
 INSERT INTO store_masters (code, store_type, client_type, product_id, yen, price, price_locale, paid_gem, free_gem, coin, bridge_product_name, bridge_product_name_free, available, tier) VALUES
 (1, 2, 1, 'gem_100', 120, 120.0, 'JPY', 100, 0, 0, '', '', 1, 1),
 (2, 2, 1, 'gem_500', 600, 600.0, 'JPY', 500, 50, 0, '', '', 1, 2),
+(5, 2, 1, 'gem_1200', 9800, 9800.0, 'JPY', 1200, 200, 0, '', '', 1, 3),
 (3, 2, 2, 'gem_100', 0, 0.99, 'USD', 100, 0, 0, '', '', 1, 1),
 (4, 2, 2, 'gem_500', 0, 4.99, 'USD', 500, 50, 0, '', '', 1, 2);
 
 CREATE TABLE campaign_masters (code INTEGER, expire_time INTEGER, shop_code INTEGER, shop_level INTEGER, over_shop_level INTEGER, first_pay INTEGER, login_count INTEGER, no_login_count INTEGER, lower_charge_money INTEGER, upper_charge_money INTEGER, lower_user_rank INTEGER, upper_user_rank INTEGER, lower_total_gem INTEGER, upper_total_gem INTEGER, title TEXT, body TEXT, overwritable INTEGER, repeat_count INTEGER);
 INSERT INTO campaign_masters (code, expire_time, shop_code, shop_level, over_shop_level, first_pay, login_count, no_login_count, lower_charge_money, upper_charge_money, lower_user_rank, upper_user_rank, lower_total_gem, upper_total_gem, title, body, overwritable, repeat_count) VALUES
-(1, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 'Bonus gems', 'Extra gems with each pack.', 0, 0);
+(1, 86400, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 'Bonus gems', 'Extra gems with each pack.', 0, 0);
 
 CREATE TABLE campaign_store_masters (code INTEGER, campaign_code INTEGER, store_code INTEGER, client_type INTEGER, store_type INTEGER, free_gem INTEGER, coin INTEGER, expire_count INTEGER);
 INSERT INTO campaign_store_masters (code, campaign_code, store_code, client_type, store_type, free_gem, coin, expire_count) VALUES

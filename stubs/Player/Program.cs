@@ -97,6 +97,9 @@ namespace Player
 				// The server keeps its users beside the phone's data, so the next run finds them again.
 				m_server = new Server.StandInServer(m_settings.port) { StateFile = Path.Combine(m_settings.dataPath, "server-state.json") };
 				m_server.State.LoadMasters(Application.streamingAssetsPath);
+				// The store lists the prices its console holds: the Japanese store's masters (StoreStandIn.Currency is JPY).
+				foreach (Game.VO.StoreMasterVO.Data m in m_server.State.Masters.Get<Game.VO.StoreMasterVO.Data>())
+					if (m.client_type == (int)Game.VO.StoreMasterVO.ClientType.Japan) UnityEngine.Purchasing.StoreStandIn.Prices[m.product_id] = (decimal)m.price;
 				m_server.Start();
 				target = "127.0.0.1:" + m_server.Port;
 			}

@@ -280,6 +280,9 @@ namespace Server
 			return seats;
 		}
 
+		/// <summary>Gem purchases: coin deposits in the order made; when each gem campaign (by code) started for the user.</summary>
+		public List<DepositRecord> Deposits = new List<DepositRecord>();
+		public Dictionary<int, long> CampaignStarts = new Dictionary<int, long>();
 		/// <summary>Upgrades by upgrade_masters article code.</summary>
 		public Dictionary<int, UpgradeRecord> Upgrades = new Dictionary<int, UpgradeRecord>();
 
@@ -327,6 +330,19 @@ namespace Server
 	{
 		public int Grade;
 		public long CompleteAt;
+	}
+
+	/// <summary>A gem purchase: made before the store is paid, credited (unix seconds, 0 not yet) with the store's transaction.</summary>
+	public sealed class DepositRecord
+	{
+		public int Id;
+		public string ProductId;
+		public int Store;
+		public int Campaign;
+		public int Yen;
+		public long CreatedAt;
+		public long CreditedAt;
+		public string TransactionId;
 	}
 
 	public sealed class LevelRecord

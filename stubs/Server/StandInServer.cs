@@ -32,7 +32,7 @@
 // Router.cs holds the router and a call's view of its request; each area of endpoints has its own
 // file: Registration.cs, Users.cs, LoginBonus.cs, Masters.cs (and Cdn.cs), Stages.cs, Ranking.cs,
 // Events.cs, Achievements.cs, Advertisements.cs, Tutorials.cs, Mails.cs, FriendRanking.cs, Fortune.cs,
-// Upgrades.cs.
+// Upgrades.cs, CoinDeposits.cs.
 //
 // Settings outside the code: STANDIN_STREAMING_ASSETS (where the app's masters are, when they are not
 // found from the working folder), STANDIN_SERVER_STATE (a default StateFile), STANDIN_SERVER_LOG (log
@@ -76,6 +76,7 @@ namespace Server
 			FriendRanking.Register(m_router);
 			Fortune.Register(m_router);
 			Upgrades.Register(m_router);
+			CoinDeposits.Register(m_router);
 		}
 
 		/// <summary>The port it listens on (known after Start).</summary>

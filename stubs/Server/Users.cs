@@ -4,7 +4,7 @@
 // - /api/users/state (UserProxy.LoadUser, GotoHome; response UserVO.ResponseUser): profile and wallet.
 // - /api/users/info (UserProxy.LoadUserInfo, GotoHome; response UserInfoVO.Data): unreceived mails,
 //   idle profits ready in the user's shops, achievements reached, events and banners in their time,
-//   review and share flags.
+//   the gem campaign (CoinDeposits.CampaignOf), review and share flags.
 // - /api/users/check_profile, update_profile, display_gem, bridge_user_native_tag_name (the option
 //   window's profile and purchase pages), update_push_token (the push token, from the home).
 using System;
@@ -95,7 +95,7 @@ namespace Server
 			d.ranking_reward_codes = new int[0];
 			d.event_info = Events.InfoOf(s, u, call.Now);
 			d.collabo_info = new UserInfoVO.CollaboInfo();
-			d.campaign = new CampaignVO.Data();
+			d.campaign = CoinDeposits.CampaignOf(s, u, call.Now);
 			d.banners = s.Masters.Get<BannerMasterVO.Data>()
 				.Where(b => b.start_display_utime <= call.Now && call.Now < b.end_display_utime && (b.country == 0 || b.country == u.Country))
 				.OrderBy(b => b.display_order).Select(b => b.code).ToArray();
