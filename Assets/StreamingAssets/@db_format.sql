@@ -201,7 +201,8 @@ INSERT INTO cookware_masters (code, shop_code, name, note, cookware_type, level,
 (3510, 3, 'Pot', '', 1, 0, 2, -1, 3.0, 2, 6.0, 0),
 (3511, 3, 'Pot Lv2', '', 1, 1, 3, -1, 2.5, 3, 6.0, 0);
 
--- one per kitchen item (type_code = item code, code = item code); article_code = the item's level-0 code; grade = level
+-- one per kitchen item (type_code = item code, code = item code); article_code = the item's level-0 code; grade = level;
+-- require_clear_level: levels cleared before the item at that grade shows (cookware and interior grades: 0)
 CREATE TABLE upgrade_masters (code INTEGER, shop_code INTEGER, upgrade_type INTEGER, type_code INTEGER, price_coin INTEGER, price_gem INTEGER, req_time INTEGER, no_time_upgrade_gem INTEGER, gain_exp INTEGER, upgrade_order INTEGER, article_code INTEGER, grade INTEGER, require_clear_level INTEGER, require_type_code INTEGER);
 INSERT INTO upgrade_masters (code, shop_code, upgrade_type, type_code, price_coin, price_gem, req_time, no_time_upgrade_gem, gain_exp, upgrade_order, article_code, grade, require_clear_level, require_type_code) VALUES
 (2010, 2, 1, 2010, 0, 0, 0, 0, 0, 1, 2010, 0, 0, 0),
@@ -219,18 +220,18 @@ INSERT INTO upgrade_masters (code, shop_code, upgrade_type, type_code, price_coi
 (3021, 3, 1, 3021, 100, 0, 0, 0, 10, 4, 3020, 1, 1, 0),
 (3040, 3, 1, 3040, 0, 0, 0, 0, 0, 5, 3040, 0, 3, 0),
 (2510, 2, 2, 2510, 0, 0, 0, 0, 0, 10, 2510, 0, 0, 0),
-(2511, 2, 2, 2511, 100, 0, 60, 2, 10, 11, 2510, 1, 1, 0),
-(2512, 2, 2, 2512, 5000, 0, 0, 0, 10, 11, 2510, 2, 1, 0),
+(2511, 2, 2, 2511, 100, 0, 60, 2, 10, 11, 2510, 1, 0, 0),
+(2512, 2, 2, 2512, 5000, 0, 0, 0, 10, 11, 2510, 2, 0, 0),
 (2520, 2, 2, 2520, 0, 0, 0, 0, 0, 12, 2520, 0, 0, 0),
-(2521, 2, 2, 2521, 100, 0, 60, 2, 10, 13, 2520, 1, 1, 0),
+(2521, 2, 2, 2521, 100, 0, 60, 2, 10, 13, 2520, 1, 0, 0),
 (3510, 3, 2, 3510, 0, 0, 0, 0, 0, 6, 3510, 0, 0, 0),
-(3511, 3, 2, 3511, 100, 0, 60, 2, 10, 7, 3510, 1, 1, 0),
+(3511, 3, 2, 3511, 100, 0, 60, 2, 10, 7, 3510, 1, 0, 0),
 (2810, 2, 3, 2810, 0, 0, 0, 0, 0, 14, 2810, 0, 0, 0),
-(2811, 2, 3, 2811, 100, 0, 20, 2, 10, 15, 2810, 1, 1, 0),
+(2811, 2, 3, 2811, 100, 0, 20, 2, 10, 15, 2810, 1, 0, 0),
 (2820, 2, 3, 2820, 0, 0, 0, 0, 0, 16, 2820, 0, 0, 0),
-(2821, 2, 3, 2821, 100, 0, 60, 2, 10, 17, 2820, 1, 1, 0),
+(2821, 2, 3, 2821, 100, 0, 60, 2, 10, 17, 2820, 1, 0, 0),
 (3810, 3, 3, 3810, 0, 0, 0, 0, 0, 8, 3810, 0, 0, 0),
-(3811, 3, 3, 3811, 100, 0, 60, 2, 10, 9, 3810, 1, 1, 0);
+(3811, 3, 3, 3811, 100, 0, 60, 2, 10, 9, 3810, 1, 0, 0);
 
 -- code = shop*1000 + 800 + position*10 + level
 CREATE TABLE interior_masters (code INTEGER, shop_code INTEGER, name TEXT, note TEXT, position INTEGER, level INTEGER, interior_category INTEGER, up_tip INTEGER, up_time INTEGER, up_customer INTEGER, up_evaluation_time INTEGER);
