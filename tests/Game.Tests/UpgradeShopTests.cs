@@ -164,6 +164,42 @@ namespace Game.Tests
 		}
 	}
 
+	/// <summary>Job 12's pending-purchase recovery, in this process (only a test may make the store pay).</summary>
+	public class PendingPurchaseTests : OnPhone
+	{
+		/// <summary>A purchase paid while the server is down stays pending at the store; the next start of the shop credits it.</summary>
+		[Fact]
+		public void APaidPurchaseTheServerMissedIsCreditedAtTheNextStart()
+		{
+			GemShopProxy shop = InProcessServer.Shop(LoadOriginMasters());
+			int credited = 0;
+			shop.SetPurchaseDelegates((productPaid, b, c, d, e, f) => credited = productPaid, (error, code, productId) => { throw new Exception("failed: " + error); });
+			UserRecord user = InProcessServer.User;
+			int deposits = user.Deposits.Count, paid = user.PaidGem;
+			StoreStandIn.PayForTestsOnly = true;
+			try
+			{
+				shop.BuyProduct(0, false);
+				Assert.True(Run(() => user.Deposits.Count > deposits));
+				InProcessServer.Server.Stop();
+				Assert.True(Run(() => StoreStandIn.PendingProductIds().Length == 1));
+				Run(() => false, 1f);
+			}
+			finally
+			{
+				StoreStandIn.PayForTestsOnly = false;
+				InProcessServer.Server.Start();
+			}
+			Assert.Equal(0, credited);
+			Assert.Equal(paid, user.PaidGem);
+			shop.Init();
+			shop.StartPurchase(true);
+			Assert.True(Run(() => credited == 100));
+			Assert.Equal(paid + 100, user.PaidGem);
+			Assert.Empty(StoreStandIn.PendingProductIds());
+		}
+	}
+
 	/// <summary>
 	/// The server stand-in in this process, for the tests that buy through GemShopProxy here: one user
 	/// (a Japanese speaker) registered through the game's own UserProxy, and the gem shop set up.
@@ -171,6 +207,8 @@ namespace Game.Tests
 	public static class InProcessServer
 	{
 		static StandInServer s_server;
+
+		public static StandInServer Server { get { return s_server; } }
 
 		public static UserRecord User
 		{
