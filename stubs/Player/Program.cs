@@ -1,6 +1,6 @@
 // The host's part (stands in for the Unity player on the phone): sets the settings, starts the server
 // stand-in, holds the table that stands for the scene files, runs frames and reads the user's typed
-// commands (see README: wait, send, type, tap, dump, quit).
+// commands (see README: wait, send, type, tap, slide, web, dump, quit).
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -45,7 +45,7 @@ namespace Player
 		public int framesPerSecond = 30;
 
 		const string USAGE = "usage: Player [--data DIR] [--assets DIR] [--server HOST:PORT | --port N] [--language English|Japanese|...] [--version V] [--fps N] [--script FILE]\n" +
-			"  commands (stdin or --script): wait SECONDS | send OBJECT METHOD [ARG] | type OBJECT TEXT | tap OBJECT | dump | days N | server off|on | quit";
+			"  commands (stdin or --script): wait SECONDS | send OBJECT METHOD [ARG] | type OBJECT TEXT | tap OBJECT | slide OBJECT VALUE | web NAME=VALUE... | dump | days N | server off|on | beacon SHOPID | bluetooth on|off | quit";
 
 		public static PlayerSettings Parse(string[] args)
 		{
@@ -103,7 +103,7 @@ namespace Player
 				m_server.Start();
 				target = "127.0.0.1:" + m_server.Port;
 			}
-			foreach (string host in new[] { Game.Model.RootProxy.DEFAULT_SERVER_HOST, Game.Model.RootProxy.DEFAULT_CDN_HOST })
+			foreach (string host in new[] { Game.Model.RootProxy.DEFAULT_SERVER_HOST, Game.Model.RootProxy.DEFAULT_CDN_HOST, new Uri(GameUrls.BRIDGE_URL).Host })
 				HostMap.Set(host, target);
 			Engine.Log("[Player] data " + m_settings.dataPath + ", server " + target);
 			SceneManager.sceneBuilder = SceneTable.Build;
@@ -171,9 +171,24 @@ namespace Player
 					if (m_server == null) { Engine.LogError("server: no server stand-in in this run"); return; }
 					if (parts.Length > 1 && parts[1] == "off") m_server.Stop(); else m_server.Start();
 					return;
+				case "beacon":
+					// A partner shop's beacon (its shop id) comes in range of the phone: the Beacapp stand-in reports it during a scan.
+					if (!Beacapp.Detect(parts.Length > 1 ? parts[1] : "")) Engine.LogError("beacon: the game is not scanning");
+					return;
+				case "bluetooth":
+					// The phone's Bluetooth is switched on or off (the Android stand-in's BluetoothAdapter).
+					AndroidDevice.bluetoothOn = parts.Length > 1 && parts[1] == "on";
+					return;
+				case "web":
+					// The user fills in the form of the web page on top and sends it.
+					WebViewObject page = UnityEngine.Object.FindObjectsOfType<WebViewObject>().LastOrDefault();
+					if (page == null) { Engine.LogError("web: no web page open"); return; }
+					page.Submit(line.Trim().Split(' ').Skip(1).Select(f => f.Split(new[] { '=' }, 2)).ToDictionary(f => f[0], f => f.Length > 1 ? f[1] : string.Empty));
+					return;
 				case "send":
 				case "type":
 				case "tap":
+				case "slide":
 					break;
 				default:
 					Engine.LogError("unknown command: " + parts[0]);
@@ -190,6 +205,13 @@ namespace Player
 			{
 				UnityEngine.UI.InputField field = target.GetComponentInChildren<UnityEngine.UI.InputField>();
 				if (field == null || !field.SimulateTyping(parts.Length > 2 ? parts[2] : "")) Engine.LogError("no input field to type into: " + parts[1]);
+			}
+			else if (parts[0] == "slide")
+			{
+				// A drag of the slider to VALUE (its onValueChanged fires; what the prefab wires to it is sent with "send").
+				UnityEngine.UI.Slider slider = target.GetComponents<UnityEngine.UI.Slider>().FirstOrDefault();
+				if (slider == null || parts.Length < 3) { Engine.LogError("no slider to move: " + parts[1]); return; }
+				slider.value = float.Parse(parts[2], CultureInfo.InvariantCulture);
 			}
 			else
 			{
