@@ -6,7 +6,8 @@
 // - /api/repairs/shop_levels: each level played (levels 1..40): best score and earnings, stars,
 //   perfect and combo counts, movie.
 // - /api/repairs/shop_extra_levels: the extra (endless) stage of a shop (kept as level 41), when played.
-// - /api/repairs/shop_upgrades, /api/repairs/trophies: none are kept by this stand-in, so none.
+// - /api/repairs/shop_upgrades: the upgrades done or being built (Upgrades.Recovered).
+// - /api/repairs/trophies: none are kept by this stand-in, so none.
 // - /api/repairs/achievements: the achievements received (their progress is not kept: 0), the time of
 //   the call as their time.
 // - /api/repairs/tutorials, /api/repairs/stage_tutorials: the cleared codes ("3,5,8").
@@ -24,7 +25,7 @@ namespace Server
 			router.Add("/api/repairs/shops", Access.User, call => new UserDataRecoveryVO.ShopResponse { shops = OpenShops(call.User).Select(Shop).ToArray() });
 			router.Add("/api/repairs/shop_levels", Access.User, ShopLevels);
 			router.Add("/api/repairs/shop_extra_levels", Access.User, ShopExtraLevels);
-			router.Add("/api/repairs/shop_upgrades", Access.User, call => new UserDataRecoveryVO.UpgradeResponse { shop_upgrades = new UserDataRecoveryVO.UpgradeData[0] });
+			router.Add("/api/repairs/shop_upgrades", Access.User, call => new UserDataRecoveryVO.UpgradeResponse { shop_upgrades = Upgrades.Recovered(call.State, call.User) });
 			router.Add("/api/repairs/trophies", Access.User, call => new UserDataRecoveryVO.TrophyResponse { trophies = new UserDataRecoveryVO.TrophyData[0] });
 			router.Add("/api/repairs/achievements", Access.User, Achievements);
 			router.Add("/api/repairs/tutorials", Access.User, call => new UserDataRecoveryVO.TutorialResponse { tutorial = Codes(call.User.ClearedTutorials) });

@@ -96,6 +96,27 @@ namespace Server
 			return new ResponseDataElements.UpgradeStatuses { upgrades = statuses.ToArray() };
 		}
 
+		/// <summary>The user's upgrades for /api/repairs/shop_upgrades: each article past grade 0, its item (cookware or foodstuff type, interior position) and when its grade is done.</summary>
+		public static UserDataRecoveryVO.UpgradeData[] Recovered(ServerState s, UserRecord u)
+		{
+			List<UserDataRecoveryVO.UpgradeData> upgrades = new List<UserDataRecoveryVO.UpgradeData>();
+			foreach (KeyValuePair<int, UpgradeRecord> p in u.Upgrades.Where(p => p.Value.Grade > 0).OrderBy(p => p.Key))
+			{
+				UpgradeMasterVO.Data? m = Master(s, p.Key, p.Value.Grade);
+				if (m == null) continue;
+				int code = m.Value.type_code;
+				int item = m.Value.upgrade_type == (int)UpgradeMasterVO.UPGRADE_TYPE.INTERIOR ? s.Masters.Get<InteriorMasterVO.Data>().FirstOrDefault(x => x.code == code).position
+					: m.Value.upgrade_type == (int)UpgradeMasterVO.UPGRADE_TYPE.COOKWARE ? s.Masters.Get<CookwareMasterVO.Data>().FirstOrDefault(x => x.code == code).cookware_type
+					: s.Masters.Get<FoodstuffMasterVO.Data>().FirstOrDefault(x => x.code == code).foodstuff_type;
+				upgrades.Add(new UserDataRecoveryVO.UpgradeData
+				{
+					shop_code = m.Value.shop_code, upgrade_type = m.Value.upgrade_type, type_code = code,
+					grade = p.Value.Grade, complete_utime = p.Value.CompleteAt, upgrade_id = item,
+				});
+			}
+			return upgrades.ToArray();
+		}
+
 		static object UnlockBonus(Call call)
 		{
 			UserRecord u = call.User;
