@@ -220,7 +220,8 @@ INSERT INTO cookware_masters (code, shop_code, name, note, cookware_type, level,
 (16510, 16, 'Griddle', '', 1, 0, 2, -1, 3.0, 2, 6.0, 0),
 (18510, 18, 'Grill', '', 1, 0, 2, -1, 3.0, 2, 6.0, 0);
 
--- one per kitchen item (type_code = item code, code = item code); article_code = the item's level-0 code; grade = level
+-- one per kitchen item (type_code = item code, code = item code); article_code = the item's level-0 code; grade = level;
+-- require_clear_level: levels cleared before the item at that grade shows (cookware and interior grades: 0)
 CREATE TABLE upgrade_masters (code INTEGER, shop_code INTEGER, upgrade_type INTEGER, type_code INTEGER, price_coin INTEGER, price_gem INTEGER, req_time INTEGER, no_time_upgrade_gem INTEGER, gain_exp INTEGER, upgrade_order INTEGER, article_code INTEGER, grade INTEGER, require_clear_level INTEGER, require_type_code INTEGER);
 INSERT INTO upgrade_masters (code, shop_code, upgrade_type, type_code, price_coin, price_gem, req_time, no_time_upgrade_gem, gain_exp, upgrade_order, article_code, grade, require_clear_level, require_type_code) VALUES
 (2010, 2, 1, 2010, 0, 0, 0, 0, 0, 1, 2010, 0, 0, 0),
@@ -242,20 +243,20 @@ INSERT INTO upgrade_masters (code, shop_code, upgrade_type, type_code, price_coi
 (18010, 18, 1, 18010, 0, 0, 0, 0, 0, 1, 18010, 0, 0, 0),
 (18020, 18, 1, 18020, 0, 0, 0, 0, 0, 2, 18020, 0, 0, 0),
 (2510, 2, 2, 2510, 0, 0, 0, 0, 0, 10, 2510, 0, 0, 0),
-(2511, 2, 2, 2511, 100, 0, 60, 2, 10, 11, 2510, 1, 1, 0),
-(2512, 2, 2, 2512, 5000, 0, 0, 0, 10, 11, 2510, 2, 1, 0),
+(2511, 2, 2, 2511, 100, 0, 60, 2, 10, 11, 2510, 1, 0, 0),
+(2512, 2, 2, 2512, 5000, 0, 0, 0, 10, 11, 2510, 2, 0, 0),
 (2520, 2, 2, 2520, 0, 0, 0, 0, 0, 12, 2520, 0, 0, 0),
-(2521, 2, 2, 2521, 100, 0, 60, 2, 10, 13, 2520, 1, 1, 0),
+(2521, 2, 2, 2521, 100, 0, 60, 2, 10, 13, 2520, 1, 0, 0),
 (3510, 3, 2, 3510, 0, 0, 0, 0, 0, 6, 3510, 0, 0, 0),
-(3511, 3, 2, 3511, 100, 0, 60, 2, 10, 7, 3510, 1, 1, 0),
+(3511, 3, 2, 3511, 100, 0, 60, 2, 10, 7, 3510, 1, 0, 0),
 (16510, 16, 2, 16510, 0, 0, 0, 0, 0, 3, 16510, 0, 0, 0),
 (18510, 18, 2, 18510, 0, 0, 0, 0, 0, 3, 18510, 0, 0, 0),
 (2810, 2, 3, 2810, 0, 0, 0, 0, 0, 14, 2810, 0, 0, 0),
-(2811, 2, 3, 2811, 100, 0, 60, 2, 10, 15, 2810, 1, 1, 0),
+(2811, 2, 3, 2811, 100, 0, 20, 2, 10, 15, 2810, 1, 0, 0),
 (2820, 2, 3, 2820, 0, 0, 0, 0, 0, 16, 2820, 0, 0, 0),
-(2821, 2, 3, 2821, 100, 0, 60, 2, 10, 17, 2820, 1, 1, 0),
+(2821, 2, 3, 2821, 100, 0, 60, 2, 10, 17, 2820, 1, 0, 0),
 (3810, 3, 3, 3810, 0, 0, 0, 0, 0, 8, 3810, 0, 0, 0),
-(3811, 3, 3, 3811, 100, 0, 60, 2, 10, 9, 3810, 1, 1, 0);
+(3811, 3, 3, 3811, 100, 0, 60, 2, 10, 9, 3810, 1, 0, 0);
 
 -- code = shop*1000 + 800 + position*10 + level
 CREATE TABLE interior_masters (code INTEGER, shop_code INTEGER, name TEXT, note TEXT, position INTEGER, level INTEGER, interior_category INTEGER, up_tip INTEGER, up_time INTEGER, up_customer INTEGER, up_evaluation_time INTEGER);
@@ -339,12 +340,13 @@ CREATE TABLE store_masters (code INTEGER, store_type INTEGER, client_type INTEGE
 INSERT INTO store_masters (code, store_type, client_type, product_id, yen, price, price_locale, paid_gem, free_gem, coin, bridge_product_name, bridge_product_name_free, available, tier) VALUES
 (1, 2, 1, 'gem_100', 120, 120.0, 'JPY', 100, 0, 0, '', '', 1, 1),
 (2, 2, 1, 'gem_500', 600, 600.0, 'JPY', 500, 50, 0, '', '', 1, 2),
+(5, 2, 1, 'gem_1200', 9800, 9800.0, 'JPY', 1200, 200, 0, '', '', 1, 3),
 (3, 2, 2, 'gem_100', 0, 0.99, 'USD', 100, 0, 0, '', '', 1, 1),
 (4, 2, 2, 'gem_500', 0, 4.99, 'USD', 500, 50, 0, '', '', 1, 2);
 
 CREATE TABLE campaign_masters (code INTEGER, expire_time INTEGER, shop_code INTEGER, shop_level INTEGER, over_shop_level INTEGER, first_pay INTEGER, login_count INTEGER, no_login_count INTEGER, lower_charge_money INTEGER, upper_charge_money INTEGER, lower_user_rank INTEGER, upper_user_rank INTEGER, lower_total_gem INTEGER, upper_total_gem INTEGER, title TEXT, body TEXT, overwritable INTEGER, repeat_count INTEGER);
 INSERT INTO campaign_masters (code, expire_time, shop_code, shop_level, over_shop_level, first_pay, login_count, no_login_count, lower_charge_money, upper_charge_money, lower_user_rank, upper_user_rank, lower_total_gem, upper_total_gem, title, body, overwritable, repeat_count) VALUES
-(1, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 'Bonus gems', 'Extra gems with each pack.', 0, 0);
+(1, 86400, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 'Bonus gems', 'Extra gems with each pack.', 0, 0);
 
 CREATE TABLE campaign_store_masters (code INTEGER, campaign_code INTEGER, store_code INTEGER, client_type INTEGER, store_type INTEGER, free_gem INTEGER, coin INTEGER, expire_count INTEGER);
 INSERT INTO campaign_store_masters (code, campaign_code, store_code, client_type, store_type, free_gem, coin, expire_count) VALUES

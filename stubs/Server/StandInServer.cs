@@ -33,7 +33,7 @@
 // Router.cs holds the router and a call's view of its request; each area of endpoints has its own
 // file: Registration.cs, Users.cs, LoginBonus.cs, Masters.cs (and Cdn.cs), Stages.cs, Ranking.cs,
 // Events.cs, Achievements.cs, Advertisements.cs, Tutorials.cs, Mails.cs, FriendRanking.cs, Fortune.cs,
-// Upgrades.cs, Collabos.cs, Repairs.cs.
+// Upgrades.cs, Collabos.cs, Repairs.cs, CoinDeposits.cs.
 //
 // Settings outside the code: STANDIN_STREAMING_ASSETS (where the app's masters are, when they are not
 // found from the working folder), STANDIN_SERVER_STATE (a default StateFile), STANDIN_SERVER_LOG (log
@@ -79,6 +79,7 @@ namespace Server
 			Upgrades.Register(m_router);
 			Collabos.Register(m_router);
 			Repairs.Register(m_router);
+			CoinDeposits.Register(m_router);
 		}
 
 		/// <summary>The port it listens on (known after Start).</summary>
