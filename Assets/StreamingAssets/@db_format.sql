@@ -333,7 +333,8 @@ INSERT INTO collect_item_masters (code, event_code, item_type, item_codes, name)
 
 CREATE TABLE collect_reward_masters (code INTEGER, event_code INTEGER, collect_item_code INTEGER, collect_item_count INTEGER, grade INTEGER, grade_name TEXT, reward_index INTEGER, reward_type INTEGER, reward_code INTEGER, reward_quantity INTEGER);
 INSERT INTO collect_reward_masters (code, event_code, collect_item_code, collect_item_count, grade, grade_name, reward_index, reward_type, reward_code, reward_quantity) VALUES
-(1, 1, 1, 5, 1, '', 1, 1, 0, 50);
+(1, 1, 1, 5, 1, '', 1, 1, 0, 50),
+(2, 1, 1, 10, 2, '', 2, 2, 0, 1);
 
 CREATE TABLE ranking_reward_masters (code INTEGER, reward_index INTEGER, reward_type INTEGER, reward_code INTEGER, reward_quantity INTEGER);
 INSERT INTO ranking_reward_masters (code, reward_index, reward_type, reward_code, reward_quantity) VALUES
@@ -353,7 +354,9 @@ INSERT INTO extra_customer_masters (code, shop_code, shop_extra_level_code, pers
 
 CREATE TABLE ranking_masters (code INTEGER, event_code INTEGER, group_type INTEGER, group_code INTEGER, grade INTEGER, upper_rank INTEGER, lower_rank INTEGER, grade_color TEXT, ranking_reward_codes TEXT);
 INSERT INTO ranking_masters (code, event_code, group_type, group_code, grade, upper_rank, lower_rank, grade_color, ranking_reward_codes) VALUES
-(1, 1, 1, 0, 1, 1, 100, 'FFFFFF', '1,2');
+(1, 1, 1, 0, 1, 1, 100, 'FFFFFF', '1,2'),
+(2, 1, 1, 0, 2, 101, 1000, 'CCCCCC', '1'),
+(3, 1, 2, 1, 1, 1, 100, 'FFFFFF', '1');
 
 CREATE TABLE bingo_masters (code INTEGER, month INTEGER, client_type INTEGER, seat_codes TEXT);
 INSERT INTO bingo_masters (code, month, client_type, seat_codes) VALUES

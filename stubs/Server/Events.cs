@@ -10,9 +10,10 @@
 //   event's ranking master whose range (upper_rank-lower_rank) holds it (ranking_reward_masters: coin,
 //   free gems, medals), added to the account.
 // - /api/events/ranking_info (RankingEventProxy.LoadRankingEventInfo, the event top; body event_code;
-//   response RankingEventVO.Ranking): for the world and the user's country, the event's ranking masters
-//   as ranges with the scores at their bounds, and the user's place and score; refused
-//   (Event_EventUnavailable) when the event is not being held.
+//   response RankingEventVO.Ranking): for each ranking category (Ranking.cs), the event's ranking masters
+//   of that category (group_type) and of the user's group in it (group_code; 0: all) as ranges with the
+//   scores at their bounds, and the user's place and score; refused (Event_EventUnavailable) when the
+//   event is not being held (and so is collect_info).
 // - /api/events/collect_info (body event_code; response RankingEventMissionVO.Response): the count of
 //   each of the event's collect items (missions) the user has collected.
 // - A stage of the event's shop played while it is held (StageResults: event_code) counts: the best
@@ -52,11 +53,13 @@ namespace Server
 			return info;
 		}
 
-		static readonly RankingVO.CATEGORY[] CATEGORIES = { RankingVO.CATEGORY.WORLD, RankingVO.CATEGORY.COUNTRY };
-
-		static IEnumerable<RankingMasterVO.Data> Masters(ServerState s, int eventCode)
+		/// <summary>The event's ranking masters of a category (group_type) for the user's group in it (group_code, 0: every group).</summary>
+		static IEnumerable<RankingMasterVO.Data> Masters(ServerState s, int eventCode, UserRecord u, RankingVO.CATEGORY category)
 		{
-			return s.Masters.Get<RankingMasterVO.Data>().Where(m => m.event_code == eventCode).OrderBy(m => m.upper_rank);
+			int group = category == RankingVO.CATEGORY.COUNTRY ? u.Country : category == RankingVO.CATEGORY.CONSTELLATION ? u.Constellation
+				: category == RankingVO.CATEGORY.FAVORITE_ANIMAL ? u.FavoriteAnimal : category == RankingVO.CATEGORY.FAVORITE_FOOD ? u.FavoriteFood : 0;
+			return s.Masters.Get<RankingMasterVO.Data>().Where(m => m.event_code == eventCode && m.group_type == (int)category && (m.group_code == 0 || m.group_code == group))
+				.OrderBy(m => m.upper_rank);
 		}
 
 		static IEnumerable<int> RewardCodes(RankingMasterVO.Data m)
@@ -92,7 +95,7 @@ namespace Server
 			ServerState s = call.State;
 			RankingEventMasterVO.Data e = Held(call);
 			List<RankingEventTypeRankingVO.Data> infos = new List<RankingEventTypeRankingVO.Data>();
-			foreach (RankingVO.CATEGORY category in CATEGORIES)
+			foreach (RankingVO.CATEGORY category in Ranking.CATEGORIES)
 			{
 				List<Tuple<UserRecord, long, int>> order = Ranking.Order(s, call.User, 0, RankingParamVO.ShopLevelType.Normal, e.code, category);
 				Func<int, long> scoreAt = place => order.Where(x => x.Item3 <= place).Select(x => x.Item2).DefaultIfEmpty(0).Min();
@@ -103,7 +106,7 @@ namespace Server
 					ranking_type = category,
 					self_rank = Place(s, call.User, e.code, category),
 					self_score = (int)Math.Min(score, int.MaxValue),
-					ranges = Masters(s, e.code).Select(m => new RankingEventTypeRankingRangeVO.Data
+					ranges = Masters(s, e.code, call.User, category).Select(m => new RankingEventTypeRankingRangeVO.Data
 					{
 						upper_rank = m.upper_rank, lower_rank = m.lower_rank, ranking_code = m.code, grade_color = m.grade_color,
 						upper_score = (int)Math.Min(scoreAt(m.upper_rank), int.MaxValue), lower_score = (int)Math.Min(scoreAt(m.lower_rank), int.MaxValue),
@@ -164,10 +167,10 @@ namespace Server
 				if (call.Now < e.announcement_start_utime || call.Now >= Math.Max(e.ranking_reward_receipt_utime_limit, e.collect_reward_receipt_utime_limit)) continue;
 				u.EventsRewarded.Add(e.code);
 				List<RankingEventResultVO.Data> results = new List<RankingEventResultVO.Data>();
-				foreach (RankingVO.CATEGORY category in CATEGORIES)
+				foreach (RankingVO.CATEGORY category in Ranking.CATEGORIES)
 				{
 					int place = Place(s, u, e.code, category);
-					int[] codes = Masters(s, e.code).Where(m => m.upper_rank <= place && place <= m.lower_rank).SelectMany(RewardCodes).ToArray();
+					int[] codes = Masters(s, e.code, u, category).Where(m => m.upper_rank <= place && place <= m.lower_rank).SelectMany(RewardCodes).ToArray();
 					foreach (int code in codes) Pay(u, s.Masters.Get<RankingRewardMasterVO.Data>().FirstOrDefault(r => r.code == code), call.Now);
 					results.Add(new RankingEventResultVO.Data { ranking_type = (int)category, type_code = 0, rank = place, reward_codes = codes });
 				}

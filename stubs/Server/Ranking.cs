@@ -118,7 +118,7 @@ namespace Server
 			};
 		}
 
-		static readonly RankingVO.CATEGORY[] CATEGORIES =
+		internal static readonly RankingVO.CATEGORY[] CATEGORIES =
 		{
 			RankingVO.CATEGORY.WORLD, RankingVO.CATEGORY.COUNTRY, RankingVO.CATEGORY.CONSTELLATION,
 			RankingVO.CATEGORY.FAVORITE_ANIMAL, RankingVO.CATEGORY.FAVORITE_FOOD,

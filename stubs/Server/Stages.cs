@@ -15,7 +15,7 @@
 //   profit_max_periods of them), paid out.
 // - /api/stages/unlock (UserProxy.RequestUnlockShop, the home's shop lock window; body shop_code,
 //   event_code; response UnlockShop): opens a known shop the user's rank allows (require_player_level)
-//   for its price_coin and price_gem (a running ranking event's prices for the event's shop; free gems
+//   for its price_coin and price_gem (a running ranking event's prices for the event's shop, at any rank; free gems
 //   first, then paid), or says which is short.
 using System;
 using System.Collections.Generic;
@@ -234,16 +234,18 @@ namespace Server
 			if (master == null) throw new ApiException(ErrorCode.Play_UnknownMasterError);
 			ShopRecord shop = u.Shop(code);
 			if (shop.Open) throw new ApiException(ErrorCode.Play_StageUnlockFailedError, 400, "already open");
-			if (u.Rank < master.Value.require_player_level) throw new ApiException(ErrorCode.Play_StageLockedError);
 			int coin = master.Value.price_coin, gem = master.Value.price_gem;
-			// A ranking event running on the shop sells its entry at the event's prices.
+			bool byEvent = false;
+			// A ranking event running on the shop sells its entry at the event's prices, whatever the rank (ShopLock lets it).
 			int eventCode = call.Int("event_code", 0);
 			foreach (RankingEventMasterVO.Data e in s.Masters.Get<RankingEventMasterVO.Data>())
 				if (eventCode != 0 && e.code == eventCode && e.shop_code == code && e.available != 0 && e.start_utime <= call.Now && call.Now < e.end_utime)
 				{
 					coin = e.price_coin;
 					gem = e.price_gem;
+					byEvent = true;
 				}
+			if (!byEvent && u.Rank < master.Value.require_player_level) throw new ApiException(ErrorCode.Play_StageLockedError);
 			if (u.Coin < coin) throw new ApiException(ErrorCode.User_NotEnoughCoinError);
 			if (u.FreeGem + u.PaidGem < gem) throw new ApiException(ErrorCode.User_NotEnoughGemError);
 			int free = Math.Min(u.FreeGem, gem);

@@ -240,7 +240,8 @@ namespace UnityEngine.UI
 		}
 		public void AddOptions(List<OptionData> options) { m_options.AddRange(options); RefreshShownValue(); }
 		public void AddOptions(List<string> options) { m_options.AddRange(options.Select(o => new OptionData(o))); RefreshShownValue(); }
-		public void ClearOptions() { m_options.Clear(); m_value = 0; RefreshShownValue(); }
+		/// <summary>As Unity 5's Dropdown: the chosen index stays (setting it again to the same option fires nothing).</summary>
+		public void ClearOptions() { m_options.Clear(); RefreshShownValue(); }
 	}
 
 	public class InputField : Selectable
