@@ -288,7 +288,7 @@ INSERT INTO rankup_masters (code, rank, exp, total_exp, bonus_coin, bonus_gem, a
 -- trophy_type 1 cat, 2 shop icon, 3 medal; unused targets are -1
 CREATE TABLE achievement_masters (code INTEGER, name TEXT, description TEXT, trophy_type INTEGER, trophy_code INTEGER, reward_coin INTEGER, reward_exp INTEGER, reward_free_gem INTEGER, target_count INTEGER, area_code INTEGER, shop_code INTEGER, shop_level INTEGER, earnings_stars INTEGER, total_login_count INTEGER, total_coin INTEGER, total_score INTEGER, total_cats INTEGER, google_play_achievement_id TEXT, game_center_achievement_id TEXT, game_center_achievement_id_japan TEXT, google_play_achievement_id_japan TEXT, game_center_achievement_id_overseas TEXT, google_play_achievement_id_overseas TEXT, start_utime INTEGER, note TEXT);
 INSERT INTO achievement_masters (code, name, description, trophy_type, trophy_code, reward_coin, reward_exp, reward_free_gem, target_count, area_code, shop_code, shop_level, earnings_stars, total_login_count, total_coin, total_score, total_cats, google_play_achievement_id, game_center_achievement_id, game_center_achievement_id_japan, google_play_achievement_id_japan, game_center_achievement_id_overseas, google_play_achievement_id_overseas, start_utime, note) VALUES
-(1, 'Cat 1', 'Log in on 2 days', 1, 1, 50, 10, 0, 0, 1, 0, -1, -1, 2, -1, -1, -1, '', '', '', '', '', '', 0, ''),
+(1, 'Cat 1', 'Log in on 2 days', 1, 1, 50, 10, 0, 0, 1, 0, -1, -1, 2, -1, -1, -1, 'ACHIEVEMENT_ID_CAT_IN_A_SPOON', '', '', 'ACHIEVEMENT_ID_CAT_IN_A_SPOON', '', 'ACHIEVEMENT_ID_CAT_IN_A_SPOON', 0, ''),
 (2, 'Ramen Restaurant 1', 'Open the shop', 2, 301, 0, 0, 0, 0, 1, 3, -1, -1, -1, -1, -1, -1, '', '', '', '', '', '', 0, ''),
 (3, 'Sushi Restaurant 2', 'Clear level 10', 2, 202, 100, 10, 0, 0, 1, 2, 10, -1, -1, -1, -1, -1, 'ACHIEVEMENT_ID_SUSHI_RESTAURANT_BEGINNER', '', '', 'ACHIEVEMENT_ID_SUSHI_RESTAURANT_BEGINNER', '', 'ACHIEVEMENT_ID_SUSHI_RESTAURANT_BEGINNER', 0, ''),
 (4, 'Sushi Restaurant 3', 'Clear level 20', 2, 203, 100, 10, 0, 0, 1, 2, 20, -1, -1, -1, -1, -1, 'ACHIEVEMENT_ID_SUSHI_RESTAURANT_MODERATE', '', '', 'ACHIEVEMENT_ID_SUSHI_RESTAURANT_MODERATE', '', 'ACHIEVEMENT_ID_SUSHI_RESTAURANT_MODERATE', 0, ''),
@@ -363,7 +363,8 @@ INSERT INTO collect_item_masters (code, event_code, item_type, item_codes, name)
 
 CREATE TABLE collect_reward_masters (code INTEGER, event_code INTEGER, collect_item_code INTEGER, collect_item_count INTEGER, grade INTEGER, grade_name TEXT, reward_index INTEGER, reward_type INTEGER, reward_code INTEGER, reward_quantity INTEGER);
 INSERT INTO collect_reward_masters (code, event_code, collect_item_code, collect_item_count, grade, grade_name, reward_index, reward_type, reward_code, reward_quantity) VALUES
-(1, 1, 1, 5, 1, '', 1, 1, 0, 50);
+(1, 1, 1, 5, 1, '', 1, 1, 0, 50),
+(2, 1, 1, 10, 2, '', 2, 2, 0, 1);
 
 CREATE TABLE ranking_reward_masters (code INTEGER, reward_index INTEGER, reward_type INTEGER, reward_code INTEGER, reward_quantity INTEGER);
 INSERT INTO ranking_reward_masters (code, reward_index, reward_type, reward_code, reward_quantity) VALUES
@@ -383,7 +384,9 @@ INSERT INTO extra_customer_masters (code, shop_code, shop_extra_level_code, pers
 
 CREATE TABLE ranking_masters (code INTEGER, event_code INTEGER, group_type INTEGER, group_code INTEGER, grade INTEGER, upper_rank INTEGER, lower_rank INTEGER, grade_color TEXT, ranking_reward_codes TEXT);
 INSERT INTO ranking_masters (code, event_code, group_type, group_code, grade, upper_rank, lower_rank, grade_color, ranking_reward_codes) VALUES
-(1, 1, 1, 0, 1, 1, 100, 'FFFFFF', '1,2');
+(1, 1, 1, 0, 1, 1, 100, 'FFFFFF', '1,2'),
+(2, 1, 1, 0, 2, 101, 1000, 'CCCCCC', '1'),
+(3, 1, 2, 1, 1, 1, 100, 'FFFFFF', '1');
 
 CREATE TABLE bingo_masters (code INTEGER, month INTEGER, client_type INTEGER, seat_codes TEXT);
 INSERT INTO bingo_masters (code, month, client_type, seat_codes) VALUES
