@@ -51,12 +51,14 @@ INSERT INTO recipe_masters (code, shop_code, base_type, stuff_types, prefab_name
 (18001, 18, 1, '2', 'Recipe_01', 1);
 
 -- shop 2 opens at start (the code's first shop), shop 3 at player rank 2; 16 and 18 are the collaboration
--- shops (stage_type 2), open at start: 16 of collabo 1, 18 of the MD collaboration 2
+-- shops (stage_type 2), open at start: 16 of collabo 1, 18 of the MD collaboration 2, which takes the home's place
+-- of shop 6 (HomeScene.CreateShopIcons; shop 6 opens at rank 10 and has no levels here)
 CREATE TABLE shop_masters (code INTEGER, name TEXT, shop_type TEXT, description TEXT, note TEXT, stage_type INTEGER, area_code INTEGER, require_player_level INTEGER, price_coin INTEGER, price_gem INTEGER, cashback_gem INTEGER, recharge_food_type INTEGER, recharge_amount INTEGER, recharge_price INTEGER, bonus_unlock_level INTEGER, force_unlock_price INTEGER, assets_file_size INTEGER, bgm_code INTEGER, start_utime INTEGER);
 INSERT INTO shop_masters (code, name, shop_type, description, note, stage_type, area_code, require_player_level, price_coin, price_gem, cashback_gem, recharge_food_type, recharge_amount, recharge_price, bonus_unlock_level, force_unlock_price, assets_file_size, bgm_code, start_utime) VALUES
 (2, 'Sushi Restaurant', 'MY_002', '', '', 1, 1, 0, 0, 0, 0, 4, 3, 10, 3, 50, 6, 2, 0),
 (3, 'Ramen Restaurant', 'MY_003', '', '', 1, 1, 2, 0, 0, 0, 4, 3, 10, 3, 50, 6, 4, 0),
 (4, 'Curry House', 'MY_004', '', '', 1, 1, 1, 1500, 0, 0, 4, 3, 10, 3, 50, 6, 2, 0),
+(6, 'Steak House', 'MY_006', '', '', 1, 1, 10, 5000, 0, 0, 4, 3, 10, 3, 50, 6, 2, 0),
 (16, 'Collabo Cafe', 'MY_016', '', '', 2, 1, 0, 0, 0, 0, 4, 3, 10, 3, 50, 6, 2, 0),
 (18, 'Partner Burger', 'MY_018', '', '', 2, 1, 0, 0, 0, 0, 4, 3, 10, 3, 50, 6, 2, 0);
 
@@ -149,10 +151,9 @@ INSERT INTO customer_masters (code, shop_level_code, person_code, appear_order, 
 (30022, 3002, 2, 2, 10, 2, 30, 60, 30, 15, 10, 5, '3002', 30, 3),
 (160011, 16001, 1, 1, 2, 1, 30, 60, 30, 15, 10, 5, '16001', 30, 16),
 (160021, 16002, 1, 1, 2, 1, 30, 60, 30, 15, 10, 5, '16001', 30, 16),
-(180011, 18001, 1, 1, 2, 1, 30, 60, 30, 15, 10, 5, '18001', 30, 18),
-(180021, 18002, 1, 1, 2, 1, 30, 60, 30, 15, 10, 5, '18001', 30, 18);
+(180011, 18001, 1, 1, 2, 1, 30, 60, 30, 15, 10, 5, '18001', 30, 18);
 
--- code = shop*1000 + level; shop 2 has 40 levels (the extra stage opens after 40), shops 3, 16 and 18 have 2
+-- code = shop*1000 + level; shop 2 has 40 levels (the extra stage opens after 40), shops 3 and 16 have 2, 18 has 1
 CREATE TABLE shop_level_masters (code INTEGER, shop_code INTEGER, level INTEGER, customer_count INTEGER, time_limit INTEGER, earnings_star1 INTEGER, earnings_star2 INTEGER, earnings_star3 INTEGER, eval_excellent_ratio INTEGER, eval_great_ratio INTEGER, eval_good_ratio INTEGER, profits INTEGER, profits_cycle INTEGER, clear_coin INTEGER);
 INSERT INTO shop_level_masters (code, shop_code, level, customer_count, time_limit, earnings_star1, earnings_star2, earnings_star3, eval_excellent_ratio, eval_great_ratio, eval_good_ratio, profits, profits_cycle, clear_coin) VALUES
 (2001, 2, 1, 2, 60, 18, 29, 40, 10, 20, 30, 10, 1, 10),
@@ -199,8 +200,7 @@ INSERT INTO shop_level_masters (code, shop_code, level, customer_count, time_lim
 (3002, 3, 2, 2, 60, 22, 36, 50, 10, 20, 30, 10, 1, 10),
 (16001, 16, 1, 2, 60, 22, 36, 50, 10, 20, 30, 10, 1, 10),
 (16002, 16, 2, 2, 60, 22, 36, 50, 10, 20, 30, 10, 1, 10),
-(18001, 18, 1, 2, 60, 22, 36, 50, 10, 20, 30, 10, 1, 10),
-(18002, 18, 2, 2, 60, 22, 36, 50, 10, 20, 30, 10, 1, 10);
+(18001, 18, 1, 2, 60, 22, 36, 50, 10, 20, 30, 10, 1, 10);
 
 CREATE TABLE person_masters (code INTEGER, position01 INTEGER, position02 INTEGER, position03 INTEGER, position04 INTEGER, position05 INTEGER, voice INTEGER, voice_come INTEGER, voice_become_excellent INTEGER, voice_become_great INTEGER, voice_become_none INTEGER, voice_return INTEGER, voice_perfect INTEGER, voice_excellent INTEGER, voice_great INTEGER, voice_none INTEGER, voice_bonus_item INTEGER, voice_substitute INTEGER);
 INSERT INTO person_masters (code, position01, position02, position03, position04, position05, voice, voice_come, voice_become_excellent, voice_become_great, voice_become_none, voice_return, voice_perfect, voice_excellent, voice_great, voice_none, voice_bonus_item, voice_substitute) VALUES
@@ -421,13 +421,14 @@ INSERT INTO collabo_masters (code, collabo_name, shop_code, balloon_text, signbo
 (1, 'Collabo Cafe Fair', 16, 'Collabo!', '', '', '', '', '', 1, 3, 0, 2100000000, 0, 0, 1),
 (2, 'Partner Burger Stamp Rally', 18, 'Stamps!', '', '', '', '', '', 2, 2, 0, 2100000000, 5, 500, 1);
 
--- use_type 1: for clearing the stage level, 2: for the stamp count "level"; reward_type 0 a (meal) ticket, 1 coin, 2 free gem
+-- use_type 1: for clearing the stage level, 2: for the stamp count "level" (the MD collaboration's stamps beyond
+-- its levels fill a gauge to 100); reward_type 0 a (meal) ticket, 1 coin, 2 free gem
 CREATE TABLE collabo_reward_masters (code INTEGER, collabo_code INTEGER, use_type INTEGER, level INTEGER, reward_index INTEGER, reward_type INTEGER, reward_code INTEGER, reward_quantity INTEGER, image_url TEXT);
 INSERT INTO collabo_reward_masters (code, collabo_code, use_type, level, reward_index, reward_type, reward_code, reward_quantity, image_url) VALUES
 (101, 1, 1, 1, 1, 1, 0, 300, ''),
 (102, 1, 1, 2, 1, 2, 0, 5, ''),
-(201, 2, 1, 1, 1, 0, 1, 1, ''),
-(202, 2, 2, 3, 1, 1, 0, 200, ''),
+(201, 2, 1, 1, 1, 1, 0, 100, ''),
+(202, 2, 2, 2, 1, 0, 1, 1, ''),
 (203, 2, 2, 20, 1, 2, 0, 10, '');
 
 CREATE TABLE special_login_bonus_masters (code INTEGER, bonus_type INTEGER, no_login_count INTEGER, description TEXT);

@@ -53,7 +53,8 @@ namespace Player
 					typeof(Game.Scene.GameEntry).Name, "FinishedJalrirenFadeAnimation", SplashSeconds);
 		}
 
-		/// <summary>The home's map, a scene object: one ShopIcon per shop, each with the shop code the scene sets on it, and the event icon.</summary>
+		/// <summary>The home's map, a scene object: one ShopIcon per shop, each with the shop code the scene sets on it, and the event icon.
+		/// Collaboration shops have no place of their own: the event icon leads to one, and place 6 is taken by the MD collaboration's shop.</summary>
 		static void AddShopIcons(Transform home)
 		{
 			GameObject map = new GameObject("shopIcons");
@@ -61,6 +62,7 @@ namespace Player
 			System.Reflection.FieldInfo code = typeof(Game.View.HomeParts.ShopIcon).GetField("m_shopCode", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
 			foreach (Game.VO.ShopMasterVO shop in Game.Model.RootProxy.GetInstance.GetMasterProxy().GetShopMasters() ?? new List<Game.VO.ShopMasterVO>())
 			{
+				if (shop.IsCollabo()) continue;
 				GameObject icon = new GameObject("ShopIcon_" + shop.GetCode().ToString("00"));
 				icon.transform.SetParent(map.transform, false);
 				code.SetValue(icon.AddComponent<Game.View.HomeParts.ShopIcon>(), shop.GetCode());

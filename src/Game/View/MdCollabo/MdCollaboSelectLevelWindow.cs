@@ -662,7 +662,7 @@ namespace Game.View.MdCollabo
             {
                 return null;
             }
-            if (m_levelButtonParents.Length < level)
+            if (m_levelButtonParents.Length <= level)
             {
                 return null;
             }
@@ -675,7 +675,7 @@ namespace Game.View.MdCollabo
             {
                 return Vector3.zero;
             }
-            if (m_levelButtonParents.Length < level)
+            if (m_levelButtonParents.Length <= level)
             {
                 return Vector3.zero;
             }
