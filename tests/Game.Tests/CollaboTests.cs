@@ -1,0 +1,147 @@
+using System.Collections.Generic;
+using System.Linq;
+using Game.VO;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>Jobs 16 (a collaboration stage) and 17 (the MD collaboration: stamps, unlock, stage status, meal ticket), and the rules they rest on.</summary>
+	public class CollaboTests
+	{
+		/// <summary>The README's sign-up with the dropdown's country N (1 United States, 2 France, 3 Japan), then the home's first popups.</summary>
+		static string[] ToTheHome(int country, params string[] closeFirst)
+		{
+			return Scripts.SignUp.Select(c => c == "send Profile OnValueChangedCountry 1" ? "send Profile OnValueChangedCountry " + country : c)
+				.Concat(new[] { "tap BingoWindow/closeButton", "wait 1", "send BingoWindow FinishedCloseAnimation", "wait 2",
+					"send TodayLoginBonus OnClose", "wait 1", "send TodayLoginBonus FinishedCloseAnimation", "wait 3" })
+				.Concat(closeFirst)
+				.Concat(new[] { "tap CommonTutorialWindow/dummyButton", "wait 2", "tap CommonTutorialWindow/dummyButton", "wait 2" }).ToArray();
+		}
+
+		/// <summary>The stage from its start animation to time-up, and its result closed step by step (as the clips' events would).</summary>
+		static readonly string[] StageToItsResultClosed =
+		{
+			"send Stagestart FinishedOpenAnimation", "send Stagestart FinishedCloseAnimation", "wait 65",
+			"send Timeup OnFinished", "wait 1", "send Failed OnFinished", "wait 8",
+			"send Result FinishedOpenAnimation", "send Result OnClickCloseButton", "wait 1",
+			"send Result FinishedOpenAnimation", "send Result OnClickCloseButton", "wait 1",
+		};
+
+		[Fact]
+		public void ACollaborationStageIsReachedFromTheEventIconPlayedAndItsLevelSelectComesBack()
+		{
+			using (PlayerRun run = new PlayerRun { TimeoutMs = 240000 })
+			{
+				run.Play(ToTheHome(1).Concat(new[] { "tap Shop_event_00", "wait 3", "send CollaboSelectLevel FinishedOpenAnimation", "wait 2", "dump",
+					"tap levelButtonPrefab/button#0", "wait 12" }).Concat(StageToItsResultClosed)
+					.Concat(new[] { "send Result FinishedCloseAnimation", "wait 4", "dump" }).ToArray());
+				Assert.Equal(2, run.Log.Count(l => l.Contains("/api/collabos/check_reward.mpac") && l.EndsWith("-> 200")));
+				Assert.True(run.Has("CollaboSelectLevel(Clone)/title \"Collabo Cafe\""));
+				// The level rewards of the masters on their buttons: 300 coins for level 1, 5 gems for level 2.
+				Assert.True(run.Has("levelButtonPrefab(Clone)/money \"300\""));
+				Assert.True(run.Has("levelButtonPrefab(Clone)/gem \"5\""));
+				Assert.True(run.Has("japanese_special_stage/my_016/cooking"));
+				Assert.Contains(run.Log, l => l.Contains("/api/collabos/cleared.mpac") && l.EndsWith("-> 200"));
+				Assert.True(run.Has("StageScene/Popup/CollaboSelectLevel(Clone) <popup CollaboSelectLevel>"));
+				run.NoExceptions();
+			}
+		}
+
+		[Fact]
+		public void AStampPressedAtAPartnerShopUnlocksTheMdStageAndTheSecondGivesTheMealTicket()
+		{
+			using (PlayerRun run = new PlayerRun { TimeoutMs = 260000 })
+			{
+				run.Play(ToTheHome(3, "tap Alertbox/noButton", "wait 1").Concat(new[] {
+					"bluetooth off", "tap Shop_18_01", "wait 2", "send Evdevia'sShopLock FinishedOpenAnimation",
+					"beacon MD-SHOP-0001", "bluetooth on", "wait 3", "beacon MD-SHOP-0001", "wait 3",
+					"send Evdevia'sShopLock OnUnlock", "wait 2", "dump", "send GetCoinWindow OnClose",
+					"send Evdevia'sShopLock OnUnlock", "wait 3", "send EvdeVia's FinishedOpenAnimation", "wait 3", "send AddFoodWindow OnClose", "wait 1",
+					"days 1", "beacon MD-SHOP-0002", "wait 4", "dump", "send MealTicketWindow OnClose", "wait 1",
+					"send Dish_01 OnTap", "wait 12" }).Concat(StageToItsResultClosed)
+					.Concat(new[] { "bluetooth off", "send Result FinishedCloseAnimation", "wait 4", "send EvdeVia's FinishedOpenAnimation", "wait 2" }).ToArray());
+				// Bluetooth off: no scan, so the beacon finds no listener; on again, the scan starts.
+				Assert.True(run.Has("[Error] beacon: the game is not scanning"));
+				Assert.True(run.Has("[Device] com.daltalor.cookinglibs.Beacapp.start(BeaconManager, OnBeaconDetected)"));
+				Assert.Equal(2, run.Log.Count(l => l.Contains("/api/collabos/press_stamp.mpac") && l.EndsWith("-> 200")));
+				Assert.Contains(run.Log, l => l.Contains("/api/collabos/unlock_stage.mpac") && l.EndsWith("-> 200"));
+				Assert.True(run.Has("GetCoinWindow(Clone)/numText \"500\""));
+				Assert.True(run.Has("[Popup] MdCollaboAddFoodWindow"));
+				Assert.True(run.Has("[Popup] MdCollaboMealTicketWindow"));
+				Assert.True(run.Has("Ronald_walk(Clone)/text \"2\""));
+				Assert.True(run.Has("japanese_special_stage/md_ui"));
+				Assert.Contains(run.Log, l => l.Contains("/api/collabos/cleared.mpac") && l.EndsWith("-> 200"));
+				Assert.Equal(3, run.Count("/api/collabos/stage_status.mpac"));
+				// Back from the stage with Bluetooth off, the stage select asks for it.
+				Assert.True(run.Has("[Popup] MdCollaboSettingAlertWindow"));
+				run.NoExceptions();
+			}
+		}
+
+		static CollaboRewardMasterVO Reward(int code, int useType, int level, int rewardType, int quantity)
+		{
+			return new CollaboRewardMasterVO(new CollaboRewardMasterVO.Data { code = code, collabo_code = 2, use_type = useType, level = level, reward_type = rewardType, reward_quantity = quantity });
+		}
+
+		/// <summary>Reward and use types: 0 ticket, 1 coin, 2 free gem; use 1 a stage level, any other the stamps; an unlinked reward reads as a ticket.</summary>
+		[Fact]
+		public void RewardTypesAndUsesAreReadFromTheMasterCodes()
+		{
+			CollaboRewardMasterVO ticket = Reward(1, 2, 2, 0, 1), coin = Reward(2, 1, 1, 1, 100), gem = Reward(3, 0, 20, 2, 10);
+			Assert.True(ticket.IsRewardTypeLotteryTicket() && !ticket.IsRewardTypeCoin() && !ticket.IsRewardTypeGem());
+			Assert.True(coin.IsRewardTypeCoin() && gem.IsRewardTypeGem());
+			Assert.Equal(CollaboRewardMasterVO.UseType.Stage, coin.GetUseType());
+			Assert.Equal(CollaboRewardMasterVO.UseType.Stamp, gem.GetUseType());
+			Assert.Equal(CollaboMasterVO.CollaboType.NmCollabo, new CollaboMasterVO(new CollaboMasterVO.Data { collabo_type = 1 }).GetCollaboType());
+			Assert.Equal(CollaboMasterVO.CollaboType.MdCollabo, new CollaboMasterVO(new CollaboMasterVO.Data { collabo_type = 0 }).GetCollaboType());
+
+			CollaboRewardVO unlinked = new CollaboRewardVO(new CollaboRewardVO.Data { code = 2, coin = 100 });
+			Assert.Equal(CollaboRewardMasterVO.RewardType.LotteryTicket, unlinked.GetRewardType());
+			unlinked.SetCollaboRewardMaster(ticket);
+			Assert.Equal(CollaboRewardMasterVO.RewardType.LotteryTicket, unlinked.GetRewardType());
+			unlinked.SetCollaboRewardMaster(coin);
+			Assert.Equal(CollaboRewardMasterVO.RewardType.Coin, unlinked.GetRewardType());
+
+			MdCollaboRewardVO stampTicket = new MdCollaboRewardVO(new MdCollaboRewardVO.Data { code = 1 });
+			stampTicket.SetCollaboRewardMaster(ticket);
+			Assert.True(stampTicket.IsStampLotteryTicketReward() && !stampTicket.IsStageLotteryTicketReward());
+			Assert.Equal(2, stampTicket.GetLevel());
+		}
+
+		/// <summary>Stamps: the stamp rewards are the stamp-use rows by count; taking part is never undone; a lottery's rewards go by collection count.</summary>
+		[Fact]
+		public void StampRewardsGoByStampCountAndTakingPartStays()
+		{
+			MdCollaboVO md = new MdCollaboVO();
+			md.SetCollaboRewardMasters(new List<CollaboRewardMasterVO> { Reward(3, 2, 20, 2, 10), Reward(1, 1, 1, 1, 100), Reward(2, 2, 2, 0, 1) });
+			Assert.Equal(new[] { 2, 20 }, md.GetCollaboRewardMastersTypeStamp().Select(r => r.GetLevel()).ToArray());
+			md.SetStampCount(2);
+			Assert.Equal(2, md.GetStampCount());
+			md.SetParticipatingIn(true);
+			md.SetParticipatingIn(false);
+			Assert.True(md.IsParticipatingIn());
+
+			CollaboLotteryMasterVO lottery = new CollaboLotteryMasterVO(new CollaboLotteryMasterVO.Data { send_reward_counts = "3,5,7", reward_types = "1,2,3", reward_nums = "100,10,5" });
+			Assert.Equal(100, lottery.GetCoin(3));
+			Assert.Equal(0, lottery.GetFreeGem(3));
+			Assert.Equal(10, lottery.GetFreeGem(5));
+			Assert.True(lottery.IsPaidGem(7) && lottery.GetPaidGem(7) == 5);
+			Assert.False(lottery.IsCoin(4) || lottery.IsFreeGem(4) || lottery.IsPaidGem(4));
+		}
+
+		/// <summary>Unlocks: a collaboration shop is stage type 2 and open from the start at rank 0; a level opens one past the highest cleared.</summary>
+		[Fact]
+		public void ACollaborationShopIsOpenFromTheStartAndItsLevelsOpenOneByOne()
+		{
+			ShopMasterVO shop = new ShopMasterVO(new ShopMasterVO.Data { code = 18, stage_type = 2, require_player_level = 0 });
+			Assert.True(shop.IsCollabo() && shop.IsDefaultOpen());
+			Assert.False(new ShopMasterVO(new ShopMasterVO.Data { code = 6, stage_type = 1, require_player_level = 10 }).IsDefaultOpen());
+			ShopProgressVO progress = new ShopProgressVO(new ShopProgressVO.Data(true, 18));
+			Assert.True(progress.IsOpenLevel(1));
+			Assert.False(progress.IsOpenLevel(2));
+			progress.SetHighestCleardLevel(1);
+			Assert.True(progress.IsOpenLevel(2));
+			Assert.False(progress.IsOpenLevel(3));
+		}
+	}
+}
