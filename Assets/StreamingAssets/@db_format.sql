@@ -212,6 +212,7 @@ CREATE TABLE cookware_masters (code INTEGER, shop_code INTEGER, name TEXT, note 
 INSERT INTO cookware_masters (code, shop_code, name, note, cookware_type, level, cookware_category, durability, cook_time, amount, burnt_time, repair_cost) VALUES
 (2510, 2, 'Pot', '', 1, 0, 2, -1, 3.0, 2, 6.0, 0),
 (2511, 2, 'Pot Lv2', '', 1, 1, 3, -1, 2.5, 3, 6.0, 0),
+(2512, 2, 'Pot Lv3', '', 1, 2, 3, -1, 2.0, 4, 6.0, 0),
 (2520, 2, 'Tea Server', '', 2, 0, 1, -1, 3.0, 2, 6.0, 0),
 (2521, 2, 'Tea Server Lv2', '', 2, 1, 1, -1, 2.5, 3, 6.0, 0),
 (3510, 3, 'Pot', '', 1, 0, 2, -1, 3.0, 2, 6.0, 0),
@@ -242,6 +243,7 @@ INSERT INTO upgrade_masters (code, shop_code, upgrade_type, type_code, price_coi
 (18020, 18, 1, 18020, 0, 0, 0, 0, 0, 2, 18020, 0, 0, 0),
 (2510, 2, 2, 2510, 0, 0, 0, 0, 0, 10, 2510, 0, 0, 0),
 (2511, 2, 2, 2511, 100, 0, 60, 2, 10, 11, 2510, 1, 1, 0),
+(2512, 2, 2, 2512, 5000, 0, 0, 0, 10, 11, 2510, 2, 1, 0),
 (2520, 2, 2, 2520, 0, 0, 0, 0, 0, 12, 2520, 0, 0, 0),
 (2521, 2, 2, 2521, 100, 0, 60, 2, 10, 13, 2520, 1, 1, 0),
 (3510, 3, 2, 3510, 0, 0, 0, 0, 0, 6, 3510, 0, 0, 0),
@@ -285,13 +287,13 @@ INSERT INTO rankup_masters (code, rank, exp, total_exp, bonus_coin, bonus_gem, a
 -- trophy_type 1 cat, 2 shop icon, 3 medal; unused targets are -1
 CREATE TABLE achievement_masters (code INTEGER, name TEXT, description TEXT, trophy_type INTEGER, trophy_code INTEGER, reward_coin INTEGER, reward_exp INTEGER, reward_free_gem INTEGER, target_count INTEGER, area_code INTEGER, shop_code INTEGER, shop_level INTEGER, earnings_stars INTEGER, total_login_count INTEGER, total_coin INTEGER, total_score INTEGER, total_cats INTEGER, google_play_achievement_id TEXT, game_center_achievement_id TEXT, game_center_achievement_id_japan TEXT, google_play_achievement_id_japan TEXT, game_center_achievement_id_overseas TEXT, google_play_achievement_id_overseas TEXT, start_utime INTEGER, note TEXT);
 INSERT INTO achievement_masters (code, name, description, trophy_type, trophy_code, reward_coin, reward_exp, reward_free_gem, target_count, area_code, shop_code, shop_level, earnings_stars, total_login_count, total_coin, total_score, total_cats, google_play_achievement_id, game_center_achievement_id, game_center_achievement_id_japan, google_play_achievement_id_japan, game_center_achievement_id_overseas, google_play_achievement_id_overseas, start_utime, note) VALUES
-(1, 'Sushi Restaurant 1', 'Open the shop', 2, 201, 0, 0, 0, 0, 1, 2, -1, -1, -1, -1, -1, -1, '', '', '', '', '', '', 0, ''),
+(1, 'Cat 1', 'Log in on 2 days', 1, 1, 50, 10, 0, 0, 1, 0, -1, -1, 2, -1, -1, -1, '', '', '', '', '', '', 0, ''),
 (2, 'Ramen Restaurant 1', 'Open the shop', 2, 301, 0, 0, 0, 0, 1, 3, -1, -1, -1, -1, -1, -1, '', '', '', '', '', '', 0, ''),
 (3, 'Sushi Restaurant 2', 'Clear level 10', 2, 202, 100, 10, 0, 0, 1, 2, 10, -1, -1, -1, -1, -1, 'ACHIEVEMENT_ID_SUSHI_RESTAURANT_BEGINNER', '', '', 'ACHIEVEMENT_ID_SUSHI_RESTAURANT_BEGINNER', '', 'ACHIEVEMENT_ID_SUSHI_RESTAURANT_BEGINNER', 0, ''),
 (4, 'Sushi Restaurant 3', 'Clear level 20', 2, 203, 100, 10, 0, 0, 1, 2, 20, -1, -1, -1, -1, -1, 'ACHIEVEMENT_ID_SUSHI_RESTAURANT_MODERATE', '', '', 'ACHIEVEMENT_ID_SUSHI_RESTAURANT_MODERATE', '', 'ACHIEVEMENT_ID_SUSHI_RESTAURANT_MODERATE', 0, ''),
 (5, 'Sushi Restaurant 4', 'Clear level 30', 2, 204, 100, 10, 0, 0, 1, 2, 30, -1, -1, -1, -1, -1, 'ACHIEVEMENT_ID_SUSHI_RESTAURANT_ADVANCED', '', '', 'ACHIEVEMENT_ID_SUSHI_RESTAURANT_ADVANCED', '', 'ACHIEVEMENT_ID_SUSHI_RESTAURANT_ADVANCED', 0, ''),
 (6, 'Sushi Restaurant 5', 'Clear level 40', 2, 205, 100, 10, 0, 0, 1, 2, 40, -1, -1, -1, -1, -1, 'ACHIEVEMENT_ID_SUSHI_RESTAURANT_EXPERT', '', '', 'ACHIEVEMENT_ID_SUSHI_RESTAURANT_EXPERT', '', 'ACHIEVEMENT_ID_SUSHI_RESTAURANT_EXPERT', 0, ''),
-(7, 'Cat 1', 'Collect 3 stars in Sushi Restaurant', 1, 1, 50, 10, 0, 0, 1, 2, -1, 3, -1, -1, -1, -1, '', '', '', '', '', '', 0, ''),
+(7, 'Sushi Restaurant 1', 'Open the shop', 2, 201, 0, 0, 0, 0, 1, 2, -1, -1, -1, -1, -1, -1, '', '', '', '', '', '', 0, ''),
 (8, 'Cat 2', 'Collect 6 stars', 1, 2, 50, 10, 0, 0, 1, 0, -1, 6, -1, -1, -1, -1, '', '', '', '', '', '', 0, '');
 
 CREATE TABLE cat_masters (code INTEGER, name TEXT, group_type INTEGER, x_coordinate INTEGER, y_coordinate INTEGER, level INTEGER, rear_display_rate INTEGER, note TEXT, display_order INTEGER);
@@ -322,7 +324,9 @@ INSERT INTO stage_tutorial_masters (shop_code, code, next_code, description, coo
 CREATE TABLE tutorial_masters (code INTEGER, next_code INTEGER, description TEXT, x_coordinate INTEGER, y_coordinate INTEGER, group_type INTEGER, finger_navigator INTEGER, finger_navigator_start_x_coordinate INTEGER, finger_navigator_start_y_coordinate INTEGER, finger_navigator_end_x_coordinate INTEGER, finger_navigator_end_y_coordinate INTEGER, finger_navigator_rotation INTEGER, finger_navigator_moving_time INTEGER, circle_navigator INTEGER, circle_navigator_x_coordinate INTEGER, circle_navigator_y_coordinate INTEGER, circle_navigator_rotation INTEGER, circle_navigator_x_axis_scale INTEGER, circle_navigator_y_axis_scale INTEGER, dummy_button INTEGER, dummy_button_x_coordinate INTEGER, dummy_button_y_coordinate INTEGER, dummy_button_width INTEGER, dummy_button_height INTEGER, tutorial_scene INTEGER, necessary_user_rank INTEGER, note TEXT);
 INSERT INTO tutorial_masters (code, next_code, description, x_coordinate, y_coordinate, group_type, finger_navigator, finger_navigator_start_x_coordinate, finger_navigator_start_y_coordinate, finger_navigator_end_x_coordinate, finger_navigator_end_y_coordinate, finger_navigator_rotation, finger_navigator_moving_time, circle_navigator, circle_navigator_x_coordinate, circle_navigator_y_coordinate, circle_navigator_rotation, circle_navigator_x_axis_scale, circle_navigator_y_axis_scale, dummy_button, dummy_button_x_coordinate, dummy_button_y_coordinate, dummy_button_width, dummy_button_height, tutorial_scene, necessary_user_rank, note) VALUES
 (1, 2, 'TUTORIAL_1', 0, 0, 0, 0, 0, 0, 0, 0, 0, 1.0, 0, 0, 0, 0, 1.0, 1.0, 0, 0, 0, 0, 0, 5, 0, ''),
-(2, 0, 'TUTORIAL_2', 0, 0, 0, 0, 0, 0, 0, 0, 0, 1.0, 0, 0, 0, 0, 1.0, 1.0, 0, 0, 0, 0, 0, 5, 0, '');
+(2, 0, 'TUTORIAL_2', 0, 0, 0, 0, 0, 0, 0, 0, 0, 1.0, 0, 0, 0, 0, 1.0, 1.0, 0, 0, 0, 0, 0, 5, 0, ''),
+(3, 0, 'TUTORIAL_3', 0, 0, 0, 0, 0, 0, 0, 0, 0, 1.0, 0, 0, 0, 0, 1.0, 1.0, 1, 0, 0, 100, 100, 43, 0, ''),
+(4, 0, 'TUTORIAL_4', 0, 0, 0, 0, 0, 0, 0, 0, 0, 1.0, 0, 0, 0, 0, 1.0, 1.0, 1, 0, 0, 100, 100, 42, 0, '');
 
 CREATE TABLE review_masters (code INTEGER, description TEXT, gem INTEGER, flag_type INTEGER, shop_code INTEGER, value INTEGER, redisplay INTEGER, note TEXT);
 INSERT INTO review_masters (code, description, gem, flag_type, shop_code, value, redisplay, note) VALUES
@@ -451,6 +455,8 @@ CREATE TABLE shop_level_reward_masters (code INTEGER, shop_code INTEGER, level I
 INSERT INTO shop_level_reward_masters (code, shop_code, level, target_description, cleared_description, reward_free_gem) VALUES
 (1, 2, 5, 'Clear level 5', 'Level 5 cleared', 5);
 
+-- Advertisement 1: a reward video for Japan, offered at most once an hour; 2: an interstitial otherwise.
 CREATE TABLE advertisement_masters (code INTEGER, country INTEGER, scene INTEGER, result_count INTEGER, user_rank INTEGER, total_login_count INTEGER, shop_code INTEGER, shop_level INTEGER, disable_interval INTEGER, ad_type INTEGER, reward_free_gem_list TEXT);
 INSERT INTO advertisement_masters (code, country, scene, result_count, user_rank, total_login_count, shop_code, shop_level, disable_interval, ad_type, reward_free_gem_list) VALUES
-(1, 1, 1, 0, 0, 0, 0, 0, 0, 2, '1,2,3');
+(1, 2, 1, 0, 0, 0, 0, 0, 3600, 2, '1,2,3'),
+(2, 1, 1, 0, 0, 0, 0, 0, 0, 1, '');
