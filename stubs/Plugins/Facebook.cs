@@ -1,7 +1,8 @@
 // Stand-in for the Facebook Unity SDK (Facebook.Unity): sign-in and the Graph API calls the game makes.
-// Init always succeeds; log-in (after Init) answers at once as a logged-in test user, kept for this
-// process only. Graph calls answer with a JSON text in RawResult and the same data in ResultDictionary
-// (objects as Dictionary<string, object>, arrays as List<object>): "me" gives the test user with a
+// Init always succeeds; log-in (after Init) answers at once as a logged-in test user, whose session
+// stays on the device (the data folder) until LogOut. Graph calls answer with a JSON text in RawResult
+// and the same data in ResultDictionary (objects as Dictionary<string, object>, arrays as
+// List<object>): "me" gives the test user with a
 // blank picture (empty url, so nothing is downloaded), "me/friends" no friends, a "me/photos" post a
 // new id. A call made while logged out, or to another path, answers with an error. Callbacks run at
 // once, inside the call.
@@ -47,7 +48,25 @@ namespace Facebook.Unity
 
 		public static bool IsInitialized { get; private set; }
 
-		public static bool IsLoggedIn { get; private set; }
+		static bool? s_loggedIn;
+
+		/// <summary>The session is kept on the device (facebook_session in the data folder), as the SDK keeps its access token.</summary>
+		public static bool IsLoggedIn
+		{
+			get
+			{
+				if (s_loggedIn == null) s_loggedIn = System.IO.File.Exists(SessionPath);
+				return s_loggedIn.Value;
+			}
+			private set
+			{
+				s_loggedIn = value;
+				if (value) System.IO.File.WriteAllText(SessionPath, TestUserId);
+				else System.IO.File.Delete(SessionPath);
+			}
+		}
+
+		static string SessionPath { get { return System.IO.Path.Combine(Application.persistentDataPath, "facebook_session"); } }
 
 		public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null)
 		{
