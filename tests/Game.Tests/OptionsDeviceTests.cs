@@ -37,9 +37,9 @@ namespace Game.Tests
 			{
 				Assert.True(run.Has("/api/users/update_profile.mpac (via 127.0.0.1") && run.Log.Any(l => l.Contains("update_profile") && l.EndsWith("-> 400")));
 				Assert.True(run.Has("Alertbox(Clone)/messageText \"入力された名前は使用することができません。"));
-				Assert.True(run.Log.Any(l => l.Contains("update_profile") && l.EndsWith("-> 200")));
+				Assert.Contains(run.Log, l => l.Contains("update_profile") && l.EndsWith("-> 200"));
 				foreach (string api in new[] { "link_facebook", "unlink_facebook", "bridge_user_native_tag_name" })
-					Assert.True(run.Log.Any(l => l.Contains("/api/users/" + api + ".mpac") && l.EndsWith("-> 200")), api);
+					Assert.Contains(run.Log, l => l.Contains("/api/users/" + api + ".mpac") && l.EndsWith("-> 200"));
 				Assert.True(run.Has("[WebView] http://cache.app.example/resources/1/common_html/ja/term.html"));
 				Assert.True(run.Has("[WebView] http://cache.app.example/resources/1/common_html/en/credit.html"));
 				Assert.True(run.Has("support.html"));
@@ -69,9 +69,9 @@ namespace Game.Tests
 				Assert.True(phone2.Has("[Popup] Recovery"));
 				Assert.True(phone2.Has("[Scene] GotoTitle"));
 				Assert.True(phone2.Has("update/done -> 200: Your data has moved to this device."));
-				Assert.True(phone2.Log.Any(l => l.Contains("/api/users/check.mpac") && l.EndsWith("-> 200")));
+				Assert.Contains(phone2.Log, l => l.Contains("/api/users/check.mpac") && l.EndsWith("-> 200"));
 				foreach (string api in new[] { "user", "shops", "shop_levels", "shop_extra_levels", "shop_upgrades", "trophies", "achievements", "tutorials", "stage_tutorials" })
-					Assert.True(phone2.Log.Any(l => l.Contains("/api/repairs/" + api + ".mpac") && l.EndsWith("-> 200")), api);
+					Assert.Contains(phone2.Log, l => l.Contains("/api/repairs/" + api + ".mpac") && l.EndsWith("-> 200"));
 				Assert.True(phone2.Has("[Scene] Home"));
 				Assert.True(phone2.Has("CommonHeader(Clone)/nameText \"Alice\""));
 				// The home tutorial was cleared on the first phone.
@@ -97,8 +97,9 @@ namespace Game.Tests
 		[Fact]
 		public void ThePushTokenIsSentOnceForTheInstall()
 		{
-			using (PlayerRun run = new PlayerRun().Play(Scripts.SignUp))
+			using (PlayerRun run = new PlayerRun().Play(Join(Scripts.SignUp, Home)))
 			{
+				// Sent once the home's start-up popups are through.
 				Assert.Equal(1, run.Count("/api/users/update_push_token.mpac"));
 				Assert.Contains(File.ReadAllText(Path.Combine(run.DataPath, "firebase_token")), ServerState(run));
 				run.Play(Restart);
@@ -129,7 +130,7 @@ namespace Game.Tests
 				// The stage's music fades in while the home's fades out and stops.
 				int stage = run.Log.IndexOf("[Scene] Stage");
 				Assert.True(stage > 0 && run.Log.Skip(stage).Any(l => l.StartsWith("[Sound] play japan1 loop")));
-				Assert.True(run.Log.Skip(stage).Any(l => l == "[Sound] stop home"));
+				Assert.Contains("[Sound] stop home", run.Log.Skip(stage));
 				Assert.Equal("  [Sound] playing japan1 volume 0.40", run.Log.Last(l => l.StartsWith("  [Sound] playing")));
 			}
 		}
