@@ -284,6 +284,12 @@ namespace Server
 		public HashSet<int> EventsRewarded = new HashSet<int>();
 		/// <summary>Achievements whose reward was received (codes).</summary>
 		public HashSet<int> AchievementsReceived = new HashSet<int>();
+		/// <summary>Trophies the user has ("type:code" -> when got), those the client has taken, the medals shown in rankings.</summary>
+		public Dictionary<string, long> Trophies = new Dictionary<string, long>();
+		public HashSet<string> TrophiesTaken = new HashSet<string>();
+		public Game.VO.MedalVO.Selected[] ShownMedals = new Game.VO.MedalVO.Selected[0];
+		/// <summary>Event items collected in event stages (event code -> item code -> count).</summary>
+		public Dictionary<int, Dictionary<int, int>> EventItems = new Dictionary<int, Dictionary<int, int>>();
 		/// <summary>Coins earned in stages over the user's life.</summary>
 		public long CoinEarned;
 		/// <summary>The advertisement offered last (0 once paid), when each was offered, and how many paid today.</summary>
@@ -291,6 +297,16 @@ namespace Server
 		public int AdvertisementCode;
 		public int AdvertisementDate;
 		public int AdvertisementsRewardedToday;
+
+		/// <summary>Collaborations taken part in (collabo code -> stamps, unlock, rewards handed out).</summary>
+		public Dictionary<int, CollaboRecord> Collabos = new Dictionary<int, CollaboRecord>();
+
+		public CollaboRecord Collabo(int code)
+		{
+			CollaboRecord c;
+			if (!Collabos.TryGetValue(code, out c)) Collabos[code] = c = new CollaboRecord();
+			return c;
+		}
 
 		/// <summary>The user's seats of each bingo (by bingo code), in the master's seat order.</summary>
 		public Dictionary<int, List<BingoSeatState>> Bingos = new Dictionary<int, List<BingoSeatState>>();
@@ -301,6 +317,16 @@ namespace Server
 			if (!Bingos.TryGetValue(bingoCode, out seats))
 				Bingos[bingoCode] = seats = seatCodes.Select(c => new BingoSeatState { SeatCode = c }).ToList();
 			return seats;
+		}
+
+		/// <summary>Upgrades by upgrade_masters article code.</summary>
+		public Dictionary<int, UpgradeRecord> Upgrades = new Dictionary<int, UpgradeRecord>();
+
+		public UpgradeRecord Upgrade(int article)
+		{
+			UpgradeRecord record;
+			if (!Upgrades.TryGetValue(article, out record)) Upgrades[article] = record = new UpgradeRecord();
+			return record;
 		}
 
 		public ShopRecord Shop(int code)
@@ -315,6 +341,8 @@ namespace Server
 	{
 		public int Code;
 		public bool Open;
+		/// <summary>The bonus items were opened with gems before bonus_unlock_level was cleared.</summary>
+		public bool BonusUnlocked;
 		/// <summary>Since when idle profit builds up (unix seconds; 0 until a level is cleared).</summary>
 		public long ProfitSince;
 		public Dictionary<int, LevelRecord> Levels = new Dictionary<int, LevelRecord>();
@@ -331,6 +359,13 @@ namespace Server
 		{
 			get { return Levels.Values.Where(l => l.Cleared).Select(l => l.Level).DefaultIfEmpty(0).Max(); }
 		}
+	}
+
+	/// <summary>An upgrade article's grade (0 = not upgraded) and when that grade is done (unix seconds).</summary>
+	public sealed class UpgradeRecord
+	{
+		public int Grade;
+		public long CompleteAt;
 	}
 
 	public sealed class LevelRecord
