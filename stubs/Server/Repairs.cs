@@ -2,14 +2,18 @@
 // its own (UserProxy.RecoveryData, after a device change: TitleScene.OnChangedDevice). Each answer is
 // what the server holds for the calling user (UserDataRecoveryVO):
 // - /api/repairs/user: profile, wallet, rank, Facebook link, uuid and tag.
-// - /api/repairs/shops: each open shop and the highest level cleared in it.
+// - /api/repairs/shops: each open shop, the highest level cleared in it and its upgrades done (grades
+//   of its foodstuffs, cookware and interiors).
 // - /api/repairs/shop_levels: each level played (levels 1..40): best score and earnings, stars,
 //   perfect and combo counts, movie.
 // - /api/repairs/shop_extra_levels: the extra (endless) stage of a shop (kept as level 41), when played.
-// - /api/repairs/shop_upgrades, /api/repairs/trophies: none are kept by this stand-in, so none.
+// - /api/repairs/shop_upgrades: each article upgraded (Upgrades.cs): its grade, when that grade is
+//   done, and the item it is (the cookware or foodstuff type, the interior's position).
+// - /api/repairs/trophies: the trophies the user has ("type:code") and when each was got.
 // - /api/repairs/achievements: the achievements received (their progress is not kept: 0), the time of
 //   the call as their time.
 // - /api/repairs/tutorials, /api/repairs/stage_tutorials: the cleared codes ("3,5,8").
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Game.VO;
@@ -21,11 +25,11 @@ namespace Server
 		public static void Register(Router router)
 		{
 			router.Add("/api/repairs/user", Access.User, User);
-			router.Add("/api/repairs/shops", Access.User, call => new UserDataRecoveryVO.ShopResponse { shops = OpenShops(call.User).Select(Shop).ToArray() });
+			router.Add("/api/repairs/shops", Access.User, call => new UserDataRecoveryVO.ShopResponse { shops = OpenShops(call.User).Select(s => Shop(call, s)).ToArray() });
 			router.Add("/api/repairs/shop_levels", Access.User, ShopLevels);
 			router.Add("/api/repairs/shop_extra_levels", Access.User, ShopExtraLevels);
-			router.Add("/api/repairs/shop_upgrades", Access.User, call => new UserDataRecoveryVO.UpgradeResponse { shop_upgrades = new UserDataRecoveryVO.UpgradeData[0] });
-			router.Add("/api/repairs/trophies", Access.User, call => new UserDataRecoveryVO.TrophyResponse { trophies = new UserDataRecoveryVO.TrophyData[0] });
+			router.Add("/api/repairs/shop_upgrades", Access.User, call => new UserDataRecoveryVO.UpgradeResponse { shop_upgrades = Upgraded(call).ToArray() });
+			router.Add("/api/repairs/trophies", Access.User, Trophies);
 			router.Add("/api/repairs/achievements", Access.User, Achievements);
 			router.Add("/api/repairs/tutorials", Access.User, call => new UserDataRecoveryVO.TutorialResponse { tutorial = Codes(call.User.ClearedTutorials) });
 			router.Add("/api/repairs/stage_tutorials", Access.User, call => new UserDataRecoveryVO.StageTutorialResponse { stage_tutorial = Codes(call.User.ClearedStageTutorials) });
@@ -49,9 +53,44 @@ namespace Server
 			return u.Shops.Values.Where(s => s.Open).OrderBy(s => s.Code);
 		}
 
-		static UserDataRecoveryVO.ShopData Shop(ShopRecord s)
+		static UserDataRecoveryVO.ShopData Shop(Call call, ShopRecord s)
 		{
-			return new UserDataRecoveryVO.ShopData { shop_code = s.Code, max_level = Levels(s).Where(l => l.Cleared).Select(l => l.Level).DefaultIfEmpty(0).Max() };
+			List<UserDataRecoveryVO.UpgradeData> upgrades = Upgraded(call).Where(u => u.shop_code == s.Code).ToList();
+			Func<UpgradeMasterVO.UPGRADE_TYPE, int> grades = type => upgrades.Where(u => u.upgrade_type == (int)type).Sum(u => u.grade);
+			return new UserDataRecoveryVO.ShopData
+			{
+				shop_code = s.Code, max_level = Levels(s).Where(l => l.Cleared).Select(l => l.Level).DefaultIfEmpty(0).Max(),
+				foodstuff_upgrade_count = grades(UpgradeMasterVO.UPGRADE_TYPE.FOODSTUFF), cookware_upgrade_count = grades(UpgradeMasterVO.UPGRADE_TYPE.COOKWARE),
+				interior_upgrade_count = grades(UpgradeMasterVO.UPGRADE_TYPE.INTERIOR),
+			};
+		}
+
+		/// <summary>The articles upgraded at least once, at their grade now.</summary>
+		static IEnumerable<UserDataRecoveryVO.UpgradeData> Upgraded(Call call)
+		{
+			MasterData m = call.State.Masters;
+			foreach (KeyValuePair<int, UpgradeRecord> a in call.User.Upgrades.Where(a => a.Value.Grade > 0).OrderBy(a => a.Key))
+			{
+				UpgradeMasterVO.Data? grade = Upgrades.Master(call.State, a.Key, a.Value.Grade);
+				if (grade == null) continue;
+				UpgradeMasterVO.Data g = grade.Value;
+				int item = g.upgrade_type == (int)UpgradeMasterVO.UPGRADE_TYPE.INTERIOR ? m.Get<InteriorMasterVO.Data>().Where(i => i.code == g.type_code).Select(i => i.position).FirstOrDefault()
+					: g.upgrade_type == (int)UpgradeMasterVO.UPGRADE_TYPE.COOKWARE ? m.Get<CookwareMasterVO.Data>().Where(c => c.code == g.type_code).Select(c => c.cookware_type).FirstOrDefault()
+					: m.Get<FoodstuffMasterVO.Data>().Where(f => f.code == g.type_code).Select(f => f.foodstuff_type).FirstOrDefault();
+				yield return new UserDataRecoveryVO.UpgradeData
+				{
+					shop_code = g.shop_code, upgrade_type = g.upgrade_type, type_code = g.type_code, grade = g.grade, complete_utime = a.Value.CompleteAt, upgrade_id = item,
+				};
+			}
+		}
+
+		static object Trophies(Call call)
+		{
+			UserDataRecoveryVO.TrophyData[] trophies = call.User.Trophies.OrderBy(t => t.Key, StringComparer.Ordinal).Select(t => new UserDataRecoveryVO.TrophyData
+			{
+				trophy_type = int.Parse(t.Key.Split(':')[0]), trophy_code = int.Parse(t.Key.Split(':')[1]), acquired_utime = t.Value,
+			}).ToArray();
+			return new UserDataRecoveryVO.TrophyResponse { trophies = trophies };
 		}
 
 		/// <summary>The normal levels played in a shop (the extra stage, level 41, apart).</summary>

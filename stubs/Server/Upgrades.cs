@@ -30,7 +30,7 @@ namespace Server
 			router.Add("/api/stages/unlock_bonus", Access.User, UnlockBonus);
 		}
 
-		static UpgradeMasterVO.Data? Master(ServerState s, int article, int grade)
+		public static UpgradeMasterVO.Data? Master(ServerState s, int article, int grade)
 		{
 			foreach (UpgradeMasterVO.Data m in s.Masters.Get<UpgradeMasterVO.Data>())
 				if (m.article_code == article && m.grade == grade) return m;

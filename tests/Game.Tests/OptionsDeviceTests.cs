@@ -156,6 +156,9 @@ namespace Game.Tests
 				shop.Level(2).Stars = 2;
 				shop.Level(2).Score = 777;
 				u.ClearedTutorials.UnionWith(new[] { 1, 2 });
+				// The pot (upgrade article 2510, cookware type 1) at grade 1, and one trophy.
+				u.Upgrade(2510).Grade = 1;
+				u.Trophies["1:5"] = 1700000000;
 				server.Start();
 				HostMap.Set(RootProxy.DEFAULT_SERVER_HOST, "127.0.0.1:" + server.Port);
 				try
@@ -179,6 +182,10 @@ namespace Game.Tests
 				ShopProgressVO.Data row = local.LoadData<ShopProgressVO.Data>(new LocalDataBuilder.WherePair("shop_code", 2));
 				Assert.Equal(2, row.highest_cleard_level);
 				Assert.Equal(5, row.clear_star_num);
+				Assert.Equal(1, row.kitchen_progress);
+				KitchenVO.Data pot = local.LoadData<KitchenVO.Data>(LocalDataBuilder.COOKWARE_TABLE_NAME, new LocalDataBuilder.WherePair("shop_code", 2), new LocalDataBuilder.WherePair("type", 1));
+				Assert.Equal(1, pot.level);
+				Assert.Equal(1700000000, local.LoadData<TrophyVO.Data>(new LocalDataBuilder.WherePair("code", 5)).acquired_at);
 				Assert.Equal(777, local.LoadData<ShopLevelProgressVO.Data>(new LocalDataBuilder.WherePair("shop_code", 2), new LocalDataBuilder.WherePair("level", 2)).score);
 			}
 		}
