@@ -2,15 +2,17 @@
 // its own (UserProxy.RecoveryData, after a device change: TitleScene.OnChangedDevice). Each answer is
 // what the server holds for the calling user (UserDataRecoveryVO):
 // - /api/repairs/user: profile, wallet, rank, Facebook link, uuid and tag.
-// - /api/repairs/shops: each open shop and the highest level cleared in it.
+// - /api/repairs/shops: each open shop, the highest level cleared in it and its upgrades done (grades
+//   of its foodstuffs, cookware and interiors).
 // - /api/repairs/shop_levels: each level played (levels 1..40): best score and earnings, stars,
 //   perfect and combo counts, movie.
 // - /api/repairs/shop_extra_levels: the extra (endless) stage of a shop (kept as level 41), when played.
 // - /api/repairs/shop_upgrades: the upgrades done or being built (Upgrades.Recovered).
-// - /api/repairs/trophies: none are kept by this stand-in, so none.
+// - /api/repairs/trophies: the trophies the user has ("type:code") and when each was got.
 // - /api/repairs/achievements: the achievements received (their progress is not kept: 0), the time of
 //   the call as their time.
 // - /api/repairs/tutorials, /api/repairs/stage_tutorials: the cleared codes ("3,5,8").
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Game.VO;
@@ -22,11 +24,11 @@ namespace Server
 		public static void Register(Router router)
 		{
 			router.Add("/api/repairs/user", Access.User, User);
-			router.Add("/api/repairs/shops", Access.User, call => new UserDataRecoveryVO.ShopResponse { shops = OpenShops(call.User).Select(Shop).ToArray() });
+			router.Add("/api/repairs/shops", Access.User, call => new UserDataRecoveryVO.ShopResponse { shops = OpenShops(call.User).Select(s => Shop(call, s)).ToArray() });
 			router.Add("/api/repairs/shop_levels", Access.User, ShopLevels);
 			router.Add("/api/repairs/shop_extra_levels", Access.User, ShopExtraLevels);
 			router.Add("/api/repairs/shop_upgrades", Access.User, call => new UserDataRecoveryVO.UpgradeResponse { shop_upgrades = Upgrades.Recovered(call.State, call.User) });
-			router.Add("/api/repairs/trophies", Access.User, call => new UserDataRecoveryVO.TrophyResponse { trophies = new UserDataRecoveryVO.TrophyData[0] });
+			router.Add("/api/repairs/trophies", Access.User, Trophies);
 			router.Add("/api/repairs/achievements", Access.User, Achievements);
 			router.Add("/api/repairs/tutorials", Access.User, call => new UserDataRecoveryVO.TutorialResponse { tutorial = Codes(call.User.ClearedTutorials) });
 			router.Add("/api/repairs/stage_tutorials", Access.User, call => new UserDataRecoveryVO.StageTutorialResponse { stage_tutorial = Codes(call.User.ClearedStageTutorials) });
@@ -50,9 +52,25 @@ namespace Server
 			return u.Shops.Values.Where(s => s.Open).OrderBy(s => s.Code);
 		}
 
-		static UserDataRecoveryVO.ShopData Shop(ShopRecord s)
+		static UserDataRecoveryVO.ShopData Shop(Call call, ShopRecord s)
 		{
-			return new UserDataRecoveryVO.ShopData { shop_code = s.Code, max_level = Levels(s).Where(l => l.Cleared).Select(l => l.Level).DefaultIfEmpty(0).Max() };
+			List<UserDataRecoveryVO.UpgradeData> upgrades = Upgrades.Recovered(call.State, call.User).Where(u => u.shop_code == s.Code).ToList();
+			Func<UpgradeMasterVO.UPGRADE_TYPE, int> grades = type => upgrades.Where(u => u.upgrade_type == (int)type).Sum(u => u.grade);
+			return new UserDataRecoveryVO.ShopData
+			{
+				shop_code = s.Code, max_level = Levels(s).Where(l => l.Cleared).Select(l => l.Level).DefaultIfEmpty(0).Max(),
+				foodstuff_upgrade_count = grades(UpgradeMasterVO.UPGRADE_TYPE.FOODSTUFF), cookware_upgrade_count = grades(UpgradeMasterVO.UPGRADE_TYPE.COOKWARE),
+				interior_upgrade_count = grades(UpgradeMasterVO.UPGRADE_TYPE.INTERIOR),
+			};
+		}
+
+		static object Trophies(Call call)
+		{
+			UserDataRecoveryVO.TrophyData[] trophies = call.User.Trophies.OrderBy(t => t.Key, StringComparer.Ordinal).Select(t => new UserDataRecoveryVO.TrophyData
+			{
+				trophy_type = int.Parse(t.Key.Split(':')[0]), trophy_code = int.Parse(t.Key.Split(':')[1]), acquired_utime = t.Value,
+			}).ToArray();
+			return new UserDataRecoveryVO.TrophyResponse { trophies = trophies };
 		}
 
 		/// <summary>The normal levels played in a shop (the extra stage, level 41, apart).</summary>
