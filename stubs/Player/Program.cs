@@ -45,7 +45,8 @@ namespace Player
 		public int framesPerSecond = 30;
 
 		const string USAGE = "usage: Player [--data DIR] [--assets DIR] [--server HOST:PORT | --port N] [--language English|Japanese|...] [--version V] [--fps N] [--script FILE]\n" +
-			"  commands (stdin or --script): wait SECONDS | send OBJECT METHOD [ARG] | type OBJECT TEXT | tap OBJECT | dump | days N | server off|on | quit";
+			"  commands (stdin or --script): wait SECONDS | send OBJECT METHOD [ARG] | type OBJECT TEXT | tap OBJECT | dump | days N |\n" +
+			"    server off|on|maintenance MINUTES|update VERSION|close|open|masters VERSION | quit";
 
 		public static PlayerSettings Parse(string[] args)
 		{
@@ -132,12 +133,16 @@ namespace Player
 			return 0;
 		}
 
-		/// <summary>One frame, then a log line for each popup that appeared.</summary>
+		/// <summary>One frame, then a log line for each popup that appeared (and each window without a popup script put on the scene's popup layer).</summary>
 		public void Frame()
 		{
 			Engine.Tick();
 			foreach (Game.Common.BasePopup popup in UnityEngine.Object.FindObjectsOfType<Game.Common.BasePopup>())
 				if (m_seenPopups.Add(popup.GetInstanceID())) Engine.Log("[Popup] " + popup.GetType().Name + " (" + popup.name + ")");
+			Transform layer = Game.Scene.BaseScene.GetPopupParentRunningScene();
+			if (layer == null) return;
+			foreach (Transform window in layer)
+				if (window.GetComponents<Game.Common.BasePopup>().Length == 0 && m_seenPopups.Add(window.gameObject.GetInstanceID())) Engine.Log("[Popup] (" + window.name + ")");
 		}
 
 		/// <summary>A typed command: the user's hand.</summary>
@@ -164,9 +169,25 @@ namespace Player
 					lock (m_server.State.Sync) m_server.State.ClockOffset += (long)(float.Parse(parts[1], CultureInfo.InvariantCulture) * 86400);
 					return;
 				case "server":
-					// The server stand-in goes down ("off": connections refused) or comes back ("on").
+					// The server stand-in goes down ("off": connections refused) or comes back ("on"), or
+					// answers every call with maintenance, a forced update or a closed application until
+					// "open", or announces newer masters.
 					if (m_server == null) { Engine.LogError("server: no server stand-in in this run"); return; }
-					if (parts.Length > 1 && parts[1] == "off") m_server.Stop(); else m_server.Start();
+					string what = parts.Length > 1 ? parts[1] : "on";
+					if (what == "off") m_server.Stop();
+					if (what == "on") m_server.Start();
+					Server.ServerState s = m_server.State;
+					lock (s.Sync)
+						switch (what)
+						{
+							case "off": case "on": break;
+							case "maintenance": s.MaintenanceUntil = s.Clock() + (long)(float.Parse(parts[2], CultureInfo.InvariantCulture) * 60); break;
+							case "update": s.MinimumClientVersion = parts[2]; break;
+							case "close": s.Closed = true; break;
+							case "open": s.Closed = false; s.MaintenanceUntil = 0; s.MinimumClientVersion = null; break;
+							case "masters": s.MasterVersion = parts[2]; break;
+							default: Engine.LogError("server off|on|maintenance MINUTES|update VERSION|close|open|masters VERSION"); break;
+						}
 					return;
 				case "send":
 				case "type":

@@ -1,8 +1,11 @@
 // Stand-in for the game's CDN (cache.app.example) and the plain pages of its server: GET
 // /Assets/Android/<asset version>/<bundle name> gives the placeholder bundle (AssetBundleDownloader
 // fetches RootProxy.CdnServerHost + "/Assets/Android/" + version + "/" + name), and
-// /informations/index.html the news page (GameUrls.GetInfomationUrl). Master downloads
-// (/masters/masters_<version>) are not found: the server announces no newer masters.
+// /informations/index.html the news page (GameUrls.GetInfomationUrl), and /masters/masters_<version>,
+// while the server announces that version (ServerState.MasterVersion), the masters
+// (MasterProxy.LoadMasterData): the master database file that MasterBuilder.UpdateMaster writes in
+// place of the client's. The client decrypts it first (BaseProxy.Decrypt, AES with its
+// AES_KEY_BASE64_PLACEHOLDER key); with no key the file goes out as it is, not encrypted.
 using System;
 using System.Net;
 using System.Text;
@@ -13,6 +16,7 @@ namespace Server
 	static class Cdn
 	{
 		const string BUNDLES = "/Assets/Android/";
+		const string MASTERS = "/masters/masters_";
 
 		public static Reply Get(ServerState state, string path, string query)
 		{
@@ -20,6 +24,8 @@ namespace Server
 			{
 				if (path.StartsWith(BUNDLES)) return Bundle(state, path.Substring(BUNDLES.Length));
 				if (path == "/informations/index.html") return Informations(state, query);
+				if (path.StartsWith(MASTERS) && path.Substring(MASTERS.Length) == state.MasterVersion)
+					return Reply.Raw(200, "application/octet-stream", state.Masters.DatabaseFile());
 			}
 			return NotFound();
 		}

@@ -54,6 +54,23 @@ namespace Server
 			}
 		}
 
+		/// <summary>The master tables as one SQLite database file (empty without masters).</summary>
+		public byte[] DatabaseFile()
+		{
+			if (m_db == null) return new byte[0];
+			string path = Path.GetTempFileName();
+			File.Delete(path);
+			using (SqliteCommand command = m_db.CreateCommand())
+			{
+				command.CommandText = "VACUUM INTO $path";
+				command.Parameters.AddWithValue("$path", path);
+				command.ExecuteNonQuery();
+			}
+			byte[] bytes = File.ReadAllBytes(path);
+			File.Delete(path);
+			return bytes;
+		}
+
 		/// <summary>STANDIN_STREAMING_ASSETS, else Assets/StreamingAssets looked for from the working folder and from the assembly's folder upwards.</summary>
 		static string Find()
 		{

@@ -31,6 +31,8 @@ namespace Server
 		public string MinimumClientVersion;
 		/// <summary>The application is closed for good: every API call says so.</summary>
 		public bool Closed;
+		/// <summary>Set when the server has newer masters: every answer names this version (X-APP-MASTER-VERSION) and the CDN serves them.</summary>
+		public string MasterVersion;
 
 		public readonly Dictionary<int, UserRecord> Users = new Dictionary<int, UserRecord>();
 		readonly Dictionary<string, int> m_idByUuid = new Dictionary<string, int>(StringComparer.Ordinal);

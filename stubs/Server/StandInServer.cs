@@ -13,8 +13,8 @@
 // MD5(CLIENT_VERSION_HASH-uuid-clientVersion-deviceType-time-body), checked here as the client makes
 // it (CLIENT_VERSION_HASH is the client's own placeholder constant). The answer is MessagePack made
 // by the game's own MsgPack.ObjectPacker from the game's own response VO types, so it decodes exactly
-// as BaseProxy.ParseVO<T> reads it. Every answer carries X-App-Time and X-APP-ASSET-VERSION; no
-// X-APP-MASTER-VERSION is sent, as there are no newer masters.
+// as BaseProxy.ParseVO<T> reads it. Every answer carries X-App-Time and X-APP-ASSET-VERSION, and
+// X-APP-MASTER-VERSION while the server has newer masters (ServerState.MasterVersion).
 //
 // Errors: HTTP 400 with the error number (Game.Model.ErrorCode) in X-App-Error-Code (the client reads
 // it as X-APP-ERROR-CODE; header names are case-blind); maintenance is 503 with code 1192 and
@@ -23,7 +23,8 @@
 //
 // CDN: GET /Assets/Android/<asset version>/<bundle name> gives a placeholder bundle (the format of
 // stubs/UnityEngine/AssetBundle.cs: "#name: <bundle>" and one asset path a line), made from
-// Data/bundles.txt; GET /informations/index.html gives the news page. There are no master downloads.
+// Data/bundles.txt; GET /masters/masters_<master version> gives the newer masters; GET
+// /informations/index.html gives the news page.
 //
 // Every answer is computed from the request and the state (ServerState: users, wallets, profiles,
 // shop progress, play logs, login days, tutorials, ...), kept in memory behind one lock, and in a
@@ -208,7 +209,9 @@ namespace Server
 					call.Authorize(route.Access);
 					object result = route.Handler(call);
 					if (!string.IsNullOrEmpty(StateFile)) State.Save(StateFile);
-					return Reply.Pack(result, State.AssetVersion);
+					Reply reply = Reply.Pack(result, State.AssetVersion);
+					if (State.MasterVersion != null) reply.Headers["X-APP-MASTER-VERSION"] = State.MasterVersion;
+					return reply;
 				}
 				catch (ApiException e)
 				{
