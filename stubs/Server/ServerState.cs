@@ -143,14 +143,33 @@ namespace Server
 		/// <summary>A tag of 9 letters and digits, unique among users (what the title shows as "ID : tag").</summary>
 		string NewTag()
 		{
-			const string letters = "ABCDEFGHJKLMNPQRSTUVWXYZ23456789";
 			while (true)
 			{
-				StringBuilder b = new StringBuilder(9);
-				for (int i = 0; i < 9; i++) b.Append(letters[m_random.Next(letters.Length)]);
-				string tag = b.ToString();
+				string tag = NewCode(9);
 				if (m_tags.Add(tag)) return tag;
 			}
+		}
+
+		/// <summary>Letters and digits that cannot be mistaken for each other.</summary>
+		public string NewCode(int length)
+		{
+			const string letters = "ABCDEFGHJKLMNPQRSTUVWXYZ23456789";
+			StringBuilder b = new StringBuilder(length);
+			for (int i = 0; i < length; i++) b.Append(letters[m_random.Next(letters.Length)]);
+			return b.ToString();
+		}
+
+		public UserRecord FindByTransferCode(string code)
+		{
+			return Users.Values.FirstOrDefault(u => u.TransferCode == code);
+		}
+
+		/// <summary>The user now belongs to another device's uuid (a device change); the old uuid finds nobody.</summary>
+		public void MoveUser(UserRecord user, string uuid)
+		{
+			m_idByUuid.Remove(user.Uuid);
+			user.Uuid = uuid;
+			m_idByUuid[uuid] = user.Id;
 		}
 
 		/// <summary>The answer every API call gets instead of its own while the server says so, or null.</summary>
@@ -229,6 +248,8 @@ namespace Server
 		public int FavoriteFood;
 		public string DeviceType;
 		public string PushToken;
+		/// <summary>The code that moves this user to another device (Bridge), while one is issued.</summary>
+		public string TransferCode;
 
 		public int Coin;
 		public int FreeGem;
@@ -252,6 +273,8 @@ namespace Server
 		public string SpecialBonusDays = string.Empty;
 
 		public bool Reviewed;
+		/// <summary>The day (yyyyMMdd) of the last shared post that gave its present, by network (GameUtils.SNSType).</summary>
+		public Dictionary<int, int> SnsPostedDays = new Dictionary<int, int>();
 		public HashSet<int> ClearedTutorials = new HashSet<int>();
 		public HashSet<int> ClearedStageTutorials = new HashSet<int>();
 		public Dictionary<int, ShopRecord> Shops = new Dictionary<int, ShopRecord>();
@@ -263,6 +286,12 @@ namespace Server
 		public HashSet<int> EventsRewarded = new HashSet<int>();
 		/// <summary>Achievements whose reward was received (codes).</summary>
 		public HashSet<int> AchievementsReceived = new HashSet<int>();
+		/// <summary>Trophies the user has ("type:code" -> when got), those the client has taken, the medals shown in rankings.</summary>
+		public Dictionary<string, long> Trophies = new Dictionary<string, long>();
+		public HashSet<string> TrophiesTaken = new HashSet<string>();
+		public Game.VO.MedalVO.Selected[] ShownMedals = new Game.VO.MedalVO.Selected[0];
+		/// <summary>Event items collected in event stages (event code -> item code -> count).</summary>
+		public Dictionary<int, Dictionary<int, int>> EventItems = new Dictionary<int, Dictionary<int, int>>();
 		/// <summary>Coins earned in stages over the user's life.</summary>
 		public long CoinEarned;
 		/// <summary>The advertisement offered last (0 once paid), when each was offered, and how many paid today.</summary>
@@ -270,6 +299,16 @@ namespace Server
 		public int AdvertisementCode;
 		public int AdvertisementDate;
 		public int AdvertisementsRewardedToday;
+
+		/// <summary>Collaborations taken part in (collabo code -> stamps, unlock, rewards handed out).</summary>
+		public Dictionary<int, CollaboRecord> Collabos = new Dictionary<int, CollaboRecord>();
+
+		public CollaboRecord Collabo(int code)
+		{
+			CollaboRecord c;
+			if (!Collabos.TryGetValue(code, out c)) Collabos[code] = c = new CollaboRecord();
+			return c;
+		}
 
 		/// <summary>The user's seats of each bingo (by bingo code), in the master's seat order.</summary>
 		public Dictionary<int, List<BingoSeatState>> Bingos = new Dictionary<int, List<BingoSeatState>>();
@@ -280,6 +319,16 @@ namespace Server
 			if (!Bingos.TryGetValue(bingoCode, out seats))
 				Bingos[bingoCode] = seats = seatCodes.Select(c => new BingoSeatState { SeatCode = c }).ToList();
 			return seats;
+		}
+
+		/// <summary>Upgrades by upgrade_masters article code.</summary>
+		public Dictionary<int, UpgradeRecord> Upgrades = new Dictionary<int, UpgradeRecord>();
+
+		public UpgradeRecord Upgrade(int article)
+		{
+			UpgradeRecord record;
+			if (!Upgrades.TryGetValue(article, out record)) Upgrades[article] = record = new UpgradeRecord();
+			return record;
 		}
 
 		public ShopRecord Shop(int code)
@@ -294,6 +343,8 @@ namespace Server
 	{
 		public int Code;
 		public bool Open;
+		/// <summary>The bonus items were opened with gems before bonus_unlock_level was cleared.</summary>
+		public bool BonusUnlocked;
 		/// <summary>Since when idle profit builds up (unix seconds; 0 until a level is cleared).</summary>
 		public long ProfitSince;
 		public Dictionary<int, LevelRecord> Levels = new Dictionary<int, LevelRecord>();
@@ -310,6 +361,13 @@ namespace Server
 		{
 			get { return Levels.Values.Where(l => l.Cleared).Select(l => l.Level).DefaultIfEmpty(0).Max(); }
 		}
+	}
+
+	/// <summary>An upgrade article's grade (0 = not upgraded) and when that grade is done (unix seconds).</summary>
+	public sealed class UpgradeRecord
+	{
+		public int Grade;
+		public long CompleteAt;
 	}
 
 	public sealed class LevelRecord
