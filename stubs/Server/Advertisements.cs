@@ -37,11 +37,16 @@ namespace Server
 			router.Add("/api/advertisements/responded", Access.User, Responded);
 		}
 
+		/// <summary>Whether a master's "country", a region (BannerMasterVO.Country: all, Japan, overseas), takes in the user; Japan is country 1 of country_masters.csv.</summary>
+		public static bool InRegion(int region, UserRecord u)
+		{
+			bool japan = u.Country == 1;
+			return region == (int)BannerMasterVO.Country.Japan ? japan : region != (int)BannerMasterVO.Country.OverSeas || !japan;
+		}
+
 		static bool Meets(UserRecord u, AdvertisementMasterVO.Data a)
 		{
-			// "country" is a region (BannerMasterVO.Country); Japan is country 1 of country_masters.csv.
-			bool japan = u.Country == 1;
-			if (a.country == (int)BannerMasterVO.Country.Japan ? !japan : a.country == (int)BannerMasterVO.Country.OverSeas && japan) return false;
+			if (!InRegion(a.country, u)) return false;
 			if (u.Rank < a.user_rank) return false;
 			if (u.LoginDates.Count < a.total_login_count) return false;
 			if (a.shop_code != 0)

@@ -1,5 +1,5 @@
 // Stand-in for the game's server: collaborations (collabo_masters, collabo_reward_masters), timed by the
-// server clock and offered by region (country 1 all, 2 Japan = user country 1, 3 overseas).
+// server clock and offered by region (country 1 all, 2 Japan = user country 1, 3 overseas: Advertisements.InRegion).
 // - users/info's collabo_info (Users.cs): the collaboration held for the user; for the MD collaboration
 //   also whether the user takes part (a stamp pressed), has unlocked its stage and may press a stamp today.
 // - /api/collabos/press_stamp (MdCollaboProxy.PressStamp through the Java WebRequest; body collabo_code,
@@ -42,9 +42,8 @@ namespace Server
 		/// <summary>The collaboration held for the user now, or null.</summary>
 		public static CollaboMasterVO.Data? Held(ServerState s, UserRecord u, long now)
 		{
-			int region = u.Country == 1 ? 2 : 3;
 			foreach (CollaboMasterVO.Data c in s.Masters.Get<CollaboMasterVO.Data>())
-				if (c.available != 0 && c.start_utime <= now && now < c.end_utime && (c.country == 1 || c.country == region)) return c;
+				if (c.available != 0 && c.start_utime <= now && now < c.end_utime && Advertisements.InRegion(c.country, u)) return c;
 			return null;
 		}
 
