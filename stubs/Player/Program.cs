@@ -46,7 +46,7 @@ namespace Player
 
 		const string USAGE = "usage: Player [--data DIR] [--assets DIR] [--server HOST:PORT | --port N] [--language English|Japanese|...] [--version V] [--fps N] [--script FILE]\n" +
 			"  commands (stdin or --script): wait SECONDS | send OBJECT METHOD [ARG] | type OBJECT TEXT | tap OBJECT | slide OBJECT VALUE | web NAME=VALUE... | dump | drag FROM TO | touch OBJECT | days N |\n" +
-			"    server off|on|maintenance MINUTES|update VERSION|close|open|masters VERSION | beacon SHOPID | bluetooth on|off | quit";
+			"    server off|on|maintenance MINUTES|update VERSION|close|open|masters VERSION | network off|on | beacon SHOPID | bluetooth on|off | quit";
 
 		public static PlayerSettings Parse(string[] args)
 		{
@@ -173,6 +173,10 @@ namespace Player
 					// Days pass for the server stand-in (its clock moves on); the phone's clock stays.
 					if (m_server == null) { Engine.LogError("days: no server stand-in in this run"); return; }
 					lock (m_server.State.Sync) m_server.State.ClockOffset += (long)(float.Parse(parts[1], CultureInfo.InvariantCulture) * 86400);
+					return;
+				case "network":
+					// The phone's network goes away ("off": not reachable, requests fail) or comes back ("on").
+					Application.SetInternetReachability(parts.Length > 1 && parts[1] == "off" ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork);
 					return;
 				case "server":
 					// The server stand-in goes down ("off": connections refused) or comes back ("on"), or

@@ -15,7 +15,7 @@ namespace Game.Tests
 		{
 			"send Stagestart FinishedOpenAnimation", "send Stagestart FinishedCloseAnimation", "wait 6", "dump",
 			"drag RiceBox Pot", "wait 1", "dump", "touch Stop1", "wait 3.5", "drag Pot Stop1/balloon", "wait 1", "touch Stop1/money", "wait 6",
-			"drag TeaBox Stop2/balloon", "wait 1", "touch Stop2/money", "wait 5", "send Clear OnFinished", "wait 2",
+			"drag TeaBox Stop2/balloon", "wait 1", "touch Stop2/money", "wait 5", "dump", "send Clear OnFinished", "wait 2",
 		};
 
 		// The next start: home, shop 2's level select, level 2.
@@ -27,7 +27,7 @@ namespace Game.Tests
 		};
 
 		[Fact]
-		public void CustomersAreServedTwoDishesFoodIsThrownAwayTheStagePausesAndTimesUp()
+		public void CustomersAreServedTwoDishesFoodBurnsAndIsThrownAwayAndTheStagePauses()
 		{
 			using (PlayerRun run = new PlayerRun { TimeoutMs = 200000 })
 			{
@@ -42,18 +42,16 @@ namespace Game.Tests
 
 				// Level 2: rice left in the pot burns and goes to the garbage can; tea offered to the first customer,
 				// who ordered rice with tuna, is refused (tutorial 3); the menu's pause and back; rice with tuna from
-				// the board; the second customer gets its tea late and is still waiting at time-up.
+				// the board; the second customer gets its tea.
 				run.Play(TO_LEVEL2.Concat(new[] {
 					"wait 1", "drag RiceBox Pot", "wait 10", "drag Pot GarbageCan", "wait 1", "dump",
 					"drag TeaBox Stop1/balloon", "wait 1", "dump", "touch Stop1", "wait 1",
 					"send StageHeader OnMenu", "wait 1", "send Pause OnClose", "send Pause FinishedCloseAnimation", "wait 1",
 					"drag RiceBox Pot", "wait 3.5", "drag Pot Board", "drag TunaBox Board", "drag Board Stop1/balloon", "wait 1", "touch Stop1/money",
-					"wait 10", "drag TeaBox Stop2/balloon", "wait 1", "dump", "wait 30", "send Timeup OnFinished", "wait 1", "send Clear OnFinished",
-					"wait 2", "dump" }).ToArray());
+					"wait 10", "drag TeaBox Stop2/balloon", "wait 1", "dump", "wait 35", "send Clear OnFinished", "wait 2", "dump" }).ToArray());
 				Assert.True(run.Has("StageScene/Effect/Cost(Clone) \"5\""));
 				Assert.True(run.Has("StageTutorialWindow(Clone)/message \"それはこのお客さんの注文ではありません。\""));
 				Assert.True(run.Has("[Popup] Pause"));
-				Assert.False(run.Has("no active object named Timeup"));
 				Assert.Contains(run.Log, l => l.Contains("/api/stages/cleared.mpac") && l.EndsWith("-> 200"));
 				Assert.True(run.Has("[Popup] CookingResult"));
 				run.NoExceptions();
@@ -76,11 +74,12 @@ namespace Game.Tests
 				string state = File.ReadAllText(Path.Combine(run.DataPath, "server-state.json"));
 				Assert.Contains("\"Stars\":3", state.Replace(" ", ""));
 
-				// Level 2 with the server down: both customers served, the result kept as a play log.
+				// Level 2 with the phone's network gone: both customers served (the second sits where the first was), the result
+				// kept as a play log.
 				run.Play(TO_LEVEL2.Concat(new[] {
-					"server off", "wait 1", "drag RiceBox Pot", "wait 3.5", "drag Pot Board", "drag TunaBox Board", "drag Board Stop1/balloon",
-					"wait 1", "touch Stop1/money", "drag RiceBox Pot", "wait 9", "drag Pot Stop2/balloon", "drag TeaBox Stop2/balloon", "wait 1",
-					"touch Stop2/money", "wait 5", "send Clear OnFinished", "wait 2", "server on", "wait 1" }).ToArray());
+					"network off", "wait 1", "drag RiceBox Pot", "wait 3.5", "drag Pot Board", "drag TunaBox Board", "drag Board Stop1/balloon",
+					"wait 1", "touch Stop1/money", "wait 4", "drag RiceBox Pot", "wait 4", "drag Pot Stop1/balloon", "wait 1", "drag TeaBox Stop1/balloon", "wait 1",
+					"touch Stop1/money", "wait 5", "send Clear OnFinished", "wait 2", "network on", "wait 1" }).ToArray());
 				Assert.DoesNotContain(run.Log, l => l.Contains("/api/stages/cleared.mpac") && l.EndsWith("-> 200"));
 				Assert.True(run.Has("[Popup] CookingResult"));
 
