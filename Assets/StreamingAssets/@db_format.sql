@@ -62,13 +62,14 @@ INSERT INTO shop_masters (code, name, shop_type, description, note, stage_type, 
 (16, 'Collabo Cafe', 'MY_016', '', '', 2, 1, 0, 0, 0, 0, 4, 3, 10, 3, 50, 6, 2, 0),
 (18, 'Partner Burger', 'MY_018', '', '', 2, 1, 0, 0, 0, 0, 4, 3, 10, 3, 50, 6, 2, 0);
 
--- two per level; code = level code*10 + n; orders are recipe codes of foods open at that level
+-- two per level; code = level code*10 + n; orders are recipe codes of foods open at that level; level 2's second
+-- customer gets all its patience back (recover_time 100%) for each dish served
 CREATE TABLE customer_masters (code INTEGER, shop_level_code INTEGER, person_code INTEGER, appear_order INTEGER, appear_time INTEGER, position INTEGER, wait_time INTEGER, normal_time INTEGER, anger_time INTEGER, perfect_tip INTEGER, max_tip INTEGER, normal_tip INTEGER, recipe_codes TEXT, recover_time INTEGER, shop_code INTEGER);
 INSERT INTO customer_masters (code, shop_level_code, person_code, appear_order, appear_time, position, wait_time, normal_time, anger_time, perfect_tip, max_tip, normal_tip, recipe_codes, recover_time, shop_code) VALUES
 (20011, 2001, 1, 1, 2, 1, 30, 60, 30, 15, 10, 5, '2001', 30, 2),
 (20012, 2001, 2, 2, 10, 2, 30, 60, 30, 15, 10, 5, '2003', 30, 2),
 (20021, 2002, 1, 1, 2, 1, 30, 60, 30, 15, 10, 5, '2002', 30, 2),
-(20022, 2002, 2, 2, 10, 2, 30, 60, 30, 15, 10, 5, '2001,2003', 30, 2),
+(20022, 2002, 2, 2, 10, 2, 30, 60, 30, 15, 10, 5, '2001,2003', 100, 2),
 (20031, 2003, 1, 1, 2, 1, 30, 60, 30, 15, 10, 5, '2002', 30, 2),
 (20032, 2003, 2, 2, 10, 2, 30, 60, 30, 15, 10, 5, '2001,2003', 30, 2),
 (20041, 2004, 1, 1, 2, 1, 30, 60, 30, 15, 10, 5, '2004', 30, 2),

@@ -284,22 +284,17 @@ namespace Server
 			if (master == null) throw new ApiException(ErrorCode.Play_UnknownMasterError);
 			ShopRecord shop = u.Shop(code);
 			if (!shop.Open || pack <= 0) throw new ApiException(ErrorCode.Request_InvalidParamsError);
-			int gem = pack * master.Value.recharge_price;
-			int free = PayGem(u, gem);
+			int[] gems = Pay(u, 0, pack * master.Value.recharge_price);
 			shop.BonusCharged += pack * master.Value.recharge_amount;
-			return new ResponseDataElements.ChargeBonus { charged_bonus = BonusItems(s, shop, master.Value), free_gem = free, paid_gem = gem - free };
+			return new ResponseDataElements.ChargeBonus { charged_bonus = BonusItems(shop, master.Value), free_gem = gems[0], paid_gem = gems[1] };
 		}
 
-		/// <summary>The shop's bonus items: its recharge amount once the bonus food opens (the level its upgrade master
-		/// requires is cleared), plus those bought, less those used.</summary>
-		static int BonusItems(ServerState s, ShopRecord shop, ShopMasterVO.Data master)
+		/// <summary>The shop's bonus items: its recharge amount once the bonus opens (bonus_unlock_level cleared, or
+		/// unlocked for gems), plus those bought, less those used.</summary>
+		static int BonusItems(ShopRecord shop, ShopMasterVO.Data master)
 		{
-			int opens = int.MaxValue;
-			foreach (FoodstuffMasterVO.Data f in s.Masters.Get<FoodstuffMasterVO.Data>())
-				if (f.shop_code == shop.Code && f.foodstuff_type == master.recharge_food_type && f.level == 0)
-					foreach (UpgradeMasterVO.Data m in s.Masters.Get<UpgradeMasterVO.Data>())
-						if (m.type_code == f.code) opens = m.require_clear_level;
-			return (shop.HighestCleared >= opens ? master.recharge_amount : 0) + shop.BonusCharged - shop.BonusUsed;
+			bool open = shop.BonusUnlocked || shop.HighestCleared >= master.bonus_unlock_level;
+			return (open ? master.recharge_amount : 0) + shop.BonusCharged - shop.BonusUsed;
 		}
 
 		public struct ReadyProfit

@@ -26,8 +26,23 @@ namespace Game.Tests
 			"send Stagestart FinishedOpenAnimation", "send Stagestart FinishedCloseAnimation",
 		};
 
+		// Levels 2 and 3 (a customer for rice with tuna, then one for rice and tea): the first served from the board, the
+		// second, who sits where the first was, from the pot and the tea box.
+		static readonly string[] LEVEL2_SERVED =
+		{
+			"wait 1", "drag RiceBox Pot", "wait 3.5", "drag Pot Board", "drag TunaBox Board", "drag Board Stop1/balloon", "wait 1", "touch Stop1/money",
+			"wait 4", "drag RiceBox Pot", "wait 4", "drag Pot Stop1/balloon", "wait 1", "drag TeaBox Stop1/balloon", "wait 1", "touch Stop1/money", "wait 5",
+		};
+
+		// The result's animation events: the score, the stars, the new record, then the exp slide (and a rank-up).
+		static readonly string[] RESULT =
+		{
+			"send Result FinishedOpenAnimation", "wait 2", "send resultStar FinishedStarAnimation 3", "send newRecordAnimation OnCall FinishedNewRecord",
+			"wait 1", "send Result OnClickCloseButton", "wait 1", "send Result FinishedOpenAnimation", "wait 3", "dump",
+		};
+
 		[Fact]
-		public void CustomersAreServedTwoDishesFoodBurnsAndIsThrownAwayAndTheStagePauses()
+		public void CustomersAreServedTwoDishesFoodBurnsAndIsThrownAwayTheStagePausesAndTimesUp()
 		{
 			using (PlayerRun run = new PlayerRun { TimeoutMs = 200000 })
 			{
@@ -42,16 +57,18 @@ namespace Game.Tests
 
 				// Level 2: rice left in the pot burns and goes to the garbage can; tea offered to the first customer,
 				// who ordered rice with tuna, is refused (tutorial 3); the menu's pause and back; rice with tuna from
-				// the board; the second customer gets its tea.
+				// the board; the second customer gets its tea, waits on for its rice and is still there at time-up.
 				run.Play(TO_LEVEL2.Concat(new[] {
 					"wait 1", "drag RiceBox Pot", "wait 10", "drag Pot GarbageCan", "wait 1", "dump",
 					"drag TeaBox Stop1/balloon", "wait 1", "dump", "touch Stop1", "wait 1",
 					"send StageHeader OnMenu", "wait 1", "send Pause OnClose", "send Pause FinishedCloseAnimation", "wait 1",
 					"drag RiceBox Pot", "wait 3.5", "drag Pot Board", "drag TunaBox Board", "drag Board Stop1/balloon", "wait 1", "touch Stop1/money",
-					"wait 10", "drag TeaBox Stop2/balloon", "wait 1", "dump", "wait 35", "send Clear OnFinished", "wait 2", "dump" }).ToArray());
+					"wait 10", "drag TeaBox Stop2/balloon", "wait 1", "dump", "wait 33", "dump", "send Timeup OnFinished", "wait 1",
+					"send Clear OnFinished", "send Failed OnFinished", "wait 2", "dump" }).ToArray());
 				Assert.True(run.Has("StageScene/Effect/Cost(Clone) \"5\""));
 				Assert.True(run.Has("StageTutorialWindow(Clone)/message \"それはこのお客さんの注文ではありません。\""));
 				Assert.True(run.Has("[Popup] Pause"));
+				Assert.False(run.Has("no active object named Timeup"));
 				Assert.Contains(run.Log, l => l.Contains("/api/stages/cleared.mpac") && l.EndsWith("-> 200"));
 				Assert.True(run.Has("[Popup] CookingResult"));
 				run.NoExceptions();
@@ -63,10 +80,7 @@ namespace Game.Tests
 		{
 			using (PlayerRun run = new PlayerRun { TimeoutMs = 200000 })
 			{
-				run.Play(Scripts.SignUp.Concat(Scripts.ToTheStage).Concat(LEVEL1).Concat(new[] {
-					"send Result FinishedOpenAnimation", "wait 2", "send resultStar FinishedStarAnimation 3",
-					"send newRecordAnimation OnCall FinishedNewRecord", "wait 1", "send Result OnClickCloseButton", "wait 1",
-					"send Result FinishedOpenAnimation", "wait 2", "dump" }).ToArray());
+				run.Play(Scripts.SignUp.Concat(Scripts.ToTheStage).Concat(LEVEL1).Concat(RESULT).ToArray());
 				Assert.Contains(run.Log, l => l.Contains("/api/stages/cleared.mpac") && l.EndsWith("-> 200"));
 				Assert.True(run.Has("Result(Clone)/scoreText/text \"450\""));
 				Assert.True(run.Has("[Popup] UserRankup"));
@@ -74,17 +88,22 @@ namespace Game.Tests
 				string state = File.ReadAllText(Path.Combine(run.DataPath, "server-state.json"));
 				Assert.Contains("\"Stars\":3", state.Replace(" ", ""));
 
-				// Level 2 with the phone's network gone: both customers served (the second sits where the first was), the result
-				// kept as a play log.
-				run.Play(TO_LEVEL2.Concat(new[] {
-					"network off", "wait 1", "drag RiceBox Pot", "wait 3.5", "drag Pot Board", "drag TunaBox Board", "drag Board Stop1/balloon",
-					"wait 1", "touch Stop1/money", "wait 4", "drag RiceBox Pot", "wait 4", "drag Pot Stop1/balloon", "wait 1", "drag TeaBox Stop1/balloon", "wait 1",
-					"touch Stop1/money", "wait 5", "send Clear OnFinished", "wait 2", "network on", "wait 1" }).ToArray());
+				// Level 2 with the phone's network gone: the result is kept as a play log.
+				run.Play(TO_LEVEL2.Concat(new[] { "network off" }).Concat(LEVEL2_SERVED).Concat(new[] {
+					"send Clear OnFinished", "wait 2", "network on", "wait 1" }).ToArray());
 				Assert.DoesNotContain(run.Log, l => l.Contains("/api/stages/cleared.mpac") && l.EndsWith("-> 200"));
 				Assert.True(run.Has("[Popup] CookingResult"));
 
-				run.Play("wait 8", "send TitleScene OnGameStart", "wait 12");
+				// The next start's going home uploads it; level 3, cleared, brings the review window (review master 1: shop 2
+				// cleared to level 3) after the result and the friend ranking.
+				run.Play(TO_LEVEL2.Select(c => c.Replace("levelButtonPrefab#1", "levelButtonPrefab#2")).Concat(LEVEL2_SERVED).Concat(new[] {
+					"send Clear OnFinished", "wait 2" }).Concat(RESULT).Concat(new[] {
+					"send Result OnClickCloseButton", "wait 1", "send Result FinishedCloseAnimation", "wait 2",
+					"send NewFriendRanking OnCloseButton", "send NewFriendRanking FinishedCloseAnimation", "wait 2", "dump",
+					"send ReviewWindow OnReview", "wait 1" }).ToArray());
 				Assert.Contains(run.Log, l => l.Contains("/api/stages/cleared_logs.mpac") && l.EndsWith("-> 200"));
+				Assert.True(run.Has("ReviewWindow(Clone)/gemText \"5\""));
+				Assert.Contains(run.Log, l => l.Contains("/api/users/reviewed_present.mpac") && l.EndsWith("-> 200"));
 				run.NoExceptions();
 			}
 		}
