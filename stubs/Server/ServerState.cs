@@ -344,7 +344,7 @@ namespace Server
 	{
 		public int Code;
 		public bool Open;
-		/// <summary>The bonus items were opened with gems before bonus_unlock_level was cleared.</summary>
+		/// <summary>The bonus food was opened with gems (/api/stages/unlock_bonus) before the level it needs was cleared.</summary>
 		public bool BonusUnlocked;
 		/// <summary>Since when idle profit builds up (unix seconds; 0 until a level is cleared).</summary>
 		public long ProfitSince;

@@ -290,16 +290,21 @@ namespace Server
 			return new ResponseDataElements.ChargeBonus { charged_bonus = BonusItems(s, shop, master.Value), free_gem = free, paid_gem = gem - free };
 		}
 
-		/// <summary>The shop's bonus items: its recharge amount once the bonus food opens (the level its upgrade master
-		/// requires is cleared), plus those bought, less those used.</summary>
+		/// <summary>The shop's bonus items: its recharge amount once the bonus food opens, plus those bought, less those used.</summary>
 		static int BonusItems(ServerState s, ShopRecord shop, ShopMasterVO.Data master)
+		{
+			return (BonusOpen(s, shop, master) ? master.recharge_amount : 0) + shop.BonusCharged - shop.BonusUsed;
+		}
+
+		/// <summary>The shop's bonus food is open: the level its upgrade master requires is cleared, or it was opened with gems.</summary>
+		internal static bool BonusOpen(ServerState s, ShopRecord shop, ShopMasterVO.Data master)
 		{
 			int opens = int.MaxValue;
 			foreach (FoodstuffMasterVO.Data f in s.Masters.Get<FoodstuffMasterVO.Data>())
 				if (f.shop_code == shop.Code && f.foodstuff_type == master.recharge_food_type && f.level == 0)
 					foreach (UpgradeMasterVO.Data m in s.Masters.Get<UpgradeMasterVO.Data>())
 						if (m.type_code == f.code) opens = m.require_clear_level;
-			return (shop.HighestCleared >= opens ? master.recharge_amount : 0) + shop.BonusCharged - shop.BonusUsed;
+			return shop.BonusUnlocked || shop.HighestCleared >= opens;
 		}
 
 		public struct ReadyProfit

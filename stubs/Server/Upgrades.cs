@@ -11,7 +11,8 @@
 // - /api/stages/upgrade_status (UserProxy.RequestUpgradeStatus; body articles = article codes, comma
 //   separated; response UpgradeStatuses): each known article's grade and the seconds left.
 // - /api/stages/unlock_bonus (UserProxy.ForceUnlockBonus; body shop_code; response UnlockBonus): opens
-//   the bonus items of an open shop before its bonus_unlock_level is cleared, for force_unlock_price gems.
+//   the bonus food of an open shop (and its recharge_amount of bonus items) before the level it needs is
+//   cleared, for force_unlock_price gems.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -125,7 +126,7 @@ namespace Server
 			if (master == null) throw new ApiException(ErrorCode.Play_UnknownMasterError);
 			ShopRecord shop;
 			if (!u.Shops.TryGetValue(code, out shop) || !shop.Open) throw new ApiException(ErrorCode.Play_StageLockedError);
-			if (shop.BonusUnlocked || shop.HighestCleared >= master.Value.bonus_unlock_level) throw new ApiException(ErrorCode.Play_InvalidParamsError, 400, "bonus not locked");
+			if (Stages.BonusOpen(call.State, shop, master.Value)) throw new ApiException(ErrorCode.Play_InvalidParamsError, 400, "bonus not locked");
 			int[] gems = Stages.Pay(u, 0, master.Value.force_unlock_price);
 			shop.BonusUnlocked = true;
 			return new ResponseDataElements.UnlockBonus { free_gem = gems[0], paid_gem = gems[1] };
