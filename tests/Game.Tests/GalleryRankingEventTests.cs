@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using Game.VO;
 using Xunit;
@@ -46,6 +47,110 @@ namespace Game.Tests
 				Assert.True(run.Has("CommonHeader(Clone)/gemText \"11\""));
 				run.NoExceptions();
 			}
+		}
+
+		/// <summary>From the home: a played stage of shop 2 (level 1 to its time-up).</summary>
+		static readonly string[] PlayedStage = Scripts.ToTheStage.Concat(new[] {
+			"send Stagestart FinishedOpenAnimation", "send Stagestart FinishedCloseAnimation", "wait 62",
+			"send Timeup OnFinished", "wait 1", "send Failed OnFinished", "wait 3" }).ToArray();
+
+		[Fact]
+		public void TwoPhonesPlayAndTheSecondSeesTheRankingsByTypeAndTarget()
+		{
+			using (PlayerRun alice = new PlayerRun { TimeoutMs = 200000 })
+			using (PlayerRun bob = new PlayerRun { TimeoutMs = 200000 })
+			{
+				alice.Play(Scripts.SignUp.Concat(PlayedStage).ToArray());
+				// The second phone talks to the same server: its state file goes with it.
+				Directory.CreateDirectory(bob.DataPath);
+				File.Copy(Path.Combine(alice.DataPath, "server-state.json"), Path.Combine(bob.DataPath, "server-state.json"));
+				bob.Play(Scripts.SignUp.Select(c => c.Replace("Alice", "Bob")).Concat(new[] {
+					"tap BingoWindow/closeButton", "wait 1", "send BingoWindow FinishedCloseAnimation", "wait 2",
+					"send TodayLoginBonus OnClose", "wait 1", "send TodayLoginBonus FinishedCloseAnimation", "wait 3",
+					// Bob has played nowhere yet: his own place (self) in the total ranking falls back to the top.
+					"tap rankingButton", "wait 3", "send NewRanking FinishedOpenAnimation", "wait 1", "tap selfButton", "wait 2", "tap topButton", "wait 2",
+					"send NewRanking OnValueChangedRanking 2", "wait 2", "dump" }).ToArray());
+				Assert.Contains(alice.Log, l => l.Contains("/api/stages/cleared.mpac") && l.EndsWith("-> 200"));
+				Assert.Contains(bob.Log, l => l.Contains("/api/ranking/info.mpac") && l.EndsWith("-> 200"));
+				Assert.True(bob.Has("[Popup] Ranking"));
+				// Opening, self, top and the shop picked from the dropdown (which the window then re-shows, so its listener hears it again).
+				Assert.True(bob.Log.Count(l => l.Contains("/api/ranking.mpac") && l.EndsWith("-> 200")) >= 4);
+				Assert.True(bob.Has("NewRanking(Clone)/rankingDropdown [dropdown 2/"));
+				bob.NoExceptions();
+			}
+		}
+
+		[Fact]
+		public void AnEventIsJoinedPlayedAndRankedAndAfterItEndsItsRewardsComeHome()
+		{
+			using (PlayerRun run = new PlayerRun { TimeoutMs = 200000 })
+			{
+				run.Play(Scripts.SignUp.Concat(Popups).Concat(new[] {
+					"tap CommonTutorialWindow/dummyButton", "wait 2", "tap CommonTutorialWindow/dummyButton", "wait 2",
+					// The event's shop (Ramen, rank 2 normally) opens at the event's price at rank 1.
+					"tap ShopIcon_03/lockIconParent/ShopClose(Clone)", "wait 1", "dump", "tap unlockButton", "send ShopLock FinishedCloseAnimation", "wait 2",
+					"tap AddShopIconWindow/okButton", "send AddShopIconWindow FinishedCloseAnimation", "wait 2",
+					"tap Shop_03_01", "wait 3", "send RankingEventTop FinishedOpenAnimation", "wait 1", "dump",
+					"send RankingEventTop OnRewordDescription", "wait 2", "dump", "send RankingEventRewardDescriptionWindow OnMission", "wait 1", "dump",
+					"send RankingEventRewardDescriptionWindow OnClose", "send RankingEventRewardDescriptionWindow FinishedCloseAnimation", "wait 1",
+					"send RankingEventTop OnRanking", "wait 3", "send NewRanking FinishedOpenAnimation", "wait 1", "dump",
+					"send NewRanking OnClose", "send NewRanking FinishedCloseAnimation", "wait 1",
+					"send RankingEventTop OnTouchPlayButton", "wait 3", "send SelectLevelWindow FinishedOpenAnimation", "wait 1",
+					"send levelButtonPrefab#0 OnSelected", "wait 2", "send NewFriendRanking FinishedOpenAnimation", "send NewFriendRanking OnPlay", "wait 12",
+					"send Stagestart FinishedOpenAnimation", "send Stagestart FinishedCloseAnimation", "wait 62",
+					"send Timeup OnFinished", "wait 1", "send Failed OnFinished", "wait 3" }).ToArray());
+				Assert.True(run.Has("ShopLock(Clone)/priceCoinText \"0\""));
+				Assert.Contains(run.Log, l => l.Contains("/api/stages/unlock.mpac") && l.EndsWith("-> 200"));
+				Assert.Contains(run.Log, l => l.Contains("/api/events/collect_info.mpac") && l.EndsWith("-> 200"));
+				Assert.Contains(run.Log, l => l.Contains("/api/events/ranking_info.mpac") && l.EndsWith("-> 200"));
+				Assert.True(run.Has("RankingEventTop(Clone)/title \"Ramen Restaurant\""));
+				Assert.Equal(5, run.Count("RankingEventRewardDescriptionWindow(Clone)/scrollRect/Viewport/Content/RankingEventRankingPanel(Clone)/titleText"));
+				Assert.True(run.Has("RankingEventMissionPanel(Clone)/titleText"));
+				Assert.Contains(run.Log, l => l.Contains("/api/event_ranking.mpac") && l.EndsWith("-> 200"));
+				Assert.True(run.Has("NewRanking(Clone)/rankingDropdown [dropdown 1/"));
+				Assert.Contains(run.Log, l => l.Contains("/api/ranking/friends/event_level.mpac") && l.EndsWith("-> 200"));
+				Assert.Contains(run.Log, l => l.Contains("/api/stages/cleared.mpac") && l.EndsWith("-> 200"));
+				// Next start, the event ends while at home; tapping its shop then is told so and leads to the title, then home with the results.
+				run.Play(new[] { "wait 8", "send TitleScene OnGameStart", "wait 12", "days 3510", "tap Shop_03_01", "wait 3", "dump", "tap Alertbox/okButton",
+					"wait 8", "send TitleScene OnGameStart", "wait 12" }.Concat(Popups.Take(5)).Concat(new[] {
+					"wait 1", "send ComebackBonus OnTap", "wait 1", "send ComebackBonusWindow OnClose", "send ComebackBonusWindow FinishedCloseAnimation", "wait 1", "dump",
+					"tap RankingEventRewardWindow/closeButton", "send RankingEventRewardWindow FinishedCloseAnimation", "wait 1", "dump" }).ToArray());
+				Assert.Contains(run.Log, l => l.Contains("/api/events/ranking_info.mpac") && l.EndsWith("-> 400"));
+				Assert.True(run.Has("Alertbox(Clone)/messageText \"ERROR_9_KONOIBENTOHASUDENISHURYOSHITEIMASU\""));
+				Assert.True(run.Has("[Scene] GotoTitle"));
+				Assert.True(run.Has("[Popup] RankingEventRewardWindow"));
+				Assert.Equal(5, run.Count("RankingEventRewardPanel(Clone)/titleText"));
+				Assert.True(run.Has("RankingEventParticipationBonusWindow(Clone)/coinText \"10\""));
+				Assert.True(run.Has("RankingEventParticipationBonusWindow(Clone)/gemText \"1\""));
+				run.NoExceptions();
+			}
+		}
+
+		/// <summary>Rules the rankings rest on: higher scores first, on a tie one's own entry and then the earlier score; an
+		/// event place finds its range (upper_rank-lower_rank) and the range's master gives its rewards.</summary>
+		[Fact]
+		public void RankingsOrderByScoreAndAPlaceFindsItsRangeAndItsRewards()
+		{
+			RankingVO first = new RankingVO(new RankingVO.Data { score = 50, score_updated = 200 });
+			RankingVO own = new RankingVO(new RankingVO.Data { score = 20, score_updated = 300 });
+			own.SetIsOwn(true);
+			RankingVO early = new RankingVO(new RankingVO.Data { score = 20, score_updated = 100 });
+			RankingVO late = new RankingVO(new RankingVO.Data { score = 20, score_updated = 150 });
+			RankingVO[] list = { late, own, first, early };
+			System.Array.Sort(list, RankingVO.Comparison);
+			Assert.Equal(new[] { first, own, early, late }, list);
+			Assert.Equal(1, RankingVO.GetMyIndex(list));
+
+			RankingEventTypeRankingRangeVO.Data top = new RankingEventTypeRankingRangeVO.Data { upper_rank = 1, lower_rank = 100, ranking_code = 1 };
+			RankingEventTypeRankingRangeVO.Data next = new RankingEventTypeRankingRangeVO.Data { upper_rank = 101, lower_rank = 1000, ranking_code = 2 };
+			System.Func<int, RankingEventTypeRankingRangeVO> rangeOf = rank => new RankingEventTypeRankingVO(new RankingEventTypeRankingVO.Data {
+				ranking_type = RankingVO.CATEGORY.WORLD, ranges = new[] { top, next }, self_rank = rank }).GetOwnRange();
+			Assert.Equal(1, rangeOf(1).GetRankingMasterCode());
+			Assert.Equal(1, rangeOf(100).GetRankingMasterCode());
+			Assert.Equal(2, rangeOf(101).GetRankingMasterCode());
+			Assert.Null(rangeOf(1001));
+			Assert.Null(rangeOf(0));
+			Assert.Equal(new[] { "1", "2" }, new RankingMasterVO(new RankingMasterVO.Data { upper_rank = 1, lower_rank = 100, ranking_reward_codes = "1,2" }).GetRankingRewordCodes());
 		}
 
 		/// <summary>Rule the gallery rests on: the target is the first master field in use (unused ones are -1), and progress is a share of it.</summary>
