@@ -1,6 +1,6 @@
 // The host's part (stands in for the Unity player on the phone): sets the settings, starts the server
 // stand-in, holds the table that stands for the scene files, runs frames and reads the user's typed
-// commands (see README: wait, send, type, tap, dump, quit).
+// commands (see README: wait, send, type, tap, slide, web, dump, quit).
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -45,7 +45,8 @@ namespace Player
 		public int framesPerSecond = 30;
 
 		const string USAGE = "usage: Player [--data DIR] [--assets DIR] [--server HOST:PORT | --port N] [--language English|Japanese|...] [--version V] [--fps N] [--script FILE]\n" +
-			"  commands (stdin or --script): wait SECONDS | send OBJECT METHOD [ARG] | type OBJECT TEXT | tap OBJECT | dump | days N | server off|on | quit";
+			"  commands (stdin or --script): wait SECONDS | send OBJECT METHOD [ARG] | type OBJECT TEXT | tap OBJECT | slide OBJECT VALUE | web NAME=VALUE... | dump | drag FROM TO | touch OBJECT | days N |\n" +
+			"    server off|on|maintenance MINUTES|update VERSION|close|open|masters VERSION | beacon SHOPID | bluetooth on|off | quit";
 
 		public static PlayerSettings Parse(string[] args)
 		{
@@ -77,6 +78,8 @@ namespace Player
 		Server.StandInServer m_server;
 		readonly HashSet<int> m_seenPopups = new HashSet<int>();
 		readonly ConcurrentQueue<string> m_commands = new ConcurrentQueue<string>();
+		/// <summary>The hand's fingers on the screen, one set a frame (touch commands).</summary>
+		readonly Queue<Vector2[]> m_fingers = new Queue<Vector2[]>();
 		float m_waitUntil;
 		bool m_inputEnded, m_quit;
 
@@ -97,10 +100,13 @@ namespace Player
 				// The server keeps its users beside the phone's data, so the next run finds them again.
 				m_server = new Server.StandInServer(m_settings.port) { StateFile = Path.Combine(m_settings.dataPath, "server-state.json") };
 				m_server.State.LoadMasters(Application.streamingAssetsPath);
+				// The store lists the prices its console holds: the Japanese store's masters (StoreStandIn.Currency is JPY).
+				foreach (Game.VO.StoreMasterVO.Data m in m_server.State.Masters.Get<Game.VO.StoreMasterVO.Data>())
+					if (m.client_type == (int)Game.VO.StoreMasterVO.ClientType.Japan) UnityEngine.Purchasing.StoreStandIn.Prices[m.product_id] = (decimal)m.price;
 				m_server.Start();
 				target = "127.0.0.1:" + m_server.Port;
 			}
-			foreach (string host in new[] { Game.Model.RootProxy.DEFAULT_SERVER_HOST, Game.Model.RootProxy.DEFAULT_CDN_HOST })
+			foreach (string host in new[] { Game.Model.RootProxy.DEFAULT_SERVER_HOST, Game.Model.RootProxy.DEFAULT_CDN_HOST, new Uri(GameUrls.BRIDGE_URL).Host })
 				HostMap.Set(host, target);
 			Engine.Log("[Player] data " + m_settings.dataPath + ", server " + target);
 			SceneManager.sceneBuilder = SceneTable.Build;
@@ -121,7 +127,7 @@ namespace Player
 			while (!m_quit && !Application.isQuitRequested)
 			{
 				Frame();
-				if (Time.realtimeSinceStartup >= m_waitUntil)
+				if (Time.realtimeSinceStartup >= m_waitUntil && m_fingers.Count == 0)
 				{
 					if (m_commands.TryDequeue(out string command)) Execute(command);
 					else if (m_inputEnded) break;
@@ -132,12 +138,17 @@ namespace Player
 			return 0;
 		}
 
-		/// <summary>One frame, then a log line for each popup that appeared.</summary>
+		/// <summary>One frame, then a log line for each popup that appeared (and each window without a popup script put on the scene's popup layer).</summary>
 		public void Frame()
 		{
+			if (m_fingers.TryDequeue(out Vector2[] fingers)) Input.SetTouches(fingers);
 			Engine.Tick();
 			foreach (Game.Common.BasePopup popup in UnityEngine.Object.FindObjectsOfType<Game.Common.BasePopup>())
 				if (m_seenPopups.Add(popup.GetInstanceID())) Engine.Log("[Popup] " + popup.GetType().Name + " (" + popup.name + ")");
+			Transform layer = Game.Scene.BaseScene.GetPopupParentRunningScene();
+			if (layer == null) return;
+			foreach (Transform window in layer)
+				if (window.GetComponents<Game.Common.BasePopup>().Length == 0 && m_seenPopups.Add(window.gameObject.GetInstanceID())) Engine.Log("[Popup] (" + window.name + ")");
 		}
 
 		/// <summary>A typed command: the user's hand.</summary>
@@ -164,13 +175,53 @@ namespace Player
 					lock (m_server.State.Sync) m_server.State.ClockOffset += (long)(float.Parse(parts[1], CultureInfo.InvariantCulture) * 86400);
 					return;
 				case "server":
-					// The server stand-in goes down ("off": connections refused) or comes back ("on").
+					// The server stand-in goes down ("off": connections refused) or comes back ("on"), or
+					// answers every call with maintenance, a forced update or a closed application until
+					// "open", or announces newer masters.
 					if (m_server == null) { Engine.LogError("server: no server stand-in in this run"); return; }
-					if (parts.Length > 1 && parts[1] == "off") m_server.Stop(); else m_server.Start();
+					string what = parts.Length > 1 ? parts[1] : "on";
+					if (what == "off") m_server.Stop();
+					if (what == "on") m_server.Start();
+					Server.ServerState s = m_server.State;
+					lock (s.Sync)
+						switch (what)
+						{
+							case "off": case "on": break;
+							case "maintenance": s.MaintenanceUntil = s.Clock() + (long)(float.Parse(parts[2], CultureInfo.InvariantCulture) * 60); break;
+							case "update": s.MinimumClientVersion = parts[2]; break;
+							case "close": s.Closed = true; break;
+							case "open": s.Closed = false; s.MaintenanceUntil = 0; s.MinimumClientVersion = null; break;
+							case "masters": s.MasterVersion = parts[2]; break;
+							default: Engine.LogError("server off|on|maintenance MINUTES|update VERSION|close|open|masters VERSION"); break;
+						}
+					return;
+				case "beacon":
+					// A partner shop's beacon (its shop id) comes in range of the phone: the Beacapp stand-in reports it during a scan.
+					if (!Beacapp.Detect(parts.Length > 1 ? parts[1] : "")) Engine.LogError("beacon: the game is not scanning");
+					return;
+				case "bluetooth":
+					// The phone's Bluetooth is switched on or off (the Android stand-in's BluetoothAdapter).
+					AndroidDevice.bluetoothOn = parts.Length > 1 && parts[1] == "on";
+					return;
+				case "web":
+					// The user fills in the form of the web page on top and sends it.
+					WebViewObject page = UnityEngine.Object.FindObjectsOfType<WebViewObject>().LastOrDefault();
+					if (page == null) { Engine.LogError("web: no web page open"); return; }
+					page.Submit(line.Trim().Split(' ').Skip(1).Select(f => f.Split(new[] { '=' }, 2)).ToDictionary(f => f[0], f => f.Length > 1 ? f[1] : string.Empty));
+					return;
+				case "drag":
+				case "touch":
+					// A finger goes down on the first object's place on the screen, moves to the second's (drag) and lifts.
+					GameObject to = parts[0] == "drag" && parts.Length > 2 ? Screen.Find(parts[2]) : target;
+					if (target == null || to == null) { Engine.LogError("no active object named " + (target == null ? parts.ElementAtOrDefault(1) : parts[2])); return; }
+					Vector3 a = Camera.main.WorldToScreenPoint(target.transform.position), b = Camera.main.WorldToScreenPoint(to.transform.position);
+					foreach (float t in new[] { 0f, 0f, 0.25f, 0.5f, 0.75f, 1f, 1f }) m_fingers.Enqueue(new[] { (Vector2)Vector3.Lerp(a, b, t) });
+					m_fingers.Enqueue(new Vector2[0]);
 					return;
 				case "send":
 				case "type":
 				case "tap":
+				case "slide":
 					break;
 				default:
 					Engine.LogError("unknown command: " + parts[0]);
@@ -187,6 +238,13 @@ namespace Player
 			{
 				UnityEngine.UI.InputField field = target.GetComponentInChildren<UnityEngine.UI.InputField>();
 				if (field == null || !field.SimulateTyping(parts.Length > 2 ? parts[2] : "")) Engine.LogError("no input field to type into: " + parts[1]);
+			}
+			else if (parts[0] == "slide")
+			{
+				// A drag of the slider to VALUE (its onValueChanged fires; what the prefab wires to it is sent with "send").
+				UnityEngine.UI.Slider slider = target.GetComponents<UnityEngine.UI.Slider>().FirstOrDefault();
+				if (slider == null || parts.Length < 3) { Engine.LogError("no slider to move: " + parts[1]); return; }
+				slider.value = float.Parse(parts[2], CultureInfo.InvariantCulture);
 			}
 			else
 			{

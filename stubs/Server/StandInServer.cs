@@ -13,8 +13,8 @@
 // MD5(CLIENT_VERSION_HASH-uuid-clientVersion-deviceType-time-body), checked here as the client makes
 // it (CLIENT_VERSION_HASH is the client's own placeholder constant). The answer is MessagePack made
 // by the game's own MsgPack.ObjectPacker from the game's own response VO types, so it decodes exactly
-// as BaseProxy.ParseVO<T> reads it. Every answer carries X-App-Time and X-APP-ASSET-VERSION; no
-// X-APP-MASTER-VERSION is sent, as there are no newer masters.
+// as BaseProxy.ParseVO<T> reads it. Every answer carries X-App-Time and X-APP-ASSET-VERSION, and
+// X-APP-MASTER-VERSION while the server has newer masters (ServerState.MasterVersion).
 //
 // Errors: HTTP 400 with the error number (Game.Model.ErrorCode) in X-App-Error-Code (the client reads
 // it as X-APP-ERROR-CODE; header names are case-blind); maintenance is 503 with code 1192 and
@@ -23,7 +23,9 @@
 //
 // CDN: GET /Assets/Android/<asset version>/<bundle name> gives a placeholder bundle (the format of
 // stubs/UnityEngine/AssetBundle.cs: "#name: <bundle>" and one asset path a line), made from
-// Data/bundles.txt; GET /informations/index.html gives the news page. There are no master downloads.
+// Data/bundles.txt; GET /masters/masters_<master version> gives the newer masters; GET
+// /informations/index.html gives the news page.
+// It also plays the publisher's account-transfer site (Bridge.cs), reached from the title's web view.
 //
 // Every answer is computed from the request and the state (ServerState: users, wallets, profiles,
 // shop progress, play logs, login days, tutorials, ...), kept in memory behind one lock, and in a
@@ -31,7 +33,8 @@
 // ships (MasterData: Assets/StreamingAssets); its own rules are data (Data/rules.txt, ng_words.txt).
 // Router.cs holds the router and a call's view of its request; each area of endpoints has its own
 // file: Registration.cs, Users.cs, LoginBonus.cs, Masters.cs (and Cdn.cs), Stages.cs, Ranking.cs,
-// Events.cs, Achievements.cs, Advertisements.cs, Tutorials.cs, Mails.cs, FriendRanking.cs, Fortune.cs.
+// Events.cs, Achievements.cs, Advertisements.cs, Tutorials.cs, Mails.cs, FriendRanking.cs, Fortune.cs,
+// Upgrades.cs, Collabos.cs, Repairs.cs, CoinDeposits.cs.
 //
 // Settings outside the code: STANDIN_STREAMING_ASSETS (where the app's masters are, when they are not
 // found from the working folder), STANDIN_SERVER_STATE (a default StateFile), STANDIN_SERVER_LOG (log
@@ -74,6 +77,10 @@ namespace Server
 			Mails.Register(m_router);
 			FriendRanking.Register(m_router);
 			Fortune.Register(m_router);
+			Upgrades.Register(m_router);
+			Collabos.Register(m_router);
+			Repairs.Register(m_router);
+			CoinDeposits.Register(m_router);
 		}
 
 		/// <summary>The port it listens on (known after Start).</summary>
@@ -189,6 +196,13 @@ namespace Server
 		{
 			if (method == "GET" || method == "HEAD") return Cdn.Get(State, path, query);
 			if (method != "POST") return Reply.Fail(405, ErrorCode.Request_InvalidRequestError);
+			if (Bridge.Handles(path))
+				lock (State.Sync)
+				{
+					Reply page = Bridge.Post(State, path, body);
+					if (!string.IsNullOrEmpty(StateFile)) State.Save(StateFile);
+					return page;
+				}
 			if (path.EndsWith(".cmpac"))
 			{
 				// The encrypted form needs the client's AES key, a placeholder; no caller asks for it.
@@ -208,7 +222,9 @@ namespace Server
 					call.Authorize(route.Access);
 					object result = route.Handler(call);
 					if (!string.IsNullOrEmpty(StateFile)) State.Save(StateFile);
-					return Reply.Pack(result, State.AssetVersion);
+					Reply reply = Reply.Pack(result, State.AssetVersion);
+					if (State.MasterVersion != null) reply.Headers["X-APP-MASTER-VERSION"] = State.MasterVersion;
+					return reply;
 				}
 				catch (ApiException e)
 				{
