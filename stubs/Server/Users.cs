@@ -106,7 +106,7 @@ namespace Server
 			d.collabo_info = Collabos.InfoOf(s, u, call.Now);
 			d.campaign = CoinDeposits.CampaignOf(s, u, call.Now);
 			d.banners = s.Masters.Get<BannerMasterVO.Data>()
-				.Where(b => b.start_display_utime <= call.Now && call.Now < b.end_display_utime && (b.country == 0 || b.country == u.Country))
+				.Where(b => b.start_display_utime <= call.Now && call.Now < b.end_display_utime && Advertisements.InRegion(b.country, u))
 				.OrderBy(b => b.display_order).Select(b => b.code).ToArray();
 			d.review_present = new UserInfoVO.ReviewPresent { one_or_more_times_reviewed = u.Reviewed, available = ReviewAvailable(s, u) };
 			d.sns_post_present.available = new UserInfoVO.SnsPostPresentAvailable
