@@ -31,6 +31,8 @@ namespace Server
 		public string MinimumClientVersion;
 		/// <summary>The application is closed for good: every API call says so.</summary>
 		public bool Closed;
+		/// <summary>Set when the server has newer masters: every answer names this version (X-APP-MASTER-VERSION) and the CDN serves them.</summary>
+		public string MasterVersion;
 
 		public readonly Dictionary<int, UserRecord> Users = new Dictionary<int, UserRecord>();
 		readonly Dictionary<string, int> m_idByUuid = new Dictionary<string, int>(StringComparer.Ordinal);
@@ -344,7 +346,7 @@ namespace Server
 	{
 		public int Code;
 		public bool Open;
-		/// <summary>The bonus food was opened with gems (/api/stages/unlock_bonus) before the level it needs was cleared.</summary>
+		/// <summary>The bonus was opened with gems (/api/stages/unlock_bonus) before bonus_unlock_level was cleared.</summary>
 		public bool BonusUnlocked;
 		/// <summary>Since when idle profit builds up (unix seconds; 0 until a level is cleared).</summary>
 		public long ProfitSince;
