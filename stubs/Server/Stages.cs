@@ -286,24 +286,19 @@ namespace Server
 			if (!shop.Open || pack <= 0) throw new ApiException(ErrorCode.Request_InvalidParamsError);
 			int[] gems = Pay(u, 0, pack * master.Value.recharge_price);
 			shop.BonusCharged += pack * master.Value.recharge_amount;
-			return new ResponseDataElements.ChargeBonus { charged_bonus = BonusItems(s, shop, master.Value), free_gem = gems[0], paid_gem = gems[1] };
+			return new ResponseDataElements.ChargeBonus { charged_bonus = BonusItems(shop, master.Value), free_gem = gems[0], paid_gem = gems[1] };
 		}
 
-		/// <summary>The shop's bonus items: its recharge amount once the bonus food opens, plus those bought, less those used.</summary>
-		static int BonusItems(ServerState s, ShopRecord shop, ShopMasterVO.Data master)
+		/// <summary>The shop's bonus items: its recharge amount once the bonus opens, plus those bought, less those used.</summary>
+		static int BonusItems(ShopRecord shop, ShopMasterVO.Data master)
 		{
-			return (BonusOpen(s, shop, master) ? master.recharge_amount : 0) + shop.BonusCharged - shop.BonusUsed;
+			return (BonusOpen(shop, master) ? master.recharge_amount : 0) + shop.BonusCharged - shop.BonusUsed;
 		}
 
-		/// <summary>The shop's bonus food is open: the level its upgrade master requires is cleared, or it was opened with gems.</summary>
-		internal static bool BonusOpen(ServerState s, ShopRecord shop, ShopMasterVO.Data master)
+		/// <summary>The shop's bonus is open: bonus_unlock_level cleared, or unlocked for gems (/api/stages/unlock_bonus).</summary>
+		internal static bool BonusOpen(ShopRecord shop, ShopMasterVO.Data master)
 		{
-			int opens = int.MaxValue;
-			foreach (FoodstuffMasterVO.Data f in s.Masters.Get<FoodstuffMasterVO.Data>())
-				if (f.shop_code == shop.Code && f.foodstuff_type == master.recharge_food_type && f.level == 0)
-					foreach (UpgradeMasterVO.Data m in s.Masters.Get<UpgradeMasterVO.Data>())
-						if (m.type_code == f.code) opens = m.require_clear_level;
-			return shop.BonusUnlocked || shop.HighestCleared >= opens;
+			return shop.BonusUnlocked || shop.HighestCleared >= master.bonus_unlock_level;
 		}
 
 		public struct ReadyProfit
