@@ -9,6 +9,8 @@
 //   (UserRankup), so "coin" and the exp bonuses of the answer are 0, as for the play logs.
 // - clear_reward.free_gem: the shop level reward (shop_level_reward_masters) of a level cleared for the
 //   first time; it is added to the user's free gems (the client adds it to its own count).
+// - /api/stages/extra/cleared (CookingProxy.SendExtraResult; body "data" = MessagePack of
+//   CookingRecordVO.ExtraResults): the endless stage's play, kept and checked as its play logs are.
 // - /api/users/reviewed_present (the review window after a result, ReviewWindow -> UserProxy.RequestReview):
 //   the review present, once (ReviewedPresent).
 using System;
@@ -23,6 +25,7 @@ namespace Server
 		public static void Register(Router router)
 		{
 			router.Add("/api/stages/cleared", Access.User, Cleared);
+			router.Add("/api/stages/extra/cleared", Access.User, ExtraCleared);
 			router.Add("/api/users/reviewed_present", Access.User, ReviewedPresent);
 		}
 
@@ -42,6 +45,14 @@ namespace Server
 					break;
 				}
 			return new UserInfoVO.ReviewPresent { one_or_more_times_reviewed = u.Reviewed, available = false };
+		}
+
+		/// <summary>A play of the endless (extra) stage, kept as its play logs are; the client reads nothing of the answer.</summary>
+		static object ExtraCleared(Call call)
+		{
+			if (!Stages.RecordExtra(call.State, call.User, call.Packed<CookingRecordVO.ExtraResults>("data"), call.Now))
+				throw new ApiException(ErrorCode.Request_InvalidParamsError);
+			return Stages.ExpAnswer(call.State.GainExp(call.User, 0));
 		}
 
 		static object Cleared(Call call)

@@ -97,6 +97,24 @@ namespace Server
 			return null;
 		}
 
+		/// <summary>Keeps a play of a shop's endless (extra) stage (kept as level 41); false when it is refused.</summary>
+		public static bool RecordExtra(ServerState s, UserRecord u, CookingRecordVO.ExtraResults r, long now)
+		{
+			ShopRecord shop;
+			bool known = s.Masters.Shops.Length == 0 || s.Masters.HasShop(r.shop_code);
+			// The endless (extra) stage opens once every normal level of the shop is cleared.
+			if (!known || !u.Shops.TryGetValue(r.shop_code, out shop) || !shop.Open || shop.HighestCleared < NORMAL_LEVELS
+				|| r.score < 0 || r.customer_count < 0 || r.combo_count < 0)
+				return false;
+			LevelRecord level = shop.Level(NORMAL_LEVELS + 1);
+			level.PlayCount++;
+			level.Cleared = true;
+			if (r.score > level.Score) { level.Score = r.score; level.ScoreUpdatedAt = now; level.MovieUrl = r.movie_url ?? string.Empty; }
+			level.Combo = Math.Max(level.Combo, r.combo_count);
+			level.Perfect = Math.Max(level.Perfect, r.perfect_count);
+			return true;
+		}
+
 		static object ClearedLogs(Call call)
 		{
 			ServerState s = call.State;
@@ -143,23 +161,13 @@ namespace Server
 			{
 				string key = "e|" + r.shop_code + "|" + r.level + "|" + r.play_start + "|" + r.log_index + "|" + r.score;
 				if (u.PlayLogKeys.Contains(key)) { accepted.Add(r.log_index); continue; }
-				ShopRecord shop;
-				bool known = s.Masters.Shops.Length == 0 || s.Masters.HasShop(r.shop_code);
-				// The endless (extra) stage opens once every normal level of the shop is cleared.
-				if (!known || !u.Shops.TryGetValue(r.shop_code, out shop) || !shop.Open || shop.HighestCleared < NORMAL_LEVELS
-					|| r.score < 0 || r.customer_count < 0 || r.combo_count < 0)
+				if (!RecordExtra(s, u, r, call.Now))
 				{
 					error.Add(r.log_index);
 					continue;
 				}
 				u.PlayLogKeys.Add(key);
 				success.Add(r.log_index);
-				LevelRecord level = shop.Level(NORMAL_LEVELS + 1);
-				level.PlayCount++;
-				level.Cleared = true;
-				if (r.score > level.Score) { level.Score = r.score; level.ScoreUpdatedAt = call.Now; level.MovieUrl = r.movie_url ?? string.Empty; }
-				level.Combo = Math.Max(level.Combo, r.combo_count);
-				level.Perfect = Math.Max(level.Perfect, r.perfect_count);
 			}
 			response.success = success.ToArray();
 			response.accepted = accepted.ToArray();

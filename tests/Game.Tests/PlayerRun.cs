@@ -30,8 +30,11 @@ namespace Game.Tests
 				start.ArgumentList.Add(arg);
 			using (Process p = Process.Start(start))
 			{
-				Log = p.StandardOutput.ReadToEnd().Split('\n').Select(l => l.TrimEnd('\r')).ToList();
-				Assert.True(p.WaitForExit(TimeoutMs));
+				System.Threading.Tasks.Task<string> output = p.StandardOutput.ReadToEndAsync();
+				bool exited = p.WaitForExit(TimeoutMs);
+				if (!exited) p.Kill(true);
+				Log = output.Result.Split('\n').Select(l => l.TrimEnd('\r')).ToList();
+				Assert.True(exited, "the Player did not end within " + TimeoutMs + " ms; its log ends with: " + string.Join(" | ", Log.Skip(Math.Max(0, Log.Count - 8))));
 			}
 			File.Delete(script);
 			return this;
