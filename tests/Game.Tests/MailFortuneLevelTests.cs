@@ -1,10 +1,12 @@
+using System.IO;
 using System.Linq;
+using System.Text.Json.Nodes;
 using Game.VO;
 using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Jobs 6 (mail box and presents), 7 (fortune) and 8 (level select and friend ranking), from sign-up through the home.</summary>
+	/// <summary>Jobs 6 (mail box and presents), 7 (fortune) and 8 (level select, friend ranking, extra stage), from sign-up through the home.</summary>
 	public class MailFortuneLevelTests
 	{
 		/// <summary>Sign up, then close the start-up popups (bingo, today's login bonus) so the home finishes its intro.</summary>
@@ -90,6 +92,32 @@ namespace Game.Tests
 				Assert.True(run.Has("NewFriendRanking(Clone)/stageLevelText \"01\""));
 				Assert.True(run.Has("NewRankingItem(Clone)/name \"Alice\""));
 				run.NoExceptions();
+			}
+		}
+
+		[Fact]
+		public void AShopWhoseFortyLevelsAreClearedOpensItsExtraStage()
+		{
+			using (PlayerRun phone1 = new PlayerRun())
+			using (PlayerRun phone2 = new PlayerRun())
+			{
+				phone1.Play(Scripts.SignUp);
+				phone1.Play("wait 8", "send TitleScene OnChangeDevice", "wait 1");
+				string code = phone1.Log.Last(l => l.Contains("reg/top")).Split("Transfer code: ")[1].Split(' ')[0];
+				// The server holds this user with all 40 levels of shop 2 cleared; a new phone takes the user over.
+				JsonNode state = JsonNode.Parse(File.ReadAllText(Path.Combine(phone1.DataPath, "server-state.json")));
+				JsonObject levels = state["Users"][0]["Shops"]["2"]["Levels"].AsObject();
+				foreach (int level in Enumerable.Range(1, 40))
+					levels[level.ToString()] = new JsonObject { ["Level"] = level, ["Cleared"] = true, ["PlayCount"] = 1, ["Score"] = 900, ["MaxEarnings"] = 120, ["Stars"] = 3 };
+				Directory.CreateDirectory(phone2.DataPath);
+				File.WriteAllText(Path.Combine(phone2.DataPath, "server-state.json"), state.ToJsonString());
+				phone2.Play("wait 8", "send TitleScene OnChangeDevice", "wait 1", "web code=" + code, "send WebViewWindow OnClose", "wait 15",
+					"tap Shop_02_04", "wait 3", "send SelectLevelWindow FinishedOpenAnimation", "wait 1",
+					"send content/extraButtonPrefab OnTouch", "wait 2", "send NewFriendRanking FinishedOpenAnimation", "wait 2", "dump");
+				Assert.Contains(phone2.Log, l => l.Contains("/api/repairs/shop_levels.mpac") && l.EndsWith("-> 200"));
+				Assert.Contains(phone2.Log, l => l.Contains("/api/ranking/friends/extra_level.mpac") && l.EndsWith("-> 200"));
+				Assert.True(phone2.Has("NewFriendRanking(Clone)/stageLevelText \"41\""));
+				phone2.NoExceptions();
 			}
 		}
 	}
