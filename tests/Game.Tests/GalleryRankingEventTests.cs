@@ -28,16 +28,25 @@ namespace Game.Tests
 				// Day 2: the cat's tutorial opens the gallery; the first try finds no server (the code's retry window).
 				run.Play(NextDayHome.Concat(new[] {
 					"dump", "server off", "tap CommonTutorialWindow/dummyButton", "wait 3", "server on", "send Retry OnRetry", "wait 3",
-					"send Collection FinishedOpenAnimation", "wait 2", "tap CommonTutorialWindow/dummyButton", "wait 3", "dump",
-					"tap AcceptedAchievementWindow/okButton", "send AcceptedAchievementWindow FinishedCloseAnimation", "wait 1",
-					"tap googlePlayButton", "wait 2", "send Collection OnMedalList", "wait 1",
+					"send Collection FinishedOpenAnimation", "wait 2", "dump", "tap CommonTutorialWindow/dummyButton", "wait 3", "dump",
+					"tap AcceptedAchievementWindow/okButton", "send AcceptedAchievementWindow FinishedCloseAnimation", "wait 1", "dump",
+					"tap googlePlayButton", "wait 2", "send Collection OnMedalList", "wait 1", "dump",
 					"send Collection OnClickCloseButton", "send Collection FinishedCloseAnimation", "wait 2", "dump" }).ToArray());
 				Assert.True(run.Has("CommonTutorialWindow(Clone)/message \"猫さんが来ました！ギャラリーを見てみましょう。\""));
 				Assert.Contains(run.Log, l => l.Contains("/api/trophies/responded.mpac") && l.EndsWith("-> 200"));
 				Assert.True(run.Has("[Popup] RetryWindow"));
 				Assert.Contains(run.Log, l => l.Contains("/api/achievements.mpac") && l.EndsWith("-> 200"));
 				Assert.Equal(1, run.Count("[Popup] GalleryList"));
+				// A row per group (CollectionList), its items in slots: the cat's reward waits on its button until received.
+				int ok = run.Log.IndexOf("> tap AcceptedAchievementWindow/okButton");
+				Assert.True(run.Has("CollectionList(Clone)/item1/CollectionItem(Clone)/nameText \"Cat 1\""));
+				Assert.True(run.Has("CollectionList(Clone)/item1/CollectionItem(Clone)/descriptionText \"Collect 6 stars\""));
+				Assert.True(run.Log.FindIndex(l => l.EndsWith("CollectionItem(Clone)/acceptButton [button]")) < ok);
+				Assert.DoesNotContain(run.Log.Skip(ok), l => l.EndsWith("CollectionItem(Clone)/acceptButton [button]"));
+				Assert.Contains(run.Log.Skip(ok), l => l.EndsWith("CollectionItem(Clone)/nameText \"Cat 1\""));
 				Assert.Contains(run.Log, l => l.Contains("/api/achievements/received.mpac") && l.EndsWith("-> 200"));
+				// The medal list shows the three places a medal may be shown in.
+				Assert.True(run.Has("selectedMedalWindow/medal3/SelectMedalItem(Clone)/numberText \"3\""));
 				Assert.True(run.Has("AcceptedAchievementWindow(Clone)/messageText \"コイン50枚を手に入れました。\""));
 				Assert.True(run.Has("[PlayGames] progress ACHIEVEMENT_ID_CAT_IN_A_SPOON 100"));
 				Assert.Contains(run.Log, l => l.Contains("/api/trophies/update_display.mpac") && l.EndsWith("-> 200"));
@@ -49,33 +58,29 @@ namespace Game.Tests
 			}
 		}
 
-		/// <summary>From the home: a played stage of shop 2 (level 1 to its time-up).</summary>
-		static readonly string[] PlayedStage = Scripts.ToTheStage.Concat(new[] {
-			"send Stagestart FinishedOpenAnimation", "send Stagestart FinishedCloseAnimation", "wait 62",
-			"send Timeup OnFinished", "wait 1", "send Failed OnFinished", "wait 3" }).ToArray();
-
 		[Fact]
-		public void TwoPhonesPlayAndTheSecondSeesTheRankingsByTypeAndTarget()
+		public void TwoPhonesServeDishesAndTheSecondSeesBothScoresInOrderByType()
 		{
 			using (PlayerRun alice = new PlayerRun { TimeoutMs = 200000 })
 			using (PlayerRun bob = new PlayerRun { TimeoutMs = 200000 })
 			{
-				alice.Play(Scripts.SignUp.Concat(PlayedStage).ToArray());
-				// The second phone talks to the same server: its state file goes with it.
+				alice.Play(Scripts.SignUp.Concat(Scripts.ToTheStage).Concat(StageTests.LEVEL1).ToArray());
+				// The second phone talks to the same server: its state file goes with it. Bob serves one customer and times out.
 				Directory.CreateDirectory(bob.DataPath);
 				File.Copy(Path.Combine(alice.DataPath, "server-state.json"), Path.Combine(bob.DataPath, "server-state.json"));
-				bob.Play(Scripts.SignUp.Select(c => c.Replace("Alice", "Bob")).Concat(new[] {
-					"tap BingoWindow/closeButton", "wait 1", "send BingoWindow FinishedCloseAnimation", "wait 2",
-					"send TodayLoginBonus OnClose", "wait 1", "send TodayLoginBonus FinishedCloseAnimation", "wait 3",
-					// Bob has played nowhere yet: his own place (self) in the total ranking falls back to the top.
-					"tap rankingButton", "wait 3", "send NewRanking FinishedOpenAnimation", "wait 1", "tap selfButton", "wait 2", "tap topButton", "wait 2",
-					"send NewRanking OnValueChangedRanking 2", "wait 2", "dump" }).ToArray());
-				Assert.Contains(alice.Log, l => l.Contains("/api/stages/cleared.mpac") && l.EndsWith("-> 200"));
-				Assert.Contains(bob.Log, l => l.Contains("/api/ranking/info.mpac") && l.EndsWith("-> 200"));
+				bob.Play(Scripts.SignUp.Select(c => c.Replace("Alice", "Bob")).Concat(Scripts.ToTheStage).Concat(new[] {
+					"send Stagestart FinishedOpenAnimation", "send Stagestart FinishedCloseAnimation", "wait 6", "drag RiceBox Pot", "wait 1",
+					"touch Stop1", "wait 3.5", "drag Pot Stop1/balloon", "wait 1", "touch Stop1/money", "wait 56", "send Timeup OnFinished", "wait 1",
+					"send Failed OnFinished", "wait 3" }).ToArray());
+				bob.Play("wait 8", "send TitleScene OnGameStart", "wait 12", "tap rankingButton", "wait 3", "send NewRanking FinishedOpenAnimation", "wait 2",
+					"dump", "tap typeButtons/country/RankingTypeButton(Clone)/button", "wait 3", "dump");
 				Assert.True(bob.Has("[Popup] Ranking"));
-				// Opening, self, top and the shop picked from the dropdown (which the window then re-shows, so its listener hears it again).
-				Assert.True(bob.Log.Count(l => l.Contains("/api/ranking.mpac") && l.EndsWith("-> 200")) >= 4);
-				Assert.True(bob.Has("NewRanking(Clone)/rankingDropdown [dropdown 2/"));
+				Assert.Equal(2, bob.Log.Count(l => l.Contains("/api/ranking.mpac") && l.EndsWith("-> 200")));
+				// The world's and then the country's ranking: a row each, the higher score first.
+				string[] rows = bob.Log.Where(l => l.Contains("NewRankingItem(Clone)/name ") || l.Contains("NewRankingItem(Clone)/score ")).Select(l => l.Substring(l.IndexOf("Item(Clone)/") + 12)).ToArray();
+				Assert.Equal(new[] { "name \"Alice\"", "score \"450\"", "name \"Bob\"", "score \"200\"" }, rows.Take(4));
+				Assert.Equal(rows.Take(4), rows.Skip(4));
+				Assert.True(bob.Has("NewRanking(Clone)/typeButtons/constellation/RankingTypeButton(Clone)/button [button, off]"));
 				bob.NoExceptions();
 			}
 		}

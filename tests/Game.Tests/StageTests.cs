@@ -11,7 +11,7 @@ namespace Game.Tests
 	{
 		// Level 1 (tutorial 1 on the first order, closed by putting rice in the pot; tutorial 2 closed by a tap): rice
 		// for the first customer, tea for the second, their money, the clear effect's end.
-		static readonly string[] LEVEL1 =
+		internal static readonly string[] LEVEL1 =
 		{
 			"send Stagestart FinishedOpenAnimation", "send Stagestart FinishedCloseAnimation", "wait 6", "dump",
 			"drag RiceBox Pot", "wait 1", "dump", "touch Stop1", "wait 3.5", "drag Pot Stop1/balloon", "wait 1", "touch Stop1/money", "wait 6",
