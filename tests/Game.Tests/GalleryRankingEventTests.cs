@@ -127,6 +127,13 @@ namespace Game.Tests
 				Assert.Equal(5, run.Count("RankingEventRewardPanel(Clone)/titleText"));
 				Assert.True(run.Has("RankingEventParticipationBonusWindow(Clone)/coinText \"10\""));
 				Assert.True(run.Has("RankingEventParticipationBonusWindow(Clone)/gemText \"1\""));
+				// The next start, after the cat's tutorial: the event's medal (first place's reward) is chosen to show, in the first place.
+				run.Play("wait 8", "send TitleScene OnGameStart", "wait 12", "tap CommonTutorialWindow/dummyButton", "wait 3", "send Collection FinishedOpenAnimation",
+					"wait 2", "tap CommonTutorialWindow/dummyButton", "wait 2", "tap AcceptedAchievementWindow/okButton", "send AcceptedAchievementWindow FinishedCloseAnimation",
+					"wait 1", "send Collection OnMedalList", "wait 2", "send MedalPanelItem OnSelect", "wait 1", "dump", "send Collection OnClickCloseButton", "wait 2");
+				Assert.True(run.Has("MedalPanel(Clone)/medal1/MedalPanelItem(Clone)/numberText \"1\""));
+				Assert.True(run.Has("selectedMedalWindow/medal1/SelectMedalItem(Clone)/removeButton [button]"));
+				Assert.Contains(run.Log, l => l.Contains("/api/trophies/update_display.mpac") && l.EndsWith("-> 200"));
 				run.NoExceptions();
 			}
 		}
