@@ -201,8 +201,8 @@ namespace Game.Tests
 	}
 
 	/// <summary>
-	/// The server stand-in in this process, for the tests that buy through GemShopProxy here: a new user
-	/// (a Japanese speaker) registered through the game's own UserProxy for each, and the gem shop set up.
+	/// The server stand-in in this process, for the tests that buy through GemShopProxy here: one user
+	/// (a Japanese speaker) registered through the game's own UserProxy, and the gem shop set up.
 	/// </summary>
 	public static class InProcessServer
 	{
@@ -222,14 +222,15 @@ namespace Game.Tests
 				s_server = new StandInServer();
 				s_server.State.LoadMasters(Application.streamingAssetsPath);
 				s_server.Start();
+				HostMap.Set(RootProxy.DEFAULT_SERVER_HOST, "127.0.0.1:" + s_server.Port);
+				UserProxy users = RootProxy.GetInstance.GetUserProxy();
+				users.LoadUser();
+				bool registered = false;
+				users.UserRegistration(Core.Utils.CreateUUID(), new UserVO.Info { name = "Alice", country = 1, language = 1 }, () => registered = true, e => { throw new Exception("not registered: " + e); });
+				Assert.True(Engine.RunUntil(() => registered, 5f));
 			}
-			// A user of its own each time: another test may have put a user of another server on the phone.
+			// Another test may have pointed the phone's server host elsewhere.
 			HostMap.Set(RootProxy.DEFAULT_SERVER_HOST, "127.0.0.1:" + s_server.Port);
-			UserProxy users = RootProxy.GetInstance.GetUserProxy();
-			users.LoadUser();
-			bool registered = false;
-			users.UserRegistration(Core.Utils.CreateUUID(), new UserVO.Info { name = "Alice", country = 1, language = 1 }, () => registered = true, e => { throw new Exception("not registered: " + e); });
-			Assert.True(Engine.RunUntil(() => registered, 5f));
 			masters.LoadStoreMastersWithThread();
 			GemShopProxy shop = GemShopProxy.getInstance;
 			shop.Init();
