@@ -11,6 +11,9 @@
 //   first time; it is added to the user's free gems (the client adds it to its own count).
 // - /api/stages/extra/cleared (CookingProxy.SendExtraResult; body "data" = MessagePack of
 //   CookingRecordVO.ExtraResults): the endless stage's play, kept and checked as its play logs are.
+// - /api/stages/movie_posted, /api/stages/extra/movie_posted (CookingProxy.SendMovieUrl, after a recorded play is
+//   uploaded; body "data" = JSON of CookingRecordVO.MovieData): the movie is kept with the level (the extra stage's as
+//   level 41) when its score is the level's best, and the friend ranking shows it. The device stand-in records none.
 // - /api/users/reviewed_present (the review window after a result, ReviewWindow -> UserProxy.RequestReview):
 //   the review present, once (ReviewedPresent).
 using System;
@@ -27,6 +30,19 @@ namespace Server
 			router.Add("/api/stages/cleared", Access.User, Cleared);
 			router.Add("/api/stages/extra/cleared", Access.User, ExtraCleared);
 			router.Add("/api/users/reviewed_present", Access.User, ReviewedPresent);
+			router.Add("/api/stages/movie_posted", Access.User, call => MoviePosted(call, false));
+			router.Add("/api/stages/extra/movie_posted", Access.User, call => MoviePosted(call, true));
+		}
+
+		static object MoviePosted(Call call, bool extra)
+		{
+			CookingRecordVO.MovieData m = LitJson.JsonMapper.ToObject<CookingRecordVO.MovieData>(call.Str("data") ?? "{}");
+			ShopRecord shop;
+			LevelRecord level = null;
+			if (call.User.Shops.TryGetValue(m.shop_code, out shop)) shop.Levels.TryGetValue(extra ? Stages.NORMAL_LEVELS + 1 : m.level, out level);
+			bool stored = level != null && m.score > 0 && m.score == level.Score && !string.IsNullOrEmpty(m.movie_url);
+			if (stored) level.MovieUrl = m.movie_url;
+			return new ResponseDataElements.ShareMovie { stored = stored };
 		}
 
 		/// <summary>The present of the first review: the gems of the review master the user has reached (a shop cleared to

@@ -222,15 +222,22 @@ namespace Game.Tests
 				s_server = new StandInServer();
 				s_server.State.LoadMasters(Application.streamingAssetsPath);
 				s_server.Start();
-				HostMap.Set(RootProxy.DEFAULT_SERVER_HOST, "127.0.0.1:" + s_server.Port);
-				UserProxy users = RootProxy.GetInstance.GetUserProxy();
-				users.LoadUser();
+			}
+			// Another test may have pointed the phone's server host elsewhere.
+			HostMap.Set(RootProxy.DEFAULT_SERVER_HOST, "127.0.0.1:" + s_server.Port);
+			UserProxy users = RootProxy.GetInstance.GetUserProxy();
+			users.LoadUser();
+			UserVO phone = users.GetUser();
+			UserRecord known;
+			if (phone == null || !s_server.State.Users.TryGetValue(phone.GetId(), out known) || known.Uuid != phone.GetUUID())
+			{
+				// Another test left its own user on the phone: this server's user takes its place.
+				LocalDataBuilder.GetInstance().DeleteAllRecords<UserVO.Data>();
+				users.Reload();
 				bool registered = false;
 				users.UserRegistration(Core.Utils.CreateUUID(), new UserVO.Info { name = "Alice", country = 1, language = 1 }, () => registered = true, e => { throw new Exception("not registered: " + e); });
 				Assert.True(Engine.RunUntil(() => registered, 5f));
 			}
-			// Another test may have pointed the phone's server host elsewhere.
-			HostMap.Set(RootProxy.DEFAULT_SERVER_HOST, "127.0.0.1:" + s_server.Port);
 			masters.LoadStoreMastersWithThread();
 			GemShopProxy shop = GemShopProxy.getInstance;
 			shop.Init();
