@@ -108,6 +108,26 @@ namespace Game.Tests
 			}
 		}
 
+		/// <summary>Job 8's cat: level 2's result brings shop 2 to Cat 2's 6 stars; after the level select's star and cloche
+		/// animations the cat is announced, then the salmon that level 2 opened.</summary>
+		[Fact]
+		public void AResultThatReachesACatsStarsBringsTheCatThenTheNewFood()
+		{
+			using (PlayerRun run = new PlayerRun { TimeoutMs = 200000 })
+			{
+				run.Play(Scripts.SignUp.Concat(Scripts.ToTheStage).Concat(LEVEL1).ToArray());
+				run.Play(TO_LEVEL2.Concat(LEVEL2_SERVED).Concat(new[] { "send Clear OnFinished", "wait 2" }).Concat(RESULT).Concat(new[] {
+					"send Result OnClickCloseButton", "wait 1", "send Result FinishedCloseAnimation", "wait 2",
+					"send NewFriendRanking OnCloseButton", "send NewFriendRanking FinishedCloseAnimation", "wait 2",
+					"send SelectLevelWindow FinishedOpenAnimation", "wait 2", "send GotStarsEffect FinishedShowStarAnimation",
+					"send GotStarsEffect FinishedAnimation", "wait 1", "send ClocheSilver_Japanese#0 OnCall FINISH_HANDLE", "wait 1", "dump",
+					"tap AddCatWindow/okButton", "send AddCatWindow FinishedCloseAnimation", "wait 1", "dump" }).ToArray());
+				Assert.True(run.Has("AddCatWindow(Clone)/nameText \"Cat 2\""));
+				Assert.True(run.Has("AddFoodWindow(Clone)/nameText \"Salmon\""));
+				run.NoExceptions();
+			}
+		}
+
 		static FoodstuffMasterVO Foodstuff(int type, FoodstuffMasterVO.ProcessType process, FoodstuffMasterVO.Category category, int addOrder)
 		{
 			return new FoodstuffMasterVO(new FoodstuffMasterVO.Data { shop_code = 2, foodstuff_type = type, process_type = process, foodstuff_category = category, add_order = addOrder, cost = 10 });
