@@ -169,9 +169,7 @@ namespace Server
 			CookingRecordVO.CollaboMovieData m = LitJson.JsonMapper.ToObject<CookingRecordVO.CollaboMovieData>(call.Str("data") ?? "{}");
 			CollaboMasterVO.Data c = Named(call, m.collabo_code, false);
 			LevelRecord level = call.User.Shop(c.shop_code).Level(m.level);
-			bool stored = m.score > 0 && m.score == level.Score && !string.IsNullOrEmpty(m.movie_url);
-			if (stored) level.MovieUrl = m.movie_url;
-			return new ResponseDataElements.ShareMovie { stored = stored };
+			return new ResponseDataElements.ShareMovie { stored = StageResults.KeepMovie(level, m.score, m.movie_url) };
 		}
 	}
 

@@ -40,9 +40,15 @@ namespace Server
 			ShopRecord shop;
 			LevelRecord level = null;
 			if (call.User.Shops.TryGetValue(m.shop_code, out shop)) shop.Levels.TryGetValue(extra ? Stages.NORMAL_LEVELS + 1 : m.level, out level);
-			bool stored = level != null && m.score > 0 && m.score == level.Score && !string.IsNullOrEmpty(m.movie_url);
-			if (stored) level.MovieUrl = m.movie_url;
-			return new ResponseDataElements.ShareMovie { stored = stored };
+			return new ResponseDataElements.ShareMovie { stored = level != null && KeepMovie(level, m.score, m.movie_url) };
+		}
+
+		/// <summary>A posted movie is kept with its level when it shows the level's best score.</summary>
+		internal static bool KeepMovie(LevelRecord level, int score, string url)
+		{
+			bool stored = score > 0 && score == level.Score && !string.IsNullOrEmpty(url);
+			if (stored) level.MovieUrl = url;
+			return stored;
 		}
 
 		/// <summary>The present of the first review: the gems of the review master the user has reached (a shop cleared to

@@ -41,6 +41,13 @@ namespace Game.Tests
 			"wait 1", "send Result OnClickCloseButton", "wait 1", "send Result FinishedOpenAnimation", "wait 3", "dump",
 		};
 
+		// The result closed, then the friend ranking after it: the level select comes back.
+		static readonly string[] TO_THE_LEVEL_SELECT =
+		{
+			"send Result OnClickCloseButton", "wait 1", "send Result FinishedCloseAnimation", "wait 2",
+			"send NewFriendRanking OnCloseButton", "send NewFriendRanking FinishedCloseAnimation", "wait 2",
+		};
+
 		[Fact]
 		public void CustomersAreServedTwoDishesFoodBurnsAndIsThrownAwayTheStagePausesAndTimesUp()
 		{
@@ -97,10 +104,8 @@ namespace Game.Tests
 				// The next start's going home uploads it; level 3, cleared, brings the review window (review master 1: shop 2
 				// cleared to level 3) after the result and the friend ranking.
 				run.Play(TO_LEVEL2.Select(c => c.Replace("levelButtonPrefab#1", "levelButtonPrefab#2")).Concat(LEVEL2_SERVED).Concat(new[] {
-					"send Clear OnFinished", "wait 2" }).Concat(RESULT).Concat(new[] {
-					"send Result OnClickCloseButton", "wait 1", "send Result FinishedCloseAnimation", "wait 2",
-					"send NewFriendRanking OnCloseButton", "send NewFriendRanking FinishedCloseAnimation", "wait 2", "dump",
-					"send ReviewWindow OnReview", "wait 1" }).ToArray());
+					"send Clear OnFinished", "wait 2" }).Concat(RESULT).Concat(TO_THE_LEVEL_SELECT).Concat(new[] {
+					"dump", "send ReviewWindow OnReview", "wait 1" }).ToArray());
 				Assert.Contains(run.Log, l => l.Contains("/api/stages/cleared_logs.mpac") && l.EndsWith("-> 200"));
 				Assert.True(run.Has("ReviewWindow(Clone)/gemText \"5\""));
 				Assert.Contains(run.Log, l => l.Contains("/api/users/reviewed_present.mpac") && l.EndsWith("-> 200"));
@@ -116,9 +121,7 @@ namespace Game.Tests
 			using (PlayerRun run = new PlayerRun { TimeoutMs = 200000 })
 			{
 				run.Play(Scripts.SignUp.Concat(Scripts.ToTheStage).Concat(LEVEL1).ToArray());
-				run.Play(TO_LEVEL2.Concat(LEVEL2_SERVED).Concat(new[] { "send Clear OnFinished", "wait 2" }).Concat(RESULT).Concat(new[] {
-					"send Result OnClickCloseButton", "wait 1", "send Result FinishedCloseAnimation", "wait 2",
-					"send NewFriendRanking OnCloseButton", "send NewFriendRanking FinishedCloseAnimation", "wait 2",
+				run.Play(TO_LEVEL2.Concat(LEVEL2_SERVED).Concat(new[] { "send Clear OnFinished", "wait 2" }).Concat(RESULT).Concat(TO_THE_LEVEL_SELECT).Concat(new[] {
 					"send SelectLevelWindow FinishedOpenAnimation", "wait 2", "send GotStarsEffect FinishedShowStarAnimation",
 					"send GotStarsEffect FinishedAnimation", "wait 1", "send ClocheSilver_Japanese#0 OnCall FINISH_HANDLE", "wait 1", "dump",
 					"tap AddCatWindow/okButton", "send AddCatWindow FinishedCloseAnimation", "wait 1", "dump" }).ToArray());
