@@ -261,12 +261,12 @@ namespace Server
 			return gems;
 		}
 
-		/// <summary>The lines of a square seat of n*n squares: n rows, n columns, 2 diagonals (none if not square).</summary>
+		/// <summary>The lines of a square seat of n*n squares, numbered from 1 as BingoSeat reads them (m_bingoEffect[line - 1]): n rows, n columns, 2 diagonals (none if not square).</summary>
 		static IEnumerable<int> Lines(int count)
 		{
 			int n = (int)Math.Round(Math.Sqrt(count));
 			if (n * n != count || n < 2) return Enumerable.Empty<int>();
-			return Enumerable.Range(0, 2 * n + 2);
+			return Enumerable.Range(1, 2 * n + 2);
 		}
 
 		static IEnumerable<int> LineSquares(int count, int line)
@@ -274,9 +274,9 @@ namespace Server
 			int n = (int)Math.Round(Math.Sqrt(count));
 			for (int i = 0; i < n; i++)
 			{
-				if (line < n) yield return line * n + i + 1;
-				else if (line < 2 * n) yield return i * n + (line - n) + 1;
-				else if (line == 2 * n) yield return i * n + i + 1;
+				if (line <= n) yield return (line - 1) * n + i + 1;
+				else if (line <= 2 * n) yield return i * n + (line - n);
+				else if (line == 2 * n + 1) yield return i * n + i + 1;
 				else yield return i * n + (n - 1 - i) + 1;
 			}
 		}

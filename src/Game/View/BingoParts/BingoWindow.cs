@@ -326,6 +326,7 @@ namespace Game.View.BingoParts
 
             // ルーレット情報取得
             List<int> numbers = new List<int>();
+            m_rouletteItems.Clear();
             // numbers and m_rouletteItems are filled in step, so index i of each describes the
             // same roulette code. A code with no image still adds a null item, which keeps the two
             // lists aligned.
