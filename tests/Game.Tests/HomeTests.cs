@@ -17,12 +17,19 @@ namespace Game.Tests
 			"send Profile OnNameValueChanged Alice", "send Profile OnValueChangedCountry 1", "send Profile OnPushOkButton", "wait 12",
 		};
 
-		/// <summary>The bingo window's roulette, as its clips' events would play it: stop, the items pass the centre, the result, the seat.</summary>
-		static IEnumerable<string> Roulette()
+		/// <summary>The bingo window's roulette, as its clips' events would play it: stop, then its four items take turns to pass the
+		/// centre (the one passing the centre half a turn ahead of the one that comes round with the next food), the result, the seat
+		/// (a bingo line brings its bonus window); with dumps, the screen after each centre.</summary>
+		static IEnumerable<string> Roulette(bool dumps = false)
 		{
 			yield return "tap stopRouletteButton";
 			yield return "wait 0.3";
-			foreach (int i in Enumerable.Range(0, 20)) yield return "send RouletteItem(Clone) OnCall CENTER_HANDLE";
+			foreach (int i in Enumerable.Range(1, 20))
+			{
+				yield return "send RouletteItem(Clone)#" + (i - 1) % 4 + " OnCall FINISH_HANDLE";
+				yield return "send RouletteItem(Clone)#" + (i + 1) % 4 + " OnCall CENTER_HANDLE";
+				if (dumps) yield return "dump";
+			}
 			yield return "send animationEventHandler OnCall APPEAR_HANDLE";
 			yield return "send animationEventHandler OnCall APPEARED_HANDLE";
 			yield return "wait 0.3";
@@ -31,6 +38,9 @@ namespace Game.Tests
 			yield return "send BigHitWindow FinishedCloseAnimation";
 			yield return "tap previewButton";
 			yield return "send animationEventHandler OnCall SEAT_EFFECT_HANDLE";
+			yield return "wait 0.3";
+			yield return "send BingoBonusWindow OnClose";
+			yield return "send BingoBonusWindow FinishedCloseAnimation";
 			yield return "send animationEventHandler OnCall FINISH_HANDLE";
 			yield return "wait 0.3";
 		}
@@ -106,8 +116,13 @@ namespace Game.Tests
 			List<string> script = ToHome.ToList();
 			script.Add("send BingoWindow FinishedOpenAnimation");
 			script.AddRange(Roulette());
-			script.AddRange(OneMoreBingo);
-			script.AddRange(Roulette());
+			// The first seat's other eight squares the same day: the first retried wheel is watched, the ninth square leads to the second seat.
+			foreach (int i in Enumerable.Range(0, 8))
+			{
+				script.AddRange(OneMoreBingo);
+				script.AddRange(Roulette(i == 0));
+			}
+			script.Add("dump");
 			// Eight days away: the day's bingo has passed, and the next login is a comeback.
 			script.Add("days 8");
 			script.AddRange(OneMoreBingo);
@@ -117,15 +132,28 @@ namespace Game.Tests
 			using (PlayerRun run = new PlayerRun().Play(script.ToArray()))
 			{
 				List<string> extra = run.Log.Where(l => l.Contains("/api/users/extra_bingo.mpac")).ToList();
-				Assert.Equal(2, extra.Count);
-				Assert.EndsWith("-> 200", extra[0]);
-				Assert.EndsWith("-> 400", extra[1]);
+				Assert.Equal(9, extra.Count);
+				Assert.All(extra.Take(8), l => Assert.EndsWith("-> 200", l));
+				Assert.EndsWith("-> 400", extra[8]);
+				// The retried wheel stops (its result sound) with the server's square at the centre: the number the item last at the
+				// centre shows is the chosen food's.
+				int stop = run.Log.FindIndex(run.Log.FindIndex(l => l.Contains("/api/users/extra_bingo.mpac")), l => l.Contains("[Sound] se Result_se_002"));
+				string centre = run.Log.Take(stop).Last(l => l.Contains("CENTER_HANDLE"));
+				int item = int.Parse(centre.Substring(centre.IndexOf('#') + 1, 1));
+				int dump = run.Log.FindIndex(stop, l => l.StartsWith("[Screen]"));
+				string[] numbers = run.Log.Skip(dump + 1).TakeWhile(l => l.StartsWith("  ")).Where(l => l.Contains("RouletteItem(Clone)/number ")).ToArray();
+				string chosen = run.Log.Skip(stop).First(l => l.Contains("BingoWindow(Clone)/food/numberText "));
+				Assert.Equal(chosen.Substring(chosen.IndexOf('"')), numbers[item].Substring(numbers[item].IndexOf('"')));
+				// The card: the first seat's squares, its lines and their bonus, then the second seat after the ninth square.
+				Assert.True(run.Has("BingoWindow(Clone)/seat1/BingoSeat(Clone)/item9/BingoSeatItem(Clone)/numberText \"9\""));
+				Assert.True(run.Has("[Popup] BingoBonusWindow"));
+				Assert.True(run.Has("BingoWindow(Clone)/seat2/BingoSeat(Clone)/item1/BingoSeatItem(Clone)/numberText \"10\""));
 				Assert.Equal(2, run.Count("[Popup] BingoWindow"));
 				Assert.Equal(2, run.Count("/api/users/login_bonus.mpac"));
 				Assert.True(run.Has("[Popup] ComebackLoginBonus"));
 				Assert.True(run.Has("[Popup] ComebackLoginBonusReceived"));
-				// 1000 + 300 (day 1) - 100 (one more square) + 300 (a new streak's day 1) + 100 (comeback day 1).
-				Assert.EndsWith("\"1600\"", CoinText(run));
+				// 1000 + 300 (day 1) - 800 (eight more squares) + 300 (a new streak's day 1) + 100 (comeback day 1).
+				Assert.EndsWith("\"900\"", CoinText(run));
 				run.NoExceptions();
 			}
 		}
