@@ -102,13 +102,21 @@ namespace Game.Tests
 					"send NewRanking OnClose", "send NewRanking FinishedCloseAnimation", "wait 1",
 					"send RankingEventTop OnTouchPlayButton", "wait 3", "send SelectLevelWindow FinishedOpenAnimation", "wait 1",
 					"send levelButtonPrefab#0 OnSelected", "wait 2", "send NewFriendRanking FinishedOpenAnimation", "send NewFriendRanking OnPlay", "wait 12",
-					"send Stagestart FinishedOpenAnimation", "send Stagestart FinishedCloseAnimation", "wait 62",
-					"send Timeup OnFinished", "wait 1", "send Failed OnFinished", "wait 3" }).ToArray());
+					"send Stagestart FinishedOpenAnimation", "send Stagestart FinishedCloseAnimation", "wait 6",
+					// One customer served: rice alone, or topped with tuna (the event's collect item) if that is what is asked for.
+					"drag RiceBox Pot", "wait 3.5", "drag Pot Stop1/balloon", "wait 0.5", "drag Pot Board", "drag TunaBox Board", "drag Board Stop1/balloon",
+					"wait 1", "touch Stop1/money", "wait 51", "send Timeup OnFinished", "wait 1", "send Failed OnFinished", "wait 3" }).ToArray());
 				Assert.True(run.Has("ShopLock(Clone)/priceCoinText \"0\""));
 				Assert.Contains(run.Log, l => l.Contains("/api/stages/unlock.mpac") && l.EndsWith("-> 200"));
 				Assert.Contains(run.Log, l => l.Contains("/api/events/collect_info.mpac") && l.EndsWith("-> 200"));
 				Assert.Contains(run.Log, l => l.Contains("/api/events/ranking_info.mpac") && l.EndsWith("-> 200"));
 				Assert.True(run.Has("RankingEventTop(Clone)/title \"Ramen Restaurant\""));
+				// The event top's rank bands (their lowest places), the collect count against the next reward; the rewards' ranks and counts.
+				Assert.True(run.Has("RankingEventTop(Clone)/content/rankingItem(Clone)/rank/text \"100\""));
+				Assert.True(run.Has("RankingEventTop(Clone)/content/rankingItem(Clone)/rank/text \"1000\""));
+				Assert.True(run.Has("RankingEventTop(Clone)/collectionButton1/numText \"0/5\""));
+				Assert.True(run.Has("RankingEventRankingPanel(Clone)/reward2/RankingEventRankingReward(Clone)/startText \"101\""));
+				Assert.True(run.Has("RankingEventMissionPanel(Clone)/reward2/RankingEventMissionReward(Clone)/numberText \"10\""));
 				Assert.Equal(5, run.Count("RankingEventRewardDescriptionWindow(Clone)/scrollRect/Viewport/Content/RankingEventRankingPanel(Clone)/titleText"));
 				Assert.True(run.Has("RankingEventMissionPanel(Clone)/titleText"));
 				Assert.Contains(run.Log, l => l.Contains("/api/event_ranking.mpac") && l.EndsWith("-> 200"));
@@ -116,10 +124,14 @@ namespace Game.Tests
 				Assert.Contains(run.Log, l => l.Contains("/api/ranking/friends/event_level.mpac") && l.EndsWith("-> 200"));
 				Assert.Contains(run.Log, l => l.Contains("/api/stages/cleared.mpac") && l.EndsWith("-> 200"));
 				// Next start, the event ends while at home; tapping its shop then is told so and leads to the title, then home with the results.
-				run.Play(new[] { "wait 8", "send TitleScene OnGameStart", "wait 12", "days 3510", "tap Shop_03_01", "wait 3", "dump", "tap Alertbox/okButton",
+				run.Play(new[] { "wait 8", "send TitleScene OnGameStart", "wait 12", "tap Shop_03_01", "wait 3", "send RankingEventTop FinishedOpenAnimation", "wait 1",
+					"dump", "send RankingEventTop OnClickCloseButton", "send RankingEventTop FinishedCloseAnimation", "wait 1", "days 3510", "tap Shop_03_01", "wait 3", "dump", "tap Alertbox/okButton",
 					"wait 8", "send TitleScene OnGameStart", "wait 12" }.Concat(Popups.Take(5)).Concat(new[] {
 					"wait 1", "send ComebackBonus OnTap", "wait 1", "send ComebackBonusWindow OnClose", "send ComebackBonusWindow FinishedCloseAnimation", "wait 1", "dump",
 					"tap RankingEventRewardWindow/closeButton", "send RankingEventRewardWindow FinishedCloseAnimation", "wait 1", "dump" }).ToArray());
+				// The served score puts the user first, in the first band.
+				Assert.True(run.Has("rankingItem(Clone)/ownPositionParent/ownRanking(Clone)/rank/text \"1\""));
+				Assert.Contains(run.Log, l => l.Contains("ownRanking(Clone)/point \"") && !l.EndsWith("\"0\""));
 				Assert.Contains(run.Log, l => l.Contains("/api/events/ranking_info.mpac") && l.EndsWith("-> 400"));
 				Assert.True(run.Has("Alertbox(Clone)/messageText \"ERROR_9_KONOIBENTOHASUDENISHURYOSHITEIMASU\""));
 				Assert.True(run.Has("[Scene] GotoTitle"));
