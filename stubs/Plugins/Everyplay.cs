@@ -1,8 +1,11 @@
-// Stand-in for the Everyplay SDK (game video recording and sharing): recording is not supported here.
-// IsSupported and IsRecordingSupported answer false, nothing is ever recording, Initialize raises
-// ReadyForRecording(false) at once, and no upload ever starts (UploadDidStart is never raised). The
-// calls the game makes only when recording is supported do nothing.
+// Stand-in for the Everyplay SDK (game video recording and sharing), as on a phone that can record.
+// IsSupported and IsRecordingSupported answer true, Initialize raises ReadyForRecording(true) at once,
+// and a recording runs from StartRecording to StopRecording. The sharing window (ShowSharingModal)
+// shares the last recording: its upload starts with a new video id (logged, "[Everyplay] upload N"),
+// and UploadDidStart is raised on the next frame. ShowWithPath logs the video it plays
+// ("[Everyplay] play PATH").
 using System.Collections.Generic;
+using UnityEngine;
 
 public static class Everyplay
 {
@@ -14,36 +17,42 @@ public static class Everyplay
 
 	public static event UploadDidStartDelegate UploadDidStart;
 
+	static bool s_recording;
+	static bool s_recorded;
+
 	public static void Initialize()
 	{
 		ReadyForRecordingDelegate handler = ReadyForRecording;
 		if (handler != null)
 		{
-			handler(false);
+			handler(true);
 		}
 	}
 
 	public static bool IsSupported()
 	{
-		return false;
+		return true;
 	}
 
 	public static bool IsRecordingSupported()
 	{
-		return false;
+		return true;
 	}
 
 	public static bool IsRecording()
 	{
-		return false;
+		return s_recording;
 	}
 
 	public static void StartRecording()
 	{
+		s_recording = true;
+		s_recorded = true;
 	}
 
 	public static void StopRecording()
 	{
+		s_recording = false;
 	}
 
 	public static void SetMetadata(Dictionary<string, object> data)
@@ -52,9 +61,18 @@ public static class Everyplay
 
 	public static void ShowSharingModal()
 	{
+		if (!s_recorded)
+		{
+			Engine.Log("[Everyplay] nothing recorded to share");
+			return;
+		}
+		int videoId = System.Random.Shared.Next(1, int.MaxValue);
+		Engine.Log("[Everyplay] upload " + videoId);
+		Engine.Post(() => UploadDidStart?.Invoke(videoId));
 	}
 
 	public static void ShowWithPath(string path)
 	{
+		Engine.Log("[Everyplay] play " + path);
 	}
 }

@@ -9,6 +9,7 @@
 //   event_code, ranking_type, target): the users of the caller's group who played there, best score
 //   first (ties share a place, then by user id): target 1 the top ranking_top, target 2 the
 //   ranking_around places either side of the caller; "myrank" is the caller's place (0 when unplaced).
+//   A row carries the movie of the user's best-scored level (of those shops and level type) that has one.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -44,6 +45,14 @@ namespace Server
 				return shop.Levels.TryGetValue(Stages.NORMAL_LEVELS + 1, out extra) ? extra.Score : 0;
 			}
 			return shop.Levels.Values.Where(l => l.Level <= Stages.NORMAL_LEVELS).Sum(l => (long)l.Score);
+		}
+
+		/// <summary>The movie kept with the user's best-scored level (a shop's, or all shops' with 0) of a level type, or empty.</summary>
+		static string MovieOf(UserRecord u, int shopCode, RankingParamVO.ShopLevelType type)
+		{
+			bool extra = type == RankingParamVO.ShopLevelType.Extra;
+			return u.Shops.Values.Where(x => shopCode == 0 || x.Code == shopCode).SelectMany(x => x.Levels.Values)
+				.Where(l => (l.Level > Stages.NORMAL_LEVELS) == extra && l.MovieUrl.Length > 0).OrderByDescending(l => l.Score).Select(l => l.MovieUrl).FirstOrDefault() ?? string.Empty;
 		}
 
 		/// <summary>Whether another user falls in the same group as the user for a category.</summary>
@@ -113,7 +122,7 @@ namespace Server
 				ranking = shown.Select(e => new RankingVO.Data
 				{
 					rank = e.Item3, score = (int)Math.Min(e.Item2, int.MaxValue), user_id = e.Item1.Id, name = e.Item1.Name, country = e.Item1.Country,
-					facebook_id = e.Item1.FacebookId, user_image = e.Item1.FacebookImage, movie_url = string.Empty, medals = e.Item1.ShownMedals,
+					facebook_id = e.Item1.FacebookId, user_image = e.Item1.FacebookImage, movie_url = eventCode != 0 ? string.Empty : MovieOf(e.Item1, call.Int("shop_code", 0), type), medals = e.Item1.ShownMedals,
 				}).ToArray(),
 			};
 		}

@@ -13,7 +13,7 @@
 //   CookingRecordVO.ExtraResults): the endless stage's play, kept and checked as its play logs are.
 // - /api/stages/movie_posted, /api/stages/extra/movie_posted (CookingProxy.SendMovieUrl, after a recorded play is
 //   uploaded; body "data" = JSON of CookingRecordVO.MovieData): the movie is kept with the level (the extra stage's as
-//   level 41) when its score is the level's best, and the friend ranking shows it. The device stand-in records none.
+//   level 41) when its score is the level's best; the friend ranking and the ranking (Ranking.cs) show it.
 // - /api/users/reviewed_present (the review window after a result, ReviewWindow -> UserProxy.RequestReview):
 //   the review present, once (ReviewedPresent).
 using System;
