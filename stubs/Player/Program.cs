@@ -46,7 +46,7 @@ namespace Player
 
 		const string USAGE = "usage: Player [--data DIR] [--assets DIR] [--server HOST:PORT | --port N] [--language English|Japanese|...] [--version V] [--fps N] [--script FILE]\n" +
 			"  commands (stdin or --script): wait SECONDS | send OBJECT METHOD [ARG] | type OBJECT TEXT | tap OBJECT | slide OBJECT VALUE | web NAME=VALUE... | dump | drag FROM TO | touch OBJECT | days N |\n" +
-			"    server off|on|maintenance MINUTES|update VERSION|close|open|masters VERSION | network off|on | beacon SHOPID | bluetooth on|off | quit";
+			"    server off|on|maintenance MINUTES|update VERSION|close|open|masters VERSION | network off|on | beacon SHOPID | bluetooth on|off | pause | resume | quit";
 
 		public static PlayerSettings Parse(string[] args)
 		{
@@ -206,6 +206,11 @@ namespace Player
 				case "bluetooth":
 					// The phone's Bluetooth is switched on or off (the Android stand-in's BluetoothAdapter).
 					AndroidDevice.bluetoothOn = parts.Length > 1 && parts[1] == "on";
+					return;
+				case "pause":
+				case "resume":
+					// The app goes to the background (the home button, another app) or comes back: OnApplicationPause.
+					Engine.SendApplicationPause(parts[0] == "pause");
 					return;
 				case "web":
 					// The user fills in the form of the web page on top and sends it.

@@ -2,7 +2,8 @@
 // to the phone's Java side. There is no Java here: the device is played by AndroidDevice, a table of
 // handlers keyed by Java class name (AndroidDevice.Classes) that the Player or a test may extend or
 // override. The classes the code uses answer as a phone would: the activity, package and file paths
-// (from Application), android.os.Build$VERSION, StatFs (the real free disk space), the game's plug-ins
+// (from Application), the activity's startActivity (logged with its Intent's action, e.g. the
+// Bluetooth settings), android.os.Build$VERSION, StatFs (the real free disk space), the game's plug-ins
 // (SQLCipher, Location, LocalNotification, SocialShare: logged, with the device's state from the
 // fields below) and com.daltalor.cookinglibs.WebRequest, which does the real HTTP POST through the
 // host map and answers its WebResponse callback on the main thread. A class with no handler answers
@@ -55,6 +56,7 @@ namespace UnityEngine
 		{
 			{ "com.unity3d.player.UnityPlayer", c => c.member == "currentActivity" ? NewObject("android.app.Activity") : null },
 			{ "android.app.Activity", Activity },
+			{ "android.content.Intent", c => { if (c.kind == AndroidCallKind.New) c.target.fields["action"] = c.Arg(0); return null; } },
 			{ "android.content.pm.PackageManager", c => c.member == "GET_ACTIVITIES" ? (object)1 : c.member == "getPackageInfo" ? NewObject("android.content.pm.PackageInfo") : null },
 			{ "android.content.pm.PackageInfo", c => c.member == "versionName" ? Application.version : c.member == "versionCode" ? (object)versionCode : c.member == "packageName" ? packageName : null },
 			{ "java.io.File", c => c.member == "getCanonicalPath" || c.member == "getAbsolutePath" || c.member == "getPath" ? Path.GetFullPath((string)c.target.fields["path"]) : null },
@@ -125,6 +127,12 @@ namespace UnityEngine
 				case "getContentResolver": return NewObject("android.content.ContentResolver");
 				case "getFilesDir": return File(Application.persistentDataPath);
 				case "getCacheDir": return File(Application.temporaryCachePath);
+				case "startActivity":
+					AndroidJavaObject intent = c.Arg(0) as AndroidJavaObject;
+					object action = null;
+					intent?.fields.TryGetValue("action", out action);
+					Engine.Log("[Device] startActivity(" + action + ")");
+					return null;
 				default: return null;
 			}
 		}

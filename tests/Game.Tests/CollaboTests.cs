@@ -50,20 +50,27 @@ namespace Game.Tests
 		[Fact]
 		public void AStampPressedAtAPartnerShopUnlocksTheMdStageAndTheSecondGivesTheMealTicket()
 		{
-			using (PlayerRun run = new PlayerRun { TimeoutMs = 260000 })
+			using (PlayerRun run = new PlayerRun { TimeoutMs = 290000 })
 			{
 				run.Play(ToTheHome(3, "tap Alertbox/noButton", "wait 1").Concat(new[] {
 					"bluetooth off", "tap Shop_18_01", "wait 2", "send Evdevia'sShopLock FinishedOpenAnimation",
-					"beacon MD-SHOP-0001", "bluetooth on", "wait 3", "beacon MD-SHOP-0001", "wait 3",
+					"beacon MD-SHOP-0001", "send Evdevia'sShopLock OnUnlock", "wait 1", "pause", "bluetooth on", "resume", "wait 3", "tap NowLoading_02",
+					"beacon MD-SHOP-0001", "wait 3",
 					"send Evdevia'sShopLock OnUnlock", "wait 2", "dump", "send GetCoinWindow OnClose",
 					"send Evdevia'sShopLock OnUnlock", "wait 3", "send EvdeVia's FinishedOpenAnimation", "wait 3", "send AddFoodWindow OnClose", "wait 1",
 					"days 1", "beacon MD-SHOP-0002", "wait 4", "dump", "send MealTicketWindow OnClose", "wait 1",
 					"send Dish_01 OnTap", "wait 12" }).Concat(StageToItsResultClosed)
-					.Concat(new[] { "bluetooth off", "send Result FinishedCloseAnimation", "wait 4", "send EvdeVia's FinishedOpenAnimation", "wait 2" }).ToArray());
-				// Bluetooth off: no scan, so the beacon finds no listener; on again, the scan starts.
+					.Concat(new[] { "bluetooth off", "send Result FinishedCloseAnimation", "wait 4", "send EvdeVia's FinishedOpenAnimation", "wait 2",
+						"send SettingAlertWindow OnYes", "wait 1", "tap NowLoading_02", "pause", "days 1", "beacon MD-SHOP-0001", "wait 3",
+						"bluetooth on", "resume", "wait 3", "tap NowLoading_02" }).ToArray());
+				// Bluetooth off: no scan, so the beacon finds no listener; the unlock button opens the phone's Bluetooth settings
+				// behind a loading window; Bluetooth on, back in the app the loading window closes and the scan starts.
 				Assert.True(run.Has("[Error] beacon: the game is not scanning"));
-				Assert.True(run.Has("[Device] com.daltalor.cookinglibs.Beacapp.start(BeaconManager, OnBeaconDetected)"));
-				Assert.Equal(2, run.Log.Count(l => l.Contains("/api/collabos/press_stamp.mpac") && l.EndsWith("-> 200")));
+				int resumed = run.Log.IndexOf("> resume");
+				Assert.True(run.Log.FindIndex(l => l == "[Device] startActivity(android.settings.BLUETOOTH_SETTINGS)") < resumed);
+				Assert.True(run.Log.FindIndex(l => l == "[Device] com.daltalor.cookinglibs.Beacapp.start(BeaconManager, OnBeaconDetected)") > resumed);
+				Assert.Equal(2, run.Count("[Error] no active object named NowLoading_02"));
+				Assert.Equal(3, run.Log.Count(l => l.Contains("/api/collabos/press_stamp.mpac") && l.EndsWith("-> 200")));
 				Assert.Contains(run.Log, l => l.Contains("/api/collabos/unlock_stage.mpac") && l.EndsWith("-> 200"));
 				Assert.True(run.Has("GetCoinWindow(Clone)/numText \"500\""));
 				Assert.True(run.Has("[Popup] MdCollaboAddFoodWindow"));
@@ -71,9 +78,12 @@ namespace Game.Tests
 				Assert.True(run.Has("Ronald_walk(Clone)/text \"2\""));
 				Assert.True(run.Has("japanese_special_stage/md_ui"));
 				Assert.Contains(run.Log, l => l.Contains("/api/collabos/cleared.mpac") && l.EndsWith("-> 200"));
-				Assert.Equal(3, run.Count("/api/collabos/stage_status.mpac"));
-				// Back from the stage with Bluetooth off, the stage select asks for it.
+				// Back from the stage with Bluetooth off, the stage select asks for it; its Yes opens the settings; a stamp
+				// pressed while the app is away is a local notification; back in the app the stage status is read again.
 				Assert.True(run.Has("[Popup] MdCollaboSettingAlertWindow"));
+				Assert.Equal(2, run.Count("[Device] startActivity(android.settings.BLUETOOTH_SETTINGS)"));
+				Assert.True(run.Has("[Device] com.daltalor.cookinglibs.LocalNotification.send(EvdeVia"));
+				Assert.Equal(4, run.Count("/api/collabos/stage_status.mpac"));
 				run.NoExceptions();
 			}
 		}

@@ -64,7 +64,12 @@ namespace Game.Tests
 			using (PlayerRun alice = new PlayerRun { TimeoutMs = 200000 })
 			using (PlayerRun bob = new PlayerRun { TimeoutMs = 200000 })
 			{
-				alice.Play(Scripts.SignUp.Concat(Scripts.ToTheStage).Concat(StageTests.LEVEL1).ToArray());
+				// Alice shares her play's movie from the result: the share present, the uploaded video's id posted.
+				alice.Play(Scripts.SignUp.Concat(Scripts.ToTheStage).Concat(StageTests.LEVEL1).Concat(new[] {
+					"send Result FinishedOpenAnimation", "wait 2", "tap Result/movieButton", "wait 2" }).ToArray());
+				Assert.Contains(alice.Log, l => l.Contains("/api/users/sns_posted_present.mpac") && l.EndsWith("-> 200"));
+				Assert.Contains(alice.Log, l => l.Contains("/api/stages/movie_posted.mpac") && l.EndsWith("-> 200"));
+				string video = alice.Log.Single(l => l.StartsWith("[Everyplay] upload ")).Substring(19);
 				// The second phone talks to the same server: its state file goes with it. Bob serves one customer and times out.
 				Directory.CreateDirectory(bob.DataPath);
 				File.Copy(Path.Combine(alice.DataPath, "server-state.json"), Path.Combine(bob.DataPath, "server-state.json"));
@@ -73,7 +78,7 @@ namespace Game.Tests
 					"touch Stop1", "wait 3.5", "drag Pot Stop1/balloon", "wait 1", "touch Stop1/money", "wait 56", "send Timeup OnFinished", "wait 1",
 					"send Failed OnFinished", "wait 3" }).ToArray());
 				bob.Play("wait 8", "send TitleScene OnGameStart", "wait 12", "tap rankingButton", "wait 3", "send NewRanking FinishedOpenAnimation", "wait 2",
-					"dump", "tap typeButtons/country/RankingTypeButton(Clone)/button", "wait 3", "dump");
+					"dump", "tap NewRankingItem/replayButton", "tap typeButtons/country/RankingTypeButton(Clone)/button", "wait 3", "dump");
 				Assert.True(bob.Has("[Popup] Ranking"));
 				Assert.Equal(2, bob.Log.Count(l => l.Contains("/api/ranking.mpac") && l.EndsWith("-> 200")));
 				// The world's and then the country's ranking: a row each, the higher score first.
@@ -81,6 +86,9 @@ namespace Game.Tests
 				Assert.Equal(new[] { "name \"Alice\"", "score \"450\"", "name \"Bob\"", "score \"200\"" }, rows.Take(4));
 				Assert.Equal(rows.Take(4), rows.Skip(4));
 				Assert.True(bob.Has("NewRanking(Clone)/typeButtons/constellation/RankingTypeButton(Clone)/button [button, off]"));
+				// Alice's row (her best-scored level's movie) plays it; Bob's, without one, shows no replay button.
+				Assert.Equal(1, bob.Log.TakeWhile(l => !l.StartsWith("> tap NewRankingItem")).Count(l => l.EndsWith("NewRankingItem(Clone)/replayButton [button]")));
+				Assert.True(bob.Has("[Everyplay] play /videos/" + video));
 				bob.NoExceptions();
 			}
 		}

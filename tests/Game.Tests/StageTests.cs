@@ -63,18 +63,20 @@ namespace Game.Tests
 				run.NoExceptions();
 
 				// Level 2: rice left in the pot burns and goes to the garbage can; tea offered to the first customer,
-				// who ordered rice with tuna, is refused (tutorial 3); the menu's pause and back; rice with tuna from
+				// who ordered rice with tuna, is refused (tutorial 3); the menu's pause and back, the app's (background and back); rice with tuna from
 				// the board; the second customer gets its tea, waits on for its rice and is still there at time-up.
 				run.Play(TO_LEVEL2.Concat(new[] {
 					"wait 1", "drag RiceBox Pot", "wait 10", "drag Pot GarbageCan", "wait 1", "dump",
 					"drag TeaBox Stop1/balloon", "wait 1", "dump", "touch Stop1", "wait 1",
 					"send StageHeader OnMenu", "wait 1", "send Pause OnClose", "send Pause FinishedCloseAnimation", "wait 1",
+					"pause", "wait 1", "resume", "wait 1", "send Pause OnClose", "send Pause FinishedCloseAnimation", "wait 1",
 					"drag RiceBox Pot", "wait 3.5", "drag Pot Board", "drag TunaBox Board", "drag Board Stop1/balloon", "wait 1", "touch Stop1/money",
 					"wait 10", "drag TeaBox Stop2/balloon", "wait 1", "dump", "wait 33", "dump", "send Timeup OnFinished", "wait 1",
 					"send Clear OnFinished", "send Failed OnFinished", "wait 2", "dump" }).ToArray());
 				Assert.True(run.Has("StageScene/Effect/Cost(Clone) \"5\""));
 				Assert.True(run.Has("StageTutorialWindow(Clone)/message \"それはこのお客さんの注文ではありません。\""));
-				Assert.True(run.Has("[Popup] Pause"));
+				// The menu's pause, then the app going to the background (its close callback opens the pause menu).
+				Assert.Equal(2, run.Count("[Popup] Pause"));
 				Assert.False(run.Has("no active object named Timeup"));
 				Assert.Contains(run.Log, l => l.Contains("/api/stages/cleared.mpac") && l.EndsWith("-> 200"));
 				Assert.True(run.Has("[Popup] CookingResult"));
