@@ -28,21 +28,33 @@ namespace Game.Tests
 		};
 
 		[Fact]
-		public void ACollaborationStageIsReachedFromTheEventIconPlayedAndItsLevelSelectComesBack()
+		public void ACollaborationStageIsReachedFromTheEventIconServedClearedAndItsLevelRewardPaid()
 		{
 			using (PlayerRun run = new PlayerRun { TimeoutMs = 240000 })
 			{
-				run.Play(ToTheHome(1).Concat(new[] { "tap Shop_event_00", "wait 3", "send CollaboSelectLevel FinishedOpenAnimation", "wait 2", "dump",
-					"tap levelButtonPrefab/button#0", "wait 12" }).Concat(StageToItsResultClosed)
-					.Concat(new[] { "send Result FinishedCloseAnimation", "wait 4", "dump" }).ToArray());
+				run.Play(ToTheHome(1).Concat(new[] { "dump", "tap Shop_event_00", "wait 3", "send CollaboSelectLevel FinishedOpenAnimation", "wait 2", "dump",
+					"tap levelButtonPrefab/button#0", "wait 12",
+					// Level 1's one customer: a pancake from the griddle, a berry on it at the board.
+					"send Stagestart FinishedOpenAnimation", "send Stagestart FinishedCloseAnimation", "wait 4",
+					"drag PancakeBox Griddle", "wait 3.5", "drag Griddle Board", "drag BerryBox Board", "drag Board Stop1/balloon", "wait 1",
+					"touch Stop1/money", "wait 3", "dump", "send Clear OnFinished", "wait 8",
+					"send Result FinishedOpenAnimation", "send Result OnClickCloseButton", "wait 1",
+					"send Result FinishedOpenAnimation", "send Result OnClickCloseButton", "wait 1",
+					"send Result FinishedCloseAnimation", "wait 4", "dump", "send CollaboSelectLevel FinishedOpenAnimation", "wait 2", "dump",
+					"send ClearRewardCoinWindow OnClose", "wait 1", "send CollaboSelectLevel OnBackHome", "wait 15", "dump" }).ToArray());
 				Assert.Equal(2, run.Log.Count(l => l.Contains("/api/collabos/check_reward.mpac") && l.EndsWith("-> 200")));
 				Assert.True(run.Has("CollaboSelectLevel(Clone)/title \"Collabo Cafe\""));
 				// The level rewards of the masters on their buttons: 300 coins for level 1, 5 gems for level 2.
 				Assert.True(run.Has("levelButtonPrefab(Clone)/money \"300\""));
 				Assert.True(run.Has("levelButtonPrefab(Clone)/gem \"5\""));
 				Assert.True(run.Has("japanese_special_stage/my_016/cooking"));
+				Assert.True(run.Has("StageScene/Header/StageHeader(Clone)/scoreText \"250\""));
 				Assert.Contains(run.Log, l => l.Contains("/api/collabos/cleared.mpac") && l.EndsWith("-> 200"));
 				Assert.True(run.Has("StageScene/Popup/CollaboSelectLevel(Clone) <popup CollaboSelectLevel>"));
+				Assert.True(run.Has("ClearRewardCoinWindow(Clone)/numText \"300\""));
+				// The header's coins at home, before the stage and after it (the reward, the stage's earnings).
+				int[] coins = run.Log.Where(l => l.Contains("CommonHeader(Clone)/coinText")).Select(l => int.Parse(l.Split('"')[1])).ToArray();
+				Assert.True(coins.Last() >= coins.First() + 300, string.Join(",", coins));
 				run.NoExceptions();
 			}
 		}
