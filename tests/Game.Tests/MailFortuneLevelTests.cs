@@ -96,10 +96,10 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void AShopWhoseFortyLevelsAreClearedOpensItsExtraStage()
+		public void AShopWhoseFortyLevelsAreClearedOpensItsExtraStagePlayedTillThreeCustomersLeave()
 		{
 			using (PlayerRun phone1 = new PlayerRun())
-			using (PlayerRun phone2 = new PlayerRun())
+			using (PlayerRun phone2 = new PlayerRun { TimeoutMs = 240000 })
 			{
 				phone1.Play(Scripts.SignUp);
 				phone1.Play("wait 8", "send TitleScene OnChangeDevice", "wait 1");
@@ -109,14 +109,23 @@ namespace Game.Tests
 				JsonObject levels = state["Users"][0]["Shops"]["2"]["Levels"].AsObject();
 				foreach (int level in Enumerable.Range(1, 40))
 					levels[level.ToString()] = new JsonObject { ["Level"] = level, ["Cleared"] = true, ["PlayCount"] = 1, ["Score"] = 900, ["MaxEarnings"] = 120, ["Stars"] = 3 };
+				state["Users"][0]["ClearedStageTutorials"] = new JsonArray(1, 2, 3);
 				Directory.CreateDirectory(phone2.DataPath);
 				File.WriteAllText(Path.Combine(phone2.DataPath, "server-state.json"), state.ToJsonString());
 				phone2.Play("wait 8", "send TitleScene OnChangeDevice", "wait 1", "web code=" + code, "send WebViewWindow OnClose", "wait 15",
 					"tap Shop_02_04", "wait 3", "send SelectLevelWindow FinishedOpenAnimation", "wait 1",
-					"send content/extraButtonPrefab OnTouch", "wait 2", "send NewFriendRanking FinishedOpenAnimation", "wait 2", "dump");
+					"send content/extraButtonPrefab OnTouch", "wait 2", "send NewFriendRanking FinishedOpenAnimation", "wait 2", "dump",
+					// The extra stage: the first customer served rice with tuna, then no one more till three have lost patience.
+					"send NewFriendRanking OnPlay", "wait 12", "send ExtraStagestart FinishedOpenAnimation", "send ExtraStagestart FinishedCloseAnimation",
+					"wait 2", "drag RiceBox Pot", "wait 3.5", "drag Pot Board", "drag TunaBox Board", "drag Board Stop1/balloon", "wait 2", "dump",
+					"wait 60", "dump", "wait 40", "send Finished OnFinished", "wait 5", "dump");
 				Assert.Contains(phone2.Log, l => l.Contains("/api/repairs/shop_levels.mpac") && l.EndsWith("-> 200"));
 				Assert.Contains(phone2.Log, l => l.Contains("/api/ranking/friends/extra_level.mpac") && l.EndsWith("-> 200"));
 				Assert.True(phone2.Has("NewFriendRanking(Clone)/stageLevelText \"41\""));
+				int served = phone2.Log.FindIndex(l => l.Contains("EndlessHeader(Clone)/customerCountText \"01\""));
+				int cleared = phone2.Log.FindIndex(l => l.Contains("/api/stages/extra/cleared.mpac") && l.EndsWith("-> 200"));
+				Assert.True(served > 0 && cleared > phone2.Log.FindIndex(served, l => l == "> wait 60"), "served at " + served + ", cleared at " + cleared);
+				Assert.True(phone2.Has("EndlessResult(Clone)/pointText/text \"1\""));
 				phone2.NoExceptions();
 			}
 		}
