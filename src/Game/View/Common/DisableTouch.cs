@@ -19,7 +19,7 @@ namespace Game.View.Common
 			if (s_window == null) {
 				// Created once and kept across scene loads, so repeated Open calls do not stack
 				// blockers. Close must be called to remove it.
-				s_window = AssetBundlesStorehouse.GetInstance.GetGameObject ("Prefab/Common/Loading/DisableTouch", null);
+				s_window = AssetBundlesStorehouse.GetInstance.GetGameObject ("Prefab/Common/Loading/DisableTouch", null, false);
 				Object.DontDestroyOnLoad (s_window);
 			}
 		}
