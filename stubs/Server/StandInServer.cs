@@ -33,7 +33,7 @@
 // ships (MasterData: Assets/StreamingAssets); its own rules are data (Data/rules.txt, ng_words.txt).
 // Router.cs holds the router and a call's view of its request; each area of endpoints has its own
 // file: Registration.cs, Users.cs, LoginBonus.cs, Masters.cs (and Cdn.cs), Stages.cs, Ranking.cs,
-// Events.cs, Achievements.cs, Advertisements.cs, Tutorials.cs, Mails.cs, FriendRanking.cs, Fortune.cs,
+// Events.cs, Achievements.cs, Advertisements.cs, Tutorials.cs, Mails.cs, FriendRanking.cs,
 // Upgrades.cs, Collabos.cs, Repairs.cs, CoinDeposits.cs.
 //
 // Settings outside the code: STANDIN_STREAMING_ASSETS (where the app's masters are, when they are not
@@ -76,7 +76,6 @@ namespace Server
 			Tutorials.Register(m_router);
 			Mails.Register(m_router);
 			FriendRanking.Register(m_router);
-			Fortune.Register(m_router);
 			Upgrades.Register(m_router);
 			Collabos.Register(m_router);
 			Repairs.Register(m_router);
