@@ -229,19 +229,8 @@ namespace UnityEngine
 		public T CallStatic<T>(string methodName, params object[] args) { return Run<T>(AndroidCallKind.CallStatic, methodName, args); }
 		public T Get<T>(string fieldName) { return Run<T>(AndroidCallKind.Get, fieldName, null); }
 		public T GetStatic<T>(string fieldName) { return Run<T>(AndroidCallKind.GetStatic, fieldName, null); }
-		public void Set<T>(string fieldName, T val)
-		{
-			fields[fieldName] = val;
-			Run<object>(AndroidCallKind.Set, fieldName, new object[] { val });
-		}
-		public void SetStatic<T>(string fieldName, T val)
-		{
-			fields[fieldName] = val;
-			Run<object>(AndroidCallKind.SetStatic, fieldName, new object[] { val });
-		}
 		/// <summary>A non-zero handle: every class resolves on this device.</summary>
 		public IntPtr GetRawClass() { return new IntPtr(1); }
-		public IntPtr GetRawObject() { return new IntPtr(1); }
 		public void Dispose() { }
 	}
 

@@ -160,17 +160,6 @@ namespace UnityEngine
             quitRequested?.Invoke();
         }
 
-        /// <summary>Clears the quit request and the opened URLs (for the next run in the same process).</summary>
-        public static void ResetRequests()
-        {
-            lock (s_lock)
-            {
-                isQuitRequested = false;
-                lastOpenedURL = null;
-                openedURLs.Clear();
-            }
-        }
-
         private static string FindStreamingAssets(string start)
         {
             try

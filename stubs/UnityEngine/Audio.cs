@@ -66,14 +66,6 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>The playback position in samples (the clip's rate taken as 44.1 kHz).</summary>
-		public int timeSamples
-		{
-			get { return (int)(time * SampleRate); }
-			set { time = value / (float)SampleRate; }
-		}
-		const int SampleRate = 44100;
-
 		public void Play()
 		{
 			if (clip == null) return;
@@ -85,7 +77,6 @@ namespace UnityEngine
 			m_startTime = Now;
 			m_playFrame = Time.frameCount;
 		}
-		public void Play(ulong delay) { Play(); }
 		string Heard(float scale) { return (mute ? 0f : volume * scale).ToString("0.00", System.Globalization.CultureInfo.InvariantCulture); }
 		public void Stop()
 		{

@@ -7,15 +7,10 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
-
 	public sealed class Canvas : Behaviour
 	{
 		public int sortingOrder { get; set; }
 		public string sortingLayerName { get; set; } = "Default";
-		public bool overrideSorting { get; set; }
-		public RenderMode renderMode { get; set; }
-		public Camera worldCamera { get; set; }
 	}
 
 	/// <summary>Fades and locks a subtree: the UI's Selectable.IsInteractable and Button.Press look up these groups.</summary>
@@ -34,8 +29,6 @@ namespace UnityEngine
 		Color m_color = Color.white;
 		public Color GetColor() { return m_color; }
 		public void SetColor(Color color) { m_color = color; }
-		public float GetAlpha() { return m_color.a; }
-		public void SetAlpha(float alpha) { m_color.a = alpha; }
 	}
 
 	public interface ICanvasRaycastFilter

@@ -14,7 +14,6 @@ namespace UnityEngine
 		public WaitForSeconds(float seconds) { m_Seconds = seconds; }
 	}
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
 
 	public abstract class CustomYieldInstruction : IEnumerator
 	{
@@ -29,12 +28,6 @@ namespace UnityEngine
 		public WaitUntil(Func<bool> predicate) { m_predicate = predicate; }
 		public override bool keepWaiting { get { return !m_predicate(); } }
 	}
-	public sealed class WaitWhile : CustomYieldInstruction
-	{
-		readonly Func<bool> m_predicate;
-		public WaitWhile(Func<bool> predicate) { m_predicate = predicate; }
-		public override bool keepWaiting { get { return m_predicate(); } }
-	}
 	public class WaitForSecondsRealtime : CustomYieldInstruction
 	{
 		readonly float m_until;
@@ -47,7 +40,6 @@ namespace UnityEngine
 		volatile bool m_isDone;
 		public bool isDone { get { return m_isDone; } }
 		public float progress { get; internal set; }
-		public int priority { get; set; }
 		public bool allowSceneActivation { get; set; } = true;
 		public event Action<AsyncOperation> completed;
 		/// <summary>Marks the operation finished; its completed listeners run on the next frame's coroutine step.</summary>
@@ -64,7 +56,6 @@ namespace UnityEngine
 	{
 		internal readonly MonoBehaviour m_owner;
 		internal readonly IEnumerator m_root;
-		internal string m_methodName;
 		internal bool m_done;
 		readonly Stack<IEnumerator> m_stack = new Stack<IEnumerator>();
 		object m_wait;

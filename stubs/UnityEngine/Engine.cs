@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine: the player loop. It keeps the live objects, sends the messages that
 // Unity sends by name (Awake, OnEnable, Start, Update, LateUpdate, OnDisable, OnDestroy,
-// OnApplicationPause), runs coroutines and Invoke calls, destroys objects at the end of the frame,
+// OnApplicationPause), runs coroutines, destroys objects at the end of the frame,
 // copies objects for Instantiate, and does the scene deserializer's part with blanks: a null inspector
 // field (public or [SerializeField]) of a GameObject or component type gets a blank child object that
 // carries that component. The host (stubs/Player) calls Tick once a frame.
@@ -19,7 +19,6 @@ namespace UnityEngine
 		static readonly List<Component> s_components = new List<Component>();
 		static readonly List<KeyValuePair<float, Object>> s_destroyQueue = new List<KeyValuePair<float, Object>>();
 		static readonly List<Action> s_posted = new List<Action>();
-		static readonly List<InvokeEntry> s_invokes = new List<InvokeEntry>();
 		static readonly Dictionary<string, MethodInfo> s_methods = new Dictionary<string, MethodInfo>();
 		static List<Component> s_loading;
 
@@ -32,8 +31,6 @@ namespace UnityEngine
 			if (e is TargetInvocationException t && t.InnerException != null) e = t.InnerException;
 			LogWriter("[Exception] " + e);
 		}
-
-		class InvokeEntry { public MonoBehaviour target; public string method; public float time; public float repeat; }
 
 		internal static void Register(GameObject go) { s_gameObjects.Add(go); }
 		internal static void Register(Component c) { s_components.Add(c); }
@@ -189,27 +186,12 @@ namespace UnityEngine
 				b.StopAllCoroutines();
 				if (b.m_awoken) Message(b, "OnDestroy");
 			}
-			CancelInvoke(c as MonoBehaviour, null);
 			c.m_destroyed = true;
 			s_components.Remove(c);
 		}
 
-		// ---- Invoke ----
-		internal static void AddInvoke(MonoBehaviour b, string method, float time, float repeat)
-		{
-			s_invokes.Add(new InvokeEntry { target = b, method = method, time = Time.time + time, repeat = repeat });
-		}
-		internal static void CancelInvoke(MonoBehaviour b, string method)
-		{
-			s_invokes.RemoveAll(i => i.target == (object)b && (method == null || i.method == method));
-		}
-		internal static bool IsInvoking(MonoBehaviour b, string method)
-		{
-			return s_invokes.Any(i => i.target == (object)b && (method == null || i.method == method));
-		}
-
 		// ---- the frame ----
-		/// <summary>Runs one frame: Start, Update, coroutines, Invoke, LateUpdate, end of frame, destroy.</summary>
+		/// <summary>Runs one frame: Start, Update, coroutines, LateUpdate, end of frame, destroy.</summary>
 		public static void Tick()
 		{
 			Time.BeginFrame();
@@ -230,14 +212,6 @@ namespace UnityEngine
 				}
 			foreach (MonoBehaviour b in behaviours)
 				if (b.m_started && b.isActiveAndEnabled && !b.m_destroyed) Message(b, "Update");
-
-			foreach (InvokeEntry i in s_invokes.ToArray())
-			{
-				if (i.time > Time.time) continue;
-				if (i.target == null || !i.target.isActiveAndEnabled) { s_invokes.Remove(i); continue; }
-				if (i.repeat > 0) i.time += i.repeat; else s_invokes.Remove(i);
-				Call(i.target, i.method);
-			}
 
 			StepCoroutines(false);
 
@@ -454,8 +428,6 @@ namespace UnityEngine
 		public static float timeScale { get; set; } = 1f;
 		public static float deltaTime { get; private set; }
 		public static float unscaledDeltaTime { get; private set; }
-		public static float smoothDeltaTime { get { return deltaTime; } }
-		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float time { get; private set; }
 		public static float unscaledTime { get; private set; }
 		public static int frameCount { get; private set; }

@@ -29,12 +29,10 @@ namespace UnityEngine.EventSystems
 	public class PointerEventData : BaseEventData
 	{
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
-		public int pointerId { get; set; }
 		/// <summary>Screen position in pixels from the bottom left.</summary>
 		public Vector2 position { get; set; }
 		/// <summary>Movement since the last event.</summary>
 		public Vector2 delta { get; set; }
-		public Vector2 pressPosition { get; set; }
 	}
 
 	public class EventSystem : UIBehaviour
@@ -56,7 +54,6 @@ namespace UnityEngine.EventSystems
 
 		/// <summary>No pointer (finger or mouse) is ever over the UI here.</summary>
 		public bool IsPointerOverGameObject() { return false; }
-		public bool IsPointerOverGameObject(int pointerId) { return false; }
 
 		protected override void OnEnable() { s_current = this; }
 		protected override void OnDisable() { if (s_current == this) s_current = null; }

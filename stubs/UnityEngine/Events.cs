@@ -15,11 +15,8 @@ namespace UnityEngine.Events
 		readonly List<Delegate> m_calls = new List<Delegate>();
 
 		protected void AddCall(Delegate call) { if (call != null) m_calls.Add(call); }
-		protected void RemoveCall(Delegate call) { m_calls.RemoveAll(c => c.Equals(call)); }
 		protected Delegate[] Calls() { return m_calls.ToArray(); }
 
-		/// <summary>Inspector listeners: none, since no scene or prefab file is loaded.</summary>
-		public int GetPersistentEventCount() { return 0; }
 		public void RemoveAllListeners() { m_calls.Clear(); }
 
 		object ICopiedOnInstantiate.CopyForInstantiate() { return Activator.CreateInstance(GetType(), true); }
@@ -28,7 +25,6 @@ namespace UnityEngine.Events
 	public class UnityEvent : UnityEventBase
 	{
 		public void AddListener(UnityAction call) { AddCall(call); }
-		public void RemoveListener(UnityAction call) { RemoveCall(call); }
 		public void Invoke()
 		{
 			foreach (Delegate d in Calls()) ((UnityAction)d)();
@@ -38,7 +34,6 @@ namespace UnityEngine.Events
 	public class UnityEvent<T0> : UnityEventBase
 	{
 		public void AddListener(UnityAction<T0> call) { AddCall(call); }
-		public void RemoveListener(UnityAction<T0> call) { RemoveCall(call); }
 		public void Invoke(T0 arg0)
 		{
 			foreach (Delegate d in Calls()) ((UnityAction<T0>)d)(arg0);

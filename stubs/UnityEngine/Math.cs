@@ -133,50 +133,6 @@ namespace UnityEngine
                 (float)(cy * cx * cz + sy * sx * sz));
         }
 
-        public static Quaternion Euler(Vector3 euler) => Euler(euler.x, euler.y, euler.z);
-
-        /// <summary>The Euler angles in degrees, each in [0, 360), inverse of Euler.</summary>
-        public Vector3 eulerAngles
-        {
-            get
-            {
-                // Rotation matrix entries of the (normalised) quaternion, ZXY decomposition.
-                double n = Math.Sqrt(x * x + y * y + z * z + w * w);
-                if (n < 1e-12) return Vector3.zero;
-                double qx = x / n, qy = y / n, qz = z / n, qw = w / n;
-                double m12 = 2 * (qy * qz - qw * qx);   // -sin(ax)
-                double sinX = Math.Max(-1.0, Math.Min(1.0, -m12));
-                double ax, ay, az;
-                ax = Math.Asin(sinX);
-                if (Math.Abs(sinX) < 0.9999999)
-                {
-                    double m02 = 2 * (qx * qz + qw * qy);
-                    double m22 = 1 - 2 * (qx * qx + qy * qy);
-                    double m10 = 2 * (qx * qy + qw * qz);
-                    double m11 = 1 - 2 * (qx * qx + qz * qz);
-                    ay = Math.Atan2(m02, m22);
-                    az = Math.Atan2(m10, m11);
-                }
-                else
-                {
-                    // Gimbal lock: put the whole turn around y.
-                    double m01 = 2 * (qx * qy - qw * qz);
-                    double m00 = 1 - 2 * (qy * qy + qz * qz);
-                    ay = Math.Atan2(m01 * sinX, m00);
-                    az = 0;
-                }
-                return new Vector3(Wrap(ax), Wrap(ay), Wrap(az));
-            }
-        }
-
-        private static float Wrap(double radians)
-        {
-            double d = radians * Mathf.Rad2Deg % 360.0;
-            if (d < 0) d += 360.0;
-            if (d >= 360.0 - 1e-4) d = 0;
-            return (float)d;
-        }
-
         public bool Equals(Quaternion other) =>
             x.Equals(other.x) && y.Equals(other.y) && z.Equals(other.z) && w.Equals(other.w);
         public override bool Equals(object other) => other is Quaternion q && Equals(q);
@@ -231,8 +187,6 @@ namespace UnityEngine
             m_x = x; m_y = y; m_width = width; m_height = height;
         }
 
-        public float x { get => m_x; set => m_x = value; }
-        public float y { get => m_y; set => m_y = value; }
         public float width { get => m_width; set => m_width = value; }
         public float height { get => m_height; set => m_height = value; }
         public float xMin => Math.Min(m_x, m_x + m_width);
@@ -264,10 +218,6 @@ namespace UnityEngine
         public int bottom { get; set; }
 
         public RectOffset() { }
-        public RectOffset(int left, int right, int top, int bottom)
-        {
-            this.left = left; this.right = right; this.top = top; this.bottom = bottom;
-        }
 
         public override string ToString() => string.Format(CultureInfo.InvariantCulture,
             "RectOffset (l:{0} r:{1} t:{2} b:{3})", left, right, top, bottom);

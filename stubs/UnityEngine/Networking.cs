@@ -11,7 +11,6 @@ using System.IO;
 using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
-using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -35,8 +34,6 @@ namespace UnityEngine.Networking
 				else s_map[host] = target;
 			}
 		}
-
-		public static void Clear() { lock (s_map) s_map.Clear(); }
 
 		/// <summary>The address a request for this URL really goes to: http://target/path?query for a mapped host, else the URL itself.</summary>
 		public static Uri Resolve(string url)
@@ -201,10 +198,6 @@ namespace UnityEngine.Networking
 	public class UnityWebRequest : IDisposable
 	{
 		public const string kHttpVerbGET = "GET";
-		public const string kHttpVerbHEAD = "HEAD";
-		public const string kHttpVerbPOST = "POST";
-		public const string kHttpVerbPUT = "PUT";
-		public const string kHttpVerbDELETE = "DELETE";
 
 		readonly Dictionary<string, string> m_requestHeaders = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 		HttpExchange m_exchange;
@@ -214,7 +207,6 @@ namespace UnityEngine.Networking
 		bool m_disposed;
 
 		public UnityWebRequest() { method = kHttpVerbGET; }
-		public UnityWebRequest(string url) : this() { this.url = url; }
 		public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
 		public UnityWebRequest(string url, string method, DownloadHandler downloadHandler, UploadHandler uploadHandler)
 		{
@@ -238,8 +230,6 @@ namespace UnityEngine.Networking
 		public bool isDone { get { return m_isDone; } }
 		/// <summary>A system error (no connection, timeout, abort), as Unity 5 reports it; an HTTP error status is not one.</summary>
 		public bool isError { get { return m_error != null; } }
-		public bool isNetworkError { get { return m_error != null; } }
-		public bool isHttpError { get { return responseCode >= 400; } }
 		public string error { get { return m_error; } }
 		public long responseCode { get; private set; }
 		public float uploadProgress { get { return m_exchange == null ? -1f : (m_isDone || m_exchange.status > 0 ? 1f : 0f); } }
@@ -257,11 +247,6 @@ namespace UnityEngine.Networking
 		public ulong uploadedBytes { get { return m_exchange == null ? 0UL : (ulong)m_exchange.sent; } }
 		public ulong downloadedBytes { get { return m_exchange == null ? 0UL : (ulong)Interlocked.Read(ref m_exchange.received); } }
 
-		public string GetRequestHeader(string name)
-		{
-			string v;
-			return m_requestHeaders.TryGetValue(name, out v) ? v : null;
-		}
 		public void SetRequestHeader(string name, string value)
 		{
 			if (m_exchange != null) throw new InvalidOperationException("UnityWebRequest has already been sent; cannot modify headers");
@@ -355,14 +340,8 @@ namespace UnityEngine.Networking
 	{
 		public bool isDone { get; private set; }
 		public byte[] data { get { return GetData(); } }
-		public string text { get { return GetText(); } }
 
 		protected virtual byte[] GetData() { return null; }
-		protected virtual string GetText()
-		{
-			byte[] d = GetData();
-			return d == null ? null : Encoding.UTF8.GetString(d);
-		}
 		protected virtual bool ReceiveData(byte[] data, int dataLength) { return true; }
 		protected virtual void ReceiveContentLength(int contentLength) { }
 		protected virtual void CompleteContent() { }
@@ -406,7 +385,6 @@ namespace UnityEngine.Networking
 	{
 		public byte[] data { get { return GetData(); } }
 		public string contentType { get; set; }
-		public float progress { get; internal set; }
 		protected virtual byte[] GetData() { return null; }
 		public virtual void Dispose() { }
 	}

@@ -11,7 +11,6 @@ namespace UnityEngine.SceneManagement
 	public struct Scene
 	{
 		public string name { get; internal set; }
-		public bool isLoaded { get { return name != null; } }
 	}
 
 	public static class SceneManager
@@ -32,11 +31,6 @@ namespace UnityEngine.SceneManagement
 			Pending p = new Pending { name = sceneName, mode = mode, op = new AsyncOperation(), frame = Time.frameCount };
 			s_pending.Add(p);
 			return p.op;
-		}
-		public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
-		public static void LoadScene(string sceneName, LoadSceneMode mode)
-		{
-			LoadSceneAsync(sceneName, mode);
 		}
 
 		/// <summary>Called once a frame: a load is ready (progress 0.9) a frame after it was asked for, and

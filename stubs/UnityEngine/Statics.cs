@@ -30,17 +30,6 @@ namespace UnityEngine
 
         /// <summary>SleepTimeout.NeverSleep, SystemSetting, or seconds. Only remembered.</summary>
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-
-        /// <summary>Sets the screen size (the Player's setting; on a phone, the device's).</summary>
-        public static void SetResolution(int width, int height, bool fullscreen)
-        {
-            if (width <= 0 || height <= 0)
-            {
-                throw new ArgumentException("Screen.SetResolution: width and height must be positive");
-            }
-            s_width = width;
-            s_height = height;
-        }
     }
 
     public struct Touch

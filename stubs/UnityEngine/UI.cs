@@ -21,8 +21,6 @@ namespace UnityEngine.UI
 	{
 		readonly List<Vector3> m_positions = new List<Vector3>();
 		readonly List<int> m_indices = new List<int>();
-		public int currentVertCount { get { return m_positions.Count; } }
-		public int currentIndexCount { get { return m_indices.Count; } }
 		public void Clear() { m_positions.Clear(); m_indices.Clear(); }
 		public void AddVert(Vector3 position, Color color, Vector2 uv0) { m_positions.Add(position); }
 		public void AddTriangle(int idx0, int idx1, int idx2) { m_indices.Add(idx0); m_indices.Add(idx1); m_indices.Add(idx2); }
@@ -37,14 +35,6 @@ namespace UnityEngine.UI
 		public virtual Color color { get { return m_color; } set { m_color = value; SetVerticesDirty(); } }
 		public virtual bool raycastTarget { get; set; } = true;
 		public RectTransform rectTransform { get { return (RectTransform)transform; } }
-		public CanvasRenderer canvasRenderer
-		{
-			get
-			{
-				CanvasRenderer r = GetComponent<CanvasRenderer>();
-				return r != null ? r : gameObject.AddComponent<CanvasRenderer>();
-			}
-		}
 		/// <summary>The nearest enabled Canvas on this object or above it.</summary>
 		public Canvas canvas
 		{
@@ -60,8 +50,6 @@ namespace UnityEngine.UI
 		}
 
 		// Nothing is drawn, so there is no rebuild to schedule.
-		public virtual void SetAllDirty() { SetLayoutDirty(); SetVerticesDirty(); }
-		public virtual void SetLayoutDirty() { }
 		public virtual void SetVerticesDirty() { }
 
 		/// <summary>Builds the graphic's mesh: a quad over the rect, tinted with color.</summary>
@@ -83,7 +71,6 @@ namespace UnityEngine.UI
 
 	public abstract class MaskableGraphic : Graphic
 	{
-		public bool maskable { get; set; } = true;
 	}
 
 	public class Text : MaskableGraphic
@@ -95,7 +82,6 @@ namespace UnityEngine.UI
 		public Font font { get; set; }
 		public int fontSize { get; set; } = 14;
 		public TextAnchor alignment { get; set; } = TextAnchor.UpperLeft;
-		public float lineSpacing { get; set; } = 1f;
 		public bool supportRichText { get; set; } = true;
 		public bool resizeTextForBestFit { get; set; }
 		public int resizeTextMinSize { get; set; } = 10;
@@ -110,7 +96,6 @@ namespace UnityEngine.UI
 
 		/// <summary>Width of the longest line: fontSize per wide character, half of it per narrow one.</summary>
 		public virtual float preferredWidth { get { return Lines().Max(l => l.Sum(Em)) * fontSize; } }
-		public virtual float preferredHeight { get { return m_text.Length == 0 ? 0f : Lines().Length * fontSize * lineSpacing; } }
 
 		/// <summary>Called when the font's glyph texture changed: the text would be rebuilt.</summary>
 		public void FontTextureChanged() { SetVerticesDirty(); }
@@ -172,26 +157,16 @@ namespace UnityEngine.UI
 	{
 		public class SliderEvent : UnityEvent<float> { }
 
-		float m_minValue, m_maxValue = 1f, m_value;
-		bool m_wholeNumbers;
+		float m_maxValue = 1f, m_value;
 		SliderEvent m_onValueChanged = new SliderEvent();
 
-		public SliderEvent onValueChanged { get { return m_onValueChanged; } set { m_onValueChanged = value; } }
-		public float minValue { get { return m_minValue; } set { m_minValue = value; Set(m_value, true); } }
 		public float maxValue { get { return m_maxValue; } set { m_maxValue = value; Set(m_value, true); } }
-		public bool wholeNumbers { get { return m_wholeNumbers; } set { m_wholeNumbers = value; Set(m_value, true); } }
-		/// <summary>Kept within [minValue, maxValue]; a change fires onValueChanged.</summary>
+		/// <summary>Kept within [0, maxValue]; a change fires onValueChanged.</summary>
 		public float value { get { return m_value; } set { Set(value, true); } }
-		public float normalizedValue
-		{
-			get { return m_minValue == m_maxValue ? 0f : Mathf.Clamp01((m_value - m_minValue) / (m_maxValue - m_minValue)); }
-			set { this.value = m_minValue + (m_maxValue - m_minValue) * Mathf.Clamp01(value); }
-		}
 
 		void Set(float input, bool sendCallback)
 		{
-			float v = Mathf.Clamp(input, Math.Min(m_minValue, m_maxValue), Math.Max(m_minValue, m_maxValue));
-			if (m_wholeNumbers) v = (float)Math.Round(v);
+			float v = Mathf.Clamp(input, Math.Min(0f, m_maxValue), Math.Max(0f, m_maxValue));
 			if (m_value == v) return;
 			m_value = v;
 			if (sendCallback) m_onValueChanged.Invoke(v);
@@ -204,10 +179,7 @@ namespace UnityEngine.UI
 		{
 			public OptionData() { }
 			public OptionData(string text) { this.text = text; }
-			public OptionData(Sprite image) { this.image = image; }
-			public OptionData(string text, Sprite image) { this.text = text; this.image = image; }
 			public string text { get; set; }
-			public Sprite image { get; set; }
 		}
 		public class DropdownEvent : UnityEvent<int> { }
 
@@ -238,8 +210,6 @@ namespace UnityEngine.UI
 			if (captionText == null) return;
 			captionText.text = m_value >= 0 && m_value < m_options.Count ? m_options[m_value].text ?? "" : "";
 		}
-		public void AddOptions(List<OptionData> options) { m_options.AddRange(options); RefreshShownValue(); }
-		public void AddOptions(List<string> options) { m_options.AddRange(options.Select(o => new OptionData(o))); RefreshShownValue(); }
 		/// <summary>As Unity 5's Dropdown: the chosen index stays (setting it again to the same option fires nothing).</summary>
 		public void ClearOptions() { m_options.Clear(); RefreshShownValue(); }
 	}
@@ -253,8 +223,6 @@ namespace UnityEngine.UI
 		OnChangeEvent m_onValueChanged = new OnChangeEvent();
 		SubmitEvent m_onEndEdit = new SubmitEvent();
 
-		public OnChangeEvent onValueChanged { get { return m_onValueChanged; } set { m_onValueChanged = value; } }
-		public SubmitEvent onEndEdit { get { return m_onEndEdit; } set { m_onEndEdit = value; } }
 		/// <summary>The most characters the field takes; 0 means no limit.</summary>
 		public int characterLimit { get; set; }
 		/// <summary>The label showing the text (null unless set).</summary>
@@ -304,7 +272,6 @@ namespace UnityEngine.UI
 		public bool vertical { get; set; } = true;
 		public float decelerationRate { get; set; } = 0.135f;
 		public Vector2 velocity { get; set; }
-		public ScrollRectEvent onValueChanged { get { return m_onValueChanged; } set { m_onValueChanged = value; } }
 
 		void MakeBlanks()
 		{
@@ -319,8 +286,6 @@ namespace UnityEngine.UI
 			rt.sizeDelta = size;
 			return rt;
 		}
-
-		public void StopMovement() { velocity = Vector2.zero; }
 
 		// The content's and the view's rects in the view's space.
 		RectTransform ViewRect { get { return m_viewport != null ? m_viewport : (RectTransform)transform; } }
@@ -355,7 +320,6 @@ namespace UnityEngine.UI
 			velocity = vel;
 		}
 
-		public float horizontalNormalizedPosition { get { return GetNormalized(0); } set { SetNormalized(value, 0); } }
 		/// <summary>0 shows the bottom of the content, 1 its top.</summary>
 		public float verticalNormalizedPosition { get { return GetNormalized(1); } set { SetNormalized(value, 1); } }
 		public Vector2 normalizedPosition
@@ -403,7 +367,6 @@ namespace UnityEngine.UI
 	public abstract class LayoutGroup : UIBehaviour
 	{
 		public RectOffset padding { get; set; } = new RectOffset();
-		public TextAnchor childAlignment { get; set; } = TextAnchor.UpperLeft;
 	}
 
 	public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
@@ -412,13 +375,9 @@ namespace UnityEngine.UI
 	}
 
 	public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
-	public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
 
 	public class ContentSizeFitter : UIBehaviour
 	{
-		public enum FitMode { Unconstrained = 0, MinSize = 1, PreferredSize = 2 }
-		public FitMode horizontalFit { get; set; }
-		public FitMode verticalFit { get; set; }
 	}
 
 	public class RectMask2D : UIBehaviour

@@ -18,7 +18,6 @@ namespace UnityEngine
 		HttpExchange m_exchange;
 		byte[] m_bytes = new byte[0];
 		string m_error;
-		Dictionary<string, string> m_responseHeaders = new Dictionary<string, string>();
 
 		public WWW(string url)
 		{
@@ -37,11 +36,6 @@ namespace UnityEngine
 			x.Start().ContinueWith(t => Engine.Post(() =>
 			{
 				if (m_isDone) return;
-				if (x.statusLine != null)
-				{
-					m_responseHeaders = new Dictionary<string, string>(x.responseHeaders, StringComparer.OrdinalIgnoreCase);
-					m_responseHeaders["STATUS"] = x.statusLine;
-				}
 				lock (body) m_bytes = body.ToArray();
 				// WWW reports an HTTP error status as its error text, e.g. "404 Not Found".
 				if (x.error != null) m_error = x.error;
@@ -72,19 +66,7 @@ namespace UnityEngine
 		public bool isDone { get { return m_isDone; } }
 		public string url { get { return m_url; } }
 		public string error { get { return m_error; } }
-		public byte[] bytes { get { return m_bytes; } }
-		public int bytesDownloaded { get { return m_bytes.Length; } }
 		public string text { get { return m_bytes.Length == 0 ? "" : Encoding.UTF8.GetString(m_bytes); } }
-		public Dictionary<string, string> responseHeaders { get { return m_responseHeaders; } }
-		public float progress
-		{
-			get
-			{
-				if (m_isDone) return 1f;
-				if (m_exchange == null || m_exchange.contentLength <= 0) return 0f;
-				return Math.Min(1f, (float)m_exchange.received / m_exchange.contentLength);
-			}
-		}
 
 		/// <summary>A new texture from the downloaded image (its size read from the PNG or JPEG data).</summary>
 		public Texture2D texture
@@ -147,51 +129,10 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>Form data for a POST: multipart/form-data, as Unity builds it when the form holds a file.</summary>
+	/// <summary>Form data for a POST: only the Facebook stand-in is given one, and it sends nothing.</summary>
 	public class WWWForm
 	{
-		readonly List<KeyValuePair<string, byte[]>> m_fields = new List<KeyValuePair<string, byte[]>>();
-		readonly List<string> m_fileNames = new List<string>();
-		readonly List<string> m_types = new List<string>();
-		readonly string m_boundary = "----unity" + Guid.NewGuid().ToString("N").Substring(0, 24);
-
-		public void AddField(string fieldName, string value)
-		{
-			m_fields.Add(new KeyValuePair<string, byte[]>(fieldName, Encoding.UTF8.GetBytes(value ?? "")));
-			m_fileNames.Add(null);
-			m_types.Add("text/plain; charset=\"utf-8\"");
-		}
-
-		public void AddBinaryData(string fieldName, byte[] contents, string fileName = null, string mimeType = null)
-		{
-			m_fields.Add(new KeyValuePair<string, byte[]>(fieldName, contents ?? new byte[0]));
-			m_fileNames.Add(fileName ?? fieldName + ".dat");
-			m_types.Add(mimeType ?? "application/octet-stream");
-		}
-
-		public Dictionary<string, string> headers
-		{
-			get { return new Dictionary<string, string> { { "Content-Type", "multipart/form-data; boundary=\"" + m_boundary + "\"" } }; }
-		}
-
-		public byte[] data
-		{
-			get
-			{
-				MemoryStream m = new MemoryStream();
-				for (int i = 0; i < m_fields.Count; i++)
-				{
-					string head = "--" + m_boundary + "\r\nContent-Type: " + m_types[i] + "\r\nContent-disposition: form-data; name=\"" + m_fields[i].Key + "\""
-						+ (m_fileNames[i] != null ? "; filename=\"" + m_fileNames[i] + "\"" : "") + "\r\n\r\n";
-					byte[] h = Encoding.UTF8.GetBytes(head);
-					m.Write(h, 0, h.Length);
-					m.Write(m_fields[i].Value, 0, m_fields[i].Value.Length);
-					m.Write(new byte[] { 13, 10 }, 0, 2);
-				}
-				byte[] end = Encoding.UTF8.GetBytes("--" + m_boundary + "--\r\n");
-				m.Write(end, 0, end.Length);
-				return m.ToArray();
-			}
-		}
+		public void AddField(string fieldName, string value) { }
+		public void AddBinaryData(string fieldName, byte[] contents, string fileName = null, string mimeType = null) { }
 	}
 }
