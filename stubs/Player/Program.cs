@@ -36,7 +36,6 @@ namespace Player
 	public sealed class PlayerSettings
 	{
 		public string dataPath = Path.Combine(Directory.GetCurrentDirectory(), ".player-data");
-		public string streamingAssetsPath;
 		public string version = "1.0.0";
 		public SystemLanguage language = SystemLanguage.Japanese;
 		public string server;
@@ -44,7 +43,7 @@ namespace Player
 		public string scriptFile;
 		public int framesPerSecond = 30;
 
-		const string USAGE = "usage: Player [--data DIR] [--assets DIR] [--server HOST:PORT | --port N] [--language English|Japanese|...] [--version V] [--fps N] [--script FILE]\n" +
+		const string USAGE = "usage: Player [--data DIR] [--server HOST:PORT | --port N] [--language English|Japanese|...] [--fps N] [--script FILE]\n" +
 			"  commands (stdin or --script): wait SECONDS | send OBJECT METHOD [ARG] | type OBJECT TEXT | tap OBJECT | slide OBJECT VALUE | web NAME=VALUE... | dump | drag FROM TO | touch OBJECT | days N |\n" +
 			"    server off|on|maintenance MINUTES|update VERSION|close|open|masters VERSION | network off|on | beacon SHOPID | bluetooth on|off | quit";
 
@@ -57,11 +56,9 @@ namespace Player
 				switch (args[i])
 				{
 					case "--data": s.dataPath = Path.GetFullPath(value); i++; break;
-					case "--assets": s.streamingAssetsPath = Path.GetFullPath(value); i++; break;
 					case "--server": s.server = value; i++; break;
 					case "--port": s.port = int.Parse(value); i++; break;
 					case "--language": s.language = (SystemLanguage)Enum.Parse(typeof(SystemLanguage), value, true); i++; break;
-					case "--version": s.version = value; i++; break;
 					case "--fps": s.framesPerSecond = int.Parse(value); i++; break;
 					case "--script": s.scriptFile = value; i++; break;
 					default: Console.Error.WriteLine(USAGE); return null;
@@ -92,7 +89,7 @@ namespace Player
 			CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
 			CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 			Directory.CreateDirectory(m_settings.dataPath);
-			Application.Configure(m_settings.dataPath, m_settings.streamingAssetsPath, m_settings.version, m_settings.language);
+			Application.Configure(m_settings.dataPath, null, m_settings.version, m_settings.language);
 			Application.targetFrameRate = m_settings.framesPerSecond;
 			string target = m_settings.server;
 			if (target == null)

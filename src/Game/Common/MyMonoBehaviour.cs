@@ -102,15 +102,6 @@ namespace Game.Common
 			return obj.GetComponentInChildren<T>(includeInactive);
 		}
 
-		public static T GetComponentInChildren<T>(Component obj, bool includeInactive = false) where T : class
-		{
-			if (obj == null)
-			{
-				return null;
-			}
-			return obj.gameObject.GetComponentInChildren<T>(includeInactive);
-		}
-
 		/// <summary>
 		/// The components on obj and its children; empty when obj is null.
 		/// </summary>
@@ -121,15 +112,6 @@ namespace Game.Common
 				return new T[0];
 			}
 			return obj.GetComponentsInChildren<T>(includeInactive);
-		}
-
-		public static T[] GetComponentsInChildren<T>(Component obj, bool includeInactive = false) where T : class
-		{
-			if (obj == null)
-			{
-				return new T[0];
-			}
-			return obj.gameObject.GetComponentsInChildren<T>(includeInactive);
 		}
 
 		protected bool ExistComponent<T>(GameObject obj) where T : class
@@ -143,11 +125,6 @@ namespace Game.Common
 		protected bool ExistComponentInChildren<T>(bool includeInactive) where T : class
 		{
 			return gameObject.GetComponentInChildren<T>(includeInactive) != null;
-		}
-
-		protected Collider2D GetCollider()
-		{
-			return gameObject.GetComponent<Collider2D>();
 		}
 
 		/// <summary>
@@ -227,11 +204,6 @@ namespace Game.Common
 		protected void SetText(Text text, int value)
 		{
 			Utils.SetText(text, value);
-		}
-
-		protected void SetText(Text text, long value)
-		{
-			SetText(text, value.ToString(System.Globalization.CultureInfo.InvariantCulture));
 		}
 
 		protected void SetInteractable(Selectable target, bool value)

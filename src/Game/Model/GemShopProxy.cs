@@ -72,13 +72,11 @@ namespace Game.Model
 		public enum RegisterError
 		{
 			NetworkNotReachable,
-			ServerError,
 		}
 
 		public enum BridgeUserError
 		{
 			NetworkNotReachable,
-			ServerError,
 		}
 
 		public delegate void CallbackOnInitialized();
