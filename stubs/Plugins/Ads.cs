@@ -30,22 +30,18 @@ namespace GoogleMobileAds.Api
 		public double Amount { get; set; }
 	}
 
-	public class InterstitialAd
+	/// <summary>What both kinds of ad share: an ad loads at once, and showing it uses it up.</summary>
+	public abstract class BaseAd
 	{
-		private readonly string m_adUnitId;
-		private bool m_loaded;
+		protected string m_adUnitId;
+		protected bool m_loaded;
 
 		public event EventHandler<EventArgs> OnAdLoaded;
 		public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
 		public event EventHandler<EventArgs> OnAdOpening;
 		public event EventHandler<EventArgs> OnAdClosed;
 
-		public InterstitialAd(string adUnitId)
-		{
-			m_adUnitId = adUnitId;
-		}
-
-		public void LoadAd(AdRequest request)
+		protected void Load()
 		{
 			m_loaded = true;
 			Engine.Post(() => OnAdLoaded?.Invoke(this, EventArgs.Empty));
@@ -56,19 +52,39 @@ namespace GoogleMobileAds.Api
 			return m_loaded;
 		}
 
-		public void Show()
+		/// <summary>Logs the ad; at the next frame it opens, is watched to its end (watched: the reward) and closes.</summary>
+		protected void Show(string kind, Action watched)
 		{
 			if (!m_loaded)
 			{
 				return;
 			}
 			m_loaded = false;
-			Engine.Log("[Ads] interstitial " + m_adUnitId);
+			Engine.Log("[Ads] " + kind + " " + m_adUnitId);
 			Engine.Post(() =>
 			{
 				OnAdOpening?.Invoke(this, EventArgs.Empty);
+				watched?.Invoke();
 				OnAdClosed?.Invoke(this, EventArgs.Empty);
 			});
+		}
+	}
+
+	public class InterstitialAd : BaseAd
+	{
+		public InterstitialAd(string adUnitId)
+		{
+			m_adUnitId = adUnitId;
+		}
+
+		public void LoadAd(AdRequest request)
+		{
+			Load();
+		}
+
+		public void Show()
+		{
+			Show("interstitial", null);
 		}
 
 		public void Destroy()
@@ -77,50 +93,27 @@ namespace GoogleMobileAds.Api
 		}
 	}
 
-	public class RewardBasedVideoAd
+	public class RewardBasedVideoAd : BaseAd
 	{
 		/// <summary>The reward a watched video gives.</summary>
 		public static string RewardType = "reward";
 		public static double RewardAmount = 1;
 
 		private static readonly RewardBasedVideoAd s_instance = new RewardBasedVideoAd();
-		private string m_adUnitId;
-		private bool m_loaded;
 
 		public static RewardBasedVideoAd Instance { get { return s_instance; } }
 
-		public event EventHandler<EventArgs> OnAdLoaded;
-		public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
-		public event EventHandler<EventArgs> OnAdOpening;
 		public event EventHandler<Reward> OnAdRewarded;
-		public event EventHandler<EventArgs> OnAdClosed;
 
 		public void LoadAd(AdRequest request, string adUnitId)
 		{
 			m_adUnitId = adUnitId;
-			m_loaded = true;
-			Engine.Post(() => OnAdLoaded?.Invoke(this, EventArgs.Empty));
-		}
-
-		public bool IsLoaded()
-		{
-			return m_loaded;
+			Load();
 		}
 
 		public void Show()
 		{
-			if (!m_loaded)
-			{
-				return;
-			}
-			m_loaded = false;
-			Engine.Log("[Ads] reward video " + m_adUnitId);
-			Engine.Post(() =>
-			{
-				OnAdOpening?.Invoke(this, EventArgs.Empty);
-				OnAdRewarded?.Invoke(this, new Reward { Type = RewardType, Amount = RewardAmount });
-				OnAdClosed?.Invoke(this, EventArgs.Empty);
-			});
+			Show("reward video", () => OnAdRewarded?.Invoke(this, new Reward { Type = RewardType, Amount = RewardAmount }));
 		}
 	}
 }
