@@ -13,7 +13,7 @@ namespace Game.Tests
 	public class OptionsDeviceTests : OnPhone
 	{
 		/// <summary>The home's first popups and its tutorial, after the sign-up.</summary>
-		static readonly string[] Home = Scripts.ToTheStage.Take(12).ToArray();
+		static readonly string[] Home = Scripts.Popups.Concat(Scripts.Tutorial).ToArray();
 		static readonly string[] BackToTitle = { "send CommonHeader OnMenu", "wait 1", "send NewOption_01 OnBackTitle", "wait 1", "tap Alertbox/yesButton", "wait 8" };
 		static readonly string[] Restart = { "wait 8", "send TitleScene OnGameStart", "wait 12" };
 
@@ -58,7 +58,8 @@ namespace Game.Tests
 		[Fact]
 		public void ANewPhoneTakesOverTheUserThroughTheTransferSiteAndTheRepairs()
 		{
-			using (PlayerRun phone1 = new PlayerRun().Play(Join(Scripts.SignUp, Home, BackToTitle, new[] { "send TitleScene OnChangeDevice", "wait 1" })))
+			// Phone 1 goes home once after its tutorial, so the server holds it cleared.
+			using (PlayerRun phone1 = new PlayerRun().Play(Join(Scripts.SignUp, Home, BackToTitle, Restart, BackToTitle, new[] { "send TitleScene OnChangeDevice", "wait 1" })))
 			using (PlayerRun phone2 = new PlayerRun())
 			{
 				string code = phone1.Log.Last(l => l.Contains("reg/top")).Split("Transfer code: ")[1].Split(' ')[0];
@@ -75,7 +76,7 @@ namespace Game.Tests
 				Assert.True(phone2.Has("[Scene] Home"));
 				Assert.True(phone2.Has("CommonHeader(Clone)/nameText \"Alice\""));
 				// The home tutorial was cleared on the first phone.
-				Assert.False(phone2.Has("[Popup] CommonTutorialWindow"));
+				Assert.False(phone2.Has("CommonTutorialWindow(Clone)/message"));
 				phone2.NoExceptions();
 			}
 		}

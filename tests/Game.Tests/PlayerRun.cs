@@ -58,15 +58,22 @@ namespace Game.Tests
 			"send Profile OnNameValueChanged Alice", "send Profile OnValueChangedCountry 1", "send Profile OnPushOkButton", "wait 15",
 		};
 
-		// The home's first popups, its tutorial, shop 2's level select, level 1 and its ranking's play button.
-		public static readonly string[] ToTheStage =
+		// The home's first popups of a day: the bingo, then today's login bonus.
+		public static readonly string[] Popups =
 		{
 			"tap BingoWindow/closeButton", "wait 1", "send BingoWindow FinishedCloseAnimation", "wait 2",
 			"send TodayLoginBonus OnClose", "wait 1", "send TodayLoginBonus FinishedCloseAnimation", "wait 3",
-			"tap CommonTutorialWindow/dummyButton", "wait 2", "tap CommonTutorialWindow/dummyButton", "wait 2",
+		};
+
+		// The home's tutorial, after its first popups.
+		public static readonly string[] Tutorial = { "tap CommonTutorialWindow/dummyButton", "wait 2", "tap CommonTutorialWindow/dummyButton", "wait 2" };
+
+		// The home's first popups, its tutorial, shop 2's level select, level 1 and its ranking's play button.
+		public static readonly string[] ToTheStage = Popups.Concat(Tutorial).Concat(new[]
+		{
 			"tap Shop_02_01", "wait 3", "send SelectLevelWindow FinishedOpenAnimation", "wait 1",
 			"send levelButtonPrefab#0 OnSelected", "wait 2",
 			"send NewFriendRanking FinishedOpenAnimation", "send NewFriendRanking OnPlay", "wait 0.5", "dump", "wait 12",
-		};
+		}).ToArray();
 	}
 }
