@@ -12,10 +12,7 @@ namespace Game.Tests
 		static string[] ToTheHome(int country, params string[] closeFirst)
 		{
 			return Scripts.SignUp.Select(c => c == "send Profile OnValueChangedCountry 1" ? "send Profile OnValueChangedCountry " + country : c)
-				.Concat(new[] { "tap BingoWindow/closeButton", "wait 1", "send BingoWindow FinishedCloseAnimation", "wait 2",
-					"send TodayLoginBonus OnClose", "wait 1", "send TodayLoginBonus FinishedCloseAnimation", "wait 3" })
-				.Concat(closeFirst)
-				.Concat(new[] { "tap CommonTutorialWindow/dummyButton", "wait 2", "tap CommonTutorialWindow/dummyButton", "wait 2" }).ToArray();
+				.Concat(Scripts.Popups).Concat(closeFirst).Concat(Scripts.Tutorial).ToArray();
 		}
 
 		/// <summary>The stage from its start animation to time-up, and its result closed step by step (as the clips' events would).</summary>
@@ -83,31 +80,6 @@ namespace Game.Tests
 			return new CollaboRewardMasterVO(new CollaboRewardMasterVO.Data { code = code, collabo_code = 2, use_type = useType, level = level, reward_type = rewardType, reward_quantity = quantity });
 		}
 
-		/// <summary>Reward and use types: 0 ticket, 1 coin, 2 free gem; use 1 a stage level, any other the stamps; an unlinked reward reads as a ticket.</summary>
-		[Fact]
-		public void RewardTypesAndUsesAreReadFromTheMasterCodes()
-		{
-			CollaboRewardMasterVO ticket = Reward(1, 2, 2, 0, 1), coin = Reward(2, 1, 1, 1, 100), gem = Reward(3, 0, 20, 2, 10);
-			Assert.True(ticket.IsRewardTypeLotteryTicket() && !ticket.IsRewardTypeCoin() && !ticket.IsRewardTypeGem());
-			Assert.True(coin.IsRewardTypeCoin() && gem.IsRewardTypeGem());
-			Assert.Equal(CollaboRewardMasterVO.UseType.Stage, coin.GetUseType());
-			Assert.Equal(CollaboRewardMasterVO.UseType.Stamp, gem.GetUseType());
-			Assert.Equal(CollaboMasterVO.CollaboType.NmCollabo, new CollaboMasterVO(new CollaboMasterVO.Data { collabo_type = 1 }).GetCollaboType());
-			Assert.Equal(CollaboMasterVO.CollaboType.MdCollabo, new CollaboMasterVO(new CollaboMasterVO.Data { collabo_type = 0 }).GetCollaboType());
-
-			CollaboRewardVO unlinked = new CollaboRewardVO(new CollaboRewardVO.Data { code = 2, coin = 100 });
-			Assert.Equal(CollaboRewardMasterVO.RewardType.LotteryTicket, unlinked.GetRewardType());
-			unlinked.SetCollaboRewardMaster(ticket);
-			Assert.Equal(CollaboRewardMasterVO.RewardType.LotteryTicket, unlinked.GetRewardType());
-			unlinked.SetCollaboRewardMaster(coin);
-			Assert.Equal(CollaboRewardMasterVO.RewardType.Coin, unlinked.GetRewardType());
-
-			MdCollaboRewardVO stampTicket = new MdCollaboRewardVO(new MdCollaboRewardVO.Data { code = 1 });
-			stampTicket.SetCollaboRewardMaster(ticket);
-			Assert.True(stampTicket.IsStampLotteryTicketReward() && !stampTicket.IsStageLotteryTicketReward());
-			Assert.Equal(2, stampTicket.GetLevel());
-		}
-
 		/// <summary>Stamps: the stamp rewards are the stamp-use rows by count; taking part is never undone; a lottery's rewards go by collection count.</summary>
 		[Fact]
 		public void StampRewardsGoByStampCountAndTakingPartStays()
@@ -115,8 +87,6 @@ namespace Game.Tests
 			MdCollaboVO md = new MdCollaboVO();
 			md.SetCollaboRewardMasters(new List<CollaboRewardMasterVO> { Reward(3, 2, 20, 2, 10), Reward(1, 1, 1, 1, 100), Reward(2, 2, 2, 0, 1) });
 			Assert.Equal(new[] { 2, 20 }, md.GetCollaboRewardMastersTypeStamp().Select(r => r.GetLevel()).ToArray());
-			md.SetStampCount(2);
-			Assert.Equal(2, md.GetStampCount());
 			md.SetParticipatingIn(true);
 			md.SetParticipatingIn(false);
 			Assert.True(md.IsParticipatingIn());

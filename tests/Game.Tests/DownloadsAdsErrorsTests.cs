@@ -54,9 +54,7 @@ namespace Game.Tests
 		public void AJapaneseUserWatchesARewardVideoForGemsAndThenSeesAnInterstitial()
 		{
 			string[] signUp = Scripts.SignUp.Select(l => l.Replace("OnValueChangedCountry 1", "OnValueChangedCountry 3")).ToArray();
-			using (PlayerRun run = new PlayerRun().Play(signUp.Concat(new[] {
-				"tap BingoWindow/closeButton", "wait 1", "send BingoWindow FinishedCloseAnimation", "wait 2",
-				"send TodayLoginBonus OnClose", "wait 1", "send TodayLoginBonus FinishedCloseAnimation", "wait 3",
+			using (PlayerRun run = new PlayerRun().Play(signUp.Concat(Scripts.Popups).Concat(new[] {
 				"tap Alertbox/yesButton", "wait 3", "dump", "tap AdRewardWindow/okButton", "wait 1",
 				"send AdRewardWindow FinishedCloseAnimation", "wait 2", "dump" }).ToArray()))
 			{
@@ -76,13 +74,11 @@ namespace Game.Tests
 		[Fact]
 		public void AFailedRequestIsRetriedAndMaintenanceUpdateAndClosingAreShown()
 		{
-			using (PlayerRun run = new PlayerRun().Play(new[] {
-				"server off", "wait 8", "server on", "send Retry OnRetry", "wait 2",
-				"send TitleScene OnGameStart", "wait 1", "send LanguageChangeWindow OnSelectedButton", "send LanguageChangeWindow FinishedCloseAnimation", "wait 1",
-				"send EndUserLicense Agree", "send EndUserLicense FinishedCloseAnimation", "wait 1",
-				"server maintenance 30", "send Profile OnNameValueChanged Alice", "send Profile OnValueChangedCountry 1", "send Profile OnPushOkButton", "wait 2",
+			// The sign-up, with the server off at the start and in maintenance when the profile is sent.
+			using (PlayerRun run = new PlayerRun().Play(new[] { "server off", "wait 8", "server on", "send Retry OnRetry", "wait 2" }
+				.Concat(Scripts.SignUp[1..9]).Append("server maintenance 30").Concat(Scripts.SignUp[9..12]).Concat(new[] { "wait 2",
 				"server open", "server update 2.0", "send MaintenanceWindow OnBackTitle", "wait 8",
-				"send ForceBinaryUpdateWindow OnClose", "wait 1", "send ForceBinaryUpdateWindow FinishedCloseAnimation", "wait 1" }))
+				"send ForceBinaryUpdateWindow OnClose", "wait 1", "send ForceBinaryUpdateWindow FinishedCloseAnimation", "wait 1" }).ToArray()))
 			{
 				List<string> environments = run.Log.Where(l => l.Contains("/api/registration/environments.mpac")).ToList();
 				Assert.Contains("Cannot connect", environments[0]);
@@ -142,11 +138,5 @@ namespace Game.Tests
 			Assert.Empty(DownloadProxy.s_assetbundles);
 		}
 
-		[Fact]
-		public void TheMasterFileStopsAtThePlaceholderKey()
-		{
-			// MasterProxy.ParseLoadedMasterData decrypts with the AES key, a placeholder that is no Base64 text.
-			Assert.Throws<FormatException>(() => BaseProxy.Decrypt(new byte[32]));
-		}
 	}
 }

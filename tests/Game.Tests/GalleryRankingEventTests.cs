@@ -8,22 +8,15 @@ namespace Game.Tests
 	/// <summary>Jobs 13 (gallery, achievements, medals), 14 (rankings) and 15 (ranking events), from sign-up through the home.</summary>
 	public class GalleryRankingEventTests
 	{
-		/// <summary>The home's start-up popups of a day, the bingo and today's login bonus.</summary>
-		static readonly string[] Popups =
-		{
-			"send BingoWindow OnClose", "send BingoWindow FinishedCloseAnimation", "wait 1",
-			"send TodayLoginBonus OnClose", "send TodayLoginBonus FinishedCloseAnimation", "wait 3",
-		};
-
 		/// <summary>The next day, the same phone starts again and goes home.</summary>
-		static readonly string[] NextDayHome = new[] { "days 1", "wait 8", "send TitleScene OnGameStart", "wait 12" }.Concat(Popups).ToArray();
+		static readonly string[] NextDayHome = new[] { "days 1", "wait 8", "send TitleScene OnGameStart", "wait 12" }.Concat(Scripts.Popups).ToArray();
 
 		[Fact]
 		public void TheSecondDaysCatLeadsToTheGalleryWhereItsRewardIsReceivedAndReportedToPlayGames()
 		{
 			using (PlayerRun run = new PlayerRun())
 			{
-				run.Play(Scripts.SignUp.Concat(Popups).ToArray());
+				run.Play(Scripts.SignUp.Concat(Scripts.Popups).ToArray());
 				Assert.DoesNotContain(run.Log, l => l.Contains("CommonTutorialWindow(Clone)/message \"猫さん"));
 				// Day 2: the cat's tutorial opens the gallery; the first try finds no server (the code's retry window).
 				run.Play(NextDayHome.Concat(new[] {
@@ -90,8 +83,7 @@ namespace Game.Tests
 		{
 			using (PlayerRun run = new PlayerRun { TimeoutMs = 200000 })
 			{
-				run.Play(Scripts.SignUp.Concat(Popups).Concat(new[] {
-					"tap CommonTutorialWindow/dummyButton", "wait 2", "tap CommonTutorialWindow/dummyButton", "wait 2",
+				run.Play(Scripts.SignUp.Concat(Scripts.Popups).Concat(Scripts.Tutorial).Concat(new[] {
 					// The event's shop (Ramen, rank 2 normally) opens at the event's price at rank 1.
 					"tap ShopIcon_03/lockIconParent/ShopClose(Clone)", "wait 1", "dump", "tap unlockButton", "send ShopLock FinishedCloseAnimation", "wait 2",
 					"tap AddShopIconWindow/okButton", "send AddShopIconWindow FinishedCloseAnimation", "wait 2",
@@ -117,7 +109,7 @@ namespace Game.Tests
 				Assert.Contains(run.Log, l => l.Contains("/api/stages/cleared.mpac") && l.EndsWith("-> 200"));
 				// Next start, the event ends while at home; tapping its shop then is told so and leads to the title, then home with the results.
 				run.Play(new[] { "wait 8", "send TitleScene OnGameStart", "wait 12", "days 3510", "tap Shop_03_01", "wait 3", "dump", "tap Alertbox/okButton",
-					"wait 8", "send TitleScene OnGameStart", "wait 12" }.Concat(Popups.Take(5)).Concat(new[] {
+					"wait 8", "send TitleScene OnGameStart", "wait 12" }.Concat(Scripts.Popups.Take(7)).Concat(new[] {
 					"wait 1", "send ComebackBonus OnTap", "wait 1", "send ComebackBonusWindow OnClose", "send ComebackBonusWindow FinishedCloseAnimation", "wait 1", "dump",
 					"tap RankingEventRewardWindow/closeButton", "send RankingEventRewardWindow FinishedCloseAnimation", "wait 1", "dump" }).ToArray());
 				Assert.Contains(run.Log, l => l.Contains("/api/events/ranking_info.mpac") && l.EndsWith("-> 400"));

@@ -5,18 +5,9 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Jobs 3-5: going home, the home (shop locks, profits), the login bonus and its bingo.</summary>
+	/// <summary>Jobs 3-5 and 7: going home, the home (shop locks, profits, the fortune button that opens the bingo), the login bonus and its bingo.</summary>
 	public class HomeTests
 	{
-		/// <summary>Sign-up as in StartTests, up to the home and its bingo window.</summary>
-		static readonly string[] ToHome =
-		{
-			"wait 8", "send TitleScene OnGameStart", "wait 1",
-			"send LanguageChangeWindow OnSelectedButton", "send LanguageChangeWindow FinishedCloseAnimation", "wait 1",
-			"send EndUserLicense Agree", "send EndUserLicense FinishedCloseAnimation", "wait 1",
-			"send Profile OnNameValueChanged Alice", "send Profile OnValueChangedCountry 1", "send Profile OnPushOkButton", "wait 12",
-		};
-
 		/// <summary>The bingo window's roulette, as its clips' events would play it: stop, the items pass the centre, the result, the seat.</summary>
 		static IEnumerable<string> Roulette()
 		{
@@ -59,7 +50,7 @@ namespace Game.Tests
 		[Fact]
 		public void GoingHomeLoadsTheUserAndTheDaysBonusAndReachesTheHome()
 		{
-			using (PlayerRun run = new PlayerRun().Play(ToHome.Concat(Popups()).Concat(new[] { "dump" }).ToArray()))
+			using (PlayerRun run = new PlayerRun().Play(Scripts.SignUp.Concat(Popups()).Concat(new[] { "dump" }).ToArray()))
 			{
 				foreach (string api in new[] { "users/state", "users/login_bonus", "users/info", "ranking/info", "advertisements/check" })
 					Assert.True(run.Has("/api/" + api + ".mpac (via 127.0.0.1") && run.Log.Any(l => l.Contains("/api/" + api + ".mpac") && l.EndsWith("-> 200")), api);
@@ -75,7 +66,7 @@ namespace Game.Tests
 		[Fact]
 		public void AShopUnlocksOnlyWithTheCoinsItCosts()
 		{
-			List<string> script = ToHome.Concat(Popups()).ToList();
+			List<string> script = Scripts.SignUp.Concat(Popups()).ToList();
 			// Day 1: 1300 coins, the Curry House costs 1500.
 			script.AddRange(new[] { "tap ShopIcon_04/lockIconParent/ShopClose(Clone)", "wait 1", "tap unlockButton", "send ShopLock FinishedCloseAnimation", "wait 1",
 				"tap AlertCoin(Clone)/closeButton", "tap profitCatButton", "wait 2" });
@@ -103,7 +94,7 @@ namespace Game.Tests
 		[Fact]
 		public void TheBingoSellsOneMoreSquareAndAComebackBringsItsBonus()
 		{
-			List<string> script = ToHome.ToList();
+			List<string> script = Scripts.SignUp.ToList();
 			script.Add("send BingoWindow FinishedOpenAnimation");
 			script.AddRange(Roulette());
 			script.AddRange(OneMoreBingo);

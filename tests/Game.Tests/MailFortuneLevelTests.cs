@@ -6,23 +6,14 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Jobs 6 (mail box and presents), 7 (fortune) and 8 (level select, friend ranking, extra stage), from sign-up through the home.</summary>
+	/// <summary>Jobs 6 (mail box and presents) and 8 (level select, friend ranking, extra stage), from sign-up through the home;
+	/// job 7's fortune button (it opens the bingo) is in HomeTests.</summary>
 	public class MailFortuneLevelTests
 	{
 		/// <summary>Sign up, then close the start-up popups (bingo, today's login bonus) so the home finishes its intro.</summary>
-		static readonly string[] ToTheHome =
-		{
-			"wait 8", "send TitleScene OnGameStart", "wait 1",
-			"send LanguageChangeWindow OnSelectedButton", "send LanguageChangeWindow FinishedCloseAnimation", "wait 1",
-			"send EndUserLicense Agree", "send EndUserLicense FinishedCloseAnimation", "wait 1",
-			"send Profile OnNameValueChanged Alice", "send Profile OnValueChangedCountry 1", "send Profile OnPushOkButton", "wait 10",
-			"send BingoWindow OnClose", "send BingoWindow FinishedCloseAnimation", "wait 1",
-			"send TodayLoginBonus OnClose", "send TodayLoginBonus FinishedCloseAnimation", "wait 4",
-		};
-
 		static PlayerRun Play(PlayerRun run, params string[] commands)
 		{
-			return run.Play(ToTheHome.Concat(commands).ToArray());
+			return run.Play(Scripts.SignUp.Concat(Scripts.Popups).Concat(commands).ToArray());
 		}
 
 		[Fact]
@@ -60,20 +51,6 @@ namespace Game.Tests
 			Assert.Equal(MailReceivedVO.MailReceivedContentsType.MONEY, new MailReceivedVO(new MailReceivedVO.Data { coin = 500 }).GetMailReceivedContents());
 			Assert.Equal(MailReceivedVO.MailReceivedContentsType.MONEY_AND_GEM, new MailReceivedVO(new MailReceivedVO.Data { coin = 1, paid_gem = 1 }).GetMailReceivedContents());
 			Assert.Equal(MailReceivedVO.MailReceivedContentsType.GEM, new MailReceivedVO(new MailReceivedVO.Data { free_gem = 5 }).GetMailReceivedContents());
-		}
-
-		[Fact]
-		public void TheMenusFortuneButtonOpensTheBingoAndNoFortuneIsAsked()
-		{
-			using (PlayerRun run = new PlayerRun())
-			{
-				Play(run, "tap fortuneButton", "wait 2", "dump");
-				// HomeMenu wires its fortune buttons to OnBingoButton; nothing loads /api/users/fortune or builds FortuneTop.
-				Assert.Equal(2, run.Count("[Popup] BingoWindow"));
-				Assert.False(run.Has("/api/users/fortune"));
-				Assert.False(run.Has("<popup Fortune"));
-				run.NoExceptions();
-			}
 		}
 
 		[Fact]

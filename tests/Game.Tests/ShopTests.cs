@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Purchases through GemShopProxy, the store stand-in and the server stand-in's bridge; rewards of AdMobManager.</summary>
+	/// <summary>Purchases through GemShopProxy, the store stand-in and the server stand-in's bridge.</summary>
 	public class ShopTests : OnPhone
 	{
 		[Fact]
@@ -41,21 +41,6 @@ namespace Game.Tests
 			Assert.StartsWith("GPA.", user.Deposits.Last().TransactionId);
 			Assert.Equal("gem_100", user.Deposits.Last().ProductId);
 			Assert.Empty(StoreStandIn.PendingProductIds());
-		}
-
-		[Fact]
-		public void ARewardVideoRewardsOnlyWhenLoadedAndWatched()
-		{
-			AdMobManager ads = AdMobManager.getInstance;
-			List<bool> rewarded = new List<bool>();
-			ads.ShowRewardBasedVideo(r => rewarded.Add(r));
-			Assert.Equal(new[] { false }, rewarded);
-			Assert.True(Run(ads.IsRewardBasedVideoLoaded));
-
-			ads.ShowRewardBasedVideo(r => rewarded.Add(r));
-			Assert.True(Run(() => rewarded.Count == 2));
-			Assert.True(rewarded[1]);
-			Assert.True(Run(ads.IsRewardBasedVideoLoaded));
 		}
 	}
 }

@@ -19,19 +19,12 @@ namespace Game.Tests
 			}
 		}
 
-		static readonly string[] ToTheNameInput =
-		{
-			"wait 8", "send TitleScene OnGameStart", "wait 1",
-			"send LanguageChangeWindow OnSelectedButton", "send LanguageChangeWindow FinishedCloseAnimation", "wait 1",
-			"send EndUserLicense Agree", "send EndUserLicense FinishedCloseAnimation", "wait 1",
-		};
-
 		[Fact]
 		public void ARefusedNameIsToldAndAnotherSignsUpAndGoesHomeWithItsTag()
 		{
 			using (PlayerRun run = new PlayerRun())
 			{
-				run.Play(ToTheNameInput.Concat(new[] {
+				run.Play(Scripts.SignUp.Take(9).Concat(new[] {
 					"send Profile OnNameValueChanged Site Admin", "send Profile OnPushOkButton", "wait 2", "dump",
 					"tap Alertbox/okButton", "send Profile OnNameValueChanged Alice", "send Profile OnPushOkButton", "wait 8" }).ToArray());
 				Assert.Equal(2, run.Count("/api/registration.mpac"));

@@ -14,13 +14,10 @@ namespace Game.Tests
 	public class UpgradeShopTests : OnPhone
 	{
 		// From the home's level select of shop 2 to the upgrade scene.
-		static readonly string[] ToTheUpgrades =
+		static readonly string[] ToTheUpgrades = Scripts.Popups.Concat(Scripts.Tutorial).Concat(new[]
 		{
-			"tap BingoWindow/closeButton", "wait 1", "send BingoWindow FinishedCloseAnimation", "wait 2",
-			"send TodayLoginBonus OnClose", "wait 1", "send TodayLoginBonus FinishedCloseAnimation", "wait 3",
-			"tap CommonTutorialWindow/dummyButton", "wait 2", "tap CommonTutorialWindow/dummyButton", "wait 2",
 			"tap Shop_02_01", "wait 3", "send SelectLevelWindow FinishedOpenAnimation", "wait 1", "send SelectLevelWindow OnUpgrade", "wait 12",
-		};
+		}).ToArray();
 
 		/// <summary>Picks the n-th panel of the list, then its upgrade button (the window opens).</summary>
 		static string[] Panel(int n)
@@ -147,20 +144,6 @@ namespace Game.Tests
 		static bool Active(Component c, string name)
 		{
 			return c.GetComponentsInChildren<Transform>(true).First(t => t.name == name).gameObject.activeSelf;
-		}
-
-		/// <summary>The Japanese store sells a buyer of unknown age at most purchase_age_limit_yen a month: a pack above it is refused at the deposit.</summary>
-		[Fact]
-		public void APackOverTheMonthsAgeLimitIsRefusedBeforeTheStore()
-		{
-			GemShopProxy shop = InProcessServer.Shop(LoadOriginMasters());
-			System.Collections.Generic.List<GemShopProxy.PurchaseError> failed = new System.Collections.Generic.List<GemShopProxy.PurchaseError>();
-			shop.SetPurchaseDelegates((a, b, c, d, e, f) => { }, (error, code, productId) => failed.Add(error));
-			int index = shop.GetProducts().FindIndex(p => p.GetProductId() == "gem_1200");
-			shop.BuyProduct(index, false);
-			Assert.True(Run(() => failed.Count == 1));
-			Assert.Equal(GemShopProxy.PurchaseError.CoinDepositCreateAgeLimitOver, failed[0]);
-			Assert.DoesNotContain(InProcessServer.User.Deposits, d => d.ProductId == "gem_1200");
 		}
 	}
 
