@@ -18,11 +18,12 @@ namespace Game.Tests
 				.Concat(new[] { "tap CommonTutorialWindow/dummyButton", "wait 2", "tap CommonTutorialWindow/dummyButton", "wait 2" }).ToArray();
 		}
 
-		/// <summary>The stage from its start animation to time-up, and its result closed step by step (as the clips' events would).</summary>
-		static readonly string[] StageToItsResultClosed =
+		/// <summary>The MD stage's one customer served a burger (a bun, a patty on it at the board), the stage cleared, its result closed step by step.</summary>
+		static readonly string[] MdStageServedAndItsResultClosed =
 		{
-			"send Stagestart FinishedOpenAnimation", "send Stagestart FinishedCloseAnimation", "wait 65",
-			"send Timeup OnFinished", "wait 1", "send Failed OnFinished", "wait 8",
+			"send Stagestart FinishedOpenAnimation", "send Stagestart FinishedCloseAnimation", "wait 4",
+			"drag BunBox Board", "drag PattyBox Board", "wait 1", "drag Board Stop1/balloon", "wait 1", "touch Stop1/money", "wait 3", "dump",
+			"send Clear OnFinished", "wait 8",
 			"send Result FinishedOpenAnimation", "send Result OnClickCloseButton", "wait 1",
 			"send Result FinishedOpenAnimation", "send Result OnClickCloseButton", "wait 1",
 		};
@@ -71,9 +72,9 @@ namespace Game.Tests
 					"send Evdevia'sShopLock OnUnlock", "wait 2", "dump", "send GetCoinWindow OnClose",
 					"send Evdevia'sShopLock OnUnlock", "wait 3", "send EvdeVia's FinishedOpenAnimation", "wait 3", "send AddFoodWindow OnClose", "wait 1",
 					"days 1", "beacon MD-SHOP-0002", "wait 4", "dump", "send MealTicketWindow OnClose", "wait 1",
-					"send Dish_01 OnTap", "wait 12" }).Concat(StageToItsResultClosed)
-					.Concat(new[] { "bluetooth off", "send Result FinishedCloseAnimation", "wait 4", "send EvdeVia's FinishedOpenAnimation", "wait 2",
-						"send SettingAlertWindow OnYes", "wait 1", "tap NowLoading_02", "pause", "days 1", "beacon MD-SHOP-0001", "wait 3",
+					"send Dish_01 OnTap", "wait 12" }).Concat(MdStageServedAndItsResultClosed)
+					.Concat(new[] { "bluetooth off", "send Result FinishedCloseAnimation", "wait 4", "send EvdeVia's FinishedOpenAnimation", "wait 2", "dump",
+						"send AddCoinWindow OnClose", "wait 1", "send SettingAlertWindow OnYes", "wait 1", "tap NowLoading_02", "pause", "days 1", "beacon MD-SHOP-0001", "wait 3",
 						"bluetooth on", "resume", "wait 3", "tap NowLoading_02" }).ToArray());
 				// Bluetooth off: no scan, so the beacon finds no listener; the unlock button opens the phone's Bluetooth settings
 				// behind a loading window; Bluetooth on, back in the app the loading window closes and the scan starts.
@@ -89,7 +90,11 @@ namespace Game.Tests
 				Assert.True(run.Has("[Popup] MdCollaboMealTicketWindow"));
 				Assert.True(run.Has("Ronald_walk(Clone)/text \"2\""));
 				Assert.True(run.Has("japanese_special_stage/md_ui"));
+				Assert.True(run.Has("StageScene/Header/StageHeader(Clone)/scoreText \"377\""));
 				Assert.Contains(run.Log, l => l.Contains("/api/collabos/cleared.mpac") && l.EndsWith("-> 200"));
+				// Back from the cleared stage, the stage level's reward 201: 100 coins.
+				Assert.True(run.Has("[Popup] MdCollaboAddCoinWindow"));
+				Assert.True(run.Has("AddCoinWindow(Clone)/numText \"100\""));
 				// Back from the stage with Bluetooth off, the stage select asks for it; its Yes opens the settings; a stamp
 				// pressed while the app is away is a local notification; back in the app the stage status is read again.
 				Assert.True(run.Has("[Popup] MdCollaboSettingAlertWindow"));
