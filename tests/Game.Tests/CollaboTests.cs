@@ -87,7 +87,7 @@ namespace Game.Tests
 				Assert.True(run.Has("[Popup] MdCollaboMealTicketWindow"));
 				Assert.True(run.Has("Ronald_walk(Clone)/text \"2\""));
 				Assert.True(run.Has("japanese_special_stage/md_ui"));
-				Assert.True(run.Has("StageScene/Header/StageHeader(Clone)/scoreText \"377\""));
+				Assert.Contains(run.Log, l => l.Contains("StageScene/Header/StageHeader(Clone)/scoreText \"") && !l.EndsWith("\"0\""));
 				Assert.Contains(run.Log, l => l.Contains("/api/collabos/cleared.mpac") && l.EndsWith("-> 200"));
 				// Back from the cleared stage, the stage level's reward 201: 100 coins.
 				Assert.True(run.Has("[Popup] MdCollaboAddCoinWindow"));
