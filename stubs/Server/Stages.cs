@@ -5,9 +5,10 @@
 //   a level that exists and is reachable, no negative counts) and taken in once (a log sent again is
 //   "accepted" without counting twice): the stage's best score, earnings, stars (shop level master's
 //   earnings_star1-3), combo and perfects are kept, the coins and exp are added to the user's account.
-//   The client counted those coins and rank-up bonuses itself when it played, so "coin" and the exp
-//   bonuses of the answer are what it did not count (0), while exp.rank/exp.exp are the server's rank;
-//   adjust_stage_datas gives the server's record of each stage played where it differs from the log.
+//   GotoHome has already taken the wallet from users/state, so "coin" is the coins the logs paid and
+//   exp carries the rank-up bonuses (bonus_coin, bonus_gem; the client adds both after the answer),
+//   with exp.rank/exp.exp the server's rank; adjust_stage_datas gives the server's record of each
+//   stage played where it differs from the log.
 // - /api/stages/friends (UserProxy.LoadFriendProgresses; body shop_code, friends = Facebook ids):
 //   for each friend who plays here, the highest level cleared in that shop and the last login.
 // - /api/stages/profits (the home's idle profit; response ProfitAccepted): the profit of each open
@@ -119,71 +120,55 @@ namespace Server
 		{
 			ServerState s = call.State;
 			UserRecord u = call.User;
-			CookingRecordVO.Results[] logs = call.Packed<CookingRecordVO.Results[]>("data") ?? new CookingRecordVO.Results[0];
-			ResponseDataElements.PlayLogs response = NewPlayLogs();
-			List<int> success = new List<int>(), accepted = new List<int>(), error = new List<int>();
 			List<ResponseDataElements.AdjustStageData> adjust = new List<ResponseDataElements.AdjustStageData>();
-			int gainedExp = 0;
-			// Logs are taken in the order they were played.
-			foreach (CookingRecordVO.Results r in logs.OrderBy(r => r.log_index).ThenBy(r => r.play_start))
-			{
-				string key = "n|" + r.shop_code + "|" + r.level + "|" + r.play_start + "|" + r.log_index + "|" + r.score;
-				if (u.PlayLogKeys.Contains(key)) { accepted.Add(r.log_index); continue; }
-				string refusal = Refusal(s, u, r.shop_code, r.level, new[] { r.score, r.coin, r.exp, r.used_bonus, r.customer_count, r.perfect_count, r.combo_count });
-				if (refusal != null) { error.Add(r.log_index); continue; }
-				u.PlayLogKeys.Add(key);
-				success.Add(r.log_index);
-
-				ShopRecord shop = u.Shop(r.shop_code);
-				LevelRecord level = shop.Level(r.level);
-				int stars = RecordPlay(s, u, shop, level, r, call.Now, r.cleared);
-				gainedExp += r.exp;
-				adjust.RemoveAll(a => a.code == UniqueId(r.shop_code, r.level));
-				if (level.Score != r.score || level.MaxEarnings != r.coin || level.Stars != stars || level.Combo != r.combo_count)
-					adjust.Add(AdjustOf(r.shop_code, level));
-			}
-			response.success = success.ToArray();
-			response.accepted = accepted.ToArray();
-			response.error = error.ToArray();
+			int coin = 0, gainedExp = 0;
+			ResponseDataElements.PlayLogs response = TakeLogs(u, call.Packed<CookingRecordVO.Results[]>("data"), r => r.log_index, r => r.play_start,
+				r => "n|" + r.shop_code + "|" + r.level + "|" + r.play_start + "|" + r.log_index + "|" + r.score, r =>
+				{
+					if (Refusal(s, u, r.shop_code, r.level, new[] { r.score, r.coin, r.exp, r.used_bonus, r.customer_count, r.perfect_count, r.combo_count }) != null) return false;
+					LevelRecord level = u.Shop(r.shop_code).Level(r.level);
+					int stars = RecordPlay(s, u, u.Shop(r.shop_code), level, r, call.Now, r.cleared);
+					coin += r.coin;
+					gainedExp += r.exp;
+					adjust.RemoveAll(a => a.code == UniqueId(r.shop_code, r.level));
+					if (level.Score != r.score || level.MaxEarnings != r.coin || level.Stars != stars || level.Combo != r.combo_count)
+						adjust.Add(AdjustOf(r.shop_code, level));
+					return true;
+				});
 			response.adjust_stage_datas = adjust.ToArray();
-			response.exp = ExpAnswer(s.GainExp(u, gainedExp));
+			response.coin = coin;
+			response.exp = s.GainExp(u, gainedExp);
 			return response;
 		}
 
 		static object ExtraClearedLogs(Call call)
 		{
-			ServerState s = call.State;
-			UserRecord u = call.User;
-			CookingRecordVO.ExtraResults[] logs = call.Packed<CookingRecordVO.ExtraResults[]>("data") ?? new CookingRecordVO.ExtraResults[0];
-			ResponseDataElements.PlayLogs response = NewPlayLogs();
-			List<int> success = new List<int>(), accepted = new List<int>(), error = new List<int>();
-			foreach (CookingRecordVO.ExtraResults r in logs.OrderBy(r => r.log_index).ThenBy(r => r.play_start))
-			{
-				string key = "e|" + r.shop_code + "|" + r.level + "|" + r.play_start + "|" + r.log_index + "|" + r.score;
-				if (u.PlayLogKeys.Contains(key)) { accepted.Add(r.log_index); continue; }
-				if (!RecordExtra(s, u, r, call.Now))
-				{
-					error.Add(r.log_index);
-					continue;
-				}
-				u.PlayLogKeys.Add(key);
-				success.Add(r.log_index);
-			}
-			response.success = success.ToArray();
-			response.accepted = accepted.ToArray();
-			response.error = error.ToArray();
-			response.exp = ExpAnswer(s.GainExp(u, 0));
+			ResponseDataElements.PlayLogs response = TakeLogs(call.User, call.Packed<CookingRecordVO.ExtraResults[]>("data"), r => r.log_index, r => r.play_start,
+				r => "e|" + r.shop_code + "|" + r.level + "|" + r.play_start + "|" + r.log_index + "|" + r.score, r => RecordExtra(call.State, call.User, r, call.Now));
+			response.exp = call.State.GainExp(call.User, 0);
 			return response;
 		}
 
-		static ResponseDataElements.PlayLogs NewPlayLogs()
+		/// <summary>Takes in play logs in the order they were played, each once: a log sent again is "accepted" without counting
+		/// twice, one that record refuses is an "error".</summary>
+		static ResponseDataElements.PlayLogs TakeLogs<T>(UserRecord u, T[] logs, Func<T, int> index, Func<T, long> start, Func<T, string> key, Func<T, bool> record)
 		{
+			List<int> success = new List<int>(), accepted = new List<int>(), error = new List<int>();
+			foreach (T r in (logs ?? new T[0]).OrderBy(index).ThenBy(start))
+			{
+				if (u.PlayLogKeys.Contains(key(r))) accepted.Add(index(r));
+				else if (!record(r)) error.Add(index(r));
+				else
+				{
+					u.PlayLogKeys.Add(key(r));
+					success.Add(index(r));
+				}
+			}
 			ResponseDataElements.PlayLogs p = new ResponseDataElements.PlayLogs();
-			p.success = new int[0];
-			p.accepted = new int[0];
-			p.error = new int[0];
+			p.success = success.ToArray();
+			p.accepted = accepted.ToArray();
+			p.error = error.ToArray();
 			p.adjust_stage_datas = new ResponseDataElements.AdjustStageData[0];
-			p.coin = 0;
 			p.clear_reward = new ResponseDataElements.ClearReward();
 			return p;
 		}
