@@ -7,8 +7,8 @@
 //   announced, the user's places and the participation reward (the event master's coin and gems), once;
 //   event_code 0 when there is nothing to receive. The client adds the participation reward itself, so
 //   the server adds it to the account when it hands it out. Each place also gets the rewards of the
-//   event's ranking master whose range (upper_rank-lower_rank) holds it (ranking_reward_masters: coin,
-//   free gems, medals), added to the account.
+//   event's ranking master whose range (upper_rank-lower_rank) holds it (ranking_reward_masters): coin
+//   and free gems as present mails (rules "ranking_reward"; the client adds none of them), medals given.
 // - /api/events/ranking_info (RankingEventProxy.LoadRankingEventInfo, the event top; body event_code;
 //   response RankingEventVO.Ranking): for each ranking category (Ranking.cs), the event's ranking masters
 //   of that category (group_type) and of the user's group in it (group_code; 0: all) as ranges with the
@@ -171,7 +171,9 @@ namespace Server
 				{
 					int place = Place(s, u, e.code, category);
 					int[] codes = Masters(s, e.code, u, category).Where(m => m.upper_rank <= place && place <= m.lower_rank).SelectMany(RewardCodes).ToArray();
-					foreach (int code in codes) Pay(u, s.Masters.Get<RankingRewardMasterVO.Data>().FirstOrDefault(r => r.code == code), call.Now);
+					foreach (RankingRewardMasterVO.Data r in codes.Select(code => s.Masters.Get<RankingRewardMasterVO.Data>().FirstOrDefault(r => r.code == code)))
+						if (r.reward_type == 1 || r.reward_type == 2) Mails.SendRule(s, u, "ranking_reward", call.Now, r.reward_type == 1 ? "coin" : "free_gem", r.reward_quantity, place);
+						else Pay(u, r, call.Now);
 					results.Add(new RankingEventResultVO.Data { ranking_type = (int)category, type_code = 0, rank = place, reward_codes = codes });
 				}
 				u.Coin += e.participation_reward_coin;

@@ -9,7 +9,8 @@
 // - /api/mails/receive_all (UserProxy.ReceiveMailBonuses): every present in the box, oldest first,
 //   that the wallet can hold; when one cannot be held it stays and "error" is set.
 // Mails come from the rules: a new user finds the "welcome_mail" lines in the box (Welcome, called by
-// ServerState.CreateUser). Contents are BonusVO attach types: 1 coin, 2 free gem, 3 paid gem, 4 exp.
+// ServerState.CreateUser); a rank-up's additional_bonus_gem ("rankup_present") and an event's ranking
+// rewards ("ranking_reward") come the same way. Contents are BonusVO attach types: 1 coin, 2 free gem, 3 paid gem, 4 exp.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -36,6 +37,12 @@ namespace Server
 		public static void Welcome(ServerState s, UserRecord u, long now)
 		{
 			foreach (string line in s.Rules.All("welcome_mail")) Send(s, u, line, now);
+		}
+
+		/// <summary>Puts the mails of a rule's lines into the user's box, each line's {0}, {1}, ... filled with the values.</summary>
+		public static void SendRule(ServerState s, UserRecord u, string rule, long now, params object[] values)
+		{
+			foreach (string line in s.Rules.All(rule)) Send(s, u, string.Format(line, values), now);
 		}
 
 		/// <summary>Puts one mail made from a rules line ("present|news ATTACH AMOUNT DAYS Title|Body") into the user's box.</summary>

@@ -63,10 +63,11 @@ namespace Server
 			Bundles = new Bundles(Resource.Text("bundles.txt"), Masters);
 		}
 
-		/// <summary>What is saved of the state: the users and the next id.</summary>
+		/// <summary>What is saved of the state: the users, the next id and the clock's offset.</summary>
 		sealed class Snapshot
 		{
 			public int NextId;
+			public long ClockOffset;
 			public List<UserRecord> Users = new List<UserRecord>();
 		}
 
@@ -75,19 +76,20 @@ namespace Server
 		/// <summary>Writes the users to a JSON file (through a temporary file, so a reader never sees half of it).</summary>
 		public void Save(string path)
 		{
-			Snapshot snapshot = new Snapshot { NextId = m_nextId, Users = Users.Values.OrderBy(u => u.Id).ToList() };
+			Snapshot snapshot = new Snapshot { NextId = m_nextId, ClockOffset = ClockOffset, Users = Users.Values.OrderBy(u => u.Id).ToList() };
 			string temp = path + ".tmp";
 			File.WriteAllText(temp, JsonSerializer.Serialize(snapshot, JSON));
 			File.Move(temp, path, true);
 		}
 
-		/// <summary>Takes the users from a file written by Save, in place of the ones held.</summary>
+		/// <summary>Takes the users (and the clock's offset) from a file written by Save, in place of the ones held.</summary>
 		public void Load(string path)
 		{
 			Snapshot snapshot = JsonSerializer.Deserialize<Snapshot>(File.ReadAllText(path), JSON);
 			Users.Clear();
 			m_idByUuid.Clear();
 			m_tags.Clear();
+			ClockOffset = snapshot.ClockOffset;
 			foreach (UserRecord u in snapshot.Users)
 			{
 				Users[u.Id] = u;
@@ -204,7 +206,7 @@ namespace Server
 		/// <summary>
 		/// Adds exp and ranks up as the client does (UserProxy.AddExpAndCheckLevelUp): exp counts within
 		/// the rank; while it reaches the next rank's "exp" the rank goes up, that exp is used up and the
-		/// new rank's bonus coin and gem are paid; at the last rank exp stays 0. Without rank masters
+		/// new rank's bonus coin and gem are paid (its additional_bonus_gem is a present mail); at the last rank exp stays 0. Without rank masters
 		/// exp only grows.
 		/// </summary>
 		public Game.VO.ResponseDataElements.Exp GainExp(UserRecord user, int gain)
@@ -227,6 +229,8 @@ namespace Server
 				e.rankup = true;
 				e.bonus_coin += next.bonus_coin;
 				e.bonus_gem += next.bonus_gem;
+				// The rank-up window calls additional_bonus_gem a present: it comes as a mail (the client adds none of it).
+				if (next.additional_bonus_gem > 0) Mails.SendRule(this, user, "rankup_present", Clock(), next.additional_bonus_gem, user.Rank);
 			}
 			e.rank = user.Rank;
 			e.exp = user.Exp;
