@@ -41,7 +41,7 @@ namespace Game.Tests
 				// 1000 + 300 (day 1 login bonus) + 500, and 10 + 5 gems; the box is then empty, which the code tells.
 				Assert.True(run.Has("CommonHeader(Clone)/coinText \"1800\""));
 				Assert.True(run.Has("CommonHeader(Clone)/gemText \"15\""));
-				Assert.True(run.Has("Alertbox(Clone)/messageText \"MAIL_9_UKETORUKOTOGADEKIMASENDESHITA\""));
+				Assert.True(run.Has("Alertbox(Clone)/messageText \"受け取ることができませんでした。\""));
 				run.NoExceptions();
 			}
 		}

@@ -88,7 +88,7 @@ namespace Game.Tests
 				run.Play(Join(new[] { "wait 8", "send TitleScene OnLogIn", "wait 2", "dump", "send TitleScene OnGameStart", "wait 12" }, Home, new[] { "send CommonHeader OnMenu", "wait 1", "dump" }));
 				// Linked from the title, then again by the way home (the session is kept on the phone).
 				Assert.Equal(2, run.Log.Count(l => l.Contains("/api/users/link_facebook.mpac") && l.EndsWith("-> 200")));
-				Assert.True(run.Has("NewOption_01(Clone)/fbButtonText \"COMMON_20_SAINAUTO\""));
+				Assert.True(run.Has("NewOption_01(Clone)/fbButtonText \"サインアウト\""));
 				Assert.Contains("\"FacebookId\": \"100000000000001\"", ServerState(run));
 				run.NoExceptions();
 			}

@@ -77,8 +77,8 @@ namespace Game.Tests
 				foreach (string text in new[] { "paidGemText \"100\"", "priceText \"¥120\"", "paidGemText \"1200\"", "priceText \"¥9,800\"" })
 					Assert.True(run.Has("GemPanel(Clone)/" + text));
 				Assert.Equal(new[] { "200", "400" }, run.Log.Where(l => l.Contains("/api/coin_deposits/create.mpac")).Select(l => l.Substring(l.Length - 3)).ToArray());
-				Assert.True(run.Has("GemShopAlert(Clone)/messageText \"SHOP_19_"));
-				Assert.True(run.Has("GemShopAlert(Clone)/messageText \"SHOP_17_"));
+				Assert.True(run.Has("GemShopAlert(Clone)/messageText \"支払いに問題が生じたため"));
+				Assert.True(run.Has("GemShopAlert(Clone)/messageText \"年齢による購入制限のため"));
 				Assert.False(run.Has("/api/coin_deposits/update.mpac"));
 				Assert.Contains(run.Log, l => l.Contains("/api/users/display_gem.mpac") && l.EndsWith("-> 200"));
 				Assert.True(run.Has("PurchaseHistory(Clone)/paidGemText \"0\""));
