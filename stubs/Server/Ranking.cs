@@ -9,6 +9,7 @@
 //   event_code, ranking_type, target): the users of the caller's group who played there, best score
 //   first (ties share a place, then by user id): target 1 the top ranking_top, target 2 the
 //   ranking_around places either side of the caller; "myrank" is the caller's place (0 when unplaced).
+//   A shop ranking's row carries the coins, combo and perfects kept with the levels played there (summed).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -102,7 +103,8 @@ namespace Server
 			RankingVO.CATEGORY category = (RankingVO.CATEGORY)call.Int("ranking_type", (int)RankingVO.CATEGORY.WORLD);
 			RankingParamVO.ShopLevelType type = (RankingParamVO.ShopLevelType)call.Int("shop_level_type", (int)RankingParamVO.ShopLevelType.Normal);
 			if (!CATEGORIES.Contains(category) || !Enum.IsDefined(typeof(RankingParamVO.ShopLevelType), type)) throw new ApiException(Game.Model.ErrorCode.Request_InvalidParamsError);
-			List<Tuple<UserRecord, long, int>> order = Order(s, call.User, eventCode != 0 ? 0 : call.Int("shop_code", 0), type, eventCode, category);
+			int shopCode = eventCode != 0 ? 0 : call.Int("shop_code", 0);
+			List<Tuple<UserRecord, long, int>> order = Order(s, call.User, shopCode, type, eventCode, category);
 			int mine = order.FindIndex(e => e.Item1 == call.User);
 			int around = s.Rules.Int("ranking_around", 10);
 			IEnumerable<Tuple<UserRecord, long, int>> shown = call.Int("target", (int)RankingParamVO.Target.Ranker) == (int)RankingParamVO.Target.Self && mine >= 0
@@ -110,10 +112,17 @@ namespace Server
 			return new RankingVO.Response
 			{
 				myrank = mine < 0 ? 0 : order[mine].Item3,
-				ranking = shown.Select(e => new RankingVO.Data
+				ranking = shown.Select(e =>
 				{
-					rank = e.Item3, score = (int)Math.Min(e.Item2, int.MaxValue), user_id = e.Item1.Id, name = e.Item1.Name, country = e.Item1.Country,
-					facebook_id = e.Item1.FacebookId, user_image = e.Item1.FacebookImage, movie_url = string.Empty, medals = e.Item1.ShownMedals,
+					// The coins, combo and perfects of the stored plays whose best scores make the shop's score.
+					List<LevelRecord> levels = eventCode != 0 ? new List<LevelRecord>() : e.Item1.Shops.Values.Where(x => shopCode == 0 || x.Code == shopCode)
+						.SelectMany(x => x.Levels.Values).Where(l => l.PlayCount > 0 && (l.Level > Stages.NORMAL_LEVELS) == (type == RankingParamVO.ShopLevelType.Extra)).ToList();
+					return new RankingVO.Data
+					{
+						rank = e.Item3, score = (int)Math.Min(e.Item2, int.MaxValue), user_id = e.Item1.Id, name = e.Item1.Name, country = e.Item1.Country,
+						facebook_id = e.Item1.FacebookId, user_image = e.Item1.FacebookImage, movie_url = string.Empty, medals = e.Item1.ShownMedals,
+						coin = levels.Sum(l => l.MaxEarnings), combo_count = levels.Sum(l => l.Combo), perfect_count = levels.Sum(l => l.Perfect),
+					};
 				}).ToArray(),
 			};
 		}
