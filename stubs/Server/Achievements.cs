@@ -2,7 +2,7 @@
 // judged from the achievement masters against the user's record. An achievement is reached when every
 // condition its master sets (above 0; unused ones are -1) holds: the level shop_level of shop_code
 // cleared, earnings_stars stars in all (in shop_code when given), total_login_count login days,
-// total_coin coins earned in stages, total_score in best scores, total_cats cats (none are kept yet);
+// total_coin coins earned in stages, total_score in best scores, total_cats cats (trophies of type 1);
 // a master that sets only shop_code is reached once that shop is open, one that sets nothing never.
 // A reached achievement gives its trophy; one with no reward (coin, exp and gems 0) counts as received.
 // - /api/achievements (GalleryProxy.RequestAchievements, the home menu's gallery; response
@@ -64,7 +64,11 @@ namespace Server
 				any = true;
 				if (u.Shops.Values.SelectMany(x => x.Levels.Values).Sum(l => (long)l.Score) < a.total_score) return false;
 			}
-			if (a.total_cats > 0) return false;
+			if (a.total_cats > 0)
+			{
+				any = true;
+				if (Cats(u) < a.total_cats) return false;
+			}
 			if (!any && a.shop_code > 0) return shops.Any(x => x.Open);
 			return any;
 		}
@@ -78,7 +82,14 @@ namespace Server
 			if (a.total_coin != -1) return u.CoinEarned;
 			if (a.total_score != -1) return u.Shops.Values.SelectMany(x => x.Levels.Values).Sum(l => (long)l.Score);
 			if (a.total_login_count != -1) return u.LoginDates.Count;
+			if (a.total_cats != -1) return Cats(u);
 			return 0;
+		}
+
+		/// <summary>The cats the user has: trophies of type 1.</summary>
+		static int Cats(UserRecord u)
+		{
+			return u.Trophies.Keys.Count(k => k.StartsWith("1:"));
 		}
 
 		static bool HasReward(AchievementMasterVO.Data a)
