@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Game.VO;
 using Xunit;
 
@@ -78,8 +79,15 @@ namespace Game.Tests
 				Assert.False(run.Has("no active object named Timeup"));
 				Assert.Contains(run.Log, l => l.Contains("/api/stages/cleared.mpac") && l.EndsWith("-> 200"));
 				Assert.True(run.Has("[Popup] CookingResult"));
+				// One dish of two served: one star (level 1, both served: three).
+				Assert.Matches("\"Level\":2,[^}]*\"Stars\":1,", Compact(run));
 				run.NoExceptions();
 			}
+		}
+
+		static string Compact(PlayerRun run)
+		{
+			return Regex.Replace(File.ReadAllText(Path.Combine(run.DataPath, "server-state.json")), "\\s", "");
 		}
 
 		[Fact]
@@ -92,8 +100,7 @@ namespace Game.Tests
 				Assert.True(run.Has("Result(Clone)/scoreText/text \"450\""));
 				Assert.True(run.Has("[Popup] UserRankup"));
 				Assert.True(run.Has("RankupWindow(Clone)/rankNum \"10\""));
-				string state = File.ReadAllText(Path.Combine(run.DataPath, "server-state.json"));
-				Assert.Contains("\"Stars\":3", state.Replace(" ", ""));
+				Assert.Contains("\"Stars\":3", Compact(run));
 
 				// Level 2 with the phone's network gone: the result is kept as a play log.
 				run.Play(TO_LEVEL2.Concat(new[] { "network off" }).Concat(LEVEL2_SERVED).Concat(new[] {
@@ -101,12 +108,21 @@ namespace Game.Tests
 				Assert.DoesNotContain(run.Log, l => l.Contains("/api/stages/cleared.mpac") && l.EndsWith("-> 200"));
 				Assert.True(run.Has("[Popup] CookingResult"));
 
-				// The next start's going home uploads it; level 3, cleared, brings the review window (review master 1: shop 2
-				// cleared to level 3) after the result and the friend ranking.
+				// The next start's going home uploads it: the header then shows the server's coins and gems, and the mail box
+				// the presents of ranks 5 and 10.
+				run.Play("wait 8", "send TitleScene OnGameStart", "wait 12", "dump", "tap mailboxButton", "wait 3", "dump");
+				Assert.Contains(run.Log, l => l.Contains("/api/stages/cleared_logs.mpac") && l.EndsWith("-> 200"));
+				string user = Compact(run);
+				Assert.True(run.Has("CommonHeader(Clone)/coinText \"" + Regex.Match(user, "\"Coin\":(\\d+)").Groups[1].Value + "\""));
+				Assert.True(run.Has("CommonHeader(Clone)/gemText \"" + Regex.Match(user, "\"FreeGem\":(\\d+)").Groups[1].Value + "\""));
+				Assert.Equal(2, run.Count("NewMailItem(Clone)/title \"Rank-up present\""));
+				Assert.True(run.Has("NewMailItem(Clone)/limitText \"受け取り期限：あと"));
+
+				// Level 3, cleared, brings the review window (review master 1: shop 2 cleared to level 3) after the result and
+				// the friend ranking.
 				run.Play(TO_LEVEL2.Select(c => c.Replace("levelButtonPrefab#1", "levelButtonPrefab#2")).Concat(LEVEL2_SERVED).Concat(new[] {
 					"send Clear OnFinished", "wait 2" }).Concat(RESULT).Concat(TO_THE_LEVEL_SELECT).Concat(new[] {
 					"dump", "send ReviewWindow OnReview", "wait 1" }).ToArray());
-				Assert.Contains(run.Log, l => l.Contains("/api/stages/cleared_logs.mpac") && l.EndsWith("-> 200"));
 				Assert.True(run.Has("ReviewWindow(Clone)/gemText \"5\""));
 				Assert.Contains(run.Log, l => l.Contains("/api/users/reviewed_present.mpac") && l.EndsWith("-> 200"));
 				run.NoExceptions();
