@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Game.Model;
 using Game.VO;
 using Server;
@@ -59,6 +61,28 @@ namespace Game.Tests
 				Assert.Equal("UpgradeScene/headerParent/CommonHeader(Clone)/gemText \"10\"", run.Log.Last(l => l.Contains("gemText")).Trim());
 				// The seats of grade 1 bring one customer more than the stage's two.
 				Assert.True(run.Has("StageHeader(Clone)/customerCountText \"3\""));
+				run.NoExceptions();
+			}
+		}
+
+		/// <summary>A shop's locked bonus (shop 3's, the shop opened at its event's price) opens for its gems from the upgrade list.</summary>
+		[Fact]
+		public void ALockedBonusOpensForGemsFromTheUpgradeList()
+		{
+			using (PlayerRun run = new PlayerRun())
+			{
+				run.Play(Scripts.SignUp.Concat(ToTheUpgrades.Take(12)).Concat(new[] {
+					"tap ShopIcon_03/lockIconParent/ShopClose(Clone)", "wait 1", "tap unlockButton", "send ShopLock FinishedCloseAnimation", "wait 2",
+					"tap AddShopIconWindow/okButton", "send AddShopIconWindow FinishedCloseAnimation", "wait 2" }).ToArray());
+				string state = Path.Combine(run.DataPath, "server-state.json");
+				File.WriteAllText(state, Regex.Replace(File.ReadAllText(state), "\"FreeGem\": \\d+", "\"FreeGem\": 60"));
+				run.Play(new[] { "wait 8", "send TitleScene OnGameStart", "wait 12", "tap Shop_03_01", "wait 3", "send RankingEventTop FinishedOpenAnimation", "wait 1",
+					"send RankingEventTop OnTouchPlayButton", "wait 3", "send SelectLevelWindow FinishedOpenAnimation", "wait 1", "send SelectLevelWindow OnUpgrade", "wait 12" }
+					.Concat(Panel(2)).Concat(new[] { "dump" }).Concat(Ok).Concat(new[] { "dump" }).ToArray());
+				Assert.True(run.Has("Upgrade_Window(Clone)/descriptionText \"Special Bowl") && run.Has("をアンロックしますか？\""));
+				Assert.Contains(run.Log, l => l.Contains("/api/stages/unlock_bonus.mpac") && l.EndsWith("-> 200"));
+				Assert.Equal("UpgradeScene/headerParent/CommonHeader(Clone)/gemText \"10\"", run.Log.Last(l => l.Contains("gemText")).Trim());
+				Assert.Contains("\"BonusUnlocked\": true", File.ReadAllText(state));
 				run.NoExceptions();
 			}
 		}
