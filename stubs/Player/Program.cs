@@ -172,7 +172,12 @@ namespace Player
 				case "days":
 					// Days pass for the server stand-in (its clock moves on); the phone's clock stays.
 					if (m_server == null) { Engine.LogError("days: no server stand-in in this run"); return; }
-					lock (m_server.State.Sync) m_server.State.ClockOffset += (long)(float.Parse(parts[1], CultureInfo.InvariantCulture) * 86400);
+					lock (m_server.State.Sync)
+					{
+						m_server.State.ClockOffset += (long)(float.Parse(parts[1], CultureInfo.InvariantCulture) * 86400);
+						// Kept with the state, so the next start's server clock goes on from here.
+						m_server.State.Save(m_server.StateFile);
+					}
 					return;
 				case "network":
 					// The phone's network goes away ("off": not reachable, requests fail) or comes back ("on").
