@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Game.VO;
 using Xunit;
 
@@ -80,6 +81,9 @@ namespace Game.Tests
 				string[] rows = bob.Log.Where(l => l.Contains("NewRankingItem(Clone)/name ") || l.Contains("NewRankingItem(Clone)/score ")).Select(l => l.Substring(l.IndexOf("Item(Clone)/") + 12)).ToArray();
 				Assert.Equal(new[] { "name \"Alice\"", "score \"450\"", "name \"Bob\"", "score \"200\"" }, rows.Take(4));
 				Assert.Equal(rows.Take(4), rows.Skip(4));
+				// Each row has the coins and combo of the play that gave its score.
+				Assert.Equal(new[] { "coinText \"35\"", "comboText \"2\"", "coinText \"20\"", "comboText \"0\"" },
+					bob.Log.Where(l => l.Contains("NewRankingItem(Clone)/coinText ") || l.Contains("NewRankingItem(Clone)/comboText ")).Select(l => l.Substring(l.IndexOf("Item(Clone)/") + 12)).Take(4));
 				Assert.True(bob.Has("NewRanking(Clone)/typeButtons/constellation/RankingTypeButton(Clone)/button [button, off]"));
 				bob.NoExceptions();
 			}
@@ -119,7 +123,8 @@ namespace Game.Tests
 				run.Play(new[] { "wait 8", "send TitleScene OnGameStart", "wait 12", "days 3510", "tap Shop_03_01", "wait 3", "dump", "tap Alertbox/okButton",
 					"wait 8", "send TitleScene OnGameStart", "wait 12" }.Concat(Popups.Take(5)).Concat(new[] {
 					"wait 1", "send ComebackBonus OnTap", "wait 1", "send ComebackBonusWindow OnClose", "send ComebackBonusWindow FinishedCloseAnimation", "wait 1", "dump",
-					"tap RankingEventRewardWindow/closeButton", "send RankingEventRewardWindow FinishedCloseAnimation", "wait 1", "dump" }).ToArray());
+					"tap RankingEventRewardWindow/closeButton", "send RankingEventRewardWindow FinishedCloseAnimation", "wait 1", "dump",
+					"tap mailboxButton", "wait 3", "dump" }).ToArray());
 				Assert.Contains(run.Log, l => l.Contains("/api/events/ranking_info.mpac") && l.EndsWith("-> 400"));
 				Assert.True(run.Has("Alertbox(Clone)/messageText \"ERROR_9_KONOIBENTOHASUDENISHURYOSHITEIMASU\""));
 				Assert.True(run.Has("[Scene] GotoTitle"));
@@ -127,13 +132,21 @@ namespace Game.Tests
 				Assert.Equal(5, run.Count("RankingEventRewardPanel(Clone)/titleText"));
 				Assert.True(run.Has("RankingEventParticipationBonusWindow(Clone)/coinText \"10\""));
 				Assert.True(run.Has("RankingEventParticipationBonusWindow(Clone)/gemText \"1\""));
+				// The places' coins come as present mails: the header shows the server's coins.
+				Assert.True(run.Has("NewMailItem(Clone)/title \"Event ranking reward\""));
+				string coin = Regex.Match(File.ReadAllText(Path.Combine(run.DataPath, "server-state.json")), "\"Coin\": (\\d+)").Groups[1].Value;
+				Assert.EndsWith("CommonHeader(Clone)/coinText \"" + coin + "\"", run.Log.Last(l => l.Contains("CommonHeader(Clone)/coinText")));
 				// The next start, after the cat's tutorial: the event's medal (first place's reward) is chosen to show, in the first place.
 				run.Play("wait 8", "send TitleScene OnGameStart", "wait 12", "tap CommonTutorialWindow/dummyButton", "wait 3", "send Collection FinishedOpenAnimation",
 					"wait 2", "tap CommonTutorialWindow/dummyButton", "wait 2", "tap AcceptedAchievementWindow/okButton", "send AcceptedAchievementWindow FinishedCloseAnimation",
-					"wait 1", "send Collection OnMedalList", "wait 2", "send MedalPanelItem OnSelect", "wait 1", "dump", "send Collection OnClickCloseButton", "wait 2");
+					"wait 1", "send Collection OnMedalList", "wait 2", "send MedalPanelItem OnSelect", "wait 1", "dump", "send Collection OnClickCloseButton", "wait 2",
+					"tap Shop_03_01", "wait 3", "dump");
 				Assert.True(run.Has("MedalPanel(Clone)/medal1/MedalPanelItem(Clone)/numberText \"1\""));
 				Assert.True(run.Has("selectedMedalWindow/medal1/SelectMedalItem(Clone)/removeButton [button]"));
 				Assert.Contains(run.Log, l => l.Contains("/api/trophies/update_display.mpac") && l.EndsWith("-> 200"));
+				// The server's clock stayed where "days" left it: the ended event's shop opens its own level select.
+				Assert.False(run.Has("[Popup] RankingEventTop"));
+				Assert.True(run.Has("SelectLevelWindow(Clone)/title \"Ramen Restaurant\""));
 				run.NoExceptions();
 			}
 		}
