@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Game.Model;
 using Game.VO;
 using Server;
@@ -60,6 +62,28 @@ namespace Game.Tests
 			}
 		}
 
+		/// <summary>A shop's locked bonus (shop 3's, the shop opened at its event's price) opens for its gems from the upgrade list.</summary>
+		[Fact]
+		public void ALockedBonusOpensForGemsFromTheUpgradeList()
+		{
+			using (PlayerRun run = new PlayerRun())
+			{
+				run.Play(Scripts.SignUp.Concat(ToTheUpgrades.Take(12)).Concat(new[] {
+					"tap ShopIcon_03/lockIconParent/ShopClose(Clone)", "wait 1", "tap unlockButton", "send ShopLock FinishedCloseAnimation", "wait 2",
+					"tap AddShopIconWindow/okButton", "send AddShopIconWindow FinishedCloseAnimation", "wait 2" }).ToArray());
+				string state = Path.Combine(run.DataPath, "server-state.json");
+				File.WriteAllText(state, Regex.Replace(File.ReadAllText(state), "\"FreeGem\": \\d+", "\"FreeGem\": 60"));
+				run.Play(new[] { "wait 8", "send TitleScene OnGameStart", "wait 12", "tap Shop_03_01", "wait 3", "send RankingEventTop FinishedOpenAnimation", "wait 1",
+					"send RankingEventTop OnTouchPlayButton", "wait 3", "send SelectLevelWindow FinishedOpenAnimation", "wait 1", "send SelectLevelWindow OnUpgrade", "wait 12" }
+					.Concat(Panel(2)).Concat(new[] { "dump" }).Concat(Ok).Concat(new[] { "dump" }).ToArray());
+				Assert.True(run.Has("Upgrade_Window(Clone)/descriptionText \"Special Bowl") && run.Has("をアンロックしますか？\""));
+				Assert.Contains(run.Log, l => l.Contains("/api/stages/unlock_bonus.mpac") && l.EndsWith("-> 200"));
+				Assert.Equal("UpgradeScene/headerParent/CommonHeader(Clone)/gemText \"10\"", run.Log.Last(l => l.Contains("gemText")).Trim());
+				Assert.Contains("\"BonusUnlocked\": true", File.ReadAllText(state));
+				run.NoExceptions();
+			}
+		}
+
 		[Fact]
 		public void TheGemShopShowsItsProductsAndCampaignRefusesUnpaidAndOverAgePurchasesAndTellsTheGems()
 		{
@@ -74,8 +98,8 @@ namespace Game.Tests
 				foreach (string text in new[] { "paidGemText \"100\"", "priceText \"¥120\"", "paidGemText \"1200\"", "priceText \"¥9,800\"" })
 					Assert.True(run.Has("GemPanel(Clone)/" + text));
 				Assert.Equal(new[] { "200", "400" }, run.Log.Where(l => l.Contains("/api/coin_deposits/create.mpac")).Select(l => l.Substring(l.Length - 3)).ToArray());
-				Assert.True(run.Has("GemShopAlert(Clone)/messageText \"SHOP_19_"));
-				Assert.True(run.Has("GemShopAlert(Clone)/messageText \"SHOP_17_"));
+				Assert.True(run.Has("GemShopAlert(Clone)/messageText \"支払いに問題が生じたため"));
+				Assert.True(run.Has("GemShopAlert(Clone)/messageText \"年齢による購入制限のため"));
 				Assert.False(run.Has("/api/coin_deposits/update.mpac"));
 				Assert.Contains(run.Log, l => l.Contains("/api/users/display_gem.mpac") && l.EndsWith("-> 200"));
 				Assert.True(run.Has("PurchaseHistory(Clone)/paidGemText \"0\""));
