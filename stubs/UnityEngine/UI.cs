@@ -374,6 +374,7 @@ namespace UnityEngine.UI
 		public float spacing { get; set; }
 	}
 
+	public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
 	public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
 
 	public class ContentSizeFitter : UIBehaviour
