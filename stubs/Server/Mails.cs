@@ -36,7 +36,7 @@ namespace Server
 		/// <summary>Puts the rules' welcome mails ("welcome_mail present|news ATTACH AMOUNT DAYS Title|Body") into a new user's box.</summary>
 		public static void Welcome(ServerState s, UserRecord u, long now)
 		{
-			foreach (string line in s.Rules.All("welcome_mail")) Send(s, u, line, now);
+			SendRule(s, u, "welcome_mail", now);
 		}
 
 		/// <summary>Puts the mails of a rule's lines into the user's box, each line's {0}, {1}, ... filled with the values.</summary>

@@ -48,12 +48,12 @@ namespace Server
 			return shop.Levels.Values.Where(l => l.Level <= Stages.NORMAL_LEVELS).Sum(l => (long)l.Score);
 		}
 
-		/// <summary>The movie kept with the user's best-scored level (a shop's, or all shops' with 0) of a level type, or empty.</summary>
-		static string MovieOf(UserRecord u, int shopCode, RankingParamVO.ShopLevelType type)
+		/// <summary>The levels of a level type the user has played in a shop (0: all shops).</summary>
+		static IEnumerable<LevelRecord> PlayedLevels(UserRecord u, int shopCode, RankingParamVO.ShopLevelType type)
 		{
 			bool extra = type == RankingParamVO.ShopLevelType.Extra;
 			return u.Shops.Values.Where(x => shopCode == 0 || x.Code == shopCode).SelectMany(x => x.Levels.Values)
-				.Where(l => (l.Level > Stages.NORMAL_LEVELS) == extra && l.MovieUrl.Length > 0).OrderByDescending(l => l.Score).Select(l => l.MovieUrl).FirstOrDefault() ?? string.Empty;
+				.Where(l => l.PlayCount > 0 && (l.Level > Stages.NORMAL_LEVELS) == extra);
 		}
 
 		/// <summary>Whether another user falls in the same group as the user for a category.</summary>
@@ -84,10 +84,8 @@ namespace Server
 		{
 			long score;
 			if (eventCode != 0) return u.EventScores.TryGetValue(eventCode, out score) ? score : (long?)null;
-			bool extra = type == RankingParamVO.ShopLevelType.Extra;
-			IEnumerable<ShopRecord> shops = u.Shops.Values.Where(x => shopCode == 0 || x.Code == shopCode);
-			if (!shops.SelectMany(x => x.Levels.Values).Any(l => l.PlayCount > 0 && (l.Level > Stages.NORMAL_LEVELS) == extra)) return null;
-			return shops.Sum(x => ScoreOf(u, x.Code, type));
+			if (!PlayedLevels(u, shopCode, type).Any()) return null;
+			return u.Shops.Values.Where(x => shopCode == 0 || x.Code == shopCode).Sum(x => ScoreOf(u, x.Code, type));
 		}
 
 		/// <summary>The ranking of the caller's group: (user, score, place), best first; ties share a place and go by user id.</summary>
@@ -123,13 +121,13 @@ namespace Server
 				myrank = mine < 0 ? 0 : order[mine].Item3,
 				ranking = shown.Select(e =>
 				{
-					// The coins, combo and perfects of the stored plays whose best scores make the shop's score.
-					List<LevelRecord> levels = eventCode != 0 ? new List<LevelRecord>() : e.Item1.Shops.Values.Where(x => shopCode == 0 || x.Code == shopCode)
-						.SelectMany(x => x.Levels.Values).Where(l => l.PlayCount > 0 && (l.Level > Stages.NORMAL_LEVELS) == (type == RankingParamVO.ShopLevelType.Extra)).ToList();
+					// The coins, combo and perfects kept with the levels whose best scores make the shop's score; the movie of its best-scored one.
+					List<LevelRecord> levels = eventCode != 0 ? new List<LevelRecord>() : PlayedLevels(e.Item1, shopCode, type).ToList();
 					return new RankingVO.Data
 					{
 						rank = e.Item3, score = (int)Math.Min(e.Item2, int.MaxValue), user_id = e.Item1.Id, name = e.Item1.Name, country = e.Item1.Country,
-						facebook_id = e.Item1.FacebookId, user_image = e.Item1.FacebookImage, movie_url = eventCode != 0 ? string.Empty : MovieOf(e.Item1, shopCode, type), medals = e.Item1.ShownMedals,
+						facebook_id = e.Item1.FacebookId, user_image = e.Item1.FacebookImage, medals = e.Item1.ShownMedals,
+						movie_url = levels.Where(l => l.MovieUrl.Length > 0).OrderByDescending(l => l.Score).Select(l => l.MovieUrl).FirstOrDefault() ?? string.Empty,
 						coin = levels.Sum(l => l.MaxEarnings), combo_count = levels.Sum(l => l.Combo), perfect_count = levels.Sum(l => l.Perfect),
 					};
 				}).ToArray(),

@@ -126,8 +126,9 @@ namespace Server
 				r => "n|" + r.shop_code + "|" + r.level + "|" + r.play_start + "|" + r.log_index + "|" + r.score, r =>
 				{
 					if (Refusal(s, u, r.shop_code, r.level, new[] { r.score, r.coin, r.exp, r.used_bonus, r.customer_count, r.perfect_count, r.combo_count }) != null) return false;
-					LevelRecord level = u.Shop(r.shop_code).Level(r.level);
-					int stars = RecordPlay(s, u, u.Shop(r.shop_code), level, r, call.Now, r.cleared);
+					ShopRecord shop = u.Shop(r.shop_code);
+					LevelRecord level = shop.Level(r.level);
+					int stars = RecordPlay(s, u, shop, level, r, call.Now, r.cleared);
 					coin += r.coin;
 					gainedExp += r.exp;
 					adjust.RemoveAll(a => a.code == UniqueId(r.shop_code, r.level));

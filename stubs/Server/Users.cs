@@ -186,7 +186,7 @@ namespace Server
 			if (SnsPresentAvailable(call.User, type, call.Now))
 			{
 				call.User.SnsPostedDays[(int)type] = LoginBonus.DayOf(call.Now);
-				foreach (string line in call.State.Rules.All("sns_post_present")) Mails.Send(call.State, call.User, line, call.Now);
+				Mails.SendRule(call.State, call.User, "sns_post_present", call.Now);
 			}
 			return new Dictionary<string, object>();
 		}
