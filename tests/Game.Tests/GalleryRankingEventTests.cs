@@ -146,7 +146,7 @@ namespace Game.Tests
 				Assert.True(run.Has("RankingEventParticipationBonusWindow(Clone)/gemText \"1\""));
 				// The places' coins come as present mails: the header shows the server's coins.
 				Assert.True(run.Has("NewMailItem(Clone)/title \"Event ranking reward\""));
-				string coin = Regex.Match(File.ReadAllText(Path.Combine(run.DataPath, "server-state.json")), "\"Coin\": (\\d+)").Groups[1].Value;
+				string coin = Regex.Match(run.ServerState(), "\"Coin\": (\\d+)").Groups[1].Value;
 				Assert.EndsWith("CommonHeader(Clone)/coinText \"" + coin + "\"", run.Log.Last(l => l.Contains("CommonHeader(Clone)/coinText")));
 				// The next start, after the cat's tutorial: the event's medal (first place's reward) is chosen to show, in the first place.
 				run.Play("wait 8", "send TitleScene OnGameStart", "wait 12", "tap CommonTutorialWindow/dummyButton", "wait 3", "send Collection FinishedOpenAnimation",

@@ -19,8 +19,6 @@ namespace Game.Tests
 
 		static string[] Join(params string[][] parts) { return parts.SelectMany(p => p).ToArray(); }
 
-		static string ServerState(PlayerRun run) { return File.ReadAllText(Path.Combine(run.DataPath, "server-state.json")); }
-
 		[Fact]
 		public void OptionsKeepTheVolumesChangeTheProfileAndOpenTheirPages()
 		{
@@ -90,7 +88,7 @@ namespace Game.Tests
 				// Linked from the title, then again by the way home (the session is kept on the phone).
 				Assert.Equal(2, run.Log.Count(l => l.Contains("/api/users/link_facebook.mpac") && l.EndsWith("-> 200")));
 				Assert.True(run.Has("NewOption_01(Clone)/fbButtonText \"サインアウト\""));
-				Assert.Contains("\"FacebookId\": \"100000000000001\"", ServerState(run));
+				Assert.Contains("\"FacebookId\": \"100000000000001\"", run.ServerState());
 				run.NoExceptions();
 			}
 		}
@@ -102,7 +100,7 @@ namespace Game.Tests
 			{
 				// Sent once the home's start-up popups are through.
 				Assert.Equal(1, run.Count("/api/users/update_push_token.mpac"));
-				Assert.Contains(File.ReadAllText(Path.Combine(run.DataPath, "firebase_token")), ServerState(run));
+				Assert.Contains(File.ReadAllText(Path.Combine(run.DataPath, "firebase_token")), run.ServerState());
 				run.Play(Restart);
 				Assert.True(run.Has("[Scene] Home"));
 				Assert.Equal(0, run.Count("/api/users/update_push_token.mpac"));
@@ -116,7 +114,7 @@ namespace Game.Tests
 			{
 				Assert.Equal(3, run.Count("[Device] com.android.social.SocialShare.Post("));
 				Assert.Equal(3, run.Log.Count(l => l.Contains("/api/users/sns_posted_present.mpac") && l.EndsWith("-> 200")));
-				Assert.Equal(2, ServerState(run).Split("Thanks for sharing").Length - 1);
+				Assert.Equal(2, run.ServerState().Split("Thanks for sharing").Length - 1);
 				run.NoExceptions();
 			}
 		}

@@ -42,6 +42,8 @@ namespace Game.Tests
 
 		public bool Has(string text) { return Log.Any(l => l.Contains(text)); }
 		public int Count(string text) { return Log.Count(l => l.Contains(text)); }
+		/// <summary>The server stand-in's state as the Player saved it (JSON).</summary>
+		public string ServerState() { return File.ReadAllText(Path.Combine(DataPath, "server-state.json")); }
 		public void NoExceptions() { Assert.DoesNotContain(Log, l => l.StartsWith("[Exception]")); }
 
 		public void Dispose() { try { Directory.Delete(DataPath, true); } catch (Exception) { } }

@@ -89,7 +89,7 @@ namespace Game.Tests
 
 		static string Compact(PlayerRun run)
 		{
-			return Regex.Replace(File.ReadAllText(Path.Combine(run.DataPath, "server-state.json")), "\\s", "");
+			return Regex.Replace(run.ServerState(), "\\s", "");
 		}
 
 		[Fact]
