@@ -5,7 +5,7 @@
 // are paid into the wallet and listed in "bonuses"; later calls that day list none. The bingo of the
 // month (bingo_masters: month as yyyyMM or 1-12, or 0 for any month; seat_codes) opens one square of the first unfinished seat on each
 // login day (new_index that day, last_index after); a finished row, column or diagonal is a bingo
-// line and pays the seat's prize_gem. "bingo.coin" and "bingo.free_gem" are the wallet's totals, as
+// line and pays the seat's prize_gem (bingo_lines lists the lines that the square opened now completed). "bingo.coin" and "bingo.free_gem" are the wallet's totals, as
 // the client overwrites its own with them. A user back after days away gets the comeback bonus
 // (Special); /api/users/extra_bingo opens one more square for coins (ExtraBingo). Days are the
 // server's clock (ServerState.Clock), which tests move on.
@@ -195,7 +195,7 @@ namespace Server
 					new_index = x.NewIndex,
 					open_index = 0,
 					waiting_indexes = new int[0],
-					bingo_lines = x.Lines.ToArray(),
+					bingo_lines = x.NewIndex == 0 ? new int[0] : x.Lines.Where(l => LineSquares(FoodCount(s, x.SeatCode), l).Contains(x.NewIndex)).ToArray(),
 					hit_flag = x.NewIndex != 0 && IsHitFood(s, x.SeatCode, x.NewIndex),
 				}).ToArray();
 			}

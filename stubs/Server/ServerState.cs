@@ -365,10 +365,10 @@ namespace Server
 			return l;
 		}
 
-		/// <summary>The highest level cleared (0 when none).</summary>
+		/// <summary>The highest normal level cleared (0 when none); the extra stage, kept as level 41, is no normal level.</summary>
 		public int HighestCleared
 		{
-			get { return Levels.Values.Where(l => l.Cleared).Select(l => l.Level).DefaultIfEmpty(0).Max(); }
+			get { return Levels.Values.Where(l => l.Cleared && l.Level <= Stages.NORMAL_LEVELS).Select(l => l.Level).DefaultIfEmpty(0).Max(); }
 		}
 	}
 

@@ -30,6 +30,7 @@ namespace Game.Tests
 			yield return "tap previewButton";
 			yield return "send animationEventHandler OnCall SEAT_EFFECT_HANDLE";
 			yield return "wait 0.3";
+			yield return "dump";
 			yield return "send BingoBonusWindow OnClose";
 			yield return "send BingoBonusWindow FinishedCloseAnimation";
 			yield return "send animationEventHandler OnCall FINISH_HANDLE";
@@ -137,7 +138,10 @@ namespace Game.Tests
 				Assert.Equal(chosen.Substring(chosen.IndexOf('"')), numbers[item].Substring(numbers[item].IndexOf('"')));
 				// The card: the first seat's squares, its lines and their bonus, then the second seat after the ninth square.
 				Assert.True(run.Has("BingoWindow(Clone)/seat1/BingoSeat(Clone)/item9/BingoSeatItem(Clone)/numberText \"9\""));
-				Assert.True(run.Has("[Popup] BingoBonusWindow"));
+				// Each line's prize (10 gems) is shown once, by the square that completed it: the seat's eight lines, 80 gems in all.
+				int[] prizes = run.Log.Where(l => l.Contains("BingoBonusWindow(Clone)/gemsNum ")).Select(l => int.Parse(l.Split('"')[1])).ToArray();
+				Assert.InRange(prizes.Length, 1, 8);
+				Assert.Equal(80, prizes.Sum());
 				Assert.True(run.Has("BingoWindow(Clone)/seat2/BingoSeat(Clone)/item1/BingoSeatItem(Clone)/numberText \"10\""));
 				Assert.Equal(2, run.Count("[Popup] BingoWindow"));
 				Assert.Equal(2, run.Count("/api/users/login_bonus.mpac"));

@@ -87,6 +87,7 @@ namespace Game.Tests
 				foreach (int level in Enumerable.Range(1, 40))
 					levels[level.ToString()] = new JsonObject { ["Level"] = level, ["Cleared"] = true, ["PlayCount"] = 1, ["Score"] = 900, ["MaxEarnings"] = 120, ["Stars"] = 3 };
 				state["Users"][0]["ClearedStageTutorials"] = new JsonArray(1, 2, 3);
+				state["Users"][0]["Shops"]["2"]["ProfitSince"] = state["Users"][0]["CreatedAt"].GetValue<long>();
 				Directory.CreateDirectory(phone2.DataPath);
 				File.WriteAllText(Path.Combine(phone2.DataPath, "server-state.json"), state.ToJsonString());
 				phone2.Play("wait 8", "send TitleScene OnChangeDevice", "wait 1", "web code=" + code, "send WebViewWindow OnClose", "wait 15",
@@ -103,6 +104,12 @@ namespace Game.Tests
 				int cleared = phone2.Log.FindIndex(l => l.Contains("/api/stages/extra/cleared.mpac") && l.EndsWith("-> 200"));
 				Assert.True(served > 0 && cleared > phone2.Log.FindIndex(served, l => l == "> wait 60"), "served at " + served + ", cleared at " + cleared);
 				Assert.True(phone2.Has("EndlessResult(Clone)/pointText/text \"1\""));
+				phone2.NoExceptions();
+				// The extra stage is no normal level: two days later (the new phone agrees to the terms first) the shop still yields its level 40's idle profit.
+				phone2.Play(Scripts.SignUp.Take(9).Prepend("days 2").Append("wait 12").Concat(Scripts.Popups)
+					.Concat(new[] { "tap Shop_profit_icon(Clone)", "wait 2", "dump" }).ToArray());
+				Assert.Contains(phone2.Log, l => l.Contains("/api/stages/profits.mpac") && l.EndsWith("-> 200"));
+				Assert.True(phone2.Has("[Popup] AcceptedProfit"));
 				phone2.NoExceptions();
 			}
 		}
