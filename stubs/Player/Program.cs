@@ -78,7 +78,7 @@ namespace Player
 		/// <summary>The hand's fingers on the screen, one set a frame (touch commands).</summary>
 		readonly Queue<Vector2[]> m_fingers = new Queue<Vector2[]>();
 		float m_waitUntil;
-		bool m_inputEnded, m_quit;
+		bool m_inputEnded, m_quit, m_paused;
 
 		public Host(PlayerSettings settings) { m_settings = settings; }
 		public Server.StandInServer Server { get { return m_server; } }
@@ -139,6 +139,9 @@ namespace Player
 		public void Frame()
 		{
 			if (m_fingers.TryDequeue(out Vector2[] fingers)) Input.SetTouches(fingers);
+			// In the background the phone runs no frames (no Update, no coroutines, the game's time holds);
+			// what other threads hand over (the plug-ins' callbacks) still arrives.
+			if (m_paused) { Engine.RunPosted(); return; }
 			Engine.Tick();
 			foreach (Game.Common.BasePopup popup in UnityEngine.Object.FindObjectsOfType<Game.Common.BasePopup>())
 				if (m_seenPopups.Add(popup.GetInstanceID())) Engine.Log("[Popup] " + popup.GetType().Name + " (" + popup.name + ")");
@@ -212,7 +215,8 @@ namespace Player
 				case "pause":
 				case "resume":
 					// The app goes to the background (the home button, another app) or comes back: OnApplicationPause.
-					Engine.SendApplicationPause(parts[0] == "pause");
+					m_paused = parts[0] == "pause";
+					Engine.SendApplicationPause(m_paused);
 					return;
 				case "web":
 					// The user fills in the form of the web page on top and sends it.

@@ -3,7 +3,8 @@
 // OnApplicationPause), runs coroutines, destroys objects at the end of the frame,
 // copies objects for Instantiate, and does the scene deserializer's part with blanks: a null inspector
 // field (public or [SerializeField]) of a GameObject or component type gets a blank child object that
-// carries that component. The host (stubs/Player) calls Tick once a frame.
+// carries that component. The host (stubs/Player) calls Tick once a frame (while the app is in the
+// background, only RunPosted).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -195,12 +196,7 @@ namespace UnityEngine
 		public static void Tick()
 		{
 			Time.BeginFrame();
-			Action[] posted;
-			lock (s_posted) { posted = s_posted.ToArray(); s_posted.Clear(); }
-			foreach (Action a in posted)
-			{
-				try { a(); } catch (Exception e) { LogException(e); }
-			}
+			RunPosted();
 			SceneManagement.SceneManager.Advance();
 
 			MonoBehaviour[] behaviours = AllComponents().OfType<MonoBehaviour>().ToArray();
@@ -226,6 +222,17 @@ namespace UnityEngine
 					s_destroyQueue.Remove(d);
 					DestroyNow(d.Value);
 				}
+		}
+
+		/// <summary>Runs the work handed over from other threads (plug-in callbacks and messages, finished requests).</summary>
+		public static void RunPosted()
+		{
+			Action[] posted;
+			lock (s_posted) { posted = s_posted.ToArray(); s_posted.Clear(); }
+			foreach (Action a in posted)
+			{
+				try { a(); } catch (Exception e) { LogException(e); }
+			}
 		}
 
 		static void StepCoroutines(bool endOfFrame)
