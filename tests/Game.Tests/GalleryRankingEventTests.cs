@@ -138,7 +138,7 @@ namespace Game.Tests
 				Assert.True(run.Has("rankingItem(Clone)/ownPositionParent/ownRanking(Clone)/rank/text \"1\""));
 				Assert.Contains(run.Log, l => l.Contains("ownRanking(Clone)/point \"") && !l.EndsWith("\"0\""));
 				Assert.Contains(run.Log, l => l.Contains("/api/events/ranking_info.mpac") && l.EndsWith("-> 400"));
-				Assert.True(run.Has("Alertbox(Clone)/messageText \"ERROR_9_KONOIBENTOHASUDENISHURYOSHITEIMASU\""));
+				Assert.True(run.Has("Alertbox(Clone)/messageText \"このイベントはすでに終了しています。\""));
 				Assert.True(run.Has("[Scene] GotoTitle"));
 				Assert.True(run.Has("[Popup] RankingEventRewardWindow"));
 				Assert.Equal(5, run.Count("RankingEventRewardPanel(Clone)/titleText"));
