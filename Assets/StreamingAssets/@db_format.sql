@@ -282,15 +282,15 @@ CREATE TABLE language_masters (code TEXT, scene TEXT, font_size INTEGER, note TE
 CREATE TABLE rankup_masters (code INTEGER, rank INTEGER, exp INTEGER, total_exp INTEGER, bonus_coin INTEGER, bonus_gem INTEGER, additional_bonus_gem INTEGER, description TEXT);
 INSERT INTO rankup_masters (code, rank, exp, total_exp, bonus_coin, bonus_gem, additional_bonus_gem, description) VALUES
 (1, 1, 0, 0, 0, 0, 0, ''),
-(2, 2, 10, 10, 100, 1, 0, ''),
-(3, 3, 20, 30, 100, 1, 0, ''),
-(4, 4, 30, 60, 100, 1, 0, ''),
-(5, 5, 40, 100, 100, 1, 5, ''),
-(6, 6, 50, 150, 100, 1, 0, ''),
-(7, 7, 60, 210, 100, 1, 0, ''),
-(8, 8, 70, 280, 100, 1, 0, ''),
-(9, 9, 80, 360, 100, 1, 0, ''),
-(10, 10, 90, 450, 100, 1, 5, '');
+(2, 2, 100, 100, 100, 1, 0, ''),
+(3, 3, 200, 300, 100, 1, 0, ''),
+(4, 4, 300, 600, 100, 1, 0, ''),
+(5, 5, 400, 1000, 100, 1, 5, ''),
+(6, 6, 500, 1500, 100, 1, 0, ''),
+(7, 7, 600, 2100, 100, 1, 0, ''),
+(8, 8, 700, 2800, 100, 1, 0, ''),
+(9, 9, 800, 3600, 100, 1, 0, ''),
+(10, 10, 900, 4500, 100, 1, 5, '');
 
 -- trophy_type 1 cat, 2 shop icon, 3 medal; unused targets are -1
 CREATE TABLE achievement_masters (code INTEGER, name TEXT, description TEXT, trophy_type INTEGER, trophy_code INTEGER, reward_coin INTEGER, reward_exp INTEGER, reward_free_gem INTEGER, target_count INTEGER, area_code INTEGER, shop_code INTEGER, shop_level INTEGER, earnings_stars INTEGER, total_login_count INTEGER, total_coin INTEGER, total_score INTEGER, total_cats INTEGER, google_play_achievement_id TEXT, game_center_achievement_id TEXT, game_center_achievement_id_japan TEXT, google_play_achievement_id_japan TEXT, game_center_achievement_id_overseas TEXT, google_play_achievement_id_overseas TEXT, start_utime INTEGER, note TEXT);

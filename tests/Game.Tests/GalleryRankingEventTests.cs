@@ -44,10 +44,10 @@ namespace Game.Tests
 				Assert.True(run.Has("AcceptedAchievementWindow(Clone)/messageText \"コイン50枚を手に入れました。\""));
 				Assert.True(run.Has("[PlayGames] progress ACHIEVEMENT_ID_CAT_IN_A_SPOON 100"));
 				Assert.Contains(run.Log, l => l.Contains("/api/trophies/update_display.mpac") && l.EndsWith("-> 200"));
-				// 1800 + 50 (the cat's reward) + 100 (its 10 exp reach rank 2), and rank 2's gem.
-				Assert.True(run.Has("CommonHeader(Clone)/levelText \"2\""));
-				Assert.True(run.Has("CommonHeader(Clone)/coinText \"1950\""));
-				Assert.True(run.Has("CommonHeader(Clone)/gemText \"11\""));
+				// 1800 + 50 (the cat's reward); its 10 exp stay below rank 2.
+				Assert.True(run.Has("CommonHeader(Clone)/levelText \"1\""));
+				Assert.True(run.Has("CommonHeader(Clone)/coinText \"1850\""));
+				Assert.True(run.Has("CommonHeader(Clone)/gemText \"10\""));
 				run.NoExceptions();
 			}
 		}

@@ -101,7 +101,7 @@ namespace Game.Tests
 				Assert.Contains(run.Log, l => l.Contains("/api/stages/cleared.mpac") && l.EndsWith("-> 200"));
 				Assert.True(run.Has("Result(Clone)/scoreText/text \"450\""));
 				Assert.True(run.Has("[Popup] UserRankup"));
-				Assert.True(run.Has("RankupWindow(Clone)/rankNum \"10\""));
+				Assert.True(run.Has("RankupWindow(Clone)/rankNum \"3\""));
 				Assert.Contains("\"Stars\":3", Compact(run));
 
 				// Level 2 with the phone's network gone: the result is kept as a play log.
@@ -111,13 +111,13 @@ namespace Game.Tests
 				Assert.True(run.Has("[Popup] CookingResult"));
 
 				// The next start's going home uploads it: the header then shows the server's coins and gems, and the mail box
-				// the presents of ranks 5 and 10.
+				// the present of rank 5.
 				run.Play("wait 8", "send TitleScene OnGameStart", "wait 12", "dump", "tap mailboxButton", "wait 3", "dump");
 				Assert.Contains(run.Log, l => l.Contains("/api/stages/cleared_logs.mpac") && l.EndsWith("-> 200"));
 				string user = Compact(run);
 				Assert.True(run.Has("CommonHeader(Clone)/coinText \"" + Regex.Match(user, "\"Coin\":(\\d+)").Groups[1].Value + "\""));
 				Assert.True(run.Has("CommonHeader(Clone)/gemText \"" + Regex.Match(user, "\"FreeGem\":(\\d+)").Groups[1].Value + "\""));
-				Assert.Equal(2, run.Count("NewMailItem(Clone)/title \"Rank-up present\""));
+				Assert.Equal(1, run.Count("NewMailItem(Clone)/title \"Rank-up present\""));
 				Assert.True(run.Has("NewMailItem(Clone)/limitText \"受け取り期限：あと"));
 
 				// Level 3, cleared, brings the review window (review master 1: shop 2 cleared to level 3) after the result and

@@ -53,9 +53,9 @@ namespace Game.Tests
 				Assert.Contains(run.Log, l => l.Contains("/api/stages/upgrade_status.mpac") && l.EndsWith("-> 200"));
 				Assert.True(run.Has("UpgradeTimer(Clone)/timer \"00:00:"));
 				foreach (string name in new[] { "Pot Lv2", "Counter Lv2", "Seats Lv2" }) Assert.True(run.Has("nameTextNormal \"" + name + "\""));
-				// 1300 - 3 x 100 + 2 rank-ups x 100 coins; 10 + 2 rank-up gems - 2.
-				Assert.True(run.Has("CommonHeader(Clone)/coinText \"1200\""));
-				Assert.Equal("UpgradeScene/headerParent/CommonHeader(Clone)/gemText \"10\"", run.Log.Last(l => l.Contains("gemText")).Trim());
+				// 1300 - 3 x 100 coins; 10 gems - 2 (their exp stays below rank 2).
+				Assert.True(run.Has("CommonHeader(Clone)/coinText \"1000\""));
+				Assert.Equal("UpgradeScene/headerParent/CommonHeader(Clone)/gemText \"8\"", run.Log.Last(l => l.Contains("gemText")).Trim());
 				// The seats of grade 1 bring one customer more than the stage's two.
 				Assert.True(run.Has("StageHeader(Clone)/customerCountText \"3\""));
 				run.NoExceptions();
