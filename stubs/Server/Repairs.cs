@@ -58,7 +58,7 @@ namespace Server
 			Func<UpgradeMasterVO.UPGRADE_TYPE, int> grades = type => upgrades.Where(u => u.upgrade_type == (int)type).Sum(u => u.grade);
 			return new UserDataRecoveryVO.ShopData
 			{
-				shop_code = s.Code, max_level = Levels(s).Where(l => l.Cleared).Select(l => l.Level).DefaultIfEmpty(0).Max(),
+				shop_code = s.Code, max_level = s.HighestCleared,
 				foodstuff_upgrade_count = grades(UpgradeMasterVO.UPGRADE_TYPE.FOODSTUFF), cookware_upgrade_count = grades(UpgradeMasterVO.UPGRADE_TYPE.COOKWARE),
 				interior_upgrade_count = grades(UpgradeMasterVO.UPGRADE_TYPE.INTERIOR),
 			};
