@@ -47,15 +47,15 @@ public class AlertBox : SingletonPopup
 	private Action<bool>							m_callback;
 
 	/// <summary>
-	/// OFFLINE has no entry, so calling Create(type) with OFFLINE and no message throws
-	/// KeyNotFoundException.
+	/// Default message for each type, used by Create(type) when no message is given.
 	/// </summary>
 	private static readonly Dictionary<ALERTBOX_TYPE, string>		DEFAULT_MESSAGES = new Dictionary<ALERTBOX_TYPE, string>()
 	{
 		{ ALERTBOX_TYPE.OK, 		GameUtils.GetCommonErrorMessage() },
 		{ ALERTBOX_TYPE.RETRY_NO, 	GameUtils.GetRetryErrorMessage() },
 		{ ALERTBOX_TYPE.NO,			string.Empty },
-		{ ALERTBOX_TYPE.YES_NO,		string.Empty }
+		{ ALERTBOX_TYPE.YES_NO,		string.Empty },
+		{ ALERTBOX_TYPE.OFFLINE,	GameUtils.GetOfflineModeErrorMessage() }
 	};
 
 	
