@@ -64,7 +64,9 @@ namespace Core {
 				return null;
 			}
 			TouchListener ret = obj.AddComponent<TouchListener>();
-			s_listeners.Add(ret);
+			if( !s_listeners.Contains(ret) ) {
+				s_listeners.Add(ret);
+			}
 			return ret;
 		}
 
@@ -77,9 +79,13 @@ namespace Core {
 		}
 
 		protected TouchListener(){}
+		protected void OnEnable(){
+			if( !s_listeners.Contains(this) ) {
+				s_listeners.Add(this);
+			}
+		}
 		protected void OnDisable(){
-			// Removal happens on disable, and only Build adds to the list, so a listener that is
-			// re-enabled no longer receives the static calls.
+			// Removal happens on disable, and the listener is added again when it is re-enabled.
 			s_listeners.Remove(this);
 		}
 
@@ -187,13 +193,12 @@ namespace Core {
 		private void TouchBegin(Vector2 touchPos){
 			// タッチ中ステータスをONにする
 			m_isTouchActive = true;
-			// The start and last positions are stored only when a began callback is set. Without
-			// one, InTouch compares against the last position of an earlier touch.
+			// The start and last positions are stored whether or not a began callback is set.
+			m_touchBeginPos = GetTouchPosToWorldPoint(touchPos);
+			m_preTouchPos = m_touchBeginPos;
 			if(m_began != null)
 			{
 				// 座標通知
-				m_touchBeginPos = GetTouchPosToWorldPoint(touchPos);
-				m_preTouchPos = m_touchBeginPos;
 				m_began(m_touchBeginPos);
 			}
 		}
@@ -236,9 +241,10 @@ namespace Core {
 		/// </summary>
 		public void ForceTouchEnd(){
 			if (m_ended != null) {
-				// This reports Vector2.zero and leaves the active touch state as it is.
+				// This reports Vector2.zero and clears the active touch state.
 				m_ended (Vector2.zero);
 			}
+			InitTouchStatus();
 		}
 
 		/// <summary>
