@@ -125,7 +125,7 @@ namespace Core
             // same.
             var stateHash = stateInfo.shortNameHash;
 
-            animator.Play(stateHash, 0, time);  // アニメを進める
+            animator.Play(stateHash, 0, time / clip.length);  // アニメを進める
         }
 
         /// <summary>
@@ -748,7 +748,7 @@ namespace Core
                 renderer.sortingLayerName = sortName;
             }
 
-            Canvas[] canvases = target.GetComponentsInChildren<Canvas>();
+            Canvas[] canvases = target.GetComponentsInChildren<Canvas>(includeInactive);
             foreach (Canvas canvas in canvases)
             {
                 canvas.sortingLayerName = sortName;
@@ -842,7 +842,7 @@ namespace Core
                 }
             }
 
-            Canvas[] canvases = target.GetComponentsInChildren<Canvas>();
+            Canvas[] canvases = target.GetComponentsInChildren<Canvas>(includeInactive);
             foreach (Canvas canvas in canvases)
             {
                 if (canvas != null)
@@ -891,7 +891,7 @@ namespace Core
                 return;
             }
 
-            target.sortingOrder = value;
+            target.sortingOrder += value;
         }
 
         /// <summary>
@@ -1199,20 +1199,20 @@ namespace Core
             foreach (TextureInfo sorting in textureInfos)
             {
                 int textureHalfWidth = sorting.width / 2;
-                int textureHalfHeight = sorting.width / 2;
+                int textureHalfHeight = sorting.height / 2;
 
                 // position is in world units but is cast straight to pixels, so one world unit is
                 // treated as one pixel.
                 int left = halfWidth + (int)sorting.position.x - textureHalfWidth;
-                int top = halfHeight - (int)sorting.position.y - textureHalfHeight;
+                int bottom = halfHeight + (int)sorting.position.y - textureHalfHeight;
 
                 for (int i = 0; i < sorting.width; ++i)
                 {
                     for (int p = 0; p < sorting.height; ++p)
                     {
-                        int index = (left - textureHalfWidth) + (halfWidth * ((top) - textureHalfHeight));
+                        int index = (left + i) + (totalWidth * (bottom + p));
                         UnityEngine.Debug.Log("index => " + index);
-                        pixels[index] = result.GetPixel(i, p);
+                        pixels[index] = sorting.texture.GetPixel(i, p);
                     }
                 }
             }
