@@ -21,6 +21,8 @@ namespace Game.Assets
 		/// offline leave it false, so the owner decides whether to Retry or Dispose.
 		/// </summary>
 		private bool m_isFree = true;
+		private int m_downloadId;
+		private int m_completedId = -1;
 
 		public struct Param
 		{
@@ -107,6 +109,7 @@ namespace Game.Assets
 			// The busy flag is set before the previous coroutine is stopped, so a pending
 			// ChangeFree cannot leave an active download marked free.
 			m_isFree = false;
+			m_downloadId++;
 			DisposeDownload();
 			m_download = StartCoroutine(Download());
 		}
@@ -393,6 +396,7 @@ namespace Game.Assets
 		private void OnComplete(AssetBundle assetBundle)
 		{
 			DisposeDownload();
+			m_completedId = m_downloadId;
 			SafePerform(m_param.success, assetBundle, m_param.name);
 			// The downloader becomes free again 0.1 s after success, which gives the success
 			// callback time before it is reused.
@@ -413,6 +417,7 @@ namespace Game.Assets
 
 		private void ChangeFree()
 		{
+			if (m_completedId != m_downloadId) return;
 			m_isFree = true;
 		}
 
