@@ -269,7 +269,7 @@ namespace Game.Assets
 			// 共通アセットにある場合はそのまま返す
 			if( m_commonAssetBundles.TryGetValue( assetBundleName, out  bundle ) )
 			{
-				SafePerform( finished, false );
+				SafePerform( finished, true );
 				yield break;
 			}
 
@@ -314,7 +314,7 @@ namespace Game.Assets
 		private void LoadedBackground( AssetBundle assetBundle, string assetBundleName )
 		{
  			AssetBundle bundle;
-			if( !m_commonAssetBundles.TryGetValue( assetBundleName, out bundle ) )
+			if( assetBundle != null && !m_commonAssetBundles.TryGetValue( assetBundleName, out bundle ) )
 			{
 				// A background pack is kept as common, so GetAudioClip, GetFont and the common
 				// fallbacks in GetPrefab can find it. An existing entry is not replaced.
