@@ -109,8 +109,8 @@ public class AssetDownloadHandler : DownloadHandlerScript
 	}
 
 	/// <summary>
-	/// Creates each folder above the last '/'-separated segment. For "a/b/c.bin" it ensures "/a"
-	/// and then "/a/b"; the file name segment is skipped.
+	/// Creates each folder above the last '/'-separated segment. For "a/b/c.bin" it ensures "a/"
+	/// and then "a/b"; the file name segment is skipped.
 	/// </summary>
 	private void CreateDirectories(string path)
 	{
@@ -124,8 +124,8 @@ public class AssetDownloadHandler : DownloadHandlerScript
 				break;
 			}
 			
-			// Every built path starts with '/', so the result is always rooted.
-			var currentDir = filePath + "/" + word;
+			// The first segment keeps its own root (empty for '/', a drive letter, or a relative folder).
+			var currentDir = (count == 1) ? word + "/" : Path.Combine (filePath, word);
 			
 			if (!Directory.Exists (currentDir)) {
 				Directory.CreateDirectory (currentDir);
