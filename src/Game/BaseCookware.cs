@@ -636,10 +636,13 @@ namespace CookingParts {
     }
 
     /// <summary>
-    /// Food containers use the food image as the lock; this branch needs a VO.
+    /// Food containers use the food image as the lock; without a VO the name is empty.
     /// </summary>
     protected string GetLockPrefabName() {
       if (IsFoodContainer()) {
+        if (m_kitchenVO == null) {
+          return string.Empty;
+        }
         return GetFoodPrefabPath() + "/Food_" +
             Utils.ZeroPadding(GetKitchenVoType(), 2) + "_" +
             Utils.ZeroPadding(m_kitchenVO.GetLevel(), 2);
