@@ -44,9 +44,10 @@ namespace Game
 			// その場所にマークあるかどうか
 			public bool IsMarked(int index)
 			{
-				// Throws if marked_indexes is null; ExistMarkedIndex checks for null first, this
-				// does not.
-				foreach (var markedIndex in GetMarkedIndexes())
+				// A null marked_indexes means no marks, as in ExistMarkedIndex.
+				var markedIndexes = GetMarkedIndexes();
+				if (markedIndexes == null) { return false; }
+				foreach (var markedIndex in markedIndexes)
 				{
 					if (index == markedIndex)
 					{
