@@ -124,14 +124,14 @@ namespace Game.Common
 			}
 			
 			m_closeAnimationCounter = 0;
+			m_finishAnimations.RemoveAll(a => a == null);
 			
 			var playAnimation = false;
 			
 			foreach (var animator in m_finishAnimations) {
 				if (animator != null) {
 					playAnimation = true;
-					// Counts completions against the full list, destroyed entries included, so if
-					// any entry is null the callback never fires from here.
+					// Counts completions against the list after destroyed entries are dropped.
 					animator.RunFinishAnimation(WaitCloseAnimation);
 				}
 			}
