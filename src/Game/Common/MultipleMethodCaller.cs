@@ -66,7 +66,7 @@ namespace Game.Common
 				}
 				callback(OnComplete);
 			}
-			if (m_callbackTotalCount <= 0) { OnComplete(); }		
+			if (m_isMultipleLoading && m_callbackFinishCount >= m_callbackTotalCount) { m_isMultipleLoading = false; SafePerform(m_complete); }		
 		}
 
 		/// <summary>
