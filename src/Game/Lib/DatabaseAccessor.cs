@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using System.Runtime.InteropServices;
@@ -299,7 +300,7 @@ namespace Game.Lib {
                     }
                     else if (info.FieldType == typeof(float) || info.FieldType == typeof(double))
                     {
-                        eachData += info.GetValue(dat).ToString();
+                        eachData += Convert.ToString(info.GetValue(dat), CultureInfo.InvariantCulture);
                     }
                     else if (info.FieldType == typeof(int))
                     {
