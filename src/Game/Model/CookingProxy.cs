@@ -728,7 +728,7 @@ namespace Game.Model
                 // shares the same added appear time.
                 if (index == 0) appearTime += addAppearTime;
                 ICustomerMasterVO master = customers[index].GetMaster();
-                CustomerVO customer = this.CreateCustomer(master, addTipValue, addWaitTime, appearTime);
+                CustomerVO customer = this.CreateCustomer(master, addTipValue, addWaitTime, appearTime, addEvalutionTime);
                 customers.Add(customer);
             }
             }
