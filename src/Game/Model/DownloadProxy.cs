@@ -599,6 +599,7 @@ namespace Game.Model
 			if( downloader.GetFileName() != LocalizeText.GetFontAssetbundleName() ) {
 				BaseScene.GameDataDownloadFailed();
 				AssetBundleDownloader.DestroyAllDownloader();
+				s_totalDownloadingCounter = 0;
 				StopAllCoroutines();
 				return;
 			}
