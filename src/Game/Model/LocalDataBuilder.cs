@@ -588,9 +588,9 @@ namespace Game.Model
 			}
 			else if(field.FieldType == typeof(float) || field.FieldType == typeof(double))
 			{
-				// Uses the current culture's ToString, so the decimal separator follows the device
-				// locale.
-				return field.GetValue(data).ToString();
+				// Uses the invariant culture, so the decimal separator is always a dot whatever the
+				// device locale.
+				return System.Convert.ToString(field.GetValue(data), System.Globalization.CultureInfo.InvariantCulture);
 			}
 			else if(field.FieldType == typeof(int))
 			{
