@@ -372,14 +372,14 @@ namespace Game.Model{
 			if (type == typeof(string)) {
 				return value;
 			} else if (type == typeof(int)) {
-				// int, float and double cells are parsed with the current culture and throw on
-				// empty or malformed text, which ends the coroutine without the callback being
-				// called.
+				// int cells are parsed with the current culture, float and double cells with the
+				// invariant culture; all throw on empty or malformed text, which ends the
+				// coroutine without the callback being called.
 				return int.Parse(value.ToString());
 			} else if (type == typeof(float)) {
-				return float.Parse(value.ToString());
+				return float.Parse(value.ToString(), System.Globalization.CultureInfo.InvariantCulture);
 			} else if (type == typeof(double)) {
-				return double.Parse(value.ToString());
+				return double.Parse(value.ToString(), System.Globalization.CultureInfo.InvariantCulture);
 			}
 			// Field types other than string, int, float and double receive the raw string, so
 			// SetField fails unless the field can hold a string.
