@@ -845,9 +845,8 @@ namespace Game.Model
                     yield return null;
                 }
 
-                // Any completed response with a body is accepted here, and the HTTP status is not
-                // checked.
-                if (www != null && www.isDone && www.downloadHandler.data.Length > 0)
+                // Only a completed response with a success status and a body is accepted here.
+                if (www != null && www.isDone && www.responseCode >= 200 && www.responseCode < 300 && www.downloadHandler.data.Length > 0)
                 {
                     IncrementMasterProgress();
                     RunLoadedMasterDataSaveProcess(www.downloadHandler.data);
