@@ -148,6 +148,7 @@ namespace Game.Model
             // new proxies.
             s_instance = null;
             Destroy( s_parent );
+            s_parent = null;
         }
 
         public static void Reload()
