@@ -15,6 +15,12 @@ namespace UnityEngine
         {
             Engine.Log("[Debug] " + (message == null ? "Null" : message.ToString()));
         }
+
+        /// <summary>Writes the exception to the engine log.</summary>
+        public static void LogException(Exception exception)
+        {
+            Engine.LogException(exception);
+        }
     }
 
     public static class Screen

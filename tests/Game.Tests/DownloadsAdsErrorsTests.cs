@@ -45,8 +45,11 @@ namespace Game.Tests
 			{
 				Assert.True(run.Has("[Popup] UpdateMasterWindow (LoadMaster(Clone))"));
 				Assert.Contains(run.Log, l => l.Contains("GET http://cache.app.example/masters/masters_2 ") && l.EndsWith("-> 200"));
-				// The key's FormatException on the ThreadManager's thread ends the app: no "quit" comes.
-				Assert.False(run.Has("[Player] quit"));
+				// The key's FormatException on the ThreadManager's thread is logged and ends the load there:
+				// the masters are not taken as updated, and the app goes on to quit.
+				Assert.True(run.Has("[Exception] System.FormatException"));
+				Assert.False(run.Has("[Scene] GotoTitle"));
+				Assert.True(run.Has("[Player] quit"));
 			}
 		}
 

@@ -145,7 +145,21 @@ namespace Game.Model
                                 // The callback runs while holding m_sync, so enqueuing blocks
                                 // until it returns. A callback that enqueues on another thread and
                                 // waits for it would deadlock.
-                                callback();
+                                try
+                                {
+                                    callback();
+                                }
+                                catch (Exception callbackEx)
+                                {
+                                    if (callbackEx is ThreadAbortException)
+                                    {
+                                        throw;
+                                    }
+                                    Debug.LogException(callbackEx);
+                                    // The later steps of the failed chain are dropped; the
+                                    // worker goes on with what is queued next.
+                                    m_queue.Clear();
+                                }
                             }
                         }
 
