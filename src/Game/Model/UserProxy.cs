@@ -62,6 +62,7 @@ namespace Game.Model
         /// them. The REPAIRED flag is set only after every step succeeds.
         /// </summary>
         public IEnumerator RecoveryData(Callback finished, Callback error) {
+            m_isRepairError = false;
             yield return StartCoroutine(CheckUser(null, null, false));
 
             // A non-positive id after CheckUser means the server did not return a user for this
@@ -2643,7 +2644,6 @@ namespace Game.Model
                         AdjustStageDatas(response.adjust_stage_datas);
                     }
 
-                    SafePerform(complete);
                     SendExtraPlayLog(complete, error);
                 },
 
