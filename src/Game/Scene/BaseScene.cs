@@ -152,11 +152,12 @@ public class BaseScene : BaseView
 		if (m_freeTouchEffects.Count > 0) {
 			returnGo = m_freeTouchEffects[0];
 			m_freeTouchEffects.RemoveAt(0);
-			m_activeTouchEffects.Add (returnGo);
 			// A pooled entry can be a destroyed object, which Unity compares equal to null. It is
-			// then still added to the active list, and a fresh effect is made in its place.
+			// then not added to the active list, and a fresh effect is made in its place.
 			if (returnGo == null) {
 				isNew = true;
+			} else {
+				m_activeTouchEffects.Add (returnGo);
 			}
 		} else {
 			// When the pool is empty a new effect is built and is not added to the active list.
@@ -367,7 +368,7 @@ public class BaseScene : BaseView
 			MyMonoBehaviour.Callback closeCallback = s_onCloseApplication;
 			s_onCloseApplication = null;
 			closeCallback();
-		} else if(s_onWakeApplication != null) {
+		} else if(!isClose && s_onWakeApplication != null) {
 			s_onWakeApplication();
 		}
 	}
