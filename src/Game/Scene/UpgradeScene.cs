@@ -375,6 +375,7 @@ namespace Game.Scene
                 return;
             }
 
+            m_chengeStageLock = true;
             var arr = System.Enum.GetValues(typeof(StageState));
             m_currentStage = (StageState)(((int)m_currentStage + 1) % arr.Length);
             ChangeStage(false);
@@ -407,6 +408,7 @@ namespace Game.Scene
                 // 厨房
                 case StageState.KITCHEN:
                     mova = new Vector3(0, 386f, 0);//ステージ位置
+                    m_kitchen.SetActive(true);
                     this.StartCoroutine(KitchenSettings());
                     break;
                 default:
