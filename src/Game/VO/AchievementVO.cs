@@ -353,19 +353,19 @@ namespace Game.VO
 		/// </summary>
 		public int GetReward()
 		{
-			// Checks coin, then exp, then gem and returns the first non-zero amount, so if several
+			// Checks coin, then gem, then exp and returns the first non-zero amount, so if several
 			// are set only one is returned.
 			if(GetRewardCoin() != 0)
 			{
 				return GetRewardCoin();
 			}
-			else if(GetRewardExp() != 0)
-			{
-				return GetRewardExp();
-			}
 			else if(GetRewardFreeGem() != 0)
 			{
 				return GetRewardFreeGem();
+			}
+			else if(GetRewardExp() != 0)
+			{
+				return GetRewardExp();
 			}
 			else
 			{
@@ -378,9 +378,8 @@ namespace Game.VO
 		/// </summary>
 		public AchievementVO.RewardType GetRewardType()
 		{
-			// This order is coin, gem, then exp, which differs from GetReward, so with both exp
-			// and gem set the type says Gem while the amount is the exp; with no reward at all the
-			// type is Exp.
+			// This follows the order of GetReward, coin, then gem, then exp; with no reward at all
+			// the type is Exp.
 			if(GetRewardCoin() != 0)
 			{
 				return AchievementVO.RewardType.Coin;
