@@ -29,12 +29,12 @@ namespace Game.VO
 
         public string GetDescriptionUrl()
         {
-            return m_collaboCampaignMaster.GetDetailUrl();
+            return m_collaboCampaignMaster?.GetDetailUrl();
         }
 
         public string GetRewardUrl()
         {
-            return m_collaboCampaignMaster.GetRewardUrl();
+            return m_collaboCampaignMaster?.GetRewardUrl();
         }
     }
 }
