@@ -71,7 +71,7 @@ namespace Game.VO
                 }
                 // A level is open when it is at most one above the highest cleared level so far.
                 // With levels 1 and 2 cleared, level 3 opens and level 4 stays closed.
-                vo.SetIsOpened(highestClearLevel + 1 > v.level);
+                vo.SetIsOpened(highestClearLevel + 1 >= v.level);
             }
         }
         /// <summary>
