@@ -132,11 +132,11 @@ namespace Game.VO
         public override string GetFoodPrefabName(int index, bool isDeliverySpace)
         {
             if (m_recipeMaster == null) { return string.Empty; }
-            // The bound is checked on the full list, but the index is used on the list without
-            // exchange toppings.
-            if (m_addedFoodStuffs.Count < index + 1) { return string.Empty; }
+            // The bound is checked on the list without exchange toppings, where the index is
+            // used.
 
 			var foodstuffs = m_addedFoodStuffs.FindAll(a => a.GetToppingType() != FoodstuffMasterVO.ToppingType.EXCAHNGE);
+            if (foodstuffs.Count < index + 1) { return string.Empty; }
 			FoodstuffMasterVO foodstuff = foodstuffs[index];
             if (foodstuff == null) { return string.Empty; }
 
