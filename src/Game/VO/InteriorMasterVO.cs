@@ -157,7 +157,7 @@ namespace Game.VO
         }
 
         /// <summary>
-        /// Category 5 expands to [1, 5] so the tip effect is listed separately. Any other value,
+        /// Category 5 expands to [1, 4] so the tip effect is listed separately. Any other value,
         /// even an unknown one, is returned as a single item.
         /// </summary>
         public List<int> GetInteriorCategories()
@@ -168,7 +168,7 @@ namespace Game.VO
             if (orginalCategory == (int)INTERIOR_CATEGORY.UP_TIP_AND_EVALUATION_TIME)
             {
                 interiorCategoriyList.Add((int)INTERIOR_CATEGORY.UP_TIP);
-                interiorCategoriyList.Add((int)INTERIOR_CATEGORY.UP_TIP_AND_EVALUATION_TIME);
+                interiorCategoriyList.Add((int)INTERIOR_CATEGORY.UP_EVALUATION_TIME);
                 return interiorCategoriyList;
             }
             else
