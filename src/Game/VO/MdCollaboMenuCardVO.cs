@@ -124,6 +124,11 @@ namespace Game.VO
 		//  TitleStr
 		public string GetTitleStr()
 		{
+			if( m_collaboLotteryMaster == null )
+			{
+				return string.Empty;
+			}	// if
+
 			return m_collaboLotteryMaster.GetLotteryName();
 		}
 
