@@ -83,8 +83,8 @@ namespace Game.View.Common
 		{
 			//もしアニメーションが設定されて無かったそこで閉じる
 			if (m_windowAnimation == null) {
-				// This path never resets s_openedThisWindow, so later Build calls keep returning
-				// null.
+				// Reset before Close, so the callback may open a new alert.
+				s_openedThisWindow = false;
 				Close (m_callback, true, true);
 				return;
 			}
@@ -109,6 +109,7 @@ namespace Game.View.Common
 		{
 			//もしアニメーションが設定されて無かったそこで閉じる
 			if (m_windowAnimation == null) {
+				s_openedThisWindow = false;
 				Close (m_button2Callback, true, true);
 				return;
 			}
