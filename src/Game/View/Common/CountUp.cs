@@ -111,6 +111,7 @@ namespace Game.View.Common
 		public void StartCountUp ()
 		{
 			m_isStart = true;
+			m_currentAnimationTime = 0;
 			//値が変化した時だけ効果音を鳴らす
 			if (m_defaultNum < m_maxNum) {
 				m_seIndex = PlaySe (SoundManager.Se.Result_se_006, null, true);
