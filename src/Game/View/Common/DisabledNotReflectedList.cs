@@ -84,6 +84,14 @@ namespace Game.View.Common
 			// Unlike the array overload, this does not resize the container; call
 			// UpdateContainerSize afterwards.
 			m_items = values;
+			foreach (var kvp in m_itemList) {
+				if (kvp.Key >= m_items.Count) {
+					kvp.Value.SetActive (false);
+				} else if (m_change != null) {
+					kvp.Value.SetActive (true);
+					m_change.Invoke (m_items [kvp.Key], kvp.Value);
+				}
+			}
 		}
 
 		//配列でアイテムを設定
@@ -122,7 +130,7 @@ namespace Game.View.Common
 			if (m_itemRenderer == null) {
 				yield break;
 			}
-			// The first call only creates hidden copies; the next Run loop positions them.
+			// The first call creates, positions and binds the copies; later calls move them.
 			if (m_itemList.Count == 0) {
 				InitPanels ();
 				yield break;
@@ -143,10 +151,17 @@ namespace Game.View.Common
 			if (m_itemRendererTransform == null || m_containerTransform == null) {
 				return;
 			}
+			var height = m_itemRendererTransform.sizeDelta.y;
 			for (var i = 0; i < m_viewCount; ++i) {
-				// The copies have no parent here; they are parented in SetStartIndex.
+				// The copies are parented to the container and placed at their slot here.
 				var copy = Instantiate (m_itemRenderer, Vector3.zero, Quaternion.identity) as GameObject;
+				copy.transform.SetParent (m_contentsParent.transform, false);
+				copy.transform.localPosition = new Vector3 (0f, -height * 0.5f - height * i, 0f);
 				copy.SetActive (false);
+				if (i < m_items.Count && m_change != null) {
+					copy.SetActive (true);
+					m_change.Invoke (m_items [i], copy);
+				}
 				//格納
 				m_itemList.Add (i, copy);
 			}
