@@ -50,6 +50,7 @@ namespace Game.View.Common
         /// </summary>
         public void ReCalc()
         {
+            m_mainCamera = null;
             m_isCalculated = false;
         }
 
