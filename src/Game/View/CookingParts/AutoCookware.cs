@@ -84,6 +84,7 @@ namespace Game.View.CookingParts
             // Enters the trouble state once. The background images are rebuilt only on that
             // change, not every frame.
             if (IsTrouble()) {
+                m_preRealTime = UnityEngine.Time.realtimeSinceStartup;
                 ShowRepairButton();
                 if (m_state == STATE.TROUBLE) {
                     return;
@@ -110,7 +111,7 @@ namespace Game.View.CookingParts
 
             // Finishes once the cook time has passed while the station is processing. Going back
             // to WAIT makes this happen only once per cycle.
-            if (m_totalTime >= m_kitchenVO.GetCookTime() && m_state != STATE.WAIT) {
+            if (m_food != null && m_totalTime >= m_kitchenVO.GetCookTime() && m_state != STATE.WAIT && !m_food.IsAfterCooking()) {
                 m_state = STATE.WAIT;
                 SetEnable(GetCollider(), true);
                 
@@ -251,6 +252,9 @@ namespace Game.View.CookingParts
                 return false;
             }
             m_food = CreateCommodity();
+            if (m_food == null) {
+                return false;
+            }
             // A sample is made already finished, with no timer and no sound.
             m_food.SetState(CommodityVO.EState.PROCESS_FINISH);
             ShowPrefab();
@@ -319,6 +323,9 @@ namespace Game.View.CookingParts
         private void Reset()
         {
             m_food = CreateCommodity();
+            if (m_food == null) {
+                return;
+            }
             m_state = STATE.PROCESSING;
             m_totalTime = 0f;
             // Sets the time reference to now, so that the time spent idle does not count toward
