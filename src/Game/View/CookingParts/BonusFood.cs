@@ -86,7 +86,12 @@ namespace Game.View.CookingParts
 						}
 
 						if (m_foods == null) m_foods = new List<GameObject>();
+						foreach (GameObject oldFood in m_foods)
+						{
+								if (oldFood != null) GameObject.Destroy(oldFood);
+						}
 						m_foods.Clear();
+						m_itemCount = -1;
 
 						foreach (GameObject addTarget in m_addTargets)
 						{
@@ -286,10 +291,6 @@ namespace Game.View.CookingParts
 			public override bool TouchEnded (Vector2 touchPos, List<GameObject> drops)
 				{
 						if (m_touchObject == null) return false;
-
-				// Starts a return animation before the drop is checked; a successful drop finishes
-				// it at once.
-				this.OnEndedAnimation(touchPos);
 
 				bool isDrop = false;
 				AddFoodCookware target = null;
