@@ -25,6 +25,7 @@ namespace Game.View.CookingParts
 		private float m_preRealTime = 0;
 		private bool m_isFinishEffect = false;
 		private bool m_isHoldFood = false;
+		private bool m_isFlashStarted = false;
 
 		protected override void Start(){
             base.Start();
@@ -253,6 +254,7 @@ namespace Game.View.CookingParts
 				// The burn timer restarts only when a new dish is begun, not when more is added to
 				// an existing one.
 				m_totalTime = 0;
+				m_isFlashStarted = false;
 			}
 			
 			List<FoodstuffMasterVO> foods = m_food.GetAddedFoods();
@@ -312,6 +314,8 @@ namespace Game.View.CookingParts
 		{
 			if( m_food == null ){ return; }
 			if( m_food.IsFailure() ){ return; }
+			if( m_isFlashStarted ){ return; }
+			m_isFlashStarted = true;
 			StartFinishedAnimation();
 		}
 
