@@ -243,6 +243,7 @@ namespace Game.View.CookingParts
 
 			// SE停止
 			StopSe ( m_currentSeIndex );
+			m_currentSeIndex = -1;
 			PlaySe ( m_onProcessFinish, false );
 			
 			// 調理終了.
@@ -262,6 +263,9 @@ namespace Game.View.CookingParts
 			base.OnPushRepairButton ();
 			// Repair returns the appliance straight to FREE, discarding any cooking in progress.
 			m_state = State.FREE;
+			StopSe ( m_currentSeIndex );
+			m_currentSeIndex = -1;
+			ChangeImage();
 		}
 		
 		protected	bool	IsFree() {
