@@ -124,7 +124,7 @@ namespace Game.View.GalleryParts
       if (parent == null)
         parent = transform;
       SetParent(go, parent, false);
-      if (!SetItemParam(go, m_items.Count))
+      if (!SetItemParam(go, index))
       {
         Destroy(go);
         return;
