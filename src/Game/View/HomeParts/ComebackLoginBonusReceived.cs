@@ -146,11 +146,12 @@ namespace Game.View.HomeParts
 		public void OnClose()
 		{
 			PlaySe( SoundManager.Se.Cancel );
-			// With a window animation the close runs through FinishedCloseAnimation, which also
-			// invokes the comeback callback; the direct Close here does not invoke that callback.
+			// With a window animation the close plays and its event calls FinishedCloseAnimation;
+			// without one FinishedCloseAnimation runs at once. Either way the close listener and the
+			// comeback callback run once.
 			if ( m_windowAnimation == null )
 			{
-				Close( true, true );
+				FinishedCloseAnimation();
 			}
 			else
 			{
