@@ -248,10 +248,10 @@ namespace Game.View.HomeParts
 			int i = 0;
 			foreach ( Transform transform in parents )
 			{
-				// Icons are filled while rate is at least 2*i. For example, rate 5 gives full
-				// icons at i=0 and i=1, and a half icon at i=2 (5 <= 4+1). Rate 0 still gives one
-				// half icon, since 0 <= 0+1.
-				if ( rate < FortuneResult.ICON_RATE * i )
+				// Icons are filled while rate is greater than 2*i. For example, rate 5 gives full
+				// icons at i=0 and i=1, and a half icon at i=2 (5 <= 4+1). Rate 0 gives no
+				// icon, since 0 <= 0.
+				if ( rate <= FortuneResult.ICON_RATE * i )
 				{
 					break;
 				}
