@@ -18,6 +18,7 @@ namespace Game.View.HomeParts{
     
     private TrophyVO m_trophy;
     private bool m_isTouch;
+    private bool m_isOpened;
 
     private GameObject m_closePresentBox;
     private GameObject m_openPresentBox;
@@ -40,7 +41,8 @@ namespace Game.View.HomeParts{
       
       // Fires on the frame the touch or mouse button is let go, not on press, so a tap anywhere on
       // the screen opens the box.
-      if(isTouch && ! m_isTouch){
+      if(isTouch && ! m_isTouch && ! m_isOpened){
+        m_isOpened = true;
         OnRecieveButton();
       }
     }
