@@ -974,10 +974,10 @@ namespace Game.View.MdCollabo
             if (component == null)
             {
                 Destroy(go);
-                // This window serves both stage and stamp rewards, so stampCount decides which
-                // chain continues: ShowRewards while stamps fit within the levels, otherwise
+                // This window serves both stage and stamp rewards, so isStage decides which
+                // chain continues: ShowRewards for stage rewards, otherwise
                 // ShowStamps.
-                if (m_result.stampCount <= m_mdCollabo.GetLevelMax())
+                if (isStage)
                 {
                     ShowRewards();
                 }
@@ -988,7 +988,7 @@ namespace Game.View.MdCollabo
                 return;
             }
 
-            if (m_result.stampCount <= m_mdCollabo.GetLevelMax())
+            if (isStage)
             {
                 component.SetListeners(new Dictionary<string, Callback> {
                         { MdCollaboAddGemWindow.OK_HANDLE, ShowRewards },
