@@ -222,7 +222,7 @@ namespace Game.View.MdCollabo.Stamp
             m_getMenuCard = null;
             foreach (var v in m_menuCards)
             {
-                if (v.IsNew())
+                if (v != null && v.IsNew())
                 {
                     m_getMenuCard = v;
                     break;
@@ -319,7 +319,7 @@ namespace Game.View.MdCollabo.Stamp
                     {
                         continue;
                     }
-                    bool isSpecial = count == 0;
+                    bool isSpecial = v.IsSpecial();
                     if (isSpecial)
                     {
                         specialLotteryCount += v.IsCollected() ? 1 : 0;
