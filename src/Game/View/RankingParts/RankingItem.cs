@@ -153,6 +153,7 @@ namespace Game.View.RankingParts
             // 初期化
             Core.UnityUtils.RemoveAllChildren(m_rankBg);
             Core.UnityUtils.RemoveAllChildren(m_country);
+            Core.UnityUtils.RemoveAllChildren(m_countryIconParent);
 
             // インスペクター設定値
             SetText(m_name, ranking.GetName());
@@ -431,6 +432,7 @@ namespace Game.View.RankingParts
             }
 
             SetText(m_coinText, string.Empty);
+            SetActive(m_playTimeParent, true);
             SetText(m_playTimeText, Core.Utils.GetPlayTimeString(m_ranking.GetPlayTime()));
         }
 
