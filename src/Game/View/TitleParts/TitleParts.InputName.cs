@@ -101,6 +101,7 @@ namespace Game.View.TitleParts
 			PlaySe( Core.SoundManager.Se.Cancel );
 			if( m_windowAnimation == null )
 			{
+				SafePerform( m_onSelected, m_selectLanguage );
 				Close(true, true);
 				return;
 			}
