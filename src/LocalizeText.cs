@@ -148,9 +148,9 @@ public class LocalizeText : Text
 		if (string.IsNullOrEmpty(m_localizeKey)) {
 			return;
 		}
-		s_font = GetFont();
-		if (s_font != null) {
-			base.font = s_font;
+		Font loadedFont = GetFont();
+		if (loadedFont != null) {
+			base.font = loadedFont;
 		}
 		text = Core.Utils.GetLocalizationString(m_localizeKey);
 		m_displayTime = Time.realtimeSinceStartup;
