@@ -188,7 +188,7 @@ namespace Game.Scene
 					{
 						break;
 					}
-					string currentDir = currentPath + "/" + dir;
+					string currentDir = (index == 1) ? dir + "/" : Path.Combine(currentPath, dir);
 					if (!Directory.Exists(currentDir))
 					{
 						Directory.CreateDirectory(currentDir);
