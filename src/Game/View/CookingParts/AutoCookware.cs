@@ -198,8 +198,8 @@ namespace Game.View.CookingParts
             }
 
             var foodstuff = s_storege.GetCurrentFoodstuff(m_baseType);
-            // Fails if there is no current foodstuff for m_baseType.
-            var level = foodstuff.GetLevel();
+            // With no current foodstuff for m_baseType, the level 0 image is used.
+            var level = foodstuff == null ? 0 : foodstuff.GetLevel();
 
             m_foodBg = SetImage(m_foodBgParent, GetFoodBgPrefabName(m_form, (int)m_state, level), m_foodBgSortingOrder);
         }
