@@ -106,10 +106,10 @@ namespace Game.View.HomeParts
 				public void OnClose()
 				{
 						this.PlaySe (SoundManager.Se.Cancel);
-			// With no window animation the popup closes at once. Otherwise re-enabling the
-			// animation plays the close, and FinishedCloseAnimation then closes it.
+			// With no window animation FinishedCloseAnimation runs at once. Otherwise re-enabling
+			// the animation plays the close, and FinishedCloseAnimation then closes it.
 			if (this.m_windowAnimation == null) {
-								this.Close (true, true);
+								this.FinishedCloseAnimation ();
 						} else {
 								this.m_windowAnimation.enabled = true;
 						}
