@@ -54,11 +54,11 @@ namespace Game.View.BingoParts {
       PlaySe(SoundManager.Se.Cancel);
       
       if (m_windowAnimation == null) {
-        Close(true, true);
+        FinishedCloseAnimation();
         return;
       }
 
-      // With no animation, the window closes at once; otherwise re-enabling the animation drives
+      // With no animation, FinishedCloseAnimation runs at once; otherwise re-enabling the animation drives
       // the close, and FinishedCloseAnimation does the actual Close.
       m_windowAnimation.enabled = true;
     }
