@@ -428,11 +428,11 @@ public class FriendRankingWindow : BasePopup, IRankingWindow
 		
 		private void OnClose()
 		{
-			// Without a window animation the popup closes at once. Otherwise the close waits on
-			// the animation, which FinishedOpenAnimation had disabled.
+			// Without a window animation FinishedCloseAnimation runs at once. Otherwise the close
+			// waits on the animation, which FinishedOpenAnimation had disabled.
 			if (m_windowAnimation == null)
 			{
-				Close(true, true);
+				FinishedCloseAnimation();
 				return;
 			}
 			m_windowAnimation.enabled = true;
