@@ -228,11 +228,11 @@ public class FaceBookLogin : BasePopup, IRankingWindow
 	/// </summary>
 	private void OnClose()
 	{
-		// With no window animation the window closes at once; otherwise the animation plays and
-		// ends in FinishedCloseAnimation.
+		// With no window animation FinishedCloseAnimation runs at once; otherwise the animation
+		// plays and ends in FinishedCloseAnimation.
 		if (m_windowAnimation == null)
 		{
-			Close(true, true);
+			FinishedCloseAnimation();
 			return;
 		}
 		m_windowAnimation.enabled = true;
