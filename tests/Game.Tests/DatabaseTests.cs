@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Core;
 using Game.Model;
@@ -28,6 +29,28 @@ namespace Game.Tests
 			ReviewMasterVO.Data[] back = builder.BuildMasters<ReviewMasterVO.Data>();
 			Assert.Equal(150, back.Length);
 			Assert.Equal("say \"thanks\" 150", back[149].description);
+		}
+
+		[Fact]
+		public void DecimalsAreWrittenAndReadBackOnADeviceWithACommaDecimalSeparator()
+		{
+			CultureInfo culture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			try
+			{
+				ShopLevelProgressVO.Data progress = new ShopLevelProgressVO.Data(9, 1) { unique_id = "culture-9-1", play_time = 18.5f };
+				LocalDataBuilder.GetInstance().SaveData(progress);
+				Assert.Equal(18.5f, LocalDataBuilder.GetInstance().LoadDatas<ShopLevelProgressVO.Data>(new LocalDataBuilder.WherePair("unique_id", "culture-9-1")).Single().play_time);
+
+				MasterBuilder builder = new MasterBuilder();
+				builder.Setup();
+				builder.CreateTableAndRecords(new[] { new CookwareMasterVO.Data { code = 1, name = "Pan", note = "", cook_time = 2.5 } });
+				Assert.Equal(2.5, builder.BuildMasters<CookwareMasterVO.Data>().Single().cook_time);
+			}
+			finally
+			{
+				CultureInfo.CurrentCulture = culture;
+			}
 		}
 
 		[Fact]
