@@ -4,7 +4,7 @@ using GooglePlayGames;
 /// <summary>
 /// The player's Google Play Games account: sign-in, achievement progress and the achievements
 /// screen. The achievement ids come from the achievement masters (their Google Play ids, listed in
-/// GPGSlds). Progress is reported only while signed in; a granted achievement is reported complete.
+/// GPGSIds). Progress is reported only while signed in; a granted achievement is reported complete.
 /// </summary>
 public class AchievementManager
 {

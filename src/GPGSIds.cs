@@ -3,7 +3,7 @@
 /// are const, so each value is copied into the calling code at compile time. After changing a
 /// value, rebuild every assembly that uses it, or the old text keeps being sent.
 /// </summary>
-public static class GPGSlds
+public static class GPGSIds
 {
     /// <summary>
     /// A double underscore separates the cuisine from its level. Nine cuisines have four levels
