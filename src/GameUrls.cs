@@ -10,7 +10,7 @@ public static class GameUrls
 {
 	private const string TERMS = "term.html";
 	private const string INFOMATION_URL = "{0}/informations/index.html?client_type={1}&lang_code={2}&device_type={3}";
-	private const string PLIVACTERMSY_POLICY = "http://www.publisher.example/privacy/index_en.html";
+	private const string PRIVACY_POLICY = "http://www.publisher.example/privacy/index_en.html";
 	private const string COPYRIGHTS = "en/copyrights.html";
 	private const string CREDITS = "en/credit.html";
 	private const string FUND_SETTLEMENT_LAW = "none";
@@ -97,7 +97,7 @@ public static class GameUrls
 
 	public static string GetPlaivacyPolicyUrl()
 	{
-		return PLIVACTERMSY_POLICY;
+		return PRIVACY_POLICY;
 	}
 
 	public static string GetFundSettlementLawUrl(string resourceVersion)
