@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Jobs 16 (a collaboration stage) and 17 (the MD collaboration: stamps, unlock, stage status, meal ticket), and the rules they rest on.</summary>
+	/// <summary>A collaboration stage and the MD collaboration (stamps, unlock, stage status, meal ticket), and the rules they rest on.</summary>
 	public class CollaboTests
 	{
 		/// <summary>The README's sign-up with the dropdown's country N (1 United States, 2 France, 3 Japan), then the home's first popups.</summary>

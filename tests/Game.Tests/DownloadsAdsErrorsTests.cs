@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Asset bundle downloads, the master update, ads and the server's error answers (jobs 22, 23, 24, 30).</summary>
+	/// <summary>Asset bundle downloads, the master update, ads and the server's error answers.</summary>
 	public class DownloadsAdsErrorsTests : OnPhone
 	{
 		static readonly string[] DownloadAll =

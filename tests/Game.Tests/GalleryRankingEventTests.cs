@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Jobs 13 (gallery, achievements, medals), 14 (rankings) and 15 (ranking events), from sign-up through the home.</summary>
+	/// <summary>The gallery, achievements and medals; rankings; and ranking events, from sign-up through the home.</summary>
 	public class GalleryRankingEventTests
 	{
 		/// <summary>The next day, the same phone starts again and goes home.</summary>

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Jobs 3-5 and 7: going home, the home (shop locks, profits, the fortune button that opens the bingo), the login bonus and its bingo.</summary>
+	/// <summary>Going home, the home (shop locks, profits, the fortune button that opens the bingo), the login bonus and its bingo.</summary>
 	public class HomeTests
 	{
 		/// <summary>The bingo window's roulette, as its clips' events would play it: stop, then its four items take turns to pass the

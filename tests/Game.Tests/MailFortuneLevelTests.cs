@@ -6,8 +6,8 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Jobs 6 (mail box and presents) and 8 (level select, friend ranking, extra stage), from sign-up through the home;
-	/// job 7's fortune button (it opens the bingo) is in HomeTests.</summary>
+	/// <summary>The mail box and presents; the level select, friend ranking and extra stage; from sign-up through the home;
+	/// the home's fortune button (it opens the bingo) is in HomeTests.</summary>
 	public class MailFortuneLevelTests
 	{
 		/// <summary>Sign up, then close the start-up popups (bingo, today's login bonus) so the home finishes its intro.</summary>

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Jobs 20, 21 and 25-28: options, device change, Facebook, push, sharing, sound; and the recovery and volume rules.</summary>
+	/// <summary>Options, device change, Facebook, push, sharing, sound; and the recovery and volume rules.</summary>
 	public class OptionsDeviceTests : OnPhone
 	{
 		/// <summary>The home's first popups and its tutorial, after the sign-up.</summary>

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Jobs 9, 10, 19 and 29: stages of shop 2 cooked and served through the kitchen's objects, and their results.</summary>
+	/// <summary>Stages of shop 2 cooked and served through the kitchen's objects, and their results.</summary>
 	public class StageTests
 	{
 		// Level 1 (tutorial 1 on the first order, closed by putting rice in the pot; tutorial 2 closed by a tap): rice
@@ -131,7 +131,7 @@ namespace Game.Tests
 			}
 		}
 
-		/// <summary>Job 8's cat: level 2's result brings shop 2 to Cat 2's 6 stars; after the level select's star and cloche
+		/// <summary>The level select's cat: level 2's result brings shop 2 to Cat 2's 6 stars; after the level select's star and cloche
 		/// animations the cat is announced, then the salmon that level 2 opened.</summary>
 		[Fact]
 		public void AResultThatReachesACatsStarsBringsTheCatThenTheNewFood()

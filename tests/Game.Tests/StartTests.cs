@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Jobs 1 and 2: start-up to the title screen, and sign-up.</summary>
+	/// <summary>Start-up to the title screen, and sign-up.</summary>
 	public class StartTests
 	{
 		[Fact]

@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Jobs 11 (upgrades) and 12 (the gem shop), and the rules they rest on.</summary>
+	/// <summary>Upgrades and the gem shop, and the rules they rest on.</summary>
 	public class UpgradeShopTests : OnPhone
 	{
 		// From the home's level select of shop 2 to the upgrade scene.
@@ -171,7 +171,7 @@ namespace Game.Tests
 		}
 	}
 
-	/// <summary>Job 12's pending-purchase recovery, in this process (only a test may make the store pay).</summary>
+	/// <summary>The gem shop's pending-purchase recovery, in this process (only a test may make the store pay).</summary>
 	public class PendingPurchaseTests : OnPhone
 	{
 		/// <summary>A purchase paid while the server is down stays pending at the store; the next start of the shop credits it.</summary>
