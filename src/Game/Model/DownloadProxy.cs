@@ -434,10 +434,10 @@ namespace Game.Model
 		public int LoadAllAssetbundles(MyMonoBehaviour.Callback allComplete, MyMonoBehaviour.Callback oneComplete, string[] excludeAssetbundles)
 		{
 			var needsDownloads = new List<string> ();
-			var colleges = new List<string>();
-			var specials = new List<string>();
-			var investigations = new List<string>();
-			var scouts = new List<string>();
+			var medalQueue1 = new List<string>();
+			var medalQueue2 = new List<string>();
+			var medalQueue3 = new List<string>();
+			var medalQueue4 = new List<string>();
 			var count = 0;
 			foreach( string name in GetAssetBundleNames() ) {
 				var assetBundleName = name;
@@ -461,24 +461,24 @@ namespace Game.Model
 				count ++;
 				if( assetBundleName.IndexOf("gallery/medals") == -1) {
 					needsDownloads.Add( assetBundleName );
-				}else if( colleges.Count == specials.Count ) {
-					colleges.Add( assetBundleName );
-				}else if( specials.Count == investigations.Count ) {
-					if( investigations.Count == scouts.Count ) {
-						scouts.Add( assetBundleName );
+				}else if( medalQueue1.Count == medalQueue2.Count ) {
+					medalQueue1.Add( assetBundleName );
+				}else if( medalQueue2.Count == medalQueue3.Count ) {
+					if( medalQueue3.Count == medalQueue4.Count ) {
+						medalQueue4.Add( assetBundleName );
 					}else{
-						investigations.Add( assetBundleName );
+						medalQueue3.Add( assetBundleName );
 					}
 				}else{
-					specials.Add( assetBundleName );
+					medalQueue2.Add( assetBundleName );
 				}
 			}
 			
 			m_loadedAssetbundleCounter = 0;
-			StartCoroutine( RunLoadAllAssetbundles(allComplete, oneComplete, colleges ) );
-			StartCoroutine( RunLoadAllAssetbundles(allComplete, oneComplete, specials ) );
-			StartCoroutine( RunLoadAllAssetbundles(allComplete, oneComplete, investigations ) );
-			StartCoroutine( RunLoadAllAssetbundles(allComplete, oneComplete, scouts ) );
+			StartCoroutine( RunLoadAllAssetbundles(allComplete, oneComplete, medalQueue1 ) );
+			StartCoroutine( RunLoadAllAssetbundles(allComplete, oneComplete, medalQueue2 ) );
+			StartCoroutine( RunLoadAllAssetbundles(allComplete, oneComplete, medalQueue3 ) );
+			StartCoroutine( RunLoadAllAssetbundles(allComplete, oneComplete, medalQueue4 ) );
 			StartCoroutine( RunLoadAllAssetbundles(allComplete, oneComplete, needsDownloads ) );
 			return count;
 		}
