@@ -139,70 +139,14 @@ namespace Game.Model
             if (www != null)
             {
                 text += "(";
-                string text2 = text;
-                text = string.Concat(new object[]
-                {
-                    text2,
-                    "www.error=",
-                    www.error,
-                    ","
-                });
-                string text3 = text;
-                text = string.Concat(new object[]
-                {
-                    text3,
-                    "www.isDone=",
-                    www.isDone,
-                    ","
-                });
-                string text4 = text;
-                text = string.Concat(new object[]
-                {
-                    text4,
-                    "www.isError=",
-                    www.isError,
-                    ","
-                });
-                string text5 = text;
-                text = string.Concat(new object[]
-                {
-                    text5,
-                    "www.responseCode=",
-                    www.responseCode,
-                    ","
-                });
-                string text6 = text;
-                text = string.Concat(new object[]
-                {
-                    text6,
-                    "www.uploadProgress",
-                    www.uploadProgress,
-                    ","
-                });
-                string text7 = text;
-                text = string.Concat(new object[]
-                {
-                    text7,
-                    "www.uploadedBytes",
-                    www.uploadedBytes,
-                    ","
-                });
-                string text8 = text;
-                text = string.Concat(new object[]
-                {
-                    text8,
-                    "www.downloadProgress",
-                    www.downloadProgress,
-                    ","
-                });
-                string text9 = text;
-                text = string.Concat(new object[]
-                {
-                    text9,
-                    "www.downloadedBytes",
-                    www.downloadedBytes,
-                    ","
-                });
+                text += "www.error=" + www.error + ",";
+                text += "www.isDone=" + www.isDone + ",";
+                text += "www.isError=" + www.isError + ",";
+                text += "www.responseCode=" + www.responseCode + ",";
+                text += "www.uploadProgress" + www.uploadProgress + ",";
+                text += "www.uploadedBytes" + www.uploadedBytes + ",";
+                text += "www.downloadProgress" + www.downloadProgress + ",";
+                text += "www.downloadedBytes" + www.downloadedBytes + ",";
                 text += ")";
             }
             return text;
