@@ -295,10 +295,10 @@ namespace Game.View.GemShop
 		{
 			if (this.m_offerTime != null)
 			{
-				int num = this.m_expire / 3600;
-				int num2 = this.m_expire / 60 % 60;
-				int num3 = this.m_expire % 60;
-				this.m_offerTime.text = string.Format("{0:D2}:{1:D2}:{2:D2}", num, num2, num3);
+				int hours = this.m_expire / 3600;
+				int minutes = this.m_expire / 60 % 60;
+				int seconds = this.m_expire % 60;
+				this.m_offerTime.text = string.Format("{0:D2}:{1:D2}:{2:D2}", hours, minutes, seconds);
 			}
 		}
 

@@ -66,19 +66,19 @@ namespace Game.View.GemShop
 				// Option 0 is blank in both dropdowns, so year option i means year (thisYear - 100
 				// + i - 1), and month option m means month m.
 				this.m_yearDropdown.options.Add(new Dropdown.OptionData(string.Empty));
-				int num = this.m_thisYear - GemShop04.s_allYear;
-				for (int i = num; i <= this.m_thisYear; i++)
+				int firstYear = this.m_thisYear - GemShop04.s_allYear;
+				for (int i = firstYear; i <= this.m_thisYear; i++)
 				{
 					this.m_yearDropdown.options.Add(new Dropdown.OptionData(string.Format("{0}", i)));
 				}
-				// A stored year outside the range becomes num - 1, which maps to option 0 (the
+				// A stored year outside the range becomes firstYear - 1, which maps to option 0 (the
 				// blank entry).
-				if (this.m_birthYear < num || this.m_birthYear > this.m_thisYear)
+				if (this.m_birthYear < firstYear || this.m_birthYear > this.m_thisYear)
 				{
-					this.m_birthYear = num - 1;
+					this.m_birthYear = firstYear - 1;
 				}
-				// For example, in 2024 num is 1924, so 1990 maps to option 67.
-				this.m_yearDropdown.value = this.m_birthYear - num + 1;
+				// For example, in 2024 firstYear is 1924, so 1990 maps to option 67.
+				this.m_yearDropdown.value = this.m_birthYear - firstYear + 1;
 				this.m_yearDropdown.RefreshShownValue();
 			}
 			if (this.m_monthDropdown != null)
@@ -104,17 +104,17 @@ namespace Game.View.GemShop
 		{
 			if (this.m_registerButton != null)
 			{
-				int num = this.m_thisYear - GemShop04.s_allYear;
-				bool flag = this.m_birthYear >= num && this.m_birthYear <= this.m_thisYear;
+				int firstYear = this.m_thisYear - GemShop04.s_allYear;
+				bool isYearValid = this.m_birthYear >= firstYear && this.m_birthYear <= this.m_thisYear;
 				// A birth year equal to the current year caps the month at the current month.
-				int num2 = (this.m_birthYear != this.m_thisYear) ? 12 : this.m_thisMonth;
-				bool flag2 = this.m_birthMonth >= 1 && this.m_birthMonth <= num2;
+				int lastMonth = (this.m_birthYear != this.m_thisYear) ? 12 : this.m_thisMonth;
+				bool isMonthValid = this.m_birthMonth >= 1 && this.m_birthMonth <= lastMonth;
 				Button registerButton = this.m_registerButton;
-				bool flag3 = flag && flag2;
+				bool canRegister = isYearValid && isMonthValid;
 				// Both enabled and interactable are set, so the button neither reacts nor appears
 				// active.
-				this.m_registerButton.enabled = flag3;
-				registerButton.interactable = flag3;
+				this.m_registerButton.enabled = canRegister;
+				registerButton.interactable = canRegister;
 			}
 		}
 
@@ -122,10 +122,10 @@ namespace Game.View.GemShop
 		{
 			if (this.m_yearDropdown != null)
 			{
-				int num = this.m_thisYear - GemShop04.s_allYear;
-				// Selecting the blank option gives num - 1, which fails the range check and
+				int firstYear = this.m_thisYear - GemShop04.s_allYear;
+				// Selecting the blank option gives firstYear - 1, which fails the range check and
 				// disables registration.
-				this.m_birthYear = this.m_yearDropdown.value + num - 1;
+				this.m_birthYear = this.m_yearDropdown.value + firstYear - 1;
 			}
 			this.updateRegisterButton();
 		}
