@@ -109,12 +109,11 @@ namespace Game.View.GemShop
 				// A birth year equal to the current year caps the month at the current month.
 				int lastMonth = (this.m_birthYear != this.m_thisYear) ? 12 : this.m_thisMonth;
 				bool isMonthValid = this.m_birthMonth >= 1 && this.m_birthMonth <= lastMonth;
-				Button registerButton = this.m_registerButton;
 				bool canRegister = isYearValid && isMonthValid;
 				// Both enabled and interactable are set, so the button neither reacts nor appears
 				// active.
 				this.m_registerButton.enabled = canRegister;
-				registerButton.interactable = canRegister;
+				this.m_registerButton.interactable = canRegister;
 			}
 		}
 
