@@ -21,15 +21,13 @@ namespace Game.View.Common
 			// shown.
 			bool japanese = false;
 			if (m_japaneseGameObject != null) {
-				GameObject[] japaneseGameObject = m_japaneseGameObject;
-				foreach (GameObject target in japaneseGameObject) {
+				foreach (GameObject target in m_japaneseGameObject) {
 					SetActive(target, japanese);
 				}
 			}
 			if (m_nonJapaneseGameObject != null) {
-				GameObject[] nonJapaneseGameObject = m_nonJapaneseGameObject;
-				foreach (GameObject target2 in nonJapaneseGameObject) {
-					SetActive(target2, !japanese);
+				foreach (GameObject target in m_nonJapaneseGameObject) {
+					SetActive(target, !japanese);
 				}
 			}
 		}
@@ -43,8 +41,7 @@ namespace Game.View.Common
 		{
 			// The same string goes to every listed Text.
 			if (m_texts != null) {
-				Text[] texts = m_texts;
-				foreach (Text text in texts) {
+				foreach (Text text in m_texts) {
 					text.text = v;
 				}
 			}

@@ -79,17 +79,13 @@ namespace Game.View.HomeParts
 						}
 						// Every money and gem label is filled, whether or not its panel is
 						// visible.
-						Text[] moneyNums = this.m_moneyNums;
-						for (int i = 0; i < moneyNums.Length; i++)
+						foreach (Text text in this.m_moneyNums)
 						{
-								Text text = moneyNums[i];
 				this.SetText (text, this.m_loginBonus.GetNum (LoginBonusVO.AttachType.MONEY));
 						}
-						Text[] gemNums = this.m_gemNums;
-						for (int j = 0; j < gemNums.Length; j++)
+						foreach (Text text in this.m_gemNums)
 						{
-								Text text2 = gemNums[j];
-								this.SetText (text2, this.m_loginBonus.GetNum (LoginBonusVO.AttachType.FREE_GEM));
+								this.SetText (text, this.m_loginBonus.GetNum (LoginBonusVO.AttachType.FREE_GEM));
 						}
 				}
 
