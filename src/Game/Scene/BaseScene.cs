@@ -717,9 +717,10 @@ public class BaseScene : BaseView
 			BaseScene.GetRunningScene().StartCoroutine(WaitLoadedMasters(callback));
 			s_masterDownloadProgress = AssetDownloadProgress.Build();
 			if(s_masterDownloadProgress != null) {
-				// 24 is the total count of masters shown in the progress bar. WaitLoadedMasters
-				// sets the same value when loading finishes, so the bar always reaches 24 of 24.
-				s_masterDownloadProgress.SetTotalAssetNum(24);
+				// MasterProxy.LOAD_MASTER_LENGTH is the total count of masters shown in the progress
+				// bar. WaitLoadedMasters sets the same value when loading finishes, so the bar always
+				// ends full.
+				s_masterDownloadProgress.SetTotalAssetNum(MasterProxy.LOAD_MASTER_LENGTH);
 			}
 		}
 	}
@@ -749,7 +750,7 @@ public class BaseScene : BaseView
 		GamePrefs.SetBool(BaseScene.IS_INITIALIZZE_MASTERS, true);
 		if(s_masterDownloadProgress != null)
 		{
-			s_masterDownloadProgress.SetLoadedAssetNum(24);
+			s_masterDownloadProgress.SetLoadedAssetNum(MasterProxy.LOAD_MASTER_LENGTH);
 			s_masterDownloadProgress.DelayAndDestroy(2f);
 		}
 		
