@@ -505,7 +505,7 @@ namespace Game.View.MdCollabo
             }
 
             // Counts above 100 stay at a full gauge.
-            float gauge = (Mathf.Min(m_result.stampCount, 100.0f) / 100.0f);
+            float gauge = (Mathf.Min(m_result.stampCount, (float)s_stampMax) / s_stampMax);
             scale.x *= gauge;
 
             m_progress.transform.localScale = scale;
@@ -545,7 +545,7 @@ namespace Game.View.MdCollabo
             {
                 createDonaldWaitOnGauge(stampCount);
             }
-            else if (stampCount < 100)
+            else if (stampCount < s_stampMax)
             {
                 createDonaldWalkOnGauge(stampCount);
             }
