@@ -57,7 +57,7 @@ namespace Game.VO
 					count += data.attach_num;
 				}
 			}
-			return (int)count;
+			return count;
 		}
 
 		private enum ATTACH_TYPE

@@ -133,7 +133,7 @@ namespace Game.VO
 
         public override int GetWaitTime()
         {
-            return (int)m_data.wait_time;
+            return m_data.wait_time;
         }
 
         public override int GetNormalTime()

@@ -176,7 +176,7 @@ namespace Game.VO
             DateTime expT = Core.Utils.ToUnixTime(m_mail.expire_time);
             DateTime nowT = Core.Utils.ToUnixTime(Core.Utils.GetNowUnixTime());
             TimeSpan diffT = expT - nowT;
-            return (int)diffT.Days;
+            return diffT.Days;
         }
         /// <summary>
         /// The first five characters of the TimeSpan text, e.g. "05:30" from "05:30:12". From one
