@@ -59,7 +59,7 @@ namespace Game.VO
         /// </summary>
         public StoreType GetStoreType()
         {
-            return (StoreType)(m_data.store_type == (int)StoreType.iOS ? StoreType.iOS : StoreType.Android);
+            return m_data.store_type == (int)StoreType.iOS ? StoreType.iOS : StoreType.Android;
         }
 
         /// <summary>
@@ -67,7 +67,7 @@ namespace Game.VO
         /// </summary>
         public ClientType GetClientType()
         {
-            return (ClientType)(m_data.client_type == (int)ClientType.Japan ? ClientType.Japan : ClientType.Overseas);
+            return m_data.client_type == (int)ClientType.Japan ? ClientType.Japan : ClientType.Overseas;
         }
 
         public string GetProductId()
