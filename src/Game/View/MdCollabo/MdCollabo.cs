@@ -240,7 +240,7 @@ namespace Game.View.MdCollabo
 				if (m_stampPressedOutside) {
 					// When the notice window was just shown, it shows the stamp icon itself when
 					// it opens, so the icon is not shown twice here.
-					if (!showPushNoticeWindow && (object)BaseScene.GetRunningScene() is HomeScene) {
+					if (!showPushNoticeWindow && BaseScene.GetRunningScene() is HomeScene) {
 						MyMonoBehaviour.SafePerform(m_showStampIcon);
 					}
 					m_stampPressedOutside = false;
@@ -587,7 +587,7 @@ namespace Game.View.MdCollabo
 				{ MdCollaboSelectLevelWindow.LINE_HANDLE,     () => { this.OnShareLine(() => {
                     m_selectLevelWindow.UpdateSnsGemIcon();
                 });} },
-				{ MdCollaboSelectLevelWindow.FINISHED_START_ANIMATION, () => { if ((object)BaseScene.GetRunningScene() is HomeScene) {
+				{ MdCollaboSelectLevelWindow.FINISHED_START_ANIMATION, () => { if (BaseScene.GetRunningScene() is HomeScene) {
 					MyMonoBehaviour.SafePerform(m_onSelectAnimationFinish);
 				}} },
 			};
