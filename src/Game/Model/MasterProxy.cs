@@ -1396,9 +1396,9 @@ namespace Game.Model
 
         public List<TrophyMasterVO> GetTrophyMasters(int trophyType)
         {
-            if (trophyType == 1) return m_catMasters.ConvertAll<TrophyMasterVO>((x) => { return (TrophyMasterVO)x; });
-            if (trophyType == 2) return m_shopIconMasters.ConvertAll<TrophyMasterVO>((x) => { return (TrophyMasterVO)x; });
-            if (trophyType == 3) return m_medalMasters.ConvertAll<TrophyMasterVO>((x) => { return (TrophyMasterVO)x; });
+            if (trophyType == 1) return m_catMasters.ConvertAll<TrophyMasterVO>((x) => { return x; });
+            if (trophyType == 2) return m_shopIconMasters.ConvertAll<TrophyMasterVO>((x) => { return x; });
+            if (trophyType == 3) return m_medalMasters.ConvertAll<TrophyMasterVO>((x) => { return x; });
             return null;
         }
         public TrophyMasterVO GetTrophyMaster(int trophyType, int trophyCode)
