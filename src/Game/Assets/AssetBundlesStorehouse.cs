@@ -658,7 +658,7 @@ namespace Game.Assets
                 {
                     continue;
                 }
-                GameObject prefab = (GameObject)assetBundle.LoadAsset<GameObject>(file);
+                GameObject prefab = assetBundle.LoadAsset<GameObject>(file);
                 // The cache key drops the prefix and suffix. For example,
                 // "assets/ui/button.prefab" becomes "ui/button".
                 string fileName = file.Replace("assets/", string.Empty).Replace(".prefab", string.Empty);

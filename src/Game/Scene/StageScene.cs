@@ -531,7 +531,7 @@ namespace Game.Scene
 			
 			SetActive (m_cookingParent, false);
 			SetActive (m_clearEffect, false);
-			SetActive ((MonoBehaviour)m_header, false);
+			SetActive (m_header, false);
 			
 			Time.timeScale = 1;
 		}

@@ -139,7 +139,7 @@ namespace Game.View.CookingParts
         private void ReturnFood(Vector2 touchPos)
         {
             if (m_food == null) { return; }
-            StartEndedTouchAnimation((Vector2)touchPos + m_food.GetDragOffset(), transform.position, OnReturnedFood);
+            StartEndedTouchAnimation(touchPos + m_food.GetDragOffset(), transform.position, OnReturnedFood);
         }
 
         public override void ForceFinishEndedTouchAnimation()
