@@ -78,14 +78,14 @@ namespace Game.View.HomeParts {
 
       // Looks for children named Effect_01, Effect_02 and so on, stopping at the first missing
       // number.
-      var emit = 1;
+      var effectNumber = 1;
       while (true) {
-        Transform parent = m_decorationPrefab.transform.FindChild("Effect_"+Core.Utils.ZeroPadding(emit, 2));
+        Transform parent = m_decorationPrefab.transform.FindChild("Effect_"+Core.Utils.ZeroPadding(effectNumber, 2));
         if (parent == null) {
           break;
         }
         m_effectParents.Add(parent);
-        emit ++;
+        effectNumber ++;
       }
 
       var effecPath = string.Empty;
