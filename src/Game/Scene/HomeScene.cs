@@ -2030,9 +2030,9 @@ namespace Game.Scene {
         /// without profit add no delay.
         /// </summary>
         private IEnumerator ProfitAcceptedEffect(MyMonoBehaviour.Callback finished) {
-            ShopIcon[] shopShips = GetComponentsInChildren<ShopIcon>();
-            foreach (ShopIcon shopShip in shopShips) {
-                if (shopShip.ProfitAccepted()) {
+            ShopIcon[] shopIcons = GetComponentsInChildren<ShopIcon>();
+            foreach (ShopIcon shopIcon in shopIcons) {
+                if (shopIcon.ProfitAccepted()) {
                     yield return new WaitForSeconds(0.1f);
                 }
             }
