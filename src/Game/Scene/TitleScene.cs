@@ -140,7 +140,7 @@ namespace Game.Scene
             // The server lookup runs first so RootProxy uses the chosen hosts before asset
             // versions load. DbName takes the same value as the app server host. If the lookup
             // fails, loading goes on with the hosts already set.
-            LoadConnectionServer2(
+            LoadConnectionServer(
                 (string ap_server, string cdn_server) =>
                 {
                     //指定サーバーへ切り替える
@@ -695,7 +695,7 @@ namespace Game.Scene
         /// <summary>
         /// サーバー先取得叩き直し
         /// </summary>
-        private void LoadConnectionServer2(System.Action<string, string> callback, Common.MyMonoBehaviour.Callback error)
+        private void LoadConnectionServer(System.Action<string, string> callback, Common.MyMonoBehaviour.Callback error)
         {
             StartCoroutine(
                 Model.RootProxy.GetInstance.GetUserProxy().LoadConnectionServer(
