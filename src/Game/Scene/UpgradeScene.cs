@@ -398,7 +398,7 @@ namespace Game.Scene
         private void ChangeStage(bool force = false)
         {
             //ステージ倉庫移動量
-            var mova = Vector3.zero;
+            var stagePosition = Vector3.zero;
 
             switch (m_currentStage)
             {
@@ -407,7 +407,7 @@ namespace Game.Scene
                     break;
                 // 厨房
                 case StageState.KITCHEN:
-                    mova = new Vector3(0, 386f, 0);//ステージ位置
+                    stagePosition = new Vector3(0, 386f, 0);//ステージ位置
                     m_kitchen.SetActive(true);
                     this.StartCoroutine(KitchenSettings());
                     break;
@@ -425,7 +425,7 @@ namespace Game.Scene
                 {
                     // Sets the world position, not the local position, then finishes
                     // synchronously.
-                    m_stage.transform.position = mova;
+                    m_stage.transform.position = stagePosition;
                 }
                 ChangedStage(true);
             }
@@ -434,7 +434,7 @@ namespace Game.Scene
                 // The completion callback is passed by name as a string and invoked on
                 // this.gameObject, so renaming the no-argument ChangedStage() breaks the callback
                 // silently. The move takes 1 second.
-                GameUtils.MoveToWithLinear(m_stage, 1f, mova, "ChangedStage", this.gameObject, 0f);
+                GameUtils.MoveToWithLinear(m_stage, 1f, stagePosition, "ChangedStage", this.gameObject, 0f);
             }
 
             m_gotoKitchen.SetActive( m_currentStage == StageState.INTERIOR );
