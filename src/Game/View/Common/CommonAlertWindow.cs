@@ -83,9 +83,8 @@ namespace Game.View.Common
 		{
 			//もしアニメーションが設定されて無かったそこで閉じる
 			if (m_windowAnimation == null) {
-				// Reset before Close, so the callback may open a new alert.
-				s_openedThisWindow = false;
-				Close (m_callback, true, true);
+				m_finishedAnimationCallback = m_callback;
+				FinishedCloseAnimation ();
 				return;
 			}
 			//閉じた時に呼ばれるメソット
@@ -109,8 +108,8 @@ namespace Game.View.Common
 		{
 			//もしアニメーションが設定されて無かったそこで閉じる
 			if (m_windowAnimation == null) {
-				s_openedThisWindow = false;
-				Close (m_button2Callback, true, true);
+				m_finishedAnimationCallback = m_button2Callback;
+				FinishedCloseAnimation ();
 				return;
 			}
 			//閉じた時に呼ばれるメソット

@@ -101,8 +101,7 @@ namespace Game.View.TitleParts
 			PlaySe( Core.SoundManager.Se.Cancel );
 			if( m_windowAnimation == null )
 			{
-				SafePerform( m_onSelected, m_selectLanguage );
-				Close(true, true);
+				FinishedCloseAnimation();
 				return;
 			}
 			// Turning the animation back on plays the close. FinishedCloseAnimation then reports
