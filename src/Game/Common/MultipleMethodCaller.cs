@@ -53,7 +53,8 @@ namespace Game.Common
 
 		/// <summary>
 		/// Null entries are not called and are taken off the total, so they never hold up
-		/// completion; if every entry is null or the list is empty, completion fires here.
+		/// completion; after the loop the reports are checked against the reduced total, so
+		/// completion also fires here when no entry is left or all reported before a null one.
 		/// </summary>
 		private void CallAtOnce()
 		{		
@@ -66,7 +67,7 @@ namespace Game.Common
 				}
 				callback(OnComplete);
 			}
-			if (m_isMultipleLoading && m_callbackFinishCount >= m_callbackTotalCount) { m_isMultipleLoading = false; SafePerform(m_complete); }		
+			CompleteIfAllFinished();
 		}
 
 		/// <summary>
@@ -91,6 +92,11 @@ namespace Game.Common
 		private void OnComplete()
 		{
 			++m_callbackFinishCount;
+			CompleteIfAllFinished();
+		}
+
+		private void CompleteIfAllFinished()
+		{
 			// Once the count reaches the total, the flag check keeps a late or repeated report
 			// from firing the complete callback twice.
 			if (m_callbackFinishCount < m_callbackTotalCount) { return; }
