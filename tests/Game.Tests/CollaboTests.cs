@@ -42,6 +42,7 @@ namespace Game.Tests
 					"send ClearRewardCoinWindow OnClose", "wait 1", "send CollaboSelectLevel OnBackHome", "wait 15", "dump" }).ToArray());
 				Assert.Equal(2, run.Log.Count(l => l.Contains("/api/collabos/check_reward.mpac") && l.EndsWith("-> 200")));
 				Assert.True(run.Has("CollaboSelectLevel(Clone)/title \"Collabo Cafe\""));
+				Assert.True(run.Has("HomeScene/Popup/CollaboSelectLevel(Clone)/shopIconParent/Shop_16_01(Clone)"));
 				// The level rewards of the masters on their buttons: 300 coins for level 1, 5 gems for level 2.
 				Assert.True(run.Has("levelButtonPrefab(Clone)/money \"300\""));
 				Assert.True(run.Has("levelButtonPrefab(Clone)/gem \"5\""));

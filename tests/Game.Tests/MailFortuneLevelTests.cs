@@ -107,9 +107,13 @@ namespace Game.Tests
 				phone2.NoExceptions();
 				// The extra stage is no normal level: two days later (the new phone agrees to the terms first) the shop still yields its level 40's idle profit.
 				phone2.Play(Scripts.SignUp.Take(9).Prepend("days 2").Append("wait 12").Concat(Scripts.Popups)
-					.Concat(new[] { "tap Shop_profit_icon(Clone)", "wait 2", "dump" }).ToArray());
+					.Concat(new[] { "tap Shop_profit_icon(Clone)", "wait 2", "dump", "send AcceptedProfit OnClose", "wait 2",
+						"tap rankingButton", "wait 3", "send NewRanking FinishedOpenAnimation", "wait 1", "send NewRanking OnValueChangedRanking 2", "wait 2",
+						"tap NewRanking/endlessButton", "wait 3", "dump" }).ToArray());
 				Assert.Contains(phone2.Log, l => l.Contains("/api/stages/profits.mpac") && l.EndsWith("-> 200"));
 				Assert.True(phone2.Has("[Popup] AcceptedProfit"));
+				// The ranking: the shop picked below the open event's entry, then its endless ranking, whose list has no event entries.
+				Assert.Equal(1, phone2.Log.Skip(phone2.Log.IndexOf("> tap NewRanking/endlessButton")).Count(l => l.Contains("/api/ranking.mpac")));
 				phone2.NoExceptions();
 			}
 		}

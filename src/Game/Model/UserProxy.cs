@@ -623,7 +623,7 @@ namespace Game.Model
                 language = (int) Application.systemLanguage,
             };
 
-			string url = string.Format ("http://{0}/api/user/result", SERVER_HOST);
+			string url = string.Format ("http://{0}/api/registration", SERVER_HOST);
 			Load (url, obj, callback, callbackError);
 		}
 

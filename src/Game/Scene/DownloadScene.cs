@@ -18,8 +18,8 @@ namespace Game.Scene
 		protected override void Initialize()
 		{
 			m_downloadProxy = new Game.Model.DownloadProxy();
-			// Starts fetching the target asset bundles with no completion callback.
-			m_downloadProxy.GetTargetAssetBundles(null);
+			// Starts fetching the target asset bundles; LoadedAssetBundles finishes when they are in.
+			m_downloadProxy.GetTargetAssetBundles(LoadedAssetBundles);
 		}
 		
 		private void LoadAssetBundles()

@@ -155,6 +155,7 @@ namespace Game.View.Collaboration
 		{
 			EnableButton();
 			initTitle();
+			loadShopIcon();
 			this.initLevelButtons();
 			// Rewards are applied after the buttons are initialised, because they are looked up on
 			// the existing buttons by level.
@@ -177,9 +178,9 @@ namespace Game.View.Collaboration
 
 		protected override void FinishedOpenAnimation()
 		{
-			// Once the open animation is done, the mask goes back over the buttons. The animation
+			// Once the open animation is done, the mask comes off the buttons. The animation
 			// component is also switched off, so enabling it later in onClose plays the close.
-			DisableButton();
+			EnableButton();
 			Call(FINISHED_START_ANIMATION);
 
 			if (m_windowAnimation != null)

@@ -72,9 +72,6 @@ namespace Game.View.CookingParts {
     /// アニメーションスタート。
     /// </summary>
     private void StartAnimation(int num) {
-      // The collider is disabled before the lookup, so it stays off until FinishedAnimation turns
-      // it back on.
-      SetEnable(m_collider, false);
       GameObject go = null;
       if (m_animationPrefabs.TryGetValue(num, out go)) {
         m_animationEventHandler = Core.UnityUtils.GetComponent<Game.View.Common.AnimationEventHandler>(go, true);
@@ -82,8 +79,9 @@ namespace Game.View.CookingParts {
           return;
         }
         // Activating the object plays the animation, and its finish event hides it again and
-        // restores input.
+        // restores input; the collider stays off until then.
         m_animationEventHandler.SetListener(Game.View.Common.AnimationEventHandler.FINISH_HANDLE, () => { FinishedAnimation(go); });
+        SetEnable(m_collider, false);
         SetActive(go, true);
       }
     }

@@ -78,9 +78,9 @@ namespace Game.View.CookingParts
             List<FoodstuffMasterVO> foodstuffs = m_food.GetAddedFoods();
             foodstuffs.AddRange(commodity.GetAddedFoods());
             RecipeMasterVO recipe = s_storege.GetRecipe(foodstuffs);
-            // Returning here keeps m_food unchanged, except that an empty FoodVO may have just
-            // been created.
-            if (recipe == null) { return false; }
+            // Returning here keeps m_food unchanged; an empty FoodVO just created is dropped
+            // again, so the warmer stays empty.
+            if (recipe == null) { if (m_food.GetFoodCount() == 0) { m_food = null; } return false; }
             CopyAddedFood(ref commodity, ref m_food);
 
             m_food.SetRecipeMaster(recipe);

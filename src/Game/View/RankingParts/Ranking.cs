@@ -325,6 +325,11 @@ namespace Game.View.RankingParts
 			}
 		
 			DropdownParam param = m_dropdownParams [value];
+			// The entry already shown asks for nothing new: UpdateRankingDropdown sets it again
+			// after each result.
+			if (param.code == m_rankingParam.GetCode() && param.isEvent == m_rankingParam.IsEvent()) {
+				return;
+			}
 			
 			// 店舗の場合は、codeに店舗コード
 			m_rankingParam.SetCode(param.code);
